@@ -1,0 +1,9 @@
+namespace Streaming {
+    /// <summary>
+    /// Receives the baseline location of a wave view.
+    /// </summary>
+    internal interface IBaseLineHolderViewModel
+    {
+        void UpdateBaseLine(WaveLocation baseLine);
+    }
+}

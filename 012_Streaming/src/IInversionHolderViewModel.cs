@@ -1,0 +1,9 @@
+namespace Streaming {
+    /// <summary>
+    /// Receives whether the signal is drawn inverted.
+    /// </summary>
+    public interface IInversionHolderViewModel
+    {
+        void UpdateInverted(bool isInverted);
+    }
+}

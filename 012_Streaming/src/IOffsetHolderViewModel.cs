@@ -1,0 +1,9 @@
+namespace Streaming {
+    /// <summary>
+    /// Receives the value offset added to the scale labels.
+    /// </summary>
+    internal interface IOffsetHolderViewModel
+    {
+        void UpdateOffset(decimal offset);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Streaming {
+    /// <summary>
+    /// Receives a signal's name and unit.
+    /// </summary>
+    public interface ISignalHolderViewModel
+    {
+        void UpdateSelectedSignal(Signal signal);
+    }
+}

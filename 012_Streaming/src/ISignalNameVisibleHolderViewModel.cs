@@ -1,0 +1,9 @@
+namespace Streaming {
+    /// <summary>
+    /// Receives whether signal names are visible.
+    /// </summary>
+    internal interface ISignalNameVisibleHolderViewModel
+    {
+        void UpdateSignalNameVisibility(bool visible);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Streaming {
+    /// <summary>
+    /// Receives whether triggering is enabled.
+    /// </summary>
+    internal interface ITriggerEnableHolderViewModel
+    {
+        void UpdateTriggerEnabled(bool enable);
+    }
+}

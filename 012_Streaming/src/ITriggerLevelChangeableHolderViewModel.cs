@@ -1,0 +1,9 @@
+namespace Streaming {
+    /// <summary>
+    /// Receives whether the trigger level can be changed.
+    /// </summary>
+    internal interface ITriggerLevelChangeableHolderViewModel
+    {
+        void UpdateTriggerLevelChangeEnabled(bool enable);
+    }
+}

@@ -1,0 +1,27 @@
+namespace Streaming
+{
+    class MoveNextDivisionCommand : IExecutableCommand
+    {
+        private BasicChannel channel;
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        public MoveNextDivisionCommand(BasicChannel channel)
+        {
+            this.channel = channel;
+        }
+
+        /// <summary>
+        /// Disabled while the channel is initializing so moves do not run before setup finishes.
+        /// </summary>
+        public bool CanExecute()
+        {
+            return (!channel.IsInitializing);
+        }
+
+        public void Execute()
+        {
+            channel.MoveToNextValueDivision();
+        }
+    }
+}

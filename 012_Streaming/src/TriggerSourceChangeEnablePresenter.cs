@@ -1,0 +1,26 @@
+using MeasureEquipment.Core.Base;
+using MeasureEquipment.Unit.DC208.Hardware.Communicator;
+
+namespace Streaming
+{
+	internal class TriggerSourceChangeEnablePresenter
+		: IPresenter
+	{
+		TriggerSettingViewModel triggerViewModel;
+		TriggerManager triggerManager;
+
+		public TriggerSourceChangeEnablePresenter(TriggerSettingViewModel triggerViewModel, TriggerManager triggerManager)
+		{
+			this.triggerViewModel = triggerViewModel;
+			this.triggerManager = triggerManager;
+		}
+
+		public void UpdateData()
+		{
+			// Throws InvalidOperationException if the manager has never set the source-change
+			// flag.
+			var isAvailable = triggerManager.IsTriggerSourceChangeEnabled;
+			triggerViewModel.UpdateTriggerSourceChangeEnabled(isAvailable);
+		}
+	}
+}

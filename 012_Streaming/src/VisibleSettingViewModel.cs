@@ -1,0 +1,9 @@
+namespace Streaming
+{
+	/// <summary>
+	/// Has no members.
+	/// </summary>
+	internal class VisibleSettingViewModel
+	{
+	}
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Diagnostics;
+using System.Windows.Forms;
+using MEXE02CommonLib;
+
+namespace VT1Lib {
+	#region Impl
+	/// <summary>
+	/// Writes one word of monitored data into a fixed grid cell.
+	/// </summary>
+	public class GridWordMonitorViewLogicExImpl : WordMonitorViewLogicExImpl {
+		protected int row;
+		protected int col;
+
+		public GridWordMonitorViewLogicExImpl(int row, int col, string cmdKey, int axis, int indexNo, CmdDataManagerExImpl dataMan)
+			: base(cmdKey, axis, indexNo, dataMan) {
+
+			this.row = row;
+			this.col = col;
+		}
+
+		[Conditional("TEST")]
+		protected void SetTestInfo(IGridView ctrl) {
+		}
+
+		/// <summary>
+		/// Returns false with lastError set when the word cannot be read or converted; controls
+		/// that are not IGridView are skipped and count as success.
+		/// </summary>
+		public override bool Update(Object ctrl) {
+			lastError = 0;
+
+			int value = dataMan.GetWord(cmdKey, axis, indexNo);
+			if (dataMan.LastError != 0) {
+				lastError = dataMan.LastError;
+				return false;
+			}
+
+			string str = ChangeValueString(ConvertToViewData(value));
+			// lastError was cleared at entry, so any nonzero value here came from the conversion
+			// calls.
+			if (lastError != 0) {
+				return false;
+			}
+
+			bool ret = true;
+			if (ctrl is IGridView) {
+				ret = ((IGridView)ctrl).SetTextMatrix(row, col, str);
+			}
+
+			return ret;
+		}
+
+		#region ILastError
+
+		private int GetLastError(int errorCode) {
+			return (errorCode + 402653184 + 22937600);
+		}
+
+		private void SetLastError(int errorCode) {
+			lastError = GetLastError(errorCode);
+		}
+		#endregion
+
+	}
+
+	#endregion
+}

@@ -1,0 +1,97 @@
+using System;
+using MEXE02CommonLib;
+using System.Xml;
+
+namespace VT1Lib
+{
+    /// <summary>
+    /// IO情報更新（単軸Ex対応）(V2)パーサ実装クラス
+    /// </summary>
+    public class UpdateIoResourceLogicExV2ParserImpl : Parser2Impl, IDocumentSetter
+    {
+        #region 変数
+
+        /// <summary>
+        /// ドキュメント・インスタンス
+        /// </summary>
+        protected IDocument doc = null;
+        #endregion // 変数
+
+        #region インターフェースの実装
+        #region IDocumentSetterメンバ
+
+        /// <summary>
+        /// ドキュメントのセット
+        /// </summary>
+        /// <param name="doc">IDocument インターフェース型ドキュメント・インスタンス</param>
+        public void SetDocument(IDocument doc)
+        {
+            this.doc = doc;
+            xmlRootPath = doc.XmlRootPath;
+        }
+
+        #endregion // IDocumentSetterメンバ
+
+        #region IParserメンバ
+
+        /// <summary>
+        /// XML要素を解析し、物理パラメータを機能クラスに登録を行います。
+        /// </summary>
+        /// <param name="element">XML要素</param>
+        /// <returns>true：成功　　false：失敗</returns>
+        public override bool Parse(XmlElement element)
+        {
+            lastError = 0;
+
+            // キーネーム取得
+            string keyName = element.GetAttribute("keyname");
+            string resManName = element.GetAttribute("resman");
+            string diffResManName = element.GetAttribute("diffresman");
+            if (keyName.Equals("") || resManName.Equals("") || diffResManName.Equals(""))
+            {
+                SetLastError(290);	// ERR_XML_ELEMENT_NOT_SPECIFIED
+                return false;
+            }
+            // resman and diffresman are checked above, and their values are handed to the logic to
+            // be looked up later in UpdateResource.
+            synthesisObject = new UpdateIoResourceLogicExV2Impl(doc, resManName, diffResManName);
+            util = new ParserUtil(doc);
+
+            // Initialize reads the resource entries parsed from the child elements, so it runs
+            // only after they succeed. Its result is ignored.
+            bool parseResult = base.Parse(element);
+            if (parseResult == true)
+            {
+                ((UpdateIoResourceLogicExV2Impl)synthesisObject).Initialize();
+            }
+            return parseResult;
+        }
+
+        /// <summary>
+        /// 解析して取得されたオブジェクトを取得します。
+        /// </summary>
+        /// <returns>解析結果のオブジェクト</returns>
+        public override object GetParseSynsesisObject()
+        {
+            return synthesisObject;
+        }
+        #endregion // IParserメンバ
+        #endregion // インターフェースの実装
+
+        #region メソッド
+
+        /// <summary>
+        /// Shifts a local code into this class's range, so 290 becomes 290 + 402653184 + 47316992.
+        /// </summary>
+        private int GetLastError(int errorCode)
+        {
+            return (errorCode + 402653184 + 47316992);
+        }
+        
+        private void SetLastError(int errorCode)
+        {
+            lastError = GetLastError(errorCode);
+        }
+        #endregion // メソッド
+    }
+}
