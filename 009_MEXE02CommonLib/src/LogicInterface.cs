@@ -228,8 +228,14 @@ namespace MEXE02CommonLib
         /// <summary>
         /// 実行するイベントをセットする
         /// </summary>
-        /// <param name="logic">ロジックインターフェイス</param>
-        void AddLogic(IFunction logic);
+        /// <param name="key">ロジック登録キー</param>
+        /// <param name="o">ロジックオブジェクト</param>
+        bool AddLogic(string key, object o);
+
+        /// <summary>
+        /// 必要なロジックが揃っているか確認する
+        /// </summary>
+        bool CheckSetLogic();
     }
 
     /// <summary>
@@ -486,6 +492,11 @@ namespace MEXE02CommonLib
         /// <param name="key">サブファンクション登録キー</param>
         /// <param name="subFunc">サブファンクションインターフェイス</param>
         bool AddSubFunc(string key, ISubFunction subFunc);
+
+        /// <summary>
+        /// 必要なサブファンクションが揃っているか確認する
+        /// </summary>
+        bool CheckSetSubFunc();
     }
 
     /// <summary>

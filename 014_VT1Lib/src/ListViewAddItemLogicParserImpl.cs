@@ -63,7 +63,7 @@ namespace VT1Lib
 					= (InputSupportDataManager) doc.GetProperty( dataMan );
 			synthesisObject = new ListViewAddItemLogicImpl( cd );
 
-				ISystem system = doc.GetSystem();
+				SystemItem system = doc.GetSystem();
 				// This failure returns false without setting an error code, so lastError stays 0.
 				if (system == null)
 				{

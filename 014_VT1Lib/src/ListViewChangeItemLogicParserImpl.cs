@@ -61,7 +61,7 @@ namespace VT1Lib
 
 			synthesisObject = new ListViewChangeItemLogicImpl( cd );
 
-				ISystem system = doc.GetSystem();
+				SystemItem system = doc.GetSystem();
 				// This failure returns false with lastError still 0.
 				if (system == null)
 				{

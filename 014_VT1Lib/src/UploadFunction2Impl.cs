@@ -375,7 +375,7 @@ namespace VT1Lib
             //Seriesから検索
             if (!chkSeries)
             {
-                ISeries[] al = fu.Series.Application.GetSeries();
+                ISeries[] al = (ISeries[])fu.Series.Application.GetSeries().ToArray(typeof(ISeries));
                 foreach (ISeries ser in al)
                 {
                     // First matching series wins; the search order is the order returned by
@@ -473,7 +473,7 @@ namespace VT1Lib
             }
 
             //検索親IDで再検索
-            ISeries[] al = fu.Series.Application.GetSeries();
+            ISeries[] al = (ISeries[])fu.Series.Application.GetSeries().ToArray(typeof(ISeries));
             foreach (ISeries ser in al)
             {
                 sysitem = ser.GetSystem(item.Pid, item.Sid);

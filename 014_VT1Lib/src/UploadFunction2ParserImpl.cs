@@ -47,7 +47,7 @@ namespace VT1Lib
             synthesisObject = new UploadFunction2Impl(doc);
             // Registered under keyname before the child elements are parsed, so the logic
             // registrations made by base.Parse reach this instance.
-            if (!doc.AddFunction(keyName, synthesisObject))
+            if (!doc.AddFunction(keyName, (IFunction)synthesisObject))
             {
                 lastError = doc.LastError;
                 return false;

@@ -294,7 +294,7 @@ namespace VT1Lib
             //Seriesから検索
             if (!chkSeries)
             {
-                ISeries[] al = fu.Series.Application.GetSeries();
+                ISeries[] al = (ISeries[])fu.Series.Application.GetSeries().ToArray(typeof(ISeries));
                 foreach (ISeries ser in al)
                 {
                     // First matching series wins, in the order returned by GetSeries.
@@ -371,7 +371,7 @@ namespace VT1Lib
             }
 
             //検索親IDで再検索
-            ISeries[] al = fu.Series.Application.GetSeries();
+            ISeries[] al = (ISeries[])fu.Series.Application.GetSeries().ToArray(typeof(ISeries));
             foreach (ISeries ser in al)
             {
                 sysitem = ser.GetSystem(item.Pid, item.Sid);

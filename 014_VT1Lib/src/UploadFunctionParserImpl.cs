@@ -47,7 +47,7 @@ namespace VT1Lib
             synthesisObject = new UploadFunctionImpl(doc);
             // The function must be registered before base.Parse so the child elements configure
             // this instance.
-            if (!doc.AddFunction(keyName, synthesisObject))
+            if (!doc.AddFunction(keyName, (IFunction)synthesisObject))
             {
                 lastError = doc.LastError;
                 return false;

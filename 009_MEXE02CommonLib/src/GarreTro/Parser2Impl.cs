@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 
-namespace GarreTro
+namespace MEXE02CommonLib
 {
     /// <summary>
     /// Parser2実装クラス

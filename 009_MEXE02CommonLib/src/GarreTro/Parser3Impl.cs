@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 
-namespace GarreTro
+namespace MEXE02CommonLib
 {
     /// <summary>
     /// Parser3パラメータークラス

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Windows.Forms;
 using System.Xml;
 
-namespace GarreTro
+namespace MEXE02CommonLib
 {
     /// <summary>
     /// データファイル解析実装クラス

@@ -1,0 +1,11 @@
+namespace MEXE02CommonLib
+{
+    /// <summary>
+    /// キャンセル結果
+    /// </summary>
+    public enum CancelHandlerResult
+    {
+        Succeed,
+        Timeout,
+    }
+}

@@ -1,0 +1,4 @@
+namespace SmartXMLEditor
+{
+    // Named in using directives; it holds no types.
+}

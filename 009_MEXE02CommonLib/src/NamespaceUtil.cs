@@ -1,0 +1,4 @@
+namespace MEXE02CommonLib.Util
+{
+    // Named in using directives; it holds no types.
+}
