@@ -8,6 +8,33 @@ namespace MEXE02CommonLib
     /// </summary>
     public class Parser2Impl : ParserImpl
     {
+        #region 定数
+
+        /// <summary>
+        /// 必須属性が足りない（ローカルエラーコード）
+        /// </summary>
+        public const int PARSE_PARAMERTER_NOT_ENOUGH = 290;
+
+        /// <summary>
+        /// 派生パーサーが要素ごとのエラーコードを割り当てる基点（ローカルエラーコード）
+        /// </summary>
+        protected const int TagErrorBase = 0x200;
+
+        /// <summary>
+        /// 派生パーサー共通のローカルエラーコード
+        /// </summary>
+        public enum ErrorKind
+        {
+            CREATEINSTANCE_FAILED = 256,
+            PARSE_FAILED = 257,
+            INVALID_PARAMETER = 290,
+            FUNCTION_NOT_FOUND = 394,
+            NOT_IMPLEMENTED = 299,
+            CONVERT_FAILED = 864,
+        }
+
+        #endregion
+
         #region フィールド
 
         /// <summary>
