@@ -31,7 +31,7 @@ namespace MEXE02.Tests
 		}
 
 		[Fact]
-		public void WritesTheBodiesItIsSentToItsFileAndEndsOnTheFinishCommand()
+		public void WritesTheBodiesItIsSentToItsFileAndClosesItOnTheCloseCommand()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "loggertest-" + Guid.NewGuid().ToString("N"));
 			using (var server = new AnonymousPipeServerStream(PipeDirection.Out, HandleInheritability.Inheritable)) {
@@ -40,6 +40,7 @@ namespace MEXE02.Tests
 				Send(server, 0xa0, Encoding.ASCII.GetBytes("first line\n"));
 				Send(server, 0x00);
 				Send(server, 0xa0, new byte[100000]);
+				Send(server, 0x02);
 				Send(server, 0xff);
 				Assert.True(run.Wait(30000));
 			}
