@@ -1,4 +1,8 @@
 namespace MEXE02CommonLib.OBS
 {
-    // Named in using directives; it holds no types.
+    // Named in using directives of other libraries; a namespace is visible to them only
+    // when it holds a type.
+    internal static class NamespaceMarker
+    {
+    }
 }
