@@ -54,8 +54,8 @@ namespace PortLib
         private static extern int CreateFile([MarshalAs(UnmanagedType.LPStr)] string lpFileName, int dwDesiredAccess, int dwShareMode, int lpSecurityAttributes, int dwCreationDisposition, int dwFlagsAndAttributes, int hTemplateFile);
         [DllImport("kernel32.dll")]
         private static extern int GetCommState(int hCommDev, ref DCB lpDCB);
-        [DllImport("kernel32.dll")]
-        private static extern int GetLastError();
+        // Mono has no kernel32: the last system error comes from the marshaller.
+        private static int GetLastError() { return Marshal.GetLastWin32Error(); }
         [DllImport("kernel32.dll")]
         private static extern int GetOverlappedResult(int hFile, ref OVERLAPPED lpOverlapped, ref int lpNumberOfBytesTransferred, int bWait);
         [DllImport("kernel32.dll")]
@@ -123,20 +123,15 @@ namespace PortLib
             try
             {
                 rsPort.DataBits = miDataBit;
-                rsPort.DiscardNull = false;
                 rsPort.Encoding = System.Text.Encoding.ASCII;
                 rsPort.Handshake = Handshake.None;
 
                 rsPort.Parity = Parity.None;
-                rsPort.ParityReplace = 0;
                 // Port is 1 at construction, so the name here is "COM1".
                 rsPort.PortName = "COM" + Port.ToString();
                 rsPort.ReadBufferSize = miBufferSize;
                 rsPort.ReadTimeout = miTimeout;
 
-                // With a threshold of 1, DataReceived fires for every byte until ReceivedBytes
-                // sets a block size.
-                rsPort.ReceivedBytesThreshold = 1;
                 rsPort.StopBits = StopBits.One;
                 rsPort.WriteBufferSize = miBufferSize;
                 rsPort.WriteTimeout = 500;
@@ -409,8 +404,8 @@ namespace PortLib
 		/// </summary>
 		internal void Close()
 		{
-            SetLastError((int)PORT_ERROR.COMMUNI_CLOSEHANDLEFAIL);
-            systemlastError = GetLastError();
+            lastError = 0;
+            systemlastError = 0;
 
 			try
 			{
@@ -482,9 +477,15 @@ namespace PortLib
             lastError = 0;
             try
             {
-                // A manual-reset event stays set after a successful wait. A second Read with no
-                // Write in between returns the same block at once.
-                if(receiveReady.WaitOne(miTimeout,false) == false)
+                // Mono never raises DataReceived: wait for the whole block in the driver buffer, then
+                // read everything waiting as the handler did.
+                DateTime limit = DateTime.Now.AddMilliseconds(miTimeout);
+                while (rsPort.BytesToRead < readByte && (miTimeout == INFINITE || DateTime.Now < limit))
+                {
+                    Thread.Sleep(1);
+                }
+                int waiting = rsPort.BytesToRead;
+                if (waiting < readByte || rsPort.Read(ReceiveData, 0, waiting) < readByte)
                 {
                     SetLastError((int)PORT_ERROR.COMMUNI_READTIMEOUT);
                     return false;
@@ -517,9 +518,6 @@ namespace PortLib
             set
             {
                 readByte = value;
-                // SerialPort needs a threshold of at least 1. Setting 0 or less throws
-                // ArgumentOutOfRangeException to the caller.
-                rsPort.ReceivedBytesThreshold = readByte;
             }
         }
 

@@ -154,5 +154,7 @@ namespace PortLib
 		COMMUNI_PC_IS_UNSTABLE          = 4533,	// PCが不安定な状態を無視して無理やりポートオープンしました
 		COMMUNI_COMPORT_NOT_FOUND       = 4534, // 指定したポートが存在しないかポートオープンに失敗しました
 		COMMUNI_COMPORT_DIALOG_FAIL     = 4535, // リソースが欠損している可能性があります
+		CLOSE                           = COMMUNI_CLOSEHANDLEFAIL,	// CheckPortError: not a port error while retrying
+		TIMEOUT                         = COMMUNI_READTIMEOUT,
     }
 }

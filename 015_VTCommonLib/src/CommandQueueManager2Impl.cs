@@ -94,8 +94,8 @@ namespace VTCommonLib
         public HandlerResult FrameAnalysis(ref int result, byte[] response, int retryCount)
         {
 
-            // V1 and one-byte replies have no frame to check.
-            if( protocolVersion == "V1" ||
+            // Only V2 sends are framed (NextRequestCore), so only V2 replies have a frame to check.
+            if( protocolVersion != "V2" ||
                 response.Length == 1 )
             {
                 return HandlerResult.OK;
@@ -124,11 +124,11 @@ namespace VTCommonLib
         }
 
         /// <summary>
-        /// Removes the frame for V2; V1 and one-byte replies are returned as they came.
+        /// Removes the frame for V2; other replies and one-byte replies are returned as they came.
         /// </summary>
         public byte[] ExtractPacket(byte[] response)
         {
-            if( protocolVersion == "V1" ||
+            if( protocolVersion != "V2" ||
                 response.Length == 1 ){
                 return response;
             }

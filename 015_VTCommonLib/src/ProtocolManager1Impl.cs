@@ -934,10 +934,10 @@ namespace VTCommonLib
         /// <returns>ハンドラー結果</returns>
         public HandlerResult OnReadDataResponse(ref int result, string commandKey, byte[] response, int retryCount, int queueLevel, int queueId)
         {
-            if (dataMan == null)
+            if (dataMan == null && doc != null)
             {
-                // The data manager is fetched once from the document, so SetDocument must have
-                // been called before the first data reply.
+                // The data manager is fetched once from the document; an application-level
+                // manager has none and answers through the command data under dataCmdKey.
                 dataMan = (IDataManager)doc.GetProperty("DataManager");
             }
 
@@ -978,7 +978,7 @@ namespace VTCommonLib
         /// <returns>ハンドラー結果</returns>
         public HandlerResult OnWriteDataResponse(ref int result, string commandKey, byte[] response, int retryCount, int queueLevel, int queueId)
         {
-            if (dataMan == null)
+            if (dataMan == null && doc != null)
             {
                 dataMan = (IDataManager)doc.GetProperty("DataManager");
             }

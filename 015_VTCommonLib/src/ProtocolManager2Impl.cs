@@ -1492,9 +1492,9 @@ namespace VTCommonLib
 		public virtual HandlerResult OnReadDataResponse(ref int result, string commandKey, byte[] response, 
 			int retryCount, int queueLevel, int queueId)
 		{
-			// The data manager is fetched from the document on first use, so SetDocument must come
-			// before any V1 data response.
-			if(dataMan == null)
+			// The data manager is fetched from the document on first use; an application-level
+			// manager has none and answers through the command data under dataCmdKey.
+			if(dataMan == null && doc != null)
 				dataMan = (IDataManager)doc.GetProperty("DataManager");
 
 			CommandData commandData;
@@ -1548,7 +1548,7 @@ namespace VTCommonLib
 		public virtual HandlerResult OnWriteDataResponse(ref int result, string commandKey, byte[] response, 
 			int retryCount, int queueLevel, int queueId)
 		{
-			if(dataMan == null)
+			if(dataMan == null && doc != null)
 				dataMan = (IDataManager)doc.GetProperty("DataManager");
 
 			CommandData commandData;

@@ -9,6 +9,8 @@ namespace VTCommonLib
     /// Values here stay below 0x10000, so class and library codes can be added to them without
     /// overlapping.
     /// </summary>
+    OK = 0x00000000,
+    APPLICATION_BAD_XMLFILE_STRUCTURE = 0x00001390,
     FILE_NOSAVE = 0x000013A0,
 
     // for Data.cs
@@ -38,6 +40,9 @@ namespace VTCommonLib
     COMMUNI_PROTOCOL_INUPLOADENDPROCESS = 0x00001427,
     // for DataCommandProtocolFormatter
     COMMUNI_PROTOCOL_INUPLOADPROCESS = 0x00001428,
+    // for CommandProtocolFormatter
+    COMMUNI_UNANALYZABLE_RESPONSE = 0x00001429,
+    COMMUNI_RESPONSE_ADDRESSERROR = 0x0000142A,
     // for DataCommandProtocolFormatter
     COMMUNI_RESPONSE_EXCUTEERROR = 0x00001430,
     // for DataCommandProtocolFormatter

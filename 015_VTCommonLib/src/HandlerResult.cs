@@ -1,0 +1,55 @@
+using MEXE02CommonLib;
+
+namespace VTCommonLib
+{
+    /// <summary>
+    /// 応答解析ハンドラーの結果
+    /// </summary>
+    /// <remarks>
+    /// The protocol managers and workers name the same outcomes differently; the queue manager acts
+    /// on OK (next item), Retry (same item again) and ReceiveError (drop the failed set), so the
+    /// other names share those values.
+    /// </remarks>
+    public enum HandlerResult
+    {
+        OK = 0,
+        Normal = OK,
+        Success = OK,
+        NORETRY = OK,
+        Retry = 1,
+        RETRY = Retry,
+        ReceiveError = 2,
+        ResponseError = ReceiveError,
+        Error = ReceiveError,
+        Abort = ReceiveError,
+        ErrorInfoSave = ReceiveError,
+        DeleteAll = 3,
+    }
+
+    /// <summary>
+    /// 応答解析ハンドラー(送受信スレッドが１回のやり取りごとに呼ぶ)
+    /// </summary>
+    public delegate HandlerResult CommandResponseHandler(ref int result, string commandKey, byte[] response,
+        int retryCount, int queueLevel, int queueId);
+
+    /// <summary>
+    /// コマンドキュー管理インターフェース
+    /// </summary>
+    public interface ICommandQueueManager
+    {
+        /// <summary>Queues a set on a level; returns its queue id, or -1 for a bad level.</summary>
+        int SetCommandList(int level, System.Collections.ArrayList cmdItemList, CommandResponseHandler commandResponseHandler);
+        bool DeleteCommandList(int level, int id);
+        void ClearCommandList();
+        void Cancel(CancelResponseHandler cancelHandler);
+        int QueueLevelMax { get; }
+    }
+
+    /// <summary>
+    /// 処理結果コード
+    /// </summary>
+    internal enum ErrorCode
+    {
+        NormalEnd = 0,
+    }
+}
