@@ -533,7 +533,8 @@ namespace ToolsLib
                     // Blocks the calling thread until the tool exits. The exit code is read before
                     // the Process is disposed.
                     proc.WaitForExit();
-                    retValue = proc.ExitCode;
+                    // A Unix exit status is one byte: read it back as the signed code the tool returned.
+                    retValue = Environment.OSVersion.Platform == PlatformID.Unix ? (sbyte)proc.ExitCode : proc.ExitCode;
                 }
             }
             catch

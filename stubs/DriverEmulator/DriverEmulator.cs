@@ -65,6 +65,7 @@ KEY is c:o (V1 command:option, hex) or @a (V2 bank<<16|address, hex); RANGE is K
                 {
                     string a = args[i];
                     if (a == "--log") { log = true; continue; }
+                    if (a == "--help") { Console.Error.WriteLine(Usage); return 0; }
                     if (i + 1 >= args.Length) throw new ArgumentException(a);
                     string v = args[++i];
                     switch (a)
