@@ -23,7 +23,7 @@ namespace VTCommonLib
 
             // The response's error byte is the key. Codes 4 and 7 both map to the same unknown
             // result.
-            resCodeTable.Add(0, MEXE02_ERROR.OK);
+            resCodeTable.Add(0, MEXE02_ERROR.COMMON_NOERROR);
             resCodeTable.Add(1, VTCOMMON_ERROR.COMMUNI_RESPONSE_EXCUTEERROR);
             resCodeTable.Add(2, VTCOMMON_ERROR.COMMUNI_RESPONSE_DATAERROR);
             resCodeTable.Add(3, VTCOMMON_ERROR.COMMUNI_RESPONSE_OPTERROR);
@@ -130,7 +130,7 @@ namespace VTCommonLib
                 }
 
                 // Code 0 leaves lastError as OK.
-                if ((int)resCodeTable[errorCode] != (int)MEXE02_ERROR.OK)
+                if ((int)resCodeTable[errorCode] != (int)MEXE02_ERROR.COMMON_NOERROR)
                 {
                     SetLastError( (int)resCodeTable[errorCode] );
                 }

@@ -9,7 +9,7 @@ namespace VTCommonLib
 	/// コマンドを格納するクラス
 	/// </summary>
 	/////////////////////////////////////////////////////////////////////////
-	public class Data : CommandDataBase ,ICloneable,ILastError
+	public class Data : CommandDataBase ,ICloneable,ILastError,ICommandData
 	{
 		protected int lastError = 0;
 

@@ -18,7 +18,7 @@ namespace VTCommonLib
             // Replaces the base table with four response codes only; any other code makes the
             // lookup throw, which the catch reports as a result error.
             resCodeTable.Clear();
-            resCodeTable.Add(VTGlobals.RES_CODE_SUCCESS, MEXE02_ERROR.MEXE02_ERR_SUCCESS);                                 //正常
+            resCodeTable.Add(VTGlobals.RES_CODE_SUCCESS, MEXE02_ERROR.COMMON_NOERROR);                                 //正常
             resCodeTable.Add(VTGlobals.RES_CODE_ERROR_PARAM, VTCOMMON_ERROR.COMMUNI_RESPONSE_PRMIDERROR);                   //パラメータエラー
             resCodeTable.Add(VTGlobals.RES_CODE_ERROR_DATA, VTCOMMON_ERROR.COMMUNI_RESPONSE_DATAERROR);                    //数値データエラー
             resCodeTable.Add(VTGlobals.RES_CODE_ERROR_NVMEMORY, VTCOMMON_ERROR.COMMUNI_RESPONSE_NVMEMORYERROR);                    //NVメモリエラー

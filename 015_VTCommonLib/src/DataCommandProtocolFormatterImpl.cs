@@ -25,7 +25,7 @@ namespace VTCommonLib
 			// fails in ErrorResponse.
 			resCodeTable.Clear();
 
-			resCodeTable.Add(0x00, MEXE02_ERROR.MEXE02_SUCCESS);
+			resCodeTable.Add(0x00, MEXE02_ERROR.COMMON_NOERROR);
 			resCodeTable.Add(0x01, VTCOMMON_ERROR.COMMUNI_RESPONSE_PRMIDERROR);
 			resCodeTable.Add(0x02, VTCOMMON_ERROR.COMMUNI_RESPONSE_DATAERROR);
 			resCodeTable.Add(0x06, VTCOMMON_ERROR.COMMUNI_RESPONSE_NVMEMORYERROR);

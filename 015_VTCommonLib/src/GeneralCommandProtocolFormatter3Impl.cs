@@ -22,7 +22,7 @@ namespace VTCommonLib
       // Code 0 maps to success, so ErrorResponse leaves lastError at zero for it.
       resCodeTable.Add(
         0,
-        MEXE02_ERROR.RESPONSE_SUCCESS);
+        MEXE02_ERROR.COMMON_NOERROR);
 
       resCodeTable.Add(
         1,
@@ -73,7 +73,7 @@ namespace VTCommonLib
           }
           // Only non-success codes set lastError. On success lastError stays zero from the reset
           // above.
-          if ((int)resCodeTable[errRes] != (int)MEXE02_ERROR.RESPONSE_SUCCESS)
+          if ((int)resCodeTable[errRes] != (int)MEXE02_ERROR.COMMON_NOERROR)
           {
             SetLastError((int)resCodeTable[errRes]);
           }

@@ -53,7 +53,7 @@ namespace VTCommonLib
             // name's number is rewritten to that full address.
             addr = (bank.Value << 16) + addr;
             nameSplit[1] = addr.ToString();
-            AddressItem item = new AddressItem(nameHeader + nameSplit[0] + addDelim + nameSplit[1], (int)bank.Value, addr);
+            AddressItem item = new AddressItem(nameHeader + nameSplit[0] + addDelim + nameSplit[1], bank.Value, addr);
             bool rt = protocolManager.AddAddressItem(item);
             if (!rt)
             {
@@ -107,7 +107,7 @@ namespace VTCommonLib
             {
                 // Each name ends with the full banked address in decimal, for example basename
                 // "Data-" with bank 1 and addr 0 gives "Data-65536".
-                AddressItem item = new AddressItem(nameHeader + basename + addr.ToString(), (int)bank.Value, addr);
+                AddressItem item = new AddressItem(nameHeader + basename + addr.ToString(), bank.Value, addr);
                 if (!protocolManager.AddAddressItem(item))
                 {
                     lastError = protocolManager.LastError;

@@ -98,7 +98,7 @@ namespace VTCommonLib
 
         private void SetLastError(int errorCode)
         {
-            b = GetLastError(errorCode);
+            lastError = GetLastError(errorCode);
         }
     }
 }
