@@ -14,6 +14,10 @@ namespace EditLib
 		Enter	= 0x00000000,
 		Cancel	= 0x00000001,
 		Leave	= 0x00000002,
+		// handled by the Ex views
+		UpDown	= 0x00000003,
+		LeftRight	= 0x00000004,
+		PageUpDown	= 0x00000005,
 	};
 
 	/// <summary>
@@ -46,7 +50,12 @@ namespace EditLib
 		EDIT_SETDATAINVALID			= 0x10A8,
 
 		COMMUNICATION_IS_ACTIVE		= 0x10B0,
-		USER_DISEBLE_EDITTING		= 0x10C0
+		USER_DISEBLE_EDITTING		= 0x10C0,
+
+		CELL_INFO_NOT_CONTROL		= 0x10C1,
+		COLUMNS_CTRL_VIEW_LOGIC_NO_OBJECT	= 0x10C2,
+		COLUMNS_VIEW_LOGIC_MISSING_SETTING	= 0x10C3,
+		CONVERT_COLEA_ERROR_LOGIC_ERROR		= 0x10C4
 	};
 
 	/// <summary>

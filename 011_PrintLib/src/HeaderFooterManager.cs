@@ -190,7 +190,7 @@ namespace PrintLib
 		public int LastError{ get; private set;}
 		private int GetLastError(int errorCode){
 			// The error code is the base code plus the library offset plus this class's offset.
-			return errorCode + MEXE02CommonLib.ErrorCodeMgr.LIB_PRINT + MEXE02CommonLib.ErrorCodeMgr.FUNC_HEADER_FOOTER_MGR;
+			return errorCode + ErrorCodeMgr.LIB_PRINT + ErrorCodeMgr.FUNC_HEADER_FOOTER_MGR;
 		}
 		private void SetLastError(int errorCode){
 			LastError = GetLastError(errorCode);

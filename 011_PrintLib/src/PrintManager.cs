@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Drawing;
 using System.Drawing.Printing;
-using MELROREL02CommonLib;
+using MEXE02CommonLib;
 
 namespace PrintLib
 {
@@ -27,11 +27,11 @@ namespace PrintLib
         public int PrintMaxPage { get; private set; }                                                   //印刷する最大ページ数
 
         IDocument doc = null;
-        MELROREL02PrintDocument printDocument = null;
-        MELROREL02PrintDialog printDialog = null;
-        MELROREL02PageSetupDialog pageSetupDialog = null;
-        MELROREL02PrintPreviewDialog printPreviewDialog = null;
-        MELROREL02HeaderFooterSetupDialog headerFooterSetupDialog = null;
+        MEXE02PrintDocument printDocument = null;
+        MEXE02PrintDialog printDialog = null;
+        MEXE02PageSetupDialog pageSetupDialog = null;
+        MEXE02PrintPreviewDialog printPreviewDialog = null;
+        MEXE02HeaderFooterSetupDialog headerFooterSetupDialog = null;
 
         /// <summary>
         /// 印刷エリアの矩形の大きさ(座標)
@@ -59,7 +59,7 @@ namespace PrintLib
             LastError = 0;
             this.doc = doc;
 
-            printDocument = new MELROREL02PrintDocument();
+            printDocument = new MEXE02PrintDocument();
 
             drawingManager = DrawingManager.GetInstance();
         }
@@ -73,10 +73,10 @@ namespace PrintLib
         {
             // A dialog replaces any dialog of the same kind registered earlier. Objects of other
             // types are ignored and still return true.
-            if (o is MELROREL02PrintDialog) { printDialog = (MELROREL02PrintDialog)o; }
-            else if (o is MELROREL02PageSetupDialog) { pageSetupDialog = (MELROREL02PageSetupDialog)o; }
-            else if (o is MELROREL02PrintPreviewDialog) { printPreviewDialog = (MELROREL02PrintPreviewDialog)o; }
-            else if (o is MELROREL02HeaderFooterSetupDialog) { headerFooterSetupDialog = (MELROREL02HeaderFooterSetupDialog)o; }
+            if (o is MEXE02PrintDialog) { printDialog = (MEXE02PrintDialog)o; }
+            else if (o is MEXE02PageSetupDialog) { pageSetupDialog = (MEXE02PageSetupDialog)o; }
+            else if (o is MEXE02PrintPreviewDialog) { printPreviewDialog = (MEXE02PrintPreviewDialog)o; }
+            else if (o is MEXE02HeaderFooterSetupDialog) { headerFooterSetupDialog = (MEXE02HeaderFooterSetupDialog)o; }
             else if (o is IPrintLogic)
             {
                 // The key is matched against PrintItem.Type when data is made and drawn, so one
@@ -281,7 +281,7 @@ namespace PrintLib
         /// <summary>
         /// ヘッダーフッター設定ダイアログ取得
         /// </summary>
-        public MELROREL02HeaderFooterSetupDialog HeaderFooterSetupDialog
+        public MEXE02HeaderFooterSetupDialog HeaderFooterSetupDialog
         {
             get { return headerFooterSetupDialog; }
         }
@@ -384,7 +384,11 @@ namespace PrintLib
         private bool CreatePrintDataAll()
         {
             LastError = 0;
-            Graphics graphics = printDocument.PrintDocument.PrinterSettings.CreateMeasurementGraphics();
+            // Mono does not implement PrinterSettings.CreateMeasurementGraphics: measure on a 100 dpi
+            // bitmap, whose pixels are the printer's 1/100 inch units.
+            Bitmap measureBitmap = new Bitmap(1, 1);
+            measureBitmap.SetResolution(100, 100);
+            Graphics graphics = Graphics.FromImage(measureBitmap);
 
             List<int> itemIndexes = printDocument.PrintItems;
             IPrintLogic iprintLogic;
