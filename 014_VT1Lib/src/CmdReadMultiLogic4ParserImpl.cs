@@ -119,7 +119,7 @@ namespace VT1Lib
                     return false;
                 }
 
-                ((CmdReadMultiLogic)this.synthesisObject).SetCmdKey(commandKy);
+                ((CmdReadMultiLogic4)this.synthesisObject).SetCmdKey(commandKy);
 
                 IProtocolManager protocolMan;
                 protocolMan = (IProtocolManager)gm.GetProperty("ProtocolManager");
@@ -156,7 +156,7 @@ namespace VT1Lib
                     return false;
                 }
 
-                ((CmdReadMultiLogic)this.synthesisObject).SetCmdKey(commandKy);
+                ((CmdReadMultiLogic4)this.synthesisObject).SetCmdKey(commandKy);
 
                 IProtocolManager protocolMan;
                 protocolMan = (IProtocolManager)gm.GetProperty("ProtocolManager");
