@@ -20,7 +20,7 @@ namespace VT1Lib
     
         protected override bool ParseCreateViewMan(XmlElement element)
         {
-            File.Diag.Assert(element.Name == Xml.createman, Xml.GetNotMatchName(element.Name, Xml.createman));
+            System.Diagnostics.Debug.Assert(element.Name == Xml.createman, Xml.GetNotMatchName(element.Name, Xml.createman));
 
             string dataManName, resManName, vDataManName;
             dataManName = element.GetAttribute(Xml.dataman);

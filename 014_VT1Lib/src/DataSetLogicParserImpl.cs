@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using MEXE02CommonLib;
-using StructControl;
 
 
 namespace VT1Lib

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using MEXE02CommonLib;
-using StructControl;
 
 namespace VT1Lib
 {

@@ -11,7 +11,7 @@ namespace VT1Lib
 	/// DownloadSuperLogic4Impl and VerifySuperLogic3Impl, because DoFunction and Verify cast to
 	/// those types.
 	/// </summary>
-	public class DownloadFunctionWithCompatibilityCheckImpl : DownloadFunctionImpl
+	public partial class DownloadFunctionWithCompatibilityCheckImpl : DownloadFunctionImpl
 	{
 		protected CompatibilityCheckLogicImpl compatibilityCheckLogic;
 		protected bool isOverwrite = false;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using MEXCommonLibConst = VT1Lib.VT1LibConst;
 
 namespace VT1Lib
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Xml;
-using MEXCommonLibConst = VT1Lib.VT1LibConst;
 
 namespace VT1Lib
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using MEXCommonLibConst = VT1Lib.VT1LibConst;
 
 namespace VT1Lib
 {

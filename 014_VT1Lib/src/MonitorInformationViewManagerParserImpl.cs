@@ -1,7 +1,6 @@
 using System;
 using MEXE02CommonLib;
 using System.Xml;
-using MEXCommonLibConst = VT1Lib.VT1LibConst;
 
 namespace VT1Lib
 {

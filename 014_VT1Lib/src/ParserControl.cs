@@ -1,0 +1,22 @@
+namespace VT1Lib
+{
+	/// <summary>
+	/// Local error codes of the download/driver-read parsers and logics (the low 16 bits of lastError).
+	/// </summary>
+	public enum ParserControl
+	{
+		LGC_RESULT_OK = 0,
+		PARSE_ILLEGAL_EXCEPTION = 256,
+		FILE_NOT_FOUND_ERROR = 288,
+		ELEMENT_NAME_IS_DIFFERENT = 289,
+		REQUIRED_ATTRIBUTE_HAS_NO_DESCRIPTION_ERROR = 290,
+		XML_GENERATE_NULL_LOGIC_ERROR = 302,
+		XML_GENERATE_INIT_ERROR = 800,
+		XML_GENERATE_KEYNAME_DUPLICATE_ERROR = 801,
+		DATA_IS_NOTHING = 802,
+		NO_TARGET_SWITCH = 803,
+		SYSTEM_RESOURCE_INSUFFICIENT_DEVICE_ERROR = 805,
+		USER_CANCEL = 5441,
+		DRIVER_LOAD_ERROR = 5636,
+	}
+}

@@ -1,0 +1,10 @@
+namespace VT1Lib
+{
+	/// <summary>
+	/// Download range numbers; 0 is the whole memory.
+	/// </summary>
+	public enum Range
+	{
+		ALLMEM = 0,
+	}
+}

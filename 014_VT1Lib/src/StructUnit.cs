@@ -1,0 +1,26 @@
+namespace VT1Lib
+{
+	/// <summary>
+	/// Error-code offsets: Unit is the library, Class the class slot.
+	/// </summary>
+	public static class StructUnit
+	{
+		public enum Unit
+		{
+			VT1LIB = 0x18000000,
+		}
+
+		public enum Class
+		{
+			DOLOGIC_DATASET_PAR = 0x04240000,
+			DATA_WRITE_FUNCTION_WITH_CMDWRITE = 0x04250000,
+			DATA_WRITE_FUNCTION_WITH_CMDWRITE_PARSER = 0x04260000,
+			DOLOGIC_DECIMALPLACES_MULTI = 0x04270000,
+			DOLOGIC_DECIMALPLACES_MULTI_PARSER = 0x04280000,
+			DOC_DOLOGIC_MX2ALOGFILE_PAR = 0x04290000,
+			DOC_DOLOGIC_SAVELOG_PAR = 0x042A0000,
+			CTL_DATASELDIALOG_MAN = 0x042B0000,
+			CTL_DATASELDIALOG_MAN_PARSER = 0x042C0000,
+		}
+	}
+}
