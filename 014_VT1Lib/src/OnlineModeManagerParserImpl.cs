@@ -47,7 +47,7 @@ namespace VT1Lib {
                 = new OnlineModeManager(gm, clientWinMan);
 
             // set OnlineModeManager object to ClientWindowManager
-            clientWinMan.SetOnlineModeManager(synthesisObject);
+            clientWinMan.SetOnlineModeManager((IOnlineModeManager)synthesisObject);
 
             // add property GeneralManager
             bool ret = gm.SetProperty(keyName, synthesisObject);
@@ -65,9 +65,9 @@ namespace VT1Lib {
             // all of them parsed, so the whole set of modes is validated at once.
             ret = base.Parse(element);
             if (ret) {
-                ret = synthesisObject.CheckSetLogic();
+                ret = ((IAddLogic)synthesisObject).CheckSetLogic();
                 if (!ret) {
-                    lastError = synthesisObject.LastError;
+                    lastError = ((ILastError)synthesisObject).LastError;
                 }
             }
             return ret;
@@ -120,9 +120,9 @@ namespace VT1Lib {
                                          extensionLgcName,
                                          pri
                 );
-                bool ret =synthesisObject.AddModeListItem(name, modeListItem);
+                bool ret =((IOnlineModeManager)synthesisObject).AddModeListItem(name, modeListItem);
                 if (!ret) {
-                    lastError = synthesisObject.LastError;
+                    lastError = ((ILastError)synthesisObject).LastError;
                 }
                 else {
                     // The item must be stored in modeListItem before its children are parsed,
@@ -186,7 +186,7 @@ namespace VT1Lib {
                 
                 bool ret = modeListItem.AddSwapMessageCode(orgCode, newCode);
                 if (!ret) {
-                    lastError = synthesisObject.LastError;
+                    lastError = ((ILastError)synthesisObject).LastError;
                 }
                 return ret;
             }

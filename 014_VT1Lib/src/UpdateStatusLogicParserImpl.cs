@@ -46,7 +46,7 @@ namespace VT1Lib
 			UpdateStatusLogicImpl updateStatusLogicImpl;
 			// The logic object is created and stored before base.Parse runs, because the child tag
 			// handlers cast synthesisObject and call into it.
-			synthesisObject = updateStatusLogicImpl = new UpdateStatusLogicImpl ((IProtocolManager) gm.GetProperty (manName), (OnlineModeManager) gm.GetProperty ("OnlineModeManager"));
+			synthesisObject = updateStatusLogicImpl = new UpdateStatusLogicImpl ((IProtocolManager) gm.GetProperty (manName), (IOnlineModeManager) gm.GetProperty ("OnlineModeManager"));
 
 			// Registration happens before the children are parsed, so a later parse failure still
 			// leaves the object registered under keyname.
