@@ -50,7 +50,7 @@ namespace VT1Lib
 			string viewManName = element.GetAttribute("onlinemodemanname");
 			// If the attribute is missing, the fixed default manager name is used. An empty
 			// attribute never makes the lookup fail.
-			viewManName = viewManName.Equals("") ? "OnlineModeManaget"
+			viewManName = viewManName.Equals("") ? "OnlineModeManager"
 					: viewManName;
 			IOnlineModeManager onlineManager =
 					doc.GetProperty(viewManName) as IOnlineModeManager;
