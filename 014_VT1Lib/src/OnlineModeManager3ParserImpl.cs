@@ -463,7 +463,7 @@ namespace VT1Lib
         {
             // The final code is the sum of the error kind and two offsets that mark this parser.
             // For example, kind 3 gives 3 + VT1_PARSER + ONLINE_MODE_MANAGER3.
-            return errorCode + (int)ErrorKind.VT1_PARSER + (int)ErrorKind.ONLINE_MODE_MANAGER3; 
+            return errorCode + (int)VT1Lib.ErrorKind.VT1_PARSER + (int)VT1Lib.ErrorKind.ONLINE_MODE_MANAGER3; 
         }
         /// <summary>
         /// エラーコードをラストエラーにセットする．<br/>

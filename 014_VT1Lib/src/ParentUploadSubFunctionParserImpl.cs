@@ -77,8 +77,8 @@ namespace VT1Lib
         /// <returns>エラーコード</returns>
         private int GetLastError(int errorCode)
         {
-            return errorCode + (int)ErrorKind.VT1_PARSER +
-                                (int)ErrorKind.PARENTUPLOAD_SUBFUNC;
+            return errorCode + (int)VT1Lib.ErrorKind.VT1_PARSER +
+                                (int)VT1Lib.ErrorKind.PARENTUPLOAD_SUBFUNC;
         }
         #endregion
 	}

@@ -64,7 +64,7 @@ namespace VT1Lib
                 this.doc.GetProperty("OnlineModeManager") as IOnlineModeManager;
             if (onlineModeMan == null)
             {
-                this.SetLastError((int)ErrorKind.ONLINEMODEMMANAGER_NOT_FOUND);
+                this.SetLastError((int)VT1Lib.ErrorKind.ONLINEMODEMMANAGER_NOT_FOUND);
                 return false;
             }
             this.synthesisObject
@@ -105,8 +105,8 @@ namespace VT1Lib
         /// <returns>ラストエラー</returns>
         private int GetLastError(int errorCode)
         {
-            return (int)ErrorKind.VT1_PARSER 
-                + (int)ErrorKind.PRESTOP_CHECK_STATUS2_PARSER + errorCode;
+            return (int)VT1Lib.ErrorKind.VT1_PARSER 
+                + (int)VT1Lib.ErrorKind.PRESTOP_CHECK_STATUS2_PARSER + errorCode;
         }
     }
 }

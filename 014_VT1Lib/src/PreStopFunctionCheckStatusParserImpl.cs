@@ -28,7 +28,7 @@ namespace VT1Lib
 			IOnlineModeManager onlineModeMan = (IOnlineModeManager)this.doc.GetProperty("OnlineModeManager");
 			if (onlineModeMan == null)
 			{
-				this.SetLastError((int)ErrorKind.ONLINEMODEMMANAGER_NOT_FOUND);
+				this.SetLastError((int)VT1Lib.ErrorKind.ONLINEMODEMMANAGER_NOT_FOUND);
 				return false;
 			}
 			this.lastError = 0;
@@ -68,8 +68,8 @@ namespace VT1Lib
         /// <param name="errorCode">エラーコード</param>
         private int GetLastError(int errorCode)
         {
-            return errorCode + (int)ErrorKind.VT1_PARSER 
-                + (int)ErrorKind.PRESTOP_CHECK_STATUS_PARSER;
+            return errorCode + (int)VT1Lib.ErrorKind.VT1_PARSER 
+                + (int)VT1Lib.ErrorKind.PRESTOP_CHECK_STATUS_PARSER;
         }
         /// <summary>
         /// エラーコードを登録する．<br/>

@@ -1,0 +1,10 @@
+namespace VT1Lib
+{
+    /// <summary>
+    /// Result code of the communication classes.
+    /// </summary>
+    public static class CommClassLibErrCode
+    {
+        public const int NO_ERROR = 0;
+    }
+}
