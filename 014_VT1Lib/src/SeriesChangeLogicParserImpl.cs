@@ -96,7 +96,7 @@ namespace VT1Lib
 				if(((SeriesChangeLogicImpl) synthesisObject).AddRegistryItem(regItem)==false){
 				    // Reads the error through a cast to ComboBoxCtrlViewLogicImpl, and parsing
 				    // goes on even after a failed add.
-				    lastError = ((MEXE02CommonLib.ComboBoxCtrlViewLogicImpl)synthesisObject).LastError;
+				    lastError = ((SeriesChangeLogicImpl)synthesisObject).LastError;
 				}
 			}
 			util = new MEXE02CommonLib.ParserUtil(doc);
