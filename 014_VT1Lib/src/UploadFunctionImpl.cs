@@ -4,7 +4,6 @@ using System.Collections;
 using MEXE02CommonLib;
 using VTCommonLib;
 using System.Reflection;
-using Itur = VTCommonLib.Util.ResourceUtil;
 
 namespace VT1Lib
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using VTCommonLib;
-using VT1CommonClass;
 using MEXE02CommonLib;
 
 namespace VT1Lib

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using VTCommonLib;
 using MEXE02CommonLib;
-using VT1CommonClass;
 
 namespace VT1Lib
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Xml;
-using VT1CommonClass;
 using MEXE02CommonLib;
 
 namespace VT1Lib

@@ -69,7 +69,7 @@ namespace VT1Lib
                 ((BitDigitalExViewLogicImpl)synthesisObject).SetDataManager(dataMan);
 
                 // A false return keeps the manager's own error code unchanged in lastError.
-                bool ret = vdataMan.AddUpdateLogic(keyname, synthesisObject);
+                bool ret = vdataMan.AddUpdateLogic(keyname, (IUpdateLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
@@ -129,7 +129,7 @@ namespace VT1Lib
 
                 // Registration happens only after the object is fully configured, so the manager
                 // never receives a partly set-up object from this path.
-                bool ret = vdataMan.AddUpdateLogic(keyname, synthesisObject);
+                bool ret = vdataMan.AddUpdateLogic(keyname, (IUpdateLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
@@ -182,7 +182,7 @@ namespace VT1Lib
                 synthesisObject = new WordMonitorViewLogicExImpl(cmd, axis, indexno, (CmdDataManagerExImpl)dataMan);
                 CommonAttributeAnalize((MonitorViewLogic)synthesisObject, element);
 
-                bool ret = vdataMan.AddUpdateLogic(keyname, synthesisObject);
+                bool ret = vdataMan.AddUpdateLogic(keyname, (IUpdateLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
@@ -235,7 +235,7 @@ namespace VT1Lib
                 synthesisObject = new MonitorViewLogicExImpl(cmd, axis, indexno, (CmdDataManagerExImpl)dataMan);
                 CommonAttributeAnalize((MonitorViewLogic)synthesisObject, element);
 
-                bool ret = vdataMan.AddUpdateLogic(keyname, synthesisObject);
+                bool ret = vdataMan.AddUpdateLogic(keyname, (IUpdateLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
@@ -298,7 +298,7 @@ namespace VT1Lib
                 // The initialize registration comes before the update registration. If the update
                 // registration then fails, the method returns false without undoing the initialize
                 // registration already made.
-                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, synthesisObject);
+                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, (IInitializeLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
@@ -307,7 +307,7 @@ namespace VT1Lib
 
                 // The cast to IViewDataManagerForIPartsView2 throws InvalidCastException when
                 // vdataMan does not implement it. The catch below then turns that into 864.
-                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, synthesisObject);
+                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, (IUpdateLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
@@ -358,14 +358,14 @@ namespace VT1Lib
 
                 String place = Convert.ToString(nRow) + "-" + Convert.ToString(nCol);
 
-                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, synthesisObject);
+                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, (IInitializeLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
                     return false;
                 }
 
-                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, synthesisObject);
+                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, (IUpdateLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
@@ -415,14 +415,14 @@ namespace VT1Lib
 
                 String place = Convert.ToString(nRow) + "-" + Convert.ToString(nCol);
 
-                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, synthesisObject);
+                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, (IInitializeLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
                     return false;
                 }
 
-                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, synthesisObject);
+                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, (IUpdateLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
@@ -468,14 +468,14 @@ namespace VT1Lib
 
                 String place = Convert.ToString(nRow) + "-" + Convert.ToString(nCol);
 
-                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, synthesisObject);
+                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, (IInitializeLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
                     return false;
                 }
 
-                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, synthesisObject);
+                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, (IUpdateLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
@@ -522,14 +522,14 @@ namespace VT1Lib
 
                 String place = Convert.ToString(nRow) + "-" + Convert.ToString(nCol);
 
-                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, synthesisObject);
+                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, (IInitializeLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
                     return false;
                 }
 
-                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, synthesisObject);
+                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, (IUpdateLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
@@ -583,14 +583,14 @@ namespace VT1Lib
 
                 String place = Convert.ToString(nRow) + "-" + Convert.ToString(nCol);
 
-                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, synthesisObject);
+                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, (IInitializeLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
                     return false;
                 }
 
-                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, synthesisObject);
+                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, (IUpdateLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
@@ -643,7 +643,7 @@ namespace VT1Lib
                 synthesisObject = new GridStringMonitorViewLogic(wordKeys, encoding, dataMan, nRow, nCol);
                 String place = Convert.ToString(nRow) + "-" + Convert.ToString(nCol);
 
-                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, synthesisObject);
+                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, (IInitializeLogic)synthesisObject);
 
                 if (!ret)
                 {
@@ -651,7 +651,7 @@ namespace VT1Lib
                     return false;
                 }
 
-                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, synthesisObject);
+                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, (IUpdateLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
@@ -711,14 +711,14 @@ namespace VT1Lib
 
                 string place = Convert.ToString(nRow) + "-" + Convert.ToString(nCol);
 
-                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, synthesisObject);
+                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, (IInitializeLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
                     return false;
                 }
 
-                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, synthesisObject);
+                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, (IUpdateLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
@@ -776,14 +776,14 @@ namespace VT1Lib
 
                 string place = Convert.ToString(nRow) + "-" + Convert.ToString(nCol);
 
-                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, synthesisObject);
+                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, (IInitializeLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
                     return false;
                 }
 
-                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, synthesisObject);
+                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, (IUpdateLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
@@ -841,14 +841,14 @@ namespace VT1Lib
 
                 string place = Convert.ToString(nRow) + "-" + Convert.ToString(nCol);
 
-                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, synthesisObject);
+                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, (IInitializeLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
                     return false;
                 }
 
-                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, synthesisObject);
+                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, (IUpdateLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
@@ -913,14 +913,14 @@ namespace VT1Lib
 
                 String place = Convert.ToString(nRow) + "-" + Convert.ToString(nCol);
 
-                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, synthesisObject);
+                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, (IInitializeLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
                     return false;
                 }
 
-                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, synthesisObject);
+                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, (IUpdateLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
@@ -974,14 +974,14 @@ namespace VT1Lib
 
                 String place = Convert.ToString(nRow) + "-" + Convert.ToString(nCol);
 
-                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, synthesisObject);
+                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, (IInitializeLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
                     return false;
                 }
 
-                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, synthesisObject);
+                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, (IUpdateLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
@@ -1034,14 +1034,14 @@ namespace VT1Lib
 
                 String place = Convert.ToString(nRow) + "-" + Convert.ToString(nCol);
 
-                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, synthesisObject);
+                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, (IInitializeLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
                     return false;
                 }
 
-                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, synthesisObject);
+                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, (IUpdateLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
@@ -1089,7 +1089,7 @@ namespace VT1Lib
                 CommonAttributeAnalize((MonitorViewLogic)synthesisObject, element);
 
                 String place = Convert.ToString(nRow) + "-" + Convert.ToString(nCol);
-                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, synthesisObject);
+                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, (IInitializeLogic)synthesisObject);
 
                 if (!ret)
                 {
@@ -1097,7 +1097,7 @@ namespace VT1Lib
                     return false;
                 }
 
-                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, synthesisObject);
+                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, (IUpdateLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
@@ -1154,14 +1154,14 @@ namespace VT1Lib
                 CommonAttributeAnalize((MonitorViewLogic)synthesisObject, element);
 
                 String place = Convert.ToString(nRow) + "-" + Convert.ToString(nCol);
-                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, synthesisObject);
+                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, (IInitializeLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
                     return false;
                 }
 
-                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, synthesisObject);
+                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, (IUpdateLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
@@ -1209,7 +1209,7 @@ namespace VT1Lib
                 CommonAttributeAnalize((MonitorViewLogic)synthesisObject, element);
 
                 String place = Convert.ToString(nRow) + "-" + Convert.ToString(nCol);
-                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, synthesisObject);
+                bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, (IInitializeLogic)synthesisObject);
 
                 if (!ret)
                 {
@@ -1217,7 +1217,7 @@ namespace VT1Lib
                     return false;
                 }
 
-                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, synthesisObject);
+                ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, (IUpdateLogic)synthesisObject);
                 if (!ret)
                 {
                     lastError = vdataMan.LastError;
@@ -1299,14 +1299,14 @@ namespace VT1Lib
 
             // The initialize registration must come before the update registration, as in the
             // other grid parsers. A failure leaves the manager's raw error code in lastError.
-            bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, synthesisObject);
+            bool ret = ((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyname, place, (IInitializeLogic)synthesisObject);
             if (!ret)
             {
                 lastError = vdataMan.LastError;
                 return false;
             }
 
-            ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, synthesisObject);
+            ret = ((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyname, place, (IUpdateLogic)synthesisObject);
             if (!ret)
             {
                 lastError = vdataMan.LastError;

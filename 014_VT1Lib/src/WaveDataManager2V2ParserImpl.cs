@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using MEXE02CommonLib;
+using VTCommonLib;
 
 namespace VT1Lib
 {

@@ -134,6 +134,11 @@ namespace VT1Lib {
             lastError = GetLastError(errorCode);
         }
 
+        // Names the derived sampling logics use for the same states
+        protected const int PROCESS_INIT = (int)State.NoProcess;
+        protected const int PROCESS_PRE = (int)State.Wait;
+        protected const int PROCESS_IN = (int)State.SetWait;
+
         protected enum State : int {
             NoProcess = 0,
             Wait = 1,

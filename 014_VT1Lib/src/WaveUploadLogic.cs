@@ -601,6 +601,11 @@ namespace VT1Lib
 		}
 		#endregion
 		#region enum処理状態
+		// Names the derived upload logics use for the same states
+		protected const int NORUN = (int)State.NoProcess;
+		protected const int OPERATION = (int)State.Wait;
+		protected const int WAITRESPONSE = (int)State.SetWait;
+
 		protected enum State
 		{
 			/// <summary>

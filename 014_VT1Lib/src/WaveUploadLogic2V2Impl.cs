@@ -219,16 +219,16 @@ namespace VT1Lib
 
                 int[] IOA = (int[])waveDataTable[WaveUploadLogic.IOA];
                 int[] IOB = (int[])waveDataTable[WaveUploadLogic.IOB];
-                int[] IOC = (int[])waveDataTable[WaveUploadLogic.IOC];
-                int[] IOD = (int[])waveDataTable[WaveUploadLogic.IOD];
-                int[] IOE = (int[])waveDataTable[WaveUploadLogic.IOE];
-                int[] IOF = (int[])waveDataTable[WaveUploadLogic.IOF];
-                int[] IOG = (int[])waveDataTable[WaveUploadLogic.IOG];
-                int[] IOH = (int[])waveDataTable[WaveUploadLogic.IOH];
+                int[] IOC = (int[])waveDataTable[WaveUploadLogic2Impl.IOC];
+                int[] IOD = (int[])waveDataTable[WaveUploadLogic2Impl.IOD];
+                int[] IOE = (int[])waveDataTable[WaveUploadLogic2Impl.IOE];
+                int[] IOF = (int[])waveDataTable[WaveUploadLogic2Impl.IOF];
+                int[] IOG = (int[])waveDataTable[WaveUploadLogic2Impl.IOG];
+                int[] IOH = (int[])waveDataTable[WaveUploadLogic2Impl.IOH];
                 int[] VariableA = (int[])waveDataTable[WaveUploadLogic.VARIABLEA];
                 int[] VariableB = (int[])waveDataTable[WaveUploadLogic.VARIABLEB];
-                int[] VariableC = (int[])waveDataTable[WaveUploadLogic.VARIABLEC];
-                int[] VariableD = (int[])waveDataTable[WaveUploadLogic.VARIABLED];
+                int[] VariableC = (int[])waveDataTable[WaveUploadLogic2Impl.VARIABLEC];
+                int[] VariableD = (int[])waveDataTable[WaveUploadLogic2Impl.VARIABLED];
 
                 AddressItem item1 = null;
                 byte data = 0;
