@@ -350,9 +350,8 @@ namespace VT1Lib
                     }
 
                     // errorTitleCode already holds a prefixed code from the ErrorMessageCode
-                    // setter, so prefixing it again adds 0x18 to the top byte and 0x27F to bits
-                    // 16-23 a second time; the sum overflows int.
-                    errMesManager.SetError(GetLastError(errorTitleCode), intSetErrorMsg,
+                    // setter.
+                    errMesManager.SetError(errorTitleCode, intSetErrorMsg,
                        MessageBoxButtons.OK);
                 }
                 else

@@ -635,7 +635,7 @@ namespace VT1Lib {
           lasterr =GetLastError((int)swapMessageCodeTbl[lastError & 0xFFFF]);
 
         }
-        this.errMesManager.SetError(GetLastError( this.errorTitleCode), lasterr,MessageBoxButtons.OK);
+        this.errMesManager.SetError(this.errorTitleCode, lasterr,MessageBoxButtons.OK);
 
         return true;
 
