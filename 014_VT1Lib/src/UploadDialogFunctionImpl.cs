@@ -68,11 +68,12 @@ namespace VT1Lib
                 return true;
             }
 
-            // If the port is already open, it is not opened again. Error 5800 is recorded, result
-            // keeps its earlier true value, and flow goes on to the result dialog.
+            // If the port is already open, it is not opened again: error 5800 counts as a failed
+            // connection.
             if (portLogic.IsOpen)
             {
                 lastError = 5800; //com handle already opened
+                result = false;
             }
             else
             {
