@@ -2,8 +2,6 @@ using MEXE02CommonLib;
 using System.Collections;
 using System.Windows.Forms;
 
-using VT1Lib.Def;
-using VT1Lib.Impl;
 
 namespace VT1Lib {
 	/// <summary>

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Xml;
 using MEXE02CommonLib;
-using MEXE02CommonLib.Def;
 
 namespace VT1Lib {
 	public class HistoryViewManager2ParserImpl : HistoryViewManagerParserImpl {

@@ -1,8 +1,6 @@
 using System.Collections;
 using MEXE02CommonLib;
 
-using VT1Lib.Def;
-using VT1Lib.Resdef;
 
 
 namespace VT1Lib {

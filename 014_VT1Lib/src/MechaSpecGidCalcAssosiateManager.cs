@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using MEXE02CommonLib;
-using MEXE02CommonLib.Data;
 
 namespace VT1Lib
 {
