@@ -10,7 +10,7 @@ namespace VT1Lib
     ///////////////////////////////////////////////////////////////////////////////
     public class HistoryDialog2ManagerParserImpl : ViewManagerParserImpl
     {
-        protected HistoryDialog2ManagerImpl historyDlgMan = null;
+        protected HistoryDialogManagerImpl historyDlgMan = null;
 
         public HistoryDialog2ManagerParserImpl() : base()
         {
@@ -54,7 +54,7 @@ namespace VT1Lib
 
             // The casts assume GetViewObj produced these exact types; a mismatched configuration
             // throws InvalidCastException here rather than returning false.
-            historyDlgMan = new HistoryDialog2ManagerImpl(keyname,
+            historyDlgMan = new HistoryDialogManagerImpl(keyname,
                 (ResourceManager)resource, (HistoryDialogDataManager)data, (CmdDataManagerImpl)command);
 
             // The document is attached before registration so the manager can use it even if

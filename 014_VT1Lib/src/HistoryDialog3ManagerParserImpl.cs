@@ -15,7 +15,7 @@ namespace VT1Lib {
         /// View manager built by ParseCreateViewMan; stays null until then, so ParseViewWaitParam
         /// depends on that step having run first.
         /// </summary>
-        protected HistoryDialog3ManagerImpl historyDlgMan = null;
+        protected HistoryDialogManagerImpl historyDlgMan = null;
         
         public HistoryDialog3ManagerParserImpl() {
             // Maps the "viewwaitparam" child element to ParseViewWaitParam; other element names
@@ -52,7 +52,7 @@ namespace VT1Lib {
             }
 
             //ビューマネージャの生成
-            historyDlgMan = new HistoryDialog3ManagerImpl(
+            historyDlgMan = new HistoryDialogManagerImpl(
                 keyname,
                 ( ResourceManager )objRsrcMan,
                 ( HistoryDialogDataManager )objViewDataMan,
