@@ -570,7 +570,7 @@ namespace VT1Lib {
 
         // Hashtable key order is not insertion order, so commands may be sent in any order. The
         // first failure stops the loop.
-        foreach (String sendCmdKey in this.sendCmdLgcTable.Keys) {
+        foreach (String sendCmdKey in this.GetSendCmdKeys()) {
 
           CmdWriteLogicV2 logic = ((CmdWriteLogicV2)sendCmdLgcTable[sendCmdKey]);
 
@@ -660,6 +660,13 @@ namespace VT1Lib {
     /// </summary>
 
     /// <param name="lasterror">エラーコード</param>
+
+    /// <summary>
+    /// Keys of the command logics DoFunction runs, in the order it runs them.
+    /// </summary>
+    protected virtual System.Collections.ICollection GetSendCmdKeys() {
+      return this.sendCmdLgcTable.Keys;
+    }
 
     protected virtual void CommErrorProcess(int lasterror) {
 
