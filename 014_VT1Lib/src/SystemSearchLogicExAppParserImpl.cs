@@ -51,7 +51,7 @@ namespace VT1Lib
                     return false;
                 }
                 synthesisObject = new SystemSearchLogicExImpl(protManKey, protMan);
-                if (!app.AddSystemSearchLogic(key, synthesisObject))
+                if (!app.AddSystemSearchLogic(key, (ISystemSearchLogic)synthesisObject))
                 {
                     SetLastError(290);
                     return false;
@@ -74,7 +74,7 @@ namespace VT1Lib
                 return false;
             }
 
-            synthesisObject.SetSearchAxisList(s.GetAxisItemList());
+            ((ISystemSearchLogic)synthesisObject).SetSearchAxisList(s.GetAxisItemList());
 
             return true;
         }
