@@ -40,7 +40,7 @@ namespace FileLib
 
 			try{
 				IWaveViewManager wvm = cwm.CurrentWaveViewManager;
-				Image img = wvm.GetImage(ColorMode.NORMAL);
+				Image img = wvm.GetImage(MEXE02CommonLib.ColorMode.NORMAL);
 				if(img == null){
 					lastError = ((ILastError)wvm).LastError;
 					return false;
