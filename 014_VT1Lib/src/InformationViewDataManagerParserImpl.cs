@@ -69,12 +69,12 @@ namespace VT1Lib
             synthesisObject = new InformationViewLogic(dataMan, codeMan, (InformationViewDataManager)vdataMan);
             if (!((HistoryViewDataManager)vdataMan).AddUpdateHistoryLogic(keyname, (IUpdateLogic)synthesisObject))
             {
-                lastError = ((DataManagerBaseImpl)vdataMan).LastError;
+                lastError = vdataMan.LastError;
                 return false;
             }
             if (!vdataMan.AddInitializeLogic(keyname, (IInitializeLogic)synthesisObject))
             {
-                lastError = ((DataManagerBaseImpl)vdataMan).LastError;
+                lastError = vdataMan.LastError;
                 return false;
             }
             return base.Parse(element);
@@ -121,7 +121,7 @@ namespace VT1Lib
             synthesisObject = new CodeInformationViewLogicImpl((InformationViewDataManager)vdataMan);
             if (!(vdataMan).AddInitializeLogic(keyname, (CodeInformationViewLogicImpl)synthesisObject))
             {
-                lastError = ((DataManagerBaseImpl)vdataMan).LastError;
+                lastError = vdataMan.LastError;
                 return false;
             }
             return base.Parse(element);
