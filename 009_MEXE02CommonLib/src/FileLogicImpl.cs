@@ -1,124 +1,111 @@
 using System;
-using System.Collections;
 using System.IO;
 
 namespace MEXE02CommonLib
 {
-    /// <summary>
-    /// ファイル入出力ロジックの基底。ダイアログのフィルタ（"説明|*.ext"）と拡張子、
-    /// ヘッダの読み込み、ストリームへの書き出しを持ちます。
-    /// </summary>
-    public abstract class FileLogicImpl : IFileLogic, ILastError
-    {
-        protected int lastError = 0;
+	/// <summary>
+	/// ファイルロジックの基本クラス。
+	/// Holds the dialog filter of its format ("Description|*.ext"), reads the binary file header the
+	/// data-file logics write in front of their data, and copies a prepared stream into the file.
+	/// </summary>
+	public abstract class FileLogicImpl : IFileLogic, ILastError
+	{
+		protected int lastError;
+		private string filter = "";
+		private string extension = "";
 
-        protected ArrayList filterList = new ArrayList();
+		public FileLogicImpl()
+		{
+		}
 
-        public FileLogicImpl()
-        {
-        }
+		public abstract bool OpenFile(IDocument doc, FileStream fs);
 
-        public abstract bool SaveFile(FileStream fs);
+		public abstract bool SaveFile(FileStream fs);
 
-        public abstract bool OpenFile(IDocument doc, FileStream fs);
+		public int LastError
+		{
+			get { return lastError; }
+		}
 
-        /// <summary>
-        /// フィルタ（"説明|*.ext"）を追加します。
-        /// </summary>
-        public virtual void AddFilter(string filter)
-        {
-            filterList.Add(filter);
-        }
+		/// <summary>
+		/// ファイルダイアログのフィルタ文字列
+		/// </summary>
+		public string Filter
+		{
+			get { return filter; }
+		}
 
-        /// <summary>
-        /// ファイルダイアログ用フィルタ文字列
-        /// </summary>
-        public virtual string Filter
-        {
-            get { return string.Join("|", (string[])filterList.ToArray(typeof(string))); }
-        }
+		/// <summary>
+		/// 拡張子(小文字、"."付き)
+		/// </summary>
+		public string Extension
+		{
+			get { return extension; }
+		}
 
-        /// <summary>
-        /// 拡張子（先頭のフィルタのパターンから、小文字、"." 付き）
-        /// </summary>
-        public virtual string Extension
-        {
-            get
-            {
-                if (filterList.Count == 0)
-                {
-                    return "";
-                }
-                string[] parts = ((string)filterList[0]).Split('|');
-                string pattern = parts[parts.Length - 1].Split(';')[0].Trim();
-                return Path.GetExtension(pattern).ToLower();
-            }
-        }
+		/// <summary>
+		/// フィルタ文字列を設定する。拡張子はフィルタの最後の "*" の後ろ
+		/// </summary>
+		public void AddFilter(string filter)
+		{
+			this.filter = filter;
+			int pos = filter.LastIndexOf('*');
+			extension = (pos < 0) ? "" : filter.Substring(pos + 1).ToLower();
+		}
 
-        /// <summary>
-        /// ファイル先頭のヘッダ（アプリケーション名、PID、SID、リビジョン）を読み、
-        /// ストリームをヘッダの後ろに置きます。読めなければ null。
-        /// </summary>
-        public virtual HeaderItem GetHeaderItem(FileStream fs)
-        {
-            lastError = 0;
-            try
-            {
-                fs.Seek(0, SeekOrigin.Begin);
-                // The reader is not disposed: that would close the caller's stream.
-                BinaryReader br = new BinaryReader(fs);
-                string applicationName = br.ReadString();
-                uint pid = br.ReadUInt32();
-                uint sid = br.ReadUInt32();
-                char[] revision = br.ReadChars(HeaderItem.REVISION_LENGTH);
-                if (revision.Length != HeaderItem.REVISION_LENGTH)
-                {
-                    SetLastError(0x101);
-                    return null;
-                }
-                return new HeaderItem(applicationName, pid, sid, new string(revision).TrimEnd('\0'));
-            }
-            catch (Exception)
-            {
-                SetLastError(0x101);
-                return null;
-            }
-        }
+		/// <summary>
+		/// ファイルヘッダ(アプリケーション名、PID、SID、リビジョン)を読む。ストリームはヘッダの後ろに残る
+		/// </summary>
+		public virtual HeaderItem GetHeaderItem(FileStream fs)
+		{
+			lastError = 0;
+			try
+			{
+				fs.Seek(0, SeekOrigin.Begin);
+				BinaryReader br = new BinaryReader(fs);
+				string applicationName = br.ReadString();
+				uint pid = br.ReadUInt32();
+				uint sid = br.ReadUInt32();
+				char[] revision = br.ReadChars(HeaderItem.REVISION_LENGTH);
+				if (revision.Length != HeaderItem.REVISION_LENGTH)
+				{
+					SetLastError(ErrorMessageManager.MINOR_FILE_LOGIC_NOT_ENABLE);
+					return null;
+				}
+				return new HeaderItem(applicationName, pid, sid, new string(revision));
+			}
+			catch (Exception)
+			{
+				// Not a file of this format.
+				SetLastError(ErrorMessageManager.MINOR_FILE_LOGIC_NOT_ENABLE);
+				return null;
+			}
+		}
 
-        /// <summary>
-        /// メモリ上のデータをファイルの先頭から書き、ファイルをその長さにします。
-        /// </summary>
-        protected bool WriteData(MemoryStream src, FileStream dst)
-        {
-            lastError = 0;
-            try
-            {
-                dst.Seek(0, SeekOrigin.Begin);
-                src.WriteTo(dst);
-                dst.SetLength(src.Length);
-                dst.Flush();
-                return true;
-            }
-            catch (Exception)
-            {
-                SetLastError(0x124);
-                return false;
-            }
-        }
+		/// <summary>
+		/// 作成したデータをファイルに書き込む。ファイルの残りは切り詰める
+		/// </summary>
+		protected bool WriteData(MemoryStream src, FileStream dst)
+		{
+			lastError = 0;
+			try
+			{
+				byte[] data = src.ToArray();
+				dst.Write(data, 0, data.Length);
+				dst.SetLength(dst.Position);
+				dst.Flush();
+				return true;
+			}
+			catch (Exception)
+			{
+				SetLastError(ErrorMessageManager.FILEERROR_FILEPATH_INVALID);
+				return false;
+			}
+		}
 
-        public virtual int LastError
-        {
-            get { return lastError; }
-        }
-
-        private int GetLastError(int errorCode)
-        {
-            return errorCode + 0x7D0000;
-        }
-
-        private void SetLastError(int errorCode)
-        {
-            lastError = GetLastError(errorCode);
-        }
-    }
+		private void SetLastError(int errorCode)
+		{
+			lastError = errorCode + ErrorMessageManager.MAINERRORCODE + ErrorMessageManager.FILE_LOGIC;
+		}
+	}
 }
