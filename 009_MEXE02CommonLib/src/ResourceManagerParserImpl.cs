@@ -64,6 +64,14 @@ namespace MEXE02CommonLib
             return ret && base.Parse(element);
         }
 
+        /// <summary>
+        /// 子要素を解析します（派生パーサーの入れ子要素用）。
+        /// </summary>
+        protected bool ParseChildren(XmlElement element)
+        {
+            return base.Parse(element);
+        }
+
         public override object GetParseSynsesisObject()
         {
             return synthesisObject;

@@ -1,0 +1,40 @@
+using System.Collections;
+
+namespace MEXE02CommonLib
+{
+    /// <summary>
+    /// 初期状態に戻せるリソース管理。定義されたリソースを初期値として保持します。
+    /// </summary>
+    public class ResourceManager2 : ResourceManager
+    {
+        protected Hashtable initResourceTable = new Hashtable();
+
+        public ResourceManager2()
+        {
+        }
+
+        public override bool AddResource(string keyName, object resource)
+        {
+            if (!base.AddResource(keyName, resource))
+            {
+                return false;
+            }
+            initResourceTable.Add(keyName, resource);
+            return true;
+        }
+
+        /// <summary>
+        /// リソーステーブルを定義時の内容に戻します（テーブル自体は同じインスタンスのまま）。
+        /// </summary>
+        public virtual bool InitializeResource()
+        {
+            lastError = 0;
+            resourceTable.Clear();
+            foreach (DictionaryEntry entry in initResourceTable)
+            {
+                resourceTable.Add(entry.Key, entry.Value);
+            }
+            return true;
+        }
+    }
+}
