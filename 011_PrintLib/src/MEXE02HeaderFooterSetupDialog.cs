@@ -327,6 +327,7 @@ namespace PrintLib
 		/// </summary>
 		private void InitializeComponent()
 		{
+			this.components = new System.ComponentModel.Container();
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager( typeof( MEXE02HeaderFooterSetupDialog ) );
 			this.txb_RightString = new System.Windows.Forms.TextBox();
 			this.txb_CenterString = new System.Windows.Forms.TextBox();
