@@ -1329,16 +1329,16 @@ namespace EditLib
             {
                 case WM_MOUSEWHELL:
                     // A negative wParam means the wheel turned toward the user, so the grid
-                    // scrolls one line down (1 is SB_LINEDOWN); otherwise it scrolls one line up
-                    // (0 is SB_LINEUP). Each wheel message moves exactly one line, whatever the
-                    // size of the wheel delta.
+                    // scrolls one line down; otherwise it scrolls one line up. Each wheel message
+                    // moves exactly one line, whatever the size of the wheel delta. (TopRow, not
+                    // user32 SendMessage WM_VSCROLL, which Mono does not have.)
                     if((m.WParam.ToInt32() < 0))
                     {
-                        SendMessage(this.axMSFlexGrid1.hWnd, WM_VSCROLL, 1, 2);
+                        this.axMSFlexGrid1.TopRow = this.axMSFlexGrid1.TopRow + 1;
                     }
                     else
                     {
-                        SendMessage(this.axMSFlexGrid1.hWnd, WM_VSCROLL, 0, 2);
+                        this.axMSFlexGrid1.TopRow = this.axMSFlexGrid1.TopRow - 1;
                     }
                     break;
             }

@@ -940,13 +940,6 @@ namespace AxMSFlexGridLib
             this.LayoutChanged();
         }
 
-        protected override void OnMouseWheel(MouseEventArgs e)
-        {
-            base.OnMouseWheel(e);
-            // one line per wheel notch
-            this.ScrollTo(this.topRow - Math.Sign(e.Delta), this.leftCol);
-        }
-
         #endregion
 
         #region painting
