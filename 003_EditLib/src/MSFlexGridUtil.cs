@@ -18,9 +18,6 @@ namespace EditLib
 		private static int lastError = 0;
 		#endregion
 
-		/// <summary>セルの配置: 中央揃え (MSFlexGridLib.AlignmentSettings.flexAlignCenterCenter)</summary>
-		public const short flexAlignCenterCenter = (short)MSFlexGridLib.AlignmentSettings.flexAlignCenterCenter;
-
 		#region MSFlexGridUtil インターフェース
 		/// <summary>直前のメソッドでエラーが発生した場合のエラーコードの取得。</summary>
 		public int LastError
