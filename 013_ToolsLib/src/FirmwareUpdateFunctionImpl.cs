@@ -7,6 +7,7 @@ using System.Drawing;
 using System.IO;
 using System.Diagnostics;
 using MEXE02CommonLib;
+using VT1Lib;
 
 namespace ToolsLib
 {
