@@ -15,7 +15,7 @@ namespace MEXE02.Tests
 	[Collection("Driver")]
 	public class CommTests : IDisposable
 	{
-		static readonly string root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(CommTests).Assembly.Location), ".."));
+		static readonly string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
 		// Mono opens COM1 relative to the working directory.
 		readonly string dir = Environment.CurrentDirectory;
 		readonly int driverPid;
@@ -55,7 +55,7 @@ namespace MEXE02.Tests
 			var util = new ParserUtil(app);
 			foreach (XmlNode node in xml.DocumentElement.ChildNodes)
 				if (node is XmlElement)
-					Assert.Equal(ParserUtil.ParseResult.Success, util.ProcessElement(node));
+					Assert.True(util.ProcessElement(node) == ParserUtil.ParseResult.Success, node.Name + ": " + util.LastError.ToString("X"));
 		}
 
 		static CommandData Command(ICommandProtocolFormatter formatter, byte header, byte cmd, byte opt, byte resHeader)
