@@ -25,6 +25,7 @@ namespace VT1Lib
         protected IDocument fu;
         protected IProtocolManager protocolMan;
         protected int lastError = 0;
+        protected bool breakOperation;
 
         protected Hashtable LgcTbl = new Hashtable();
         protected PortLogic portLgc;
@@ -81,6 +82,12 @@ namespace VT1Lib
         #endregion
 
         public abstract bool DoFunction();
+
+        public virtual bool BreakOperation
+        {
+            get { return breakOperation; }
+            set { breakOperation = value; }
+        }
 
         #region IResourceData
         public virtual bool AddResource(string controlName, object resource)
