@@ -35,8 +35,8 @@ namespace VT1Lib
 				return err;
 			}
 
-			// ExBaseViewManagerImpl生成
-			synthesisObject = new ExBaseViewManagerImpl(keyname, vMan, (ResourceManager)resMan,
+			// BaseViewManagerImpl生成
+			synthesisObject = new BaseViewManagerImpl(keyname, vMan, (ResourceManager)resMan,
 				(CmdViewDataManager)viewDataMan, (CmdDataManagerImpl)dMan, (Hashtable)viewlocations,
 				(PartsViewLocationManager)partsViewLocMan);
 

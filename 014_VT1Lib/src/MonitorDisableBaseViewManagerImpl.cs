@@ -8,7 +8,7 @@ namespace VT1Lib
     /// View manager whose view lets monitor grids enable or disable a whole control, columns or
     /// rows.
     /// </summary>
-    public class MonitorDisableBaseViewManagerImpl : ExBaseViewManagerImpl
+    public class MonitorDisableBaseViewManagerImpl : BaseViewManagerImpl
     {
         public MonitorDisableBaseViewManagerImpl(string viewManagerName,
                                               IViewManager topViewMan,
