@@ -1,6 +1,5 @@
 using System;
 using VTCommonLib;
-using VTCommonLib.Manager;
 using MEXE02CommonLib;
 using System.Collections;
 using System.Windows.Forms;

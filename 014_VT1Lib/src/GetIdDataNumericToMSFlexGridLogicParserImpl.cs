@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using System.Collections;
 using VTCommonLib;
-using VTCommonLib.Manager;
 using MEXE02CommonLib;
 
 namespace VT1Lib

@@ -1,6 +1,5 @@
 using VTCommonLib;
 using MEXE02CommonLib;
-using VTCommonLib.Manager;
 
 namespace VT1Lib
 {
