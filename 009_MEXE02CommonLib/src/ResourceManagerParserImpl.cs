@@ -3,14 +3,14 @@ using System.Xml;
 namespace MEXE02CommonLib
 {
     /// <summary>
-    /// &lt;versioncontrol keyname="..." [version="V1"]/&gt; を解析し、VersionControl を
-    /// ドキュメント（ドキュメントが無ければアプリケーション）のプロパティ keyname に登録します。
+    /// &lt;resman keyname="..."&gt;&lt;resdef name="..."&gt;…&lt;/resdef&gt;…&lt;/resman&gt; を解析し、
+    /// ResourceManager をドキュメント（ドキュメントが無ければアプリケーション）のプロパティ keyname に登録します。
+    /// resource file= で別ファイルの resdef も読めます。
     /// </summary>
-    public class VersionControlParserImpl : ParserImpl, IApplicationSetter, IDocumentSetter
+    public class ResourceManagerParserImpl : Parser2Impl, IApplicationSetter, IDocumentSetter
     {
         protected IApplication app = null;
         protected IDocument doc = null;
-        protected VersionControl versionControl = null;
 
         public void SetApplication(IApplication app)
         {
@@ -24,50 +24,62 @@ namespace MEXE02CommonLib
             xmlRootPath = doc.XmlRootPath;
         }
 
+        /// <summary>
+        /// 生成するリソースマネージャ（派生パーサーが別の型を作るとき用）
+        /// </summary>
+        protected virtual ResourceManager CreateResourceManager()
+        {
+            return new ResourceManager();
+        }
+
         public override bool Parse(XmlElement element)
         {
             lastError = 0;
-            if (element.Name != "versioncontrol")
-            {
-                SetLastError(0x121);
-                return false;
-            }
             string keyname = element.GetAttribute("keyname");
             if (keyname.Equals(""))
             {
                 SetLastError(0x122);
                 return false;
             }
-            versionControl = new VersionControl(element.GetAttribute("version"));
+            synthesisObject = CreateResourceManager();
+            bool ret;
             if (doc != null)
             {
                 util = new ParserUtil(doc);
-                if (!doc.SetProperty(keyname, versionControl))
+                ret = doc.SetProperty(keyname, synthesisObject);
+                if (!ret)
                 {
                     lastError = doc.LastError;
-                    return false;
                 }
             }
             else
             {
                 util = new ParserUtil(app);
-                if (!app.SetProperty(keyname, versionControl))
+                ret = app.SetProperty(keyname, synthesisObject);
+                if (!ret)
                 {
                     lastError = app.LastError;
-                    return false;
                 }
             }
+            return ret && base.Parse(element);
+        }
+
+        /// <summary>
+        /// 子要素を解析します（派生パーサーの入れ子要素用）。
+        /// </summary>
+        protected bool ParseChildren(XmlElement element)
+        {
             return base.Parse(element);
         }
 
         public override object GetParseSynsesisObject()
         {
-            return versionControl;
+            return synthesisObject;
         }
 
         private int GetLastError(int errorCode)
         {
-            return errorCode + 0x7C0000;
+            return errorCode + 0x8E0000;
         }
 
         private void SetLastError(int errorCode)
