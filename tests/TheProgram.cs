@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using MEXE02CommonLib;
+using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("MEXE02.Tests.ByName", "MEXE02.Tests")]
+
+namespace MEXE02.Tests
+{
+	// The started program: StartUp.Main runs on a thread of its own, as from the command line,
+	// with the shipped configuration; tests act on its UI thread. One program serves the whole run.
+	public static class TheProgram
+	{
+		static readonly object gate = new object();
+		static IApplication app;
+
+		public static IApplication App
+		{
+			get {
+				lock (gate) {
+					if (app == null)
+						app = Start();
+					return app;
+				}
+			}
+		}
+
+		public static Form Frame { get { return (Form)App.FrameWindow; } }
+
+		static IApplication Start()
+		{
+			Assembly exe = Assembly.Load("MEXE02");
+			FieldInfo field = exe.GetType("MEXE02.StartUp").GetField("app", BindingFlags.NonPublic | BindingFlags.Static);
+			Exception failure = null;
+			Thread ui = new Thread(() => {
+				try { exe.EntryPoint.Invoke(null, new object[] { new string[0] }); }
+				catch (Exception e) { failure = e; }
+			});
+			ui.SetApartmentState(ApartmentState.STA);
+			ui.IsBackground = true;
+			ui.Start();
+			for (int i = 0; i < 600 && failure == null; i++) {
+				IApplication started = field.GetValue(null) as IApplication;
+				if (started != null) {
+					Form frame = (Form)started.FrameWindow;
+					if (frame.IsHandleCreated && frame.Visible)
+						return started;
+				}
+				Thread.Sleep(100);
+			}
+			throw new InvalidOperationException("The main window did not open", failure);
+		}
+
+		public static T OnUi<T>(Func<T> f)
+		{
+			return (T)Frame.Invoke(f);
+		}
+
+		public static void OnUi(Action a)
+		{
+			Frame.Invoke(a);
+		}
+
+		// Runs f on the UI thread; every modal form that opens meanwhile is handed to answer, which closes it.
+		// Returns f's result and the titles of the forms answered.
+		public static T Answering<T>(Action<Form> answer, Func<T> f, List<string> answered = null)
+		{
+			return OnUi(() => {
+				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+				timer.Interval = 300;
+				timer.Tick += (s, e) => {
+					Form open = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal && x.Visible);
+					if (open == null)
+						return;
+					if (answered != null)
+						answered.Add(open.Text);
+					answer(open);
+				};
+				timer.Start();
+				try { return f(); }
+				finally { timer.Stop(); timer.Dispose(); }
+			});
+		}
+
+		// Clicks the button of a form whose text is one of texts (the first found), or closes the form.
+		public static void Click(Form form, params string[] texts)
+		{
+			foreach (string text in texts) {
+				Button button = AllControls(form).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == text);
+				if (button != null) {
+					button.PerformClick();
+					return;
+				}
+			}
+			form.Close();
+		}
+
+		public static IEnumerable<Control> AllControls(Control parent)
+		{
+			foreach (Control c in parent.Controls) {
+				yield return c;
+				foreach (Control inner in AllControls(c))
+					yield return inner;
+			}
+		}
+	}
+
+	// Test collections run by name, so the collection that ends the program ("Program ~ exit") runs after "Program".
+	public class ByName : ITestCollectionOrderer
+	{
+		public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections)
+		{
+			return collections.OrderBy(c => c.DisplayName, StringComparer.Ordinal);
+		}
+	}
+}
