@@ -20,6 +20,7 @@ namespace MEXE02.Tests
 	{
 		static readonly object gate = new object();
 		static IApplication app;
+		static Thread ui;
 
 		public static IApplication App
 		{
@@ -39,7 +40,7 @@ namespace MEXE02.Tests
 			Assembly exe = Assembly.Load("MEXE02");
 			FieldInfo field = exe.GetType("MEXE02.StartUp").GetField("app", BindingFlags.NonPublic | BindingFlags.Static);
 			Exception failure = null;
-			Thread ui = new Thread(() => {
+			ui = new Thread(() => {
 				try { exe.EntryPoint.Invoke(null, new object[] { new string[0] }); }
 				catch (Exception e) { failure = e; }
 			});
@@ -56,6 +57,12 @@ namespace MEXE02.Tests
 				Thread.Sleep(100);
 			}
 			throw new InvalidOperationException("The main window did not open", failure);
+		}
+
+		// Waits for StartUp.Main to return once the frame is closed.
+		public static bool WaitForExit(int milliseconds)
+		{
+			return ui.Join(milliseconds);
 		}
 
 		public static T OnUi<T>(Func<T> f)
