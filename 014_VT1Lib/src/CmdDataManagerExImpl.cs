@@ -57,7 +57,7 @@ namespace VT1Lib
 					if(regExdata[axis] != null)
 					{
 						//現在値がnullの場合もあり得る。
-						retVal = ((RegisterItem)regExdata[axis]).data;
+						retVal = ((RegisterExCommandData.RegisterExComData)regExdata[axis]).data;
 					}
 					else
 					{
@@ -109,7 +109,7 @@ namespace VT1Lib
 					if(regExdata[axis] != null)
 					{
 						//現在値がnullの場合もあり得る。
-						retVal = BitConverter.ToInt32(BitConverter.GetBytes(((RegisterItem)regExdata[axis]).data), indexNo*4);
+						retVal = BitConverter.ToInt32(BitConverter.GetBytes(((RegisterExCommandData.RegisterExComData)regExdata[axis]).data), indexNo*4);
 					}
 					else
 					{
@@ -161,7 +161,7 @@ namespace VT1Lib
 					if(regExdata[axis] != null)
 					{
 						//現在値がnullの場合もあり得る。
-						retVal = BitConverter.ToInt16(BitConverter.GetBytes(((RegisterItem)regExdata[axis]).data), indexNo*2);
+						retVal = BitConverter.ToInt16(BitConverter.GetBytes(((RegisterExCommandData.RegisterExComData)regExdata[axis]).data), indexNo*2);
 					}
 					else
 					{
@@ -213,7 +213,7 @@ namespace VT1Lib
 					if(regExdata[axis] != null)
 					{
 						//現在値がnullの場合もあり得る。
-						retVal = BitConverter.GetBytes(((RegisterItem)regExdata[axis]).data)[indexNo];
+						retVal = BitConverter.GetBytes(((RegisterExCommandData.RegisterExComData)regExdata[axis]).data)[indexNo];
 					}
 					else
 					{

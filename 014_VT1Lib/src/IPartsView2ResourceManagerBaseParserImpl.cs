@@ -42,11 +42,11 @@ namespace VT1Lib
             return true;
         }
 
-        private int GetLastError(int errorCode)
+        protected int GetLastError(int errorCode)
         {
             return errorCode + 0x18000000 + (127 << 16);
         }
-        private void SetLastError(int errorCode)
+        protected void SetLastError(int errorCode)
         {
             lastError = GetLastError(errorCode);
         }

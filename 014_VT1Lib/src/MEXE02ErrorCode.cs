@@ -1,0 +1,10 @@
+namespace VT1Lib
+{
+    /// <summary>
+    /// Result code of success.
+    /// </summary>
+    public enum MEXE02ErrorCode
+    {
+        Success = 0,
+    }
+}
