@@ -289,14 +289,14 @@ namespace VT1Lib {
             // The value cell is registered first; if that fails, the message cell is never added.
             if (!((AlarmHistoryViewLogic)synthesisObject).AddHistoryTable(commandky, Row, Col, decplaces, format, type))
             {
-                lastError = ((InformationViewLogic)synthesisObject).LastError;
+                lastError = ((AlarmHistoryViewLogic)synthesisObject).LastError;
                 return false;
             }
 
             bool bret = ((AlarmHistoryViewLogic)synthesisObject).AddCodeMessageTable(commandky, RowMessage, ColMessage);
             if (!bret)
             {
-                lastError = ((InformationViewLogic)synthesisObject).LastError;
+                lastError = ((AlarmHistoryViewLogic)synthesisObject).LastError;
             }
             return bret;  
         }
@@ -330,13 +330,13 @@ namespace VT1Lib {
             int RowMessage = Convert.ToInt32(rowmessage);
 
             if (!((AlarmHistoryViewLogic)synthesisObject).AddHistoryTable(commandky, Row, Col, decplaces, format, type)) {
-                lastError = ((InformationViewLogic)synthesisObject).LastError;
+                lastError = ((AlarmHistoryViewLogic)synthesisObject).LastError;
                 return false;
             }
 
             bool bret = ((AlarmHistoryViewLogic)synthesisObject).AddSubCodeMessageTable(commandky, RowMessage, ColMessage);
             if (!bret) {
-                lastError = ((InformationViewLogic)synthesisObject).LastError;
+                lastError = ((AlarmHistoryViewLogic)synthesisObject).LastError;
             }
             return bret;
         }

@@ -128,9 +128,7 @@ namespace VT1Lib
 			bool result = ((GridEditMonitorViewLogic)synthesisObject).AddGridEditStringTable(commandStringArray ,row,col,encoding);
 			if(!result)
 			{
-				// LastError is read through an AlarmHistoryViewLogic cast, while the object above
-				// is used as a GridEditMonitorViewLogic.
-				lastError = ((AlarmHistoryViewLogic)synthesisObject).LastError;
+				lastError = ((GridEditMonitorViewLogic)synthesisObject).LastError;
 			}
 
 			return result;
@@ -571,7 +569,7 @@ namespace VT1Lib
 			// step fails, no message entry is added.
 			if(!result)
 			{
-				lastError = ((InformationViewLogic)synthesisObject).LastError;
+				lastError = ((AlarmHistoryViewLogic)synthesisObject).LastError;
 				return false;
 			}
 
@@ -582,7 +580,7 @@ namespace VT1Lib
 							)	;
 			if(!result)
 			{
-				lastError = ((InformationViewLogic)synthesisObject).LastError;
+				lastError = ((AlarmHistoryViewLogic)synthesisObject).LastError;
 			}
 
 			return result;
