@@ -104,13 +104,13 @@ namespace VT1Lib
 
             // The same object is registered for both initialize and update; if the update
             // registration fails, the initialize registration is not rolled back.
-            if (!vdataMan.AddInitializeLogic(keyName, key, (IInitializeLogic)synthesisObject))
+            if (!((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyName, key, (IInitializeLogic)synthesisObject))
             {
                 lastError = vdataMan.LastError;
                 return false;
             }
 
-            if (!vdataMan.AddUpdateLogic(keyName, key, (IUpdateLogic)synthesisObject))
+            if (!((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyName, key, (IUpdateLogic)synthesisObject))
             {
                 lastError = vdataMan.LastError;
                 return false;

@@ -105,13 +105,13 @@ namespace VT1Lib
             string key = row_ + "-" + col_;
 
             // If AddUpdateLogic fails, the initialize logic registered here stays registered.
-            if (!vdataMan.AddInitializeLogic(keyName, key, (IInitializeLogic)synthesisObject))
+            if (!((IViewDataManagerForIPartsView2)vdataMan).AddInitializeLogic(keyName, key, (IInitializeLogic)synthesisObject))
             {
                 lastError = vdataMan.LastError;
                 return false;
             }
 
-            if (!vdataMan.AddUpdateLogic(keyName, key, (IUpdateLogic)synthesisObject))
+            if (!((IViewDataManagerForIPartsView2)vdataMan).AddUpdateLogic(keyName, key, (IUpdateLogic)synthesisObject))
             {
                 lastError = vdataMan.LastError;
                 return false;
