@@ -152,7 +152,7 @@ namespace VT1Lib
 							}
 						}
 					}
-					((DownloadFunctionImpl)synthesisObject).SetDownloadPermitTbl(dp);
+					((DownloadFunction4Impl)synthesisObject).SetDownloadPermitTbl(dp);
 				}
 				else
 				{

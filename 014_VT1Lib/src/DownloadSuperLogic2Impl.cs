@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 
 using MEXE02CommonLib;
+using VTCommonLib;
 
 namespace VT1Lib
 {

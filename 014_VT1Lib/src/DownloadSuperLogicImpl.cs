@@ -2,6 +2,7 @@ using System.Collections;
 using System.Windows.Forms;
 
 using MEXE02CommonLib;
+using VTCommonLib;
 
 namespace VT1Lib
 {

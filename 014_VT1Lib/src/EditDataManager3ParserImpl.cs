@@ -26,7 +26,7 @@ namespace VT1Lib
         {
             lastError = 0;
             //XMLの要素の確認
-            if (element.Name != "editdata")
+            if (element.Name != "editdata" && element.Name != "loadlogic")
             {
                 SetLastError((int)VT1Errno.FILE_EDIT_FILE_ELEMENT_NAME);
                 return false;

@@ -24,7 +24,7 @@ namespace VT1Lib
 		{
 			lastError = 0;
 			
-			if(element.Name != "editdata")
+			if(element.Name != "editdata" && element.Name != "loadlogic")
 			{
 				SetLastError(289);
 				return false;

@@ -32,7 +32,7 @@ namespace VT1Lib
             lastError = 0;
 
             #region searchword属性の管理
-            if (element.Name != "editdata")
+            if (element.Name != "editdata" && element.Name != "loadlogic")
             {
                 SetLastError(0x121);
                 return false;

@@ -69,8 +69,7 @@ namespace VT1Lib
 
             // The raw value is converted to view units before formatting, so the text reflects the
             // converted value, not the cached one.
-            val = ConvertToViewData(val);
-            string str = ChangeValueString(val);
+            string str = ChangeValueString(ConvertToViewData(val));
             // ChangeValueString reports failure only through lastError, so it is checked here
             // rather than by return value.
             if (lastError != 0)
