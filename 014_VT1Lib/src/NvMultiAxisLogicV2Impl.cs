@@ -72,6 +72,11 @@ namespace VT1Lib
         {
             return Transfer(RESTORE, axes, accessKey, null);
         }
+        /// <summary>Releases the operator-panel lock of the axes (nvcmd type "HMICancel").</summary>
+        public virtual bool HMICancel(string accessKey, List<bool> axes)
+        {
+            return Transfer("HMICancel", axes, accessKey, null);
+        }
 
         /// <summary>
         /// For every selected axis: key values into AccessKey (and WriteKey), then one NV write of
