@@ -77,6 +77,11 @@ namespace VT1Lib
         {
             return Transfer("HMICancel", axes, accessKey, null);
         }
+        /// <summary>Initializes the parameters in NV of the axes (nvcmd type "Initialize").</summary>
+        public virtual bool Initialize(List<bool> axes)
+        {
+            return Transfer("Initialize", axes, "", null);
+        }
 
         /// <summary>
         /// For every selected axis: key values into AccessKey (and WriteKey), then one NV write of
