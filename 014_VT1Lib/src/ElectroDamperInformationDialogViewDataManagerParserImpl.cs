@@ -238,7 +238,7 @@ namespace VT1Lib
 					{
 						dot = Convert.ToInt32(decimalPlaces);
 					}
-					this.synthesisObject = new GridLocalVariableMonitorViewLogicImpl(big_endian, size, buffSize, dot, this.dataMan, row, col, format, unit);
+					this.synthesisObject = new GridLocalVariableMonitorViewLogicImpl(big_endian, size, buffSize, dot, (ElectroDamperInformationDataManagerImpl)this.dataMan, row, col, format, unit);
 					string text = row + "-" + col;
 					// The update logic is added only if the initialize logic was accepted, so a
 					// failed cell never gets a half registration.
@@ -407,7 +407,7 @@ namespace VT1Lib
 					int row = Convert.ToInt32(rowText);
 					int col = Convert.ToInt32(colText);
 					int big_endian = Convert.ToInt32(gid);
-					this.synthesisObject = new GridEditableHexValueSetLogic(big_endian, this.dataMan, row, col, format);
+					this.synthesisObject = new GridEditableHexValueSetLogic(big_endian, (ElectroDamperInformationDataManagerImpl)this.dataMan, row, col, format);
 					string view = row + "-" + col;
 					if (!((ElectroDamperInformationDialogViewDataManagerImpl)this.vdataMan).AddSetLogic(keyName, view, (ISetLogic)this.synthesisObject))
 					{
@@ -512,7 +512,7 @@ namespace VT1Lib
 				int row = Convert.ToInt32(rowText);
 				int col = Convert.ToInt32(colText);
 				int big_endian = Convert.ToInt32(gid);
-				this.synthesisObject = new GridLocalErrorCodeMonitorViewLogicImpl(big_endian, this.dataMan, row, col, format, unit);
+				this.synthesisObject = new GridLocalErrorCodeMonitorViewLogicImpl(big_endian, (ElectroDamperInformationDataManagerImpl)this.dataMan, row, col, format, unit);
 				string view = row + "-" + col;
 				if (!((IViewDataManagerForIPartsView2)this.vdataMan).AddInitializeLogic(keyName, view, (IInitializeLogic)this.synthesisObject))
 				{

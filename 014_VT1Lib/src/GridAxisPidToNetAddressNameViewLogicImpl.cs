@@ -1,15 +1,14 @@
 using System;
-using System.Collections.Generic;
 
 using MEXE02CommonLib;
 
 namespace VT1Lib
 {
 	/// <summary>
-	/// Grid cell showing the network-address name of a parameter of an axis: the series comes
-	/// from the axis's product/slider ID (sysdef), the address from the parameter command
-	/// (cmdKey3), and the name from the address manager's group "target" for that series.
-	/// While the parameter reads swapValue the cell shows swapRes.
+	/// Grid cell showing the network-address name (the address manager's memo text) of a
+	/// parameter of an axis whose product/slider ID is a known model (sysdef); the address is
+	/// read by the parameter command (cmdKey3). While the parameter reads swapValue the cell
+	/// shows swapRes.
 	/// </summary>
 	public class GridAxisPidToNetAddressNameViewLogicImpl : GridAxisPidToModelViewLogicImpl
 	{
@@ -40,14 +39,8 @@ namespace VT1Lib
 			{
 				return swapRes;
 			}
-			string series = GetSeriesName();
-			string name = "";
-			List<string> names = addressMan != null && !series.Equals("") ? addressMan.GetAddressNameList(series, target) : null;
-			if (names != null)
-			{
-				name = names.Find(n => addressMan.GetReadAddressFromName(series, n) == address
-					|| addressMan.GetWriteAddressFromName(series, n) == address) ?? "";
-			}
+			// The address is named only for a known model; an unknown one leaves the cell empty.
+			string name = addressMan != null && !GetSeriesName().Equals("") ? addressMan.GetTextMemorize(address) : "";
 			return (format.Equals("") ? name : string.Format(format, name)) + unit;
 		}
 	}
