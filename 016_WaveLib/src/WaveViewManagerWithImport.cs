@@ -459,6 +459,18 @@ namespace WaveLib
         EDIT_CONVERTDATAFAIL = 4868, // 信号名情報をgarrayに変換するメソッドに失敗 表示時／Csvファイル書き込み時に発生
         #endregion
 
+        #region Parser and signal table errors
+        /// <summary>
+        /// Parser and signal table codes shared with the other libraries (289 element, 290
+        /// attribute, 864 conversion, 302 duplicate, 393 missing object).
+        /// </summary>
+        MEXEERR_PARSEL_MALFORMAT = 289,
+        MEXEERR_EXST_INVALIDDATA = 290,
+        MEXEERR_WS_DUPLICATE = 302,
+        MEXEERR_WS_NOUNIT = 393,
+        MEXEERR_PARSING = 864,
+        #endregion
+
         #endregion
     }
 
