@@ -1,4 +1,3 @@
-using MEXE02CommonLibs.TaskLib;
 
 namespace Streaming
 {

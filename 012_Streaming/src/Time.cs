@@ -1,4 +1,3 @@
-using MEXE02.CommonLib;
 using System.Collections.Generic;
 using System.Linq;
 using VTCommonLib;

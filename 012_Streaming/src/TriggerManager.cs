@@ -1,5 +1,3 @@
-using MeasureEquipment.Core.Base;
-using MeasureEquipment.Lib.ArgumentChecks;
 using MEXE02CommonLib;
 using System;
 using System.Collections.Generic;

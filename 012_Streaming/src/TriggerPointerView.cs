@@ -47,7 +47,7 @@ namespace Streaming
 			if (!viewModel.TriggerEnabled) return;
 
 			var offset = viewModel.Offset;
-			var scale = viewModel.Scale;
+			var scale = viewModel.SelectedScale;
 			var invert = viewModel.IsInverted;
 			var f = viewModel.IsFocused;
 			var cr = viewModel.Color;

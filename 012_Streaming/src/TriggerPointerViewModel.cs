@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using MeasureEquipment.Lib.ArgumentChecks;
 using System.Collections.Generic;
 
 namespace Streaming
@@ -50,7 +49,7 @@ namespace Streaming
 			}
 		}
 
-		public ScaleItem Scale
+		public ScaleItem SelectedScale
 		{
 			get { return scale; }
 			private set
@@ -243,7 +242,7 @@ namespace Streaming
 
 		public void ChangeSelectedScale(ScaleItem scaleItem)
 		{
-			Scale = scaleItem;
+			SelectedScale = scaleItem;
 		}
 
 		/// <summary>

@@ -1,4 +1,3 @@
-using MeasureEquipment.Lib.ArgumentChecks;
 
 namespace Streaming
 {

@@ -1,6 +1,3 @@
-using MeasureEquipment.Lib;
-using MeasureEquipment.Lib.ArgumentChecks;
-using MeasureEquipment.Unit.DC208.Hardware.Communicator;
 
 namespace Streaming
 {

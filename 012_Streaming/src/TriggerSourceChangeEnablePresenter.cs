@@ -1,5 +1,3 @@
-using MeasureEquipment.Core.Base;
-using MeasureEquipment.Unit.DC208.Hardware.Communicator;
 
 namespace Streaming
 {
