@@ -82,12 +82,12 @@ namespace VT1Lib
             // base.Parse, not before it.
             if (result)
             {
-                result = synthesisObject.CheckSetLogic();
+                result = ((IFunction)synthesisObject).CheckSetLogic();
                 if (!result)
                 {
                     // When the check fails, the function's own error code (for example 800) is
                     // reported and no parser-offset code is used.
-                    lastError = synthesisObject.LastError;
+                    lastError = ((IFunction)synthesisObject).LastError;
                 }
             }
 
