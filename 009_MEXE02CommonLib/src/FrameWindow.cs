@@ -17,6 +17,7 @@ namespace MEXE02CommonLib
 		protected StatusBar statusBar1;
 		protected StatusBarPanel statusBarPanel1;
 		protected StatusBarPanel seriesNamePanel;
+		protected StatusBarPanel portNamePanel;
 		private IContainer components = null;
 
 		public FrameWindow(IApplication app)
@@ -36,6 +37,7 @@ namespace MEXE02CommonLib
 			this.statusBar1 = new StatusBar();
 			this.statusBarPanel1 = new StatusBarPanel();
 			this.seriesNamePanel = new StatusBarPanel();
+			this.portNamePanel = new StatusBarPanel();
 			((ISupportInitialize)(this.statusBarPanel1)).BeginInit();
 			((ISupportInitialize)(this.seriesNamePanel)).BeginInit();
 			this.SuspendLayout();
@@ -53,7 +55,7 @@ namespace MEXE02CommonLib
 			// 
 			this.statusBar1.Dock = DockStyle.Bottom;
 			this.statusBar1.Name = "statusBar1";
-			this.statusBar1.Panels.AddRange(new StatusBarPanel[] { this.statusBarPanel1, this.seriesNamePanel });
+			this.statusBar1.Panels.AddRange(new StatusBarPanel[] { this.statusBarPanel1, this.seriesNamePanel, this.portNamePanel });
 			this.statusBar1.ShowPanels = true;
 			this.statusBar1.TabIndex = 1;
 			// 
@@ -68,6 +70,10 @@ namespace MEXE02CommonLib
 			this.seriesNamePanel.AutoSize = StatusBarPanelAutoSize.Contents;
 			this.seriesNamePanel.Name = "seriesNamePanel";
 			this.seriesNamePanel.Text = "";
+			// portNamePanel: the port name (status bar logic named after the panel in MEXE02.xml)
+			this.portNamePanel.AutoSize = StatusBarPanelAutoSize.Contents;
+			this.portNamePanel.Name = "portNamePanel";
+			this.portNamePanel.Text = "";
 			// 
 			// FrameWindow
 			// 

@@ -115,6 +115,7 @@ namespace PortLib
 		RS232CCONFIGIMPL			= 0x60000,
 		RS232CDEFINE				= 0x70000,
         CONVERTPORTERRORCODELOGIC   = 0x80000,
+        PORTNAMEUPDATELOGICIMPL     = 0x90000,
     }
 	/// <summary>
 	/// ライブラリコードを宣言した列挙型です。
