@@ -158,9 +158,9 @@ namespace VT1Lib
                     {
                         //ProtocolManager以外でのエラー値
                         //エラーコードを規定値と対応付ける
-                        if (swapMessageTable.ContainsKey(enableCommandName))
+                        if (swapMessageTable.ContainsKey(disableCommandName))
                         {
-                            swapMessageCodeTbl = (Hashtable)swapMessageTable[enableCommandName];
+                            swapMessageCodeTbl = (Hashtable)swapMessageTable[disableCommandName];
                             int tmpErrCode = lastError;
                             if (swapMessageCodeTbl.ContainsKey(tmpErrCode & 0x0000FFFF))
                             {

@@ -62,7 +62,7 @@ namespace VT1Lib
                 }
             }
             // 監視対象コマンドキーリストを初期化
-            cmdKeyList.Clear();
+            cmdKeyList = new ArrayList();
             // 登録テーブルがなければ軸順文字をそのまま格納する
             if (commandKeyNameTable.Count == 0)
             {
