@@ -82,12 +82,12 @@ namespace VT1Lib
             // base.Parse, not before it.
             if (result)
             {
-                result = ((IFunction)synthesisObject).CheckSetLogic();
+                result = ((MEXE02CommonLib.IFunction)synthesisObject).CheckSetLogic();
                 if (!result)
                 {
                     // When the check fails, the function's own error code (for example 800) is
                     // reported and no parser-offset code is used.
-                    lastError = ((IFunction)synthesisObject).LastError;
+                    lastError = ((MEXE02CommonLib.IFunction)synthesisObject).LastError;
                 }
             }
 
