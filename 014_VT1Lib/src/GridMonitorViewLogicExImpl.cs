@@ -28,7 +28,7 @@ namespace VT1Lib {
 		public override bool Update(Object ctrl) {
 			lastError = 0;
 
-			int value = dataMan.GetValue(cmdKey, axis, indexNo);
+			int value = ((CmdDataManagerExImpl)dataMan).GetValue(cmdKey, axis, indexNo);
 			if (dataMan.LastError != 0) {
 				lastError = dataMan.LastError;
 				return false;
