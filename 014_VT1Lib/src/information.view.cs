@@ -88,7 +88,7 @@ namespace VT1Lib
                 // about fixed col
                 if (ctl.FixedCols != 0)
                 {
-                    foreach (var str in hrsman.GetFixedRows())
+                    foreach (string str in hrsman.GetFixedRows())
                     {
                         sizef = g.MeasureString(str, font);
                         int w = System.Convert.ToInt32(sizef.Width);
