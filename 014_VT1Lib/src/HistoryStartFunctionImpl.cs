@@ -147,7 +147,7 @@ namespace VT1Lib
                     {
                         errCode = GetLastError((int)swapMessageCodeTbl[errCode & 0xffff]);
                     }
-                    errMesManager.SetError(LastError, errCode, MessageBoxButtons.OK);
+                    errMesManager.SetError(errCode, lastError, MessageBoxButtons.OK);
                 }
             }
 

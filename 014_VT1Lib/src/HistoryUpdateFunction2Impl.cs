@@ -117,7 +117,7 @@ namespace VT1Lib {
 					}
 					// The argument order is the reverse of DoFunction: the raw error comes first
 					// and the remapped code second.
-					errMesManager.SetError(LastError, newErrorCode, MessageBoxButtons.OK);
+					errMesManager.SetError(newErrorCode, lastError, MessageBoxButtons.OK);
 				}
 			}
 			return ret;
