@@ -327,7 +327,7 @@ namespace VT1Lib
                             int val = ((CmdDataManager2Impl)dataMan).GetValue(cmdName);
                             if (!dataMan.SetValue(gid, val))
                             {
-                                    CommErrorProcess();
+                                    this.lastError = dataMan.LastError;
                                     break;
                             }
                         }
