@@ -113,8 +113,8 @@ namespace VT1Lib {
             //Alignmentをセットする
             for (int i = 0; i < ctl.Cols; ++i)
             {
-                ctl.set_FixedAlignment(i, MSFlexGridUtil.flexAlignCenterCenter);
-                ctl.set_ColAlignment(i, MSFlexGridUtil.flexAlignCenterCenter);
+                ctl.set_FixedAlignment(i, (short)MSFlexGridLib.AlignmentSettings.flexAlignCenterCenter);
+                ctl.set_ColAlignment(i, (short)MSFlexGridLib.AlignmentSettings.flexAlignCenterCenter);
             }
 
             int height;

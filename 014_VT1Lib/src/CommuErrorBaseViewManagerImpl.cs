@@ -20,8 +20,9 @@ namespace VT1Lib
 		{
 
 			// Called by the base class to build the view; the base manager's own resources and
-			// data managers are passed on.
-			view = new CommuErrorBaseView(this, resMan, vdataMan, dataMan);
+			// data managers are passed on. The communication-error history uses the history grid
+			// of the alarm history view.
+			view = new AlarmHistoryBaseView(this, resMan, vdataMan, dataMan);
 
 		}
 		private int GetLastError(int errorCode)
