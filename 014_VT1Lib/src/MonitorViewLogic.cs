@@ -21,6 +21,11 @@ namespace VT1Lib
         protected int toBase = 10;
         protected string unit = "";
 
+        /// <summary>
+        /// Mask string of the grid string monitors (maskstr); "" shows the value as converted.
+        /// </summary>
+        protected string maskStr = "";
+
         public MonitorViewLogic(string cmdKey, CmdDataManagerImpl dataMan)
         {
             this.cmdKey = cmdKey;
@@ -137,8 +142,9 @@ namespace VT1Lib
         }
 
         /// <summary>
-        /// Last step before the text is shown; a subclass that shows something else in place of
-        /// the value changes it here. The base shows the converted text as it is.
+        /// Last step before the text is shown: the place where the mask string (maskstr) of the
+        /// grid string monitors rewrites the value. The sources hold no definition of the mask
+        /// notation, so the converted text is shown as it is.
         /// </summary>
         protected virtual string ChangeValueString(string valueString)
         {
