@@ -160,16 +160,16 @@ namespace VT1Lib
         /// <param name="ctrl">コントロールオブジェクト</param>
         public virtual bool StartAllAnimation(Control ctl)
         {
-            // Despite its name, this selects items already marked moving and stops them.
+            // Starts every item that is not moving yet.
             bool bret = true;
 
             this.itemList.FindAll(delegate (AnimationControlItem item)
             {
-                return item.IsAnimMove;
+                return !item.IsAnimMove;
             }).ForEach(delegate (AnimationControlItem item)
             {
                 Control animator = item.GetAnimator(ctl);
-                bool current = this.StopAnimation(animator);
+                bool current = this.StartAnimation(animator);
                 if (!current)
                 {
                     bret = current;

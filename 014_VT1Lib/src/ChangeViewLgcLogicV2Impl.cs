@@ -83,6 +83,21 @@ namespace VT1Lib
         }
 
 
+        /// <summary>
+        /// swapdata: the driver value srcvalue selects the mode of newvalue; a value given twice
+        /// is refused (the first is kept).
+        /// </summary>
+        public bool AddSwapData(int srcvalue, int newvalue)
+        {
+            if (swapdataTable.ContainsKey(srcvalue))
+            {
+                SetLastError(ErrorCode.BaseCode302);
+                return false;
+            }
+            swapdataTable.Add(srcvalue, newvalue);
+            return true;
+        }
+
         #region IDocumentSetter メンバ
 
         public void SetDocument(MEXE02CommonLib.IDocument doc)

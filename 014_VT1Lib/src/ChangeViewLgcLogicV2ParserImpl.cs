@@ -121,12 +121,12 @@ namespace VT1Lib
                 return false;
             }
 
-            bool rc = ((ChangeResourceLogicV2Impl)synthesisObject).AddSwapData(util.Int32ParseHex(src), util.Int32ParseHex(n));
+            bool rc = ((ChangeViewLgcLogicV2Impl)synthesisObject).AddSwapData(util.Int32ParseHex(src), util.Int32ParseHex(n));
 
             // On failure the synthesis object's own error code is passed up unchanged, not
             // remapped through SetLastError.
             if (! rc)
-                lastError = ((ChangeResourceLogicV2Impl)synthesisObject).LastError;
+                lastError = ((ChangeViewLgcLogicV2Impl)synthesisObject).LastError;
 
             return rc;
 

@@ -85,7 +85,7 @@ namespace VT1Lib
                 this.SetLastError(800);
                 return false;
             }
-            ((SetLogic)this.LgcTbl[key]).Invoke(o);
+            ((SetLogic)this.LgcTbl[key])?.Invoke(o);
             return true;
         }
         #endregion IAddLogic メンバ

@@ -50,7 +50,7 @@ namespace VT1Lib
 				this.SetLastError( 800 );
 				return false;
 			}
-			((SetLogic)LgcTbl[key])( o );
+			((SetLogic)LgcTbl[key])?.Invoke( o );
 			return true;
 		}
 		/// <summary>
@@ -108,7 +108,7 @@ namespace VT1Lib
 			// ステータスバーにオフライン表示
 			statusBarMan.SetOffline();
 
-			return false;
+			return true;
 		}
 		/// <summary>
 		/// 最終エラーを取得します。
