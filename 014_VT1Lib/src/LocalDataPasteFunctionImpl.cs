@@ -354,7 +354,7 @@ namespace VT1Lib
             }
             else 
             {
-                errMesManager.SetError(GetLastError(errorTitleCode), lastError, MessageBoxButtons.OK);
+                errMesManager.SetError(errorTitleCode, lastError, MessageBoxButtons.OK);
             }
             return false;
         }

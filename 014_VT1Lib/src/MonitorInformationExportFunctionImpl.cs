@@ -442,9 +442,8 @@ namespace VT1Lib
                     code = GetLastError((int)(swapMessageCodeTbl[(lastError & 0xffff)]));
                 }
 
-                // errorTitleCode already carries the base from the ErrorMessageCode setter, so the
-                // base is added to it a second time here.
-                errMesManager.SetError(GetLastError(errorTitleCode), code, MessageBoxButtons.OK);
+                // errorTitleCode already carries the base from the ErrorMessageCode setter.
+                errMesManager.SetError(errorTitleCode, code, MessageBoxButtons.OK);
             }
 
             return true;

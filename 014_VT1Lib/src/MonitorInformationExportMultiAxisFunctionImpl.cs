@@ -450,7 +450,7 @@ namespace VT1Lib
                     code = GetLastError((int)(swapMessageCodeTbl[(lastError & 0xffff)]));
                 }
 
-                errMesManager.SetError(GetLastError(errorTitleCode), code, MessageBoxButtons.OK);
+                errMesManager.SetError(errorTitleCode, code, MessageBoxButtons.OK);
             }
 
             return true;
