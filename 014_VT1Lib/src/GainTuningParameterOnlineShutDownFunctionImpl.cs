@@ -128,9 +128,11 @@ namespace VT1Lib
                 // エラーチェック
                 if (this.lastError != 0)
                 {
-                    // On error this returns before logout, so a login done above is not followed
-                    // by Logout.
                     errMesManager.SetError(writeErrorCode, this.lastError, MessageBoxButtons.OK);
+                    if (this.loginLgc != null)
+                    {
+                        this.loginLgc.Logout(lastError);
+                    }
                     return false;
                 }
             }
