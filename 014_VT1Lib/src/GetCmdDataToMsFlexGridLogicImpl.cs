@@ -14,7 +14,7 @@ namespace VT1Lib
     /// </summary>
     public class GetCmdDataToMsFlexGridLogicImpl : GetIdDataLogicBaseImpl
     {
-        protected int lastError;
+        protected int lastError { get { return fv; } set { fv = value; } }
 
         protected IDocument doc;
         protected string datamanName;
