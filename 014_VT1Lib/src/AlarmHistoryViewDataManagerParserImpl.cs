@@ -163,7 +163,7 @@ namespace VT1Lib
 			}
 
 			//XML洗濯繰り返し
-			foreach( XmlElement elem in element )
+			foreach( XmlElement elem in element.SelectNodes("*") )
 			{
 				ParseElement parseElement = (ParseElement)parseElementTable[elem.Name];
 				if( parseElement != null ){

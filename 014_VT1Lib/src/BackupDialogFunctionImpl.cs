@@ -129,7 +129,8 @@ namespace VT1Lib
             bool isContinue;
             if (!PreCheck(out isContinue))
             {
-                ShowMessage(confirmingMessageCodeTable[FUNC_FAIL], ((ILastError)onlineModeMan).LastError);
+                onlineModeMan.RequestOffline(false);
+                ShowMessage(confirmingMessageCodeTable[FUNC_FAIL], lastError);
                 return false;
             }
 

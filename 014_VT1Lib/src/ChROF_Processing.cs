@@ -76,9 +76,9 @@ namespace VT1Lib
 		public override bool CheckSetLogic()
 		{
 			// 設定不足
-			if (decimalLgc == null)
+			if (decimalLgc == null || doLgc == null)
 			{
-				// The decimal logic is checked before the base class checks run.
+				// The decimal and do logics are checked before the base class checks run.
 				SetLastError(ErrorCode.BaseCode800);
 				return false;
 			}

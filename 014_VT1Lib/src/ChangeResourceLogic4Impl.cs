@@ -19,8 +19,8 @@ namespace VT1Lib
 
 		#region IChangeResourceLogic メンバ
 		/// <summary>
-		/// The view data update runs even when resource initialisation fails. Its result is what is
-		/// returned, and its error overwrites the earlier one.
+		/// Initialises the resources, then updates the view data; a failed initialisation stops
+		/// there with its error.
 		/// </summary>
 		public virtual bool ChangeResource()
 		{
@@ -29,6 +29,7 @@ namespace VT1Lib
 			if (!ret)
 			{
 				this.lastError = this.resMan.LastError;
+				return false;
 			}
 			ret = vdataMan.UpdateResource();
 			if (!ret)

@@ -17,7 +17,7 @@ namespace VT1Lib
 
 		/// <summary>
 		/// Like the base class but updates the V2 view data manager, because the base vdataMan is
-		/// null here. A failed initialisation does not stop the update.
+		/// null here.
 		/// </summary>
 		public override bool ChangeResource()
 		{
@@ -26,6 +26,7 @@ namespace VT1Lib
 			if(!ret)
 			{
 				this.lastError = (resMan as ResourceManager2).LastError;
+				return false;
 			}
 			ret = exvDataMan.UpdateResource();
 			if(!ret)

@@ -190,9 +190,9 @@ namespace VT1Lib
         {
             set
             {
-                // The confirming and error codes are tagged with this class's ID, but the
-                // completion code is stored unchanged.
-                this.chkMessageCode = GetLastError(value);
+                // The confirming and error codes are tagged with this class's ID (0 stays 0: no
+                // confirmation), but the completion code is stored unchanged.
+                this.chkMessageCode = value == 0 ? 0 : GetLastError(value);
             }
         }
 

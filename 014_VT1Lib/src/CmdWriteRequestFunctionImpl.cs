@@ -181,9 +181,8 @@ namespace VT1Lib
 		{
 			set
 			{
-				// Stored with this class's prefix; 0 given here still becomes non-zero, so the
-				// confirmation dialog is then always shown.
-				chkMessageCode = GetLastError(value);
+				// Stored with this class's prefix; 0 stays 0 (no confirmation).
+				chkMessageCode = value == 0 ? 0 : GetLastError(value);
 			}
 		}
 		#endregion

@@ -137,6 +137,11 @@ namespace VT1Lib
 
 			// 書き込み終わったら、再読み込み、データ更新。
 			ret = readMultiLogic.ReadData();
+			if (!ret)
+			{
+				errMesManager.SetError(errorTitleCode, readMultiLogic.LastError, MessageBoxButtons.OK);
+				return false;
+			}
 			ArrayList list = readMultiLogic.GetReadData();
 
 			// EditViewManager名を更新
