@@ -67,6 +67,7 @@ namespace VT1Lib
 
             lastError = 0;
             messageSubject = 0;
+            isAllowedToDoNextStep = true;
 
             // isOffline records that this call switched the device online, so only this call
             // switches it back.
@@ -105,11 +106,12 @@ namespace VT1Lib
                 List<ISubFunction> dictionary = subFunctionTable[isOptional];
 
                 // Stops at the first step that fails or forbids the next step. That step's error
-                // is kept, but the method still returns true unless the axis lookup failed.
+                // and message are kept, and the caller is told not to go on.
                 for (int i = 0; i < dictionary.Count; i++)
                 {
                     if (!LoadDoSubFunction(dictionary[i], infoList, option))
                     {
+                        isAllowedToDoNextStep = false;
                         break;
                     }
                 }

@@ -22,6 +22,7 @@ namespace VT1Lib {
 			bool contactIsOnline = false;
 			lastError = 0;
 			messageSubject = 0;
+			isAllowedToDoNextStep = true;
 			if (!onlineModeMan.IsOnline) {
 				if (!onlineModeMan.RequestOnline()) {
 					lastError = ((ILastError)onlineModeMan).LastError;
@@ -57,8 +58,8 @@ namespace VT1Lib {
 				List<ISubFunction> subFuncList = subFunctionTable[flag];
 				for(int i=0; i<subFuncList.Count; ++i){
 					if(!LoadDoSubFunction(subFuncList[i], targetAxis, option)){
-						// Stops at the first failing sub-function, but the result is not marked as
-						// an error, so the call can still return true.
+						// Stops at the first failing sub-function and tells the caller not to go on.
+						isAllowedToDoNextStep = false;
 						break;
 					}
 				}
