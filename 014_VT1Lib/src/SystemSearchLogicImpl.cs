@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Threading;
 using System.Windows.Forms;
@@ -159,9 +160,16 @@ namespace VT1Lib
             searchCompleteEvent.Reset();
             prgDlg.SetMaxCount(searchTable.Count);
             prgDlg.SetCancelLogic(this);
-            Thread thread = new Thread(CheckSystemThread);
-            thread.IsBackground = true;
-            thread.Start();
+            // the search starts once the dialog is up, so that its progress calls find a window
+            EventHandler start = null;
+            start = delegate
+            {
+                prgDlg.Shown -= start;
+                Thread thread = new Thread(CheckSystemThread);
+                thread.IsBackground = true;
+                thread.Start();
+            };
+            prgDlg.Shown += start;
             result = prgDlg.ShowDialog();
             if (result == DialogResult.Cancel)
             {
