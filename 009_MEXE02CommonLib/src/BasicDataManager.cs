@@ -14,6 +14,19 @@ namespace MEXE02CommonLib
         /// </summary>
         protected ArrayList sendDataList = new ArrayList();
 
+        /// <summary>
+        /// コントロール名から機能キー名への対応
+        /// </summary>
+        protected Hashtable ctrlNameToFuncNameTable = new Hashtable();
+
+        /// <summary>
+        /// ドキュメントのプロトコルマネージャ（"ProtocolManager" プロパティ）
+        /// </summary>
+        protected IProtocolManager protMan
+        {
+            get { return doc.GetProperty("ProtocolManager") as IProtocolManager; }
+        }
+
         public BasicDataManager(IDocument doc)
         {
             this.doc = doc;
@@ -57,7 +70,23 @@ namespace MEXE02CommonLib
             {
                 ((IFunctionEx2)function).ControlName = controlName;
             }
+            if (!ctrlNameToFuncNameTable.ContainsKey(controlName))
+            {
+                ctrlNameToFuncNameTable.Add(controlName, funcKeyName);
+            }
             return true;
+        }
+
+        /// <summary>
+        /// 機能キー名またはコントロール名の機能（無ければ null）
+        /// </summary>
+        public override IFunction GetFunction(string funcKeyName)
+        {
+            if (funcKeyName != null && ctrlNameToFuncNameTable.ContainsKey(funcKeyName))
+            {
+                funcKeyName = (string)ctrlNameToFuncNameTable[funcKeyName];
+            }
+            return base.GetFunction(funcKeyName);
         }
 
         public virtual void AddSendData(SendDataIdItem item)

@@ -42,6 +42,14 @@ namespace MEXE02CommonLib
 			return (IEditViewManager)editViewManagerTable[name];
 		}
 
+		/// <summary>
+		/// 登録された全編集ビューマネージャ（名前→マネージャ）
+		/// </summary>
+		public Hashtable GetEditViewManager()
+		{
+			return editViewManagerTable;
+		}
+
 		public int LastError
 		{
 			get { return lastError; }

@@ -46,6 +46,11 @@ namespace MEXE02CommonLib
         bool IsSave { get; set; }
 
         void ClearSerial();
+
+        /// <summary>
+        /// デバイスコントロールのSerial番号
+        /// </summary>
+        int Serial { get; set; }
     }
 
     /// <summary>

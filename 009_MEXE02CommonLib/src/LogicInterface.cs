@@ -223,7 +223,7 @@ namespace MEXE02CommonLib
     /// 継続イベントのインターフェイス 他のIFunction（IProtocolやIXXXXLogicで共存されても、
     /// AddLogicの継続の不一致を見つけるのを防ぐため作成
     /// </summary>
-    public interface IAddLogic
+    public interface IAddLogic : ILastError
     {
         /// <summary>
         /// 実行するイベントをセットする

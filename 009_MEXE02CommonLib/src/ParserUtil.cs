@@ -83,6 +83,14 @@ namespace MEXE02CommonLib
             set { lastError = value; }
         }
 
+        /// <summary>
+        /// 最終エラーをクリアします。
+        /// </summary>
+        public void ClearLastError()
+        {
+            lastError = 0;
+        }
+
         #region 子要素処理
 
         /// <summary>

@@ -9,6 +9,11 @@ namespace VT1Lib
     /// </summary>
     public class ValueCompatibilityCheckLogicParserImpl : Parser2Impl, IDocumentSetter
     {
+        /// <summary>
+        /// このパーサーのエラーコードオフセット
+        /// </summary>
+        protected const int LP_VALUECHECK = 779 << 16;
+
         protected IDocument doc;
 
         /// <summary>

@@ -10,6 +10,16 @@ namespace VT1Lib
 	/// </summary>
 	public class VariableMaskedMonitorViewDataManagerBaseParserImpl : MonitorTestViewDataManagerBaseParserImpl
 	{
+		/// <summary>
+		/// 派生パーサーごとのエラーコードオフセット
+		/// </summary>
+		protected const int LP_VAR_MASK_MON_VIEW_DATA_MAGER = 771 << 16;
+		protected const int LP_VAR_MASK_MON_VIEW_DATA_MAGER_V2 = 772 << 16;
+		protected const int LP_VAR_MASK_IO_MON_VIEW_DATA_MAGER = 773 << 16;
+		protected const int LP_VAR_MASK_IO_MON_VIEW_DATA_MAGER2 = 774 << 16;
+		protected const int LP_VAR_MASK_IO_MON_VIEW_DATA_MAGER3 = 775 << 16;
+		protected const int LP_VAR_MASK_IO_MON_VIEW_DATA_MAGER_V2 = 778 << 16;
+
         /// <summary>
         /// 初期化処理をします。
         /// </summary>

@@ -21,6 +21,20 @@ namespace MEXE02CommonLib
         protected const int TagErrorBase = 0x200;
 
         /// <summary>
+        /// 派生パーサーのローカルエラーコード
+        /// </summary>
+        protected const int EC_NOVDATAMAN = 289;            // 要素が vdataman でない
+        protected const int EC_DENIEDPARAM = 290;           // 必須属性が無い・不正
+        protected const int EC_NODOCUMENT = 393;            // ドキュメントにプロパティが無い
+        protected const int EC_NOSYNTHESISOBJECT = 396;     // 先に生成された解析結果が無い
+        protected const int EC_BADSTRING = 864;             // 文字列を変換できない
+
+        /// <summary>
+        /// ライブラリDLL層のエラーコード基点（派生パーサーのクラス別オフセットと足して使う）
+        /// </summary>
+        protected const int LOADLOGIC_ERRORCODE = 0x18000000;
+
+        /// <summary>
         /// 派生パーサー共通のローカルエラーコード
         /// </summary>
         public enum ErrorKind

@@ -29,9 +29,9 @@ namespace MEXE02CommonLib
         /// <summary>
         /// コンストラクタ
         /// </summary>
-        public Parser3Param(bool isRequired)
+        public Parser3Param(bool isReq)
         {
-            this.IsRequired = isRequired;
+            this.IsRequired = isReq;
             this.HasValue = false;
             this.Value = default(TValue);
         }
