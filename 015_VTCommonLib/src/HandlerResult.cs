@@ -48,8 +48,28 @@ namespace VTCommonLib
     /// <summary>
     /// 処理結果コード
     /// </summary>
-    internal enum ErrorCode
+    public enum ErrorCode
     {
         NormalEnd = 0,
+        ERR_NON = NormalEnd,
+        /// <summary>XML の構造（必須属性）が不正</summary>
+        ERR_XML_INVALID_STRUCTURE = VTCOMMON_ERROR.APPLICATION_BAD_XMLFILE_STRUCTURE,
+    }
+
+    /// <summary>
+    /// 処理結果（LastError と比べる値）
+    /// </summary>
+    public static class ProcessResult
+    {
+        public const int SUCCESS = (int)ErrorCode.NormalEnd;
+    }
+
+    /// <summary>
+    /// 利用者側の設定不備によるエラー
+    /// </summary>
+    public enum USERERROR
+    {
+        /// <summary>検証結果表示機能（VerifyResultFunction）が登録されていない</summary>
+        USERERR_NOFUNC_VERRESFUNC = 0x18A,
     }
 }
