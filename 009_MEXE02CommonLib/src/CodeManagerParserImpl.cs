@@ -32,7 +32,7 @@ namespace MEXE02CommonLib
                 return false;
             }
             util = new ParserUtil(doc);
-            codeMan = new CodeManager();
+            codeMan = CreateCodeManager();
             if (!doc.SetProperty(keyname, codeMan))
             {
                 lastError = doc.LastError;
@@ -59,14 +59,31 @@ namespace MEXE02CommonLib
                 SetLastError(0x122);
                 return false;
             }
-            CodeItem item = new CodeItem(value, element.GetAttribute("message"),
-                element.GetAttribute("cause"), element.GetAttribute("measures"));
+            CodeItem item = CreateCodeItem(value, element);
+            if (item == null)
+            {
+                return false;
+            }
             if (!codeMan.AddCodeItem(item))
             {
                 lastError = codeMan.LastError;
                 return false;
             }
             return true;
+        }
+
+        protected virtual CodeManager CreateCodeManager()
+        {
+            return new CodeManager();
+        }
+
+        /// <summary>
+        /// code 要素の内容（失敗は null、lastError 設定済み）
+        /// </summary>
+        protected virtual CodeItem CreateCodeItem(int code, XmlElement element)
+        {
+            return new CodeItem(code, element.GetAttribute("message"),
+                element.GetAttribute("cause"), element.GetAttribute("measures"));
         }
 
         public override object GetParseSynsesisObject()
@@ -79,7 +96,7 @@ namespace MEXE02CommonLib
             return errorCode + 0x900000;
         }
 
-        private void SetLastError(int errorCode)
+        protected void SetLastError(int errorCode)
         {
             lastError = GetLastError(errorCode);
         }

@@ -63,8 +63,16 @@ namespace MEXE02CommonLib
                 lastError = util.LastError;
                 return false;
             }
+            return AddModeResource(currentMode.Value, name, resource);
+        }
+
+        /// <summary>
+        /// 生成したリソースマネージャにモードの差分リソースを追加します。
+        /// </summary>
+        protected virtual bool AddModeResource(int mode, string name, object resource)
+        {
             ExResourceManager2 resMan = (ExResourceManager2)synthesisObject;
-            if (!resMan.AddModeResource(currentMode.Value, name, resource))
+            if (!resMan.AddModeResource(mode, name, resource))
             {
                 lastError = resMan.LastError;
                 return false;

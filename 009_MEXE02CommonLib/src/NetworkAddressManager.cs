@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 
 namespace MEXE02CommonLib
@@ -12,6 +13,26 @@ namespace MEXE02CommonLib
 	{
 		// address value → memo text
 		protected Hashtable memorizeTable = new Hashtable();
+
+		// series name → ArrayList of AddressEntry (definition order)
+		protected Hashtable seriesTable = new Hashtable();
+
+		/// <summary>
+		/// 名前付きアドレス（書込み・読出しアドレスと任意のオプション文字列）
+		/// </summary>
+		protected class AddressEntry
+		{
+			public string Name;
+			public string Group;
+			public int WriteAddress;
+			public int ReadAddress;
+			public Hashtable Options = new Hashtable();
+		}
+
+		/// <summary>
+		/// アドレスが無いときの値
+		/// </summary>
+		public const int NO_ADDRESS = 0xffff;
 
 		public NetworkAddressManager()
 		{
@@ -44,6 +65,102 @@ namespace MEXE02CommonLib
 				return value;
 			}
 			return -1;
+		}
+
+		/// <summary>
+		/// シリーズに名前付きアドレスを追加する。書込みアドレスの表示文字列にもなる（先に登録された名前を優先）
+		/// </summary>
+		public virtual bool AddAddress(string series, string group, string name, int writeAddress, int readAddress, Hashtable options)
+		{
+			if(FindEntry(series, name) != null)
+			{
+				return false;
+			}
+			ArrayList list = (ArrayList)seriesTable[series];
+			if(list == null)
+			{
+				list = new ArrayList();
+				seriesTable.Add(series, list);
+			}
+			AddressEntry entry = new AddressEntry();
+			entry.Name = name;
+			entry.Group = group;
+			entry.WriteAddress = writeAddress;
+			entry.ReadAddress = readAddress;
+			entry.Options = options;
+			list.Add(entry);
+			if(!memorizeTable.ContainsKey(writeAddress))
+			{
+				memorizeTable.Add(writeAddress, name);
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// シリーズのグループに属するアドレス名の一覧（group が空なら全て）
+		/// </summary>
+		public virtual List<string> GetAddressNameList(string series, string group)
+		{
+			List<string> names = new List<string>();
+			ArrayList list = (ArrayList)seriesTable[series];
+			if(list != null)
+			{
+				foreach(AddressEntry entry in list)
+				{
+					if(group == null || group.Equals("") || entry.Group == group)
+					{
+						names.Add(entry.Name);
+					}
+				}
+			}
+			return names;
+		}
+
+		/// <summary>
+		/// 名前の書込みアドレス。無ければ NO_ADDRESS
+		/// </summary>
+		public virtual int GetWriteAddressFromName(string series, string name)
+		{
+			AddressEntry entry = FindEntry(series, name);
+			return entry != null ? entry.WriteAddress : NO_ADDRESS;
+		}
+
+		/// <summary>
+		/// 名前の読出しアドレス。無ければ NO_ADDRESS
+		/// </summary>
+		public virtual int GetReadAddressFromName(string series, string name)
+		{
+			AddressEntry entry = FindEntry(series, name);
+			return entry != null ? entry.ReadAddress : NO_ADDRESS;
+		}
+
+		/// <summary>
+		/// 名前のオプション文字列（optionKey の項目）。無ければ空文字
+		/// </summary>
+		public virtual string CreateAddressMemolize(string series, string name, string optionKey)
+		{
+			AddressEntry entry = FindEntry(series, name);
+			if(entry == null || optionKey == null)
+			{
+				return "";
+			}
+			return (string)entry.Options[optionKey] ?? "";
+		}
+
+		protected virtual AddressEntry FindEntry(string series, string name)
+		{
+			ArrayList list = series != null ? (ArrayList)seriesTable[series] : null;
+			if(list != null)
+			{
+				foreach(AddressEntry entry in list)
+				{
+					if(entry.Name == name)
+					{
+						return entry;
+					}
+				}
+			}
+			return null;
 		}
 
 		/// <summary>

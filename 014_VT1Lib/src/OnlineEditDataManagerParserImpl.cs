@@ -80,11 +80,7 @@ namespace VT1Lib
             
             // view manager連携用
             string viewManName = element.GetAttribute("viewman");
-            if (!editDataMan.SetViewManagerName(viewManName))
-            {
-                this.lastError = editDataMan.LastError;
-                return false;
-            }
+            editDataMan.SetViewManagerName(viewManName);
             
             //VT1用ユーティリティクラス
             util = new ParserUtil(doc);
