@@ -33,7 +33,7 @@ namespace WaveLib
 			get { return (ExWaveViewDataManager)this.vdataMan; }
 		}
 
-		protected override string GetStartFunctionName()
+		public override string GetStartFunctionName()
 		{
 			string name = this.ExDataMan.GetFunctionName(START_EVENT);
 			return name == "" ? START_EVENT : name;
@@ -50,6 +50,12 @@ namespace WaveLib
 				this.ExDataMan.InterruptWaveStopLogic();
 			}
 			return ret;
+		}
+
+		public override void EndLogic()
+		{
+			base.EndLogic();
+			this.ExDataMan.InterruptWaveStopLogic();
 		}
 
 		public override bool IsSampling

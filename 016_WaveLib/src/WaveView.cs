@@ -111,12 +111,21 @@ namespace WaveLib
 			}
 		}
 
+		/// <summary>
+		/// Called by the view manager when the sampling function has ended on its own (single
+		/// mode or an error).
+		/// </summary>
+		public virtual void EndLogic()
+		{
+			this.samplingFunc = null;
+		}
+
 		public virtual bool IsSampling
 		{
 			get { return this.samplingFunc != null; }
 		}
 
-		protected virtual string GetStartFunctionName()
+		public virtual string GetStartFunctionName()
 		{
 			return START_EVENT;
 		}
