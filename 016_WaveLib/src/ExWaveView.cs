@@ -6,7 +6,8 @@ using MEXE02CommonLib;
 namespace WaveLib
 {
 	/// <summary>
-	/// Waveform view with its twelve-channel settings panel (ExChSettingView) on the right. The
+	/// Waveform view with its twelve-channel settings panel (ExChSettingView) on the right and the
+	/// trigger selections (triggerChComboBox, triggerEdgeComboBox, triggerModeComboBox). The
 	/// start button toggles sampling through the data manager's busy flag, which also restarts a
 	/// running capture after a setting changes. The start function is the one mapped to the event
 	/// "WaveStart" (eventtofunctionkey), else the one of that name.
@@ -14,14 +15,23 @@ namespace WaveLib
 	public class ExWaveView : WaveView
 	{
 		protected ExChSettingView chSettingView;
+		protected ComboBox triggerChComboBox;
+		protected ComboBox triggerEdgeComboBox;
+		protected ComboBox triggerModeComboBox;
 
 		public ExWaveView(string viewManagerName, IViewManager viewMan, ResourceManager resMan, ExWaveViewDataManager vdataMan, BasicDataManager dataMan)
 			: base(viewManagerName, viewMan, resMan, vdataMan, dataMan)
 		{
 		}
 
+		/// <summary>
+		/// Adds the trigger channel, edge and mode selections and the channel panel.
+		/// </summary>
 		protected override void AddSubViews()
 		{
+			this.triggerChComboBox = this.AddSettingComboBox("triggerChComboBox", 376, 96);
+			this.triggerEdgeComboBox = this.AddSettingComboBox("triggerEdgeComboBox", 476, 96);
+			this.triggerModeComboBox = this.AddSettingComboBox("triggerModeComboBox", 576, 100);
 			this.chSettingView = new ExChSettingView(this.viewManagerName, this.viewMan, this.resMan, this.vdataMan, this.dataMan);
 			this.chSettingView.Location = new Point(this.pictureBox1.Right + 4, 0);
 			this.Controls.Add(this.chSettingView);
@@ -50,6 +60,18 @@ namespace WaveLib
 				this.ExDataMan.InterruptWaveStopLogic();
 			}
 			return ret;
+		}
+
+		/// <summary>
+		/// A running capture restarts with the new setting.
+		/// </summary>
+		protected override void OnSettingApplied()
+		{
+			base.OnSettingApplied();
+			if (this.ExDataMan.WaveBusyFlag)
+			{
+				this.ExDataMan.WaveStartLogic();
+			}
 		}
 
 		public override void EndLogic()

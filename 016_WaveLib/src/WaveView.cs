@@ -8,7 +8,8 @@ namespace WaveLib
 {
 	/// <summary>
 	/// Waveform view: the picture box the view data manager draws into (traces, scales, trigger and
-	/// cursor marks) and drags on, the button that starts and stops sampling, and the channel and
+	/// cursor marks) and drags on, the button that starts and stops sampling, the time scale and
+	/// cursor settings (timeScaleComboBox, tMeasureCheckBox, vMeasureCheckBox) and the channel and
 	/// trigger setting panels. Sampling runs the data manager's function named "WaveStart".
 	/// </summary>
 	public class WaveView : UserControl, ISetToolTip
@@ -26,6 +27,11 @@ namespace WaveLib
 		private System.ComponentModel.IContainer components = null;
 		protected PictureBox pictureBox1;
 		protected Button startButton;
+		protected ComboBox timeScaleComboBox;
+		protected CheckBox tMeasureCheckBox;
+		protected CheckBox vMeasureCheckBox;
+		// Set while the setting controls are filled, so their change events are not sent back.
+		protected bool initFlg = false;
 
 		public WaveView(string viewManagerName, IViewManager viewMan, ResourceManager resMan, WaveViewDataManager vdataMan, BasicDataManager dataMan)
 		{
@@ -38,6 +44,63 @@ namespace WaveLib
 			this.AddSubViews();
 			this.UpdateResource();
 			this.vdataMan.AddView(this);
+			this.InitializeSettings(this.Controls);
+		}
+
+		/// <summary>
+		/// Lets the view data manager fill the view's own setting controls (the time scale, the
+		/// measure cursors and those derived views add) by their names.
+		/// </summary>
+		protected virtual void InitializeSettings(Control.ControlCollection controls)
+		{
+			this.initFlg = true;
+			foreach (Control ctrl in controls)
+			{
+				if (ctrl is ComboBox || ctrl is CheckBox)
+				{
+					this.vdataMan.Initialize(ctrl);
+				}
+			}
+			this.initFlg = false;
+		}
+
+		/// <summary>
+		/// A setting control sends its text (a check box "True"/"False") to the set logic of its
+		/// name, then the value goes to the registry.
+		/// </summary>
+		protected virtual void OnSettingChanged(object sender, EventArgs e)
+		{
+			if (this.initFlg) { return; }
+			Control ctrl = (Control)sender;
+			string text = (ctrl is CheckBox) ? ((CheckBox)ctrl).Checked.ToString() : ctrl.Text;
+			if (!this.vdataMan.SetValue(this, ctrl.Name, text))
+			{
+				this.lastError = this.vdataMan.LastError;
+				ErrorMessageManager.GetErrorMessageManager().SetError(this.lastError, MessageBoxButtons.OK);
+				return;
+			}
+			this.vdataMan.WriteRegistry(ctrl.Name);
+			this.OnSettingApplied();
+		}
+
+		/// <summary>
+		/// Called after a setting was taken.
+		/// </summary>
+		protected virtual void OnSettingApplied()
+		{
+			this.pictureBox1.Invalidate();
+		}
+
+		protected ComboBox AddSettingComboBox(string name, int x, int width)
+		{
+			ComboBox box = new ComboBox();
+			box.Name = name;
+			box.DropDownStyle = ComboBoxStyle.DropDownList;
+			box.Location = new Point(x, 452);
+			box.Width = width;
+			box.SelectedIndexChanged += new EventHandler(this.OnSettingChanged);
+			this.Controls.Add(box);
+			return box;
 		}
 
 		/// <summary>
@@ -230,10 +293,28 @@ namespace WaveLib
 			this.startButton.Text = "START/STOP";
 			this.startButton.Click += new EventHandler(this.OnStartButtonClick);
 			// 
+			// tMeasureCheckBox, vMeasureCheckBox
+			// 
+			this.tMeasureCheckBox = new CheckBox();
+			this.tMeasureCheckBox.Name = "tMeasureCheckBox";
+			this.tMeasureCheckBox.Text = "T cursor";
+			this.tMeasureCheckBox.Location = new Point(212, 452);
+			this.tMeasureCheckBox.Width = 80;
+			this.tMeasureCheckBox.CheckedChanged += new EventHandler(this.OnSettingChanged);
+			this.vMeasureCheckBox = new CheckBox();
+			this.vMeasureCheckBox.Name = "vMeasureCheckBox";
+			this.vMeasureCheckBox.Text = "V cursor";
+			this.vMeasureCheckBox.Location = new Point(292, 452);
+			this.vMeasureCheckBox.Width = 80;
+			this.vMeasureCheckBox.CheckedChanged += new EventHandler(this.OnSettingChanged);
+			// 
 			// WaveView
 			// 
 			this.Controls.Add(this.startButton);
+			this.Controls.Add(this.tMeasureCheckBox);
+			this.Controls.Add(this.vMeasureCheckBox);
 			this.Controls.Add(this.pictureBox1);
+			this.timeScaleComboBox = this.AddSettingComboBox("timeScaleComboBox", 108, 96);
 			this.Name = "WaveView";
 			this.Size = new Size(684, 484);
 			((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();
