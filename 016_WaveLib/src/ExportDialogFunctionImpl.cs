@@ -231,11 +231,9 @@ namespace WaveLib
                     System.IO.File.Delete(favFilePath);
                 }
 
-                // The export is written by the last ExportFileLogicImpl passed to AddLogic, not by
-                // the efLogic matched above.
-                if (!exportFileLogic.ExportSaveFile(favFilePath,dlgMan.GetCheckedItemList()))
+                if (!efLogic.ExportSaveFile(favFilePath,dlgMan.GetCheckedItemList()))
                 {
-                    lastError = exportFileLogic.LastError;
+                    lastError = efLogic.LastError;
                     ErrorProcess();
                     return false;
                 }
