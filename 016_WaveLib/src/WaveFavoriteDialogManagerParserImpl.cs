@@ -28,13 +28,12 @@ namespace WaveLib
             object ImageList = null;
             object resMan = null;
             object vdataMan = null;
-            if (!this.util.GetViewObj(element, out Manager, out ImageList, out resMan, out vdataMan))
+            if (!this.util.GetViewObj(element, out Manager, out resMan, out vdataMan, out ImageList))
             {
                 this.lastError = util.LastError;
                 return false;
             }
-            // The object that GetViewObj returns as the image list slot is used as the data
-            // manager here.
+            // The last object GetViewObj returns (dataman) is the data manager.
             this.WaveFavDlgMan = new WaveFavoriteDialogManagerImpl(this.keyname,
                                         (ResourceManager)resMan,
                                         (WaveFavoriteDialogViewDataManagerImpl)vdataMan,
