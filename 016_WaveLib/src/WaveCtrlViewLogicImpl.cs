@@ -557,4 +557,151 @@ namespace WaveLib
 			get { return lastError; }
 		}
 	}
+
+	/// <summary>
+	/// Up (Button1) or down (Button2) button of a channel: moves its zero line by one division and
+	/// keeps the new position under the position logic's registry key (ch + "Position").
+	/// </summary>
+	public class ChPosDivUpDownButtonLogicImpl : WaveCtrlViewLogicBaseImpl
+	{
+		protected string chName;
+		protected bool up;
+
+		public ChPosDivUpDownButtonLogicImpl(string chName, bool up, WaveViewDataManager vdataMan) : base(vdataMan)
+		{
+			this.chName = chName;
+			this.up = up;
+		}
+
+		public override bool Initialize(Control ctrl)
+		{
+			return true;
+		}
+
+		/// <summary>
+		/// The button's text is not used; each press moves one division.
+		/// </summary>
+		public override bool SetValue(string viewData)
+		{
+			lastError = 0;
+			int y = vdataMan.GetChGndY(chName) + (up ? -vdataMan.DivHeight : vdataMan.DivHeight);
+			if (!Result(vdataMan.SetChGndY(chName, y)))
+			{
+				return false;
+			}
+			if (vdataMan is ExWaveViewDataManager)
+			{
+				((ExWaveViewDataManager)vdataMan).UpdateChPositionScrollBar();
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// A stored position is read by the position logic.
+		/// </summary>
+		public override bool ReadRegistry()
+		{
+			lastError = 0;
+			return true;
+		}
+
+		protected override string GetValue()
+		{
+			return vdataMan.GetChGndY(chName).ToString();
+		}
+
+		protected override int ClassCode
+		{
+			get { return 9306112; }
+		}
+	}
+
+	/// <summary>
+	/// Baseline value of an analog channel (NumericUpDown, decimal places of its scale). Registry
+	/// key ch + "BaseLine".
+	/// </summary>
+	public class ChBaseLineValueLogicImpl : WaveCtrlViewLogicBaseImpl
+	{
+		protected string chName;
+
+		public ChBaseLineValueLogicImpl(string chName, WaveViewDataManager vdataMan) : base(vdataMan)
+		{
+			this.chName = chName;
+		}
+
+		protected ExWaveViewDataManager ExDataMan
+		{
+			get { return (ExWaveViewDataManager)vdataMan; }
+		}
+
+		/// <summary>
+		/// The range is ten divisions either way at the channel's scale.
+		/// </summary>
+		public override bool Initialize(Control ctrl)
+		{
+			NumericUpDown upDown = (NumericUpDown)ctrl;
+			decimal scale = vdataMan.GetChScale(chName);
+			upDown.DecimalPlaces = (decimal.GetBits(scale)[3] >> 16) & 0xFF;
+			upDown.Minimum = -scale * 10;
+			upDown.Maximum = scale * 10;
+			decimal value = ExDataMan.GetChBaseLineValue(chName);
+			upDown.Value = Math.Min(Math.Max(value, upDown.Minimum), upDown.Maximum);
+			return true;
+		}
+
+		public override bool SetValue(string viewData)
+		{
+			lastError = 0;
+			decimal value;
+			if (!decimal.TryParse(viewData, out value))
+			{
+				SetLastError(0x12A5);
+				return false;
+			}
+			return Result(ExDataMan.SetChBaseLineValue(chName, value));
+		}
+
+		protected override string GetValue()
+		{
+			return ExDataMan.GetChBaseLineValue(chName).ToString();
+		}
+
+		protected override int ClassCode
+		{
+			get { return 8323072; }
+		}
+	}
+
+	/// <summary>
+	/// Unit label of a channel's signal (the level unit when level is true).
+	/// </summary>
+	public class ChSignalUnitCtrlViewLogicImpl : IInitializeLogic, ILastError
+	{
+		protected string chName;
+		protected bool level;
+		protected WaveViewDataManager vdataMan;
+
+		public ChSignalUnitCtrlViewLogicImpl(string chName, bool level, WaveViewDataManager vdataMan)
+		{
+			this.chName = chName;
+			this.level = level;
+			this.vdataMan = vdataMan;
+		}
+
+		public virtual bool Initialize(Control ctrl)
+		{
+			ctrl.Text = level ? vdataMan.GetChSignalLevelUnit(chName) : vdataMan.GetChSignalUnit(chName);
+			return true;
+		}
+
+		public virtual bool Finalize()
+		{
+			return true;
+		}
+
+		public virtual int LastError
+		{
+			get { return 0; }
+		}
+	}
 }

@@ -162,4 +162,73 @@ namespace WaveLib
 		protected override string GetRegistryKey(XmlElement element) { return "TriggerPosition"; }
 		protected override int ClassCode { get { return 3604480; } }
 	}
+
+	/// <summary>
+	/// Up/down button of a channel: attribute direction = "up" or "down".
+	/// </summary>
+	public class ChPosDivUpDownButtonLogicParserImpl : WaveCtrlLogicParserBaseImpl
+	{
+		protected override bool NeedsCh { get { return true; } }
+		protected override object CreateLogic(XmlElement element) { return new ChPosDivUpDownButtonLogicImpl(element.GetAttribute("ch"), element.GetAttribute("direction") == "up", vdataMan); }
+		protected override string GetRegistryKey(XmlElement element) { return element.GetAttribute("ch") + "Position"; }
+		protected override int ClassCode { get { return 9240576; } }
+	}
+
+	public class ChBaseLineValueLogicParserImpl : WaveCtrlLogicParserBaseImpl
+	{
+		protected override bool NeedsCh { get { return true; } }
+		protected override object CreateLogic(XmlElement element) { return new ChBaseLineValueLogicImpl(element.GetAttribute("ch"), vdataMan); }
+		protected override string GetRegistryKey(XmlElement element) { return element.GetAttribute("ch") + "BaseLine"; }
+		protected override int ClassCode { get { return 8257536; } }
+	}
+
+	/// <summary>
+	/// Unit label of a channel: keyname, viewdata and ch.
+	/// </summary>
+	public class ChSignalUnitCtrlViewLogicParserImpl : WaveDrawViewLogicParserBaseImpl
+	{
+		protected string chName;
+
+		public override bool Parse(XmlElement element)
+		{
+			chName = element.GetAttribute("ch");
+			if (chName.Equals(""))
+			{
+				lastError = 290 + 268435456 + ClassCode;
+				return false;
+			}
+			return base.Parse(element);
+		}
+
+		protected virtual bool Level
+		{
+			get { return false; }
+		}
+
+		protected override object CreateLogic(WaveViewDataManager vdataMan, IColorManager colorManager)
+		{
+			return new ChSignalUnitCtrlViewLogicImpl(chName, Level, vdataMan);
+		}
+
+		protected override int ClassCode
+		{
+			get { return 1245184; }
+		}
+	}
+
+	/// <summary>
+	/// Level unit label of a channel.
+	/// </summary>
+	public class ChSignalUnitLevelCtrlViewLogicParserImpl : ChSignalUnitCtrlViewLogicParserImpl
+	{
+		protected override bool Level
+		{
+			get { return true; }
+		}
+
+		protected override int ClassCode
+		{
+			get { return 9437184; }
+		}
+	}
 }
