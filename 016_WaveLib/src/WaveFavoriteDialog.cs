@@ -194,10 +194,6 @@ namespace WaveLib
 			this.lastError = 0;
 			this.updating = true;
 			bool ret = this.vdataMan.UpdateView();
-			if (ret && this.vdataMan.InitializeView(this.listView1) == false)
-			{
-				ret = false;
-			}
 			this.updating = false;
 			if (!ret)
 			{
