@@ -32,7 +32,7 @@ namespace VT1Lib
             {
                 if (viewMan == null)
                 {
-                    viewMan = doc.GetViewManager(viewManagerName);
+                    viewMan = doc.GetProperty(viewManagerName) as IViewManager;
                 }
                 return viewMan;
             }
