@@ -1,4 +1,5 @@
 using MEXE02CommonLib;
+using VTCommonLib;
 
 namespace VT1Lib
 {
@@ -38,7 +39,7 @@ namespace VT1Lib
             {
                 return false;
             }
-            int serial = protMan.GetCommandData(SERIALREAD).ResData;
+            int serial = ReadValue(SERIALREAD);
             isSynchroSerial = serial != 0 && serial == doc.Serial;
             return true;
         }
@@ -75,9 +76,43 @@ namespace VT1Lib
 
         private bool WriteSerial(int serial)
         {
-            protMan.GetCommandData(SERIALWRITE).CmdData = serial;
+            WriteValue(SERIALWRITE, serial);
             lastError = protMan.Write(SERIALWRITE);
             return lastError == 0;
+        }
+
+        /// <summary>
+        /// The value a command answered: in its first mapped address (V2 commands), else in its
+        /// answer data.
+        /// </summary>
+        private int ReadValue(string cmdKey)
+        {
+            AddressItem item = GetMappedAddress(cmdKey);
+            return item != null ? item.Data : protMan.GetCommandData(cmdKey).ResData;
+        }
+
+        private void WriteValue(string cmdKey, int value)
+        {
+            AddressItem item = GetMappedAddress(cmdKey);
+            if (item != null)
+            {
+                item.Data = value;
+            }
+            else
+            {
+                protMan.GetCommandData(cmdKey).CmdData = value;
+            }
+        }
+
+        private AddressItem GetMappedAddress(string cmdKey)
+        {
+            ProtocolManager2Impl protMan2 = protMan as ProtocolManager2Impl;
+            CommandData2 cmdData = protMan2 == null ? null : protMan2.GetCommandData2(cmdKey);
+            if (cmdData == null || cmdData.GetMapAddressKeyArray().Count == 0)
+            {
+                return null;
+            }
+            return protMan2.GetAddressItem((string)cmdData.GetMapAddressKeyArray()[0]);
         }
 
         public int LastError
