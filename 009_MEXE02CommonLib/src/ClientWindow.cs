@@ -1309,11 +1309,13 @@ namespace MEXE02CommonLib
 				}
 			}
 
+			// MemRelease clears this window's fields, doc included; the document is released after it.
+			IDocument closedDoc = doc;
 			MemoryRelease memRelease = new MemoryRelease();
 			memRelease.MemRelease(this);
 			//EventHander:ここまで
 
-			((IMemoryRelease)doc).MemoryRelease();
+			((IMemoryRelease)closedDoc).MemoryRelease();
 
 			// Handlers that can still fire after close check for these nulls, as OnResize does for
 			// app and the Activated path does for doc.
@@ -1329,7 +1331,7 @@ namespace MEXE02CommonLib
 			contextMenu1 = null;
 			app = null;
 
-			((IReleaseObject)doc).ReleaseObject();
+			((IReleaseObject)closedDoc).ReleaseObject();
 			doc = null;
 		}
 

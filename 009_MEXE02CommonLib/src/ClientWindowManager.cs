@@ -125,6 +125,9 @@ namespace MEXE02CommonLib
 					return false;
 				}
 				view.Dock = DockStyle.Fill;
+				// Views with tips use the window's shared tool tip controller.
+				if(view is ISetToolTip)
+					((ISetToolTip)view).SetToolTip(clientWin.ToolTip);
 				panel.Controls.Add(view);
 				panel.ResumeLayout();
 				currentViewMan = viewMan;

@@ -113,10 +113,12 @@ namespace MEXE02CommonLib
 			}
 			MenuItem menuItem = new MenuItem(text);
 			menuItem.Shortcut = shortcut;
+			// Mono's MDI menu merge raises the events on copies of the item; the handlers still get the
+			// item itself as sender, as under .NET.
 			if(clickEvt != null)
-				menuItem.Click += clickEvt;
+				menuItem.Click += (sender, e) => clickEvt(menuItem, e);
 			if(popupEvt != null)
-				menuItem.Popup += popupEvt;
+				menuItem.Popup += (sender, e) => popupEvt(menuItem, e);
 			parent.MenuItems.Add(menuItem);
 			if(!funcKey.Equals(""))
 			{
