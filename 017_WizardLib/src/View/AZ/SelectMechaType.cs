@@ -39,7 +39,7 @@ namespace WizardLib.View.AZ
         protected bool IsFirstLoad = true;
 
         // リソースデータ取得用
-        ResourceManager rm = new ResourceManager("WizardLib.Properties.Resources",
+        System.Resources.ResourceManager rm = new System.Resources.ResourceManager("WizardLib.Properties.Resources",
             Assembly.GetExecutingAssembly());
 
         /**************************/

@@ -45,7 +45,7 @@ namespace WizardLib.View.AZ
             azWizardMan = (AZWizardViewManager)this.doc.GetProperty("AZWizardViewManager");
 
             // RadioButtonの名前とXMLの機構識別子の結合
-            convText = new Dictionary<string, MEC_CALC> { { "$_pos_$", MEC_CALC.POS }, { "$_spd_$", MEC_CALC.SPD } };
+            convText = new Dictionary<string, MEC_CALC> { { "$_pos_$", MEC_CALC.POS }, { "$_spd_$", MEC_CALC.VEL } };
             // Keys must match the designer names. Values are mechanism unit codes passed to
             // GetMechaType and matched against GetConfigurableUnits; no button carries 1.
             cnrMechaIndex = new Dictionary<string, int> { { "radioButton1", 0 }, { "radioButton2", 2 }, { "radioButton3", 3 } };
@@ -278,7 +278,7 @@ namespace WizardLib.View.AZ
             else
             {
                 // 未保有の場合は最初の設定を読み込む
-                this.vmDisplayUnit = cnrMechaIndex.GetEnumerator().Current.Value;
+                this.vmDisplayUnit = cnrMechaIndex.First().Value;
             }
         }
 

@@ -1,8 +1,6 @@
 using System;
 using System.Xml;
 using MEXE02CommonLib;
-using WizardLib.Wizard;
-using WizardLib.Model.AZ;
 
 namespace WizardLib.View.AZ
 {
