@@ -7,7 +7,7 @@ namespace NXLib
     /// <summary>
     /// Simulink i/f 切断(オンライン)機能実装クラス
     /// </summary>
-    public class GainTuningParameterOnlineShutDownFunctionImpl : NXLib.GainTuningParameterOnlineFunctionImpl
+    public class GainTuningParameterOnlineShutDownFunctionImpl : VT1Lib.GainTuningParameterOnlineFunctionImpl
     {
       /// <summary>
         /// コンストラクタ
