@@ -224,11 +224,11 @@ namespace Streaming
 
 			dataProcessor.ClearWaveDatas();
 			protocol.GetAddressItem(startControlAddress).Data = 1;
-			// IsRunning is set before TryStartStreaming, so if that fails the model stays marked
-			// running with the settings locked and no command sent.
 			IsRunning = true;
+			// A failed start unlocks the settings again.
 			if (!dataProcessor.TryStartStreaming())
 			{
+				IsRunning = false;
 				return;
 			}			
 			// count tracks how many stream commands must answer before the next batch is sent.

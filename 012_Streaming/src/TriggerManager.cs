@@ -268,8 +268,9 @@ namespace Streaming
 			{
 				if (item.Key.Equals(trggerKey))
 				{
-					// Unsubscribing first avoids nothing here, so enabling the same key twice adds
-					// the handlers twice and relays each edge event twice.
+					// Unsubscribing first keeps one subscription when the same key is enabled again.
+					item.TriggerEdgeListChanged -= Trig_TriggerEdgeListChanged;
+					item.TriggerEdgeChanged -= Trig_TriggerEdgeChanged;
 					item.TriggerEdgeListChanged += Trig_TriggerEdgeListChanged;
 					item.TriggerEdgeChanged += Trig_TriggerEdgeChanged;
 					item.Enable();
