@@ -97,7 +97,7 @@ namespace NXLib
                     ret = driverReadSuperLogic.ReadDriver();
                     if (!ret)
                     {
-                        lastError = driverWriteSuperLogic.LastError;
+                        lastError = driverReadSuperLogic.LastError;
                         return (ret);
                     }
 

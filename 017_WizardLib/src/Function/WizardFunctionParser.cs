@@ -68,7 +68,7 @@ namespace WizardLib.Function
         /// </summary>
         private static int GetLastError(int errorCode)
         {
-            return errorCode + (int)LibraryCode.WIZARDLIB_DLL + (int)ClassCode.AZWIZARDVIEWMANAGER;
+            return errorCode + (int)LibraryCode.WIZARDLIB_DLL + (int)ClassCode.WIZARDFUNCTIONPARSER;
         }
 
         #endregion
