@@ -11,7 +11,6 @@ namespace Streaming
     internal abstract class BasicChannel : IInitializableModel, IScaleHolderModel
     {
         private readonly int channelNumber;
-        private readonly int channelValue;
         private readonly string pointerLabel;
         private readonly string colorKey;
         private readonly WaveLocation defaultBaseLine;
@@ -55,7 +54,6 @@ namespace Streaming
         protected BasicChannel(int channelNumber, int channelValue, string pointerLabel, WaveLocation baseLine, string colorKey, Trigger trigger)
         {
             this.channelNumber = channelNumber;
-            this.channelValue = channelValue;
             this.pointerLabel = pointerLabel;
             this.colorKey = colorKey;
             this.trigger = trigger;
@@ -72,7 +70,6 @@ namespace Streaming
         /// </summary>
         public string ChannelKey { get { return "CH" + channelNumber; } }
         public int ChannelNumber { get { return channelNumber; } }
-        public int ChannelValue { get { return channelValue; } }
         public string Colorkey { get { return colorKey; } }
         public string PointerLabel { get { return pointerLabel; } }
         public WaveLocation BaseLine { get { return baseLine; } }

@@ -25,8 +25,6 @@ namespace Streaming
         {
         }
 
-        public string CustomControlKey { get { return customControlKey; } }
-
         protected void RaiseEventFired(string eventKey)
         {
             if (EventFired != null)

@@ -26,7 +26,6 @@ namespace Streaming
         public string Path { get { return path; } }
         public DateTime StartTime { get; private set; }
         public DateTime EndTime { get; private set; }
-        public bool IsRecording { get { return stream != null; } }
 
         /// <summary>
         /// Creates the empty temporary file.

@@ -120,7 +120,7 @@ namespace WizardLib.View.AZ
     /// arithmetic the scenes show: motor side resolution = basic resolution x GB / GA, minimum
     /// move = distance per output turn / (motor side resolution x reduction ratio).
     /// </summary>
-    public class AZWizardViewManager : ILastError
+    public class AZWizardViewManager
     {
         private IDocument doc;
         private readonly System.Resources.ResourceManager rm = new System.Resources.ResourceManager("WizardLib.Properties.Resources", typeof(AZWizardViewManager).Assembly);
@@ -137,8 +137,6 @@ namespace WizardLib.View.AZ
         {
             this.doc = doc;
         }
-
-        public int LastError { get; protected set; }
 
         private WizardManager WizMan { get { return (WizardManager)doc.GetProperty("WizardManager"); } }
 
