@@ -7,7 +7,7 @@ namespace NXLib
     /// <summary>
     /// Simulink i/f 切断(オンライン)機能実装クラス
     /// </summary>
-    public class GainTuningParameterOnlineShutDownFunctionImpl : NXLib.GainTuningParameterOnlineFunctionImpl
+    public class GainTuningParameterOnlineShutDownFunctionImpl : VT1Lib.GainTuningParameterOnlineFunctionImpl
     {
       /// <summary>
         /// コンストラクタ
@@ -97,7 +97,7 @@ namespace NXLib
                     ret = driverReadSuperLogic.ReadDriver();
                     if (!ret)
                     {
-                        lastError = driverWriteSuperLogic.LastError;
+                        lastError = driverReadSuperLogic.LastError;
                         return (ret);
                     }
 
