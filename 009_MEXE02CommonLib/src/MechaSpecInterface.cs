@@ -263,10 +263,14 @@ namespace MEXE02CommonLib
         /// explicitly, and GetConfigurableUnits takes a MEC_TYPE but returns plain ints, so code
         /// converting between the two depends on these numbers not shifting.
         /// </summary>
-        STEP        = 0,   //!< ステップ
-        INCHES      = 1,   //!< インチ
-        MILLIMETERS = 2,   //!< リニアの機構（mm）
-        DEGREES     = 3,   //!< 角度の機構（deg）
+        STEP = 0,   //!< ステップの機構
+        REV  = 1,   //!< 回転の機構
+        MM   = 2,   //!< リニアの機構
+        DEG  = 3,   //!< 角度の機構
+        // The names the mechanism-spec manager of VT1Lib uses for the same numbers.
+        INCHES      = REV,
+        MILLIMETERS = MM,
+        DEGREES     = DEG,
     }
 
     /// <summary>
@@ -295,14 +299,17 @@ namespace MEXE02CommonLib
     {
         /// <summary>
         /// GetUnit, GetMaxDecimalDigit and Doc2View are keyed by the pair (MEC_TYPE, MEC_CALC).
+        /// Every member added here multiplies the cases an implementation must handle: today that
+        /// is 4 types × 3 calculations = 12.
         /// </summary>
-        POS     = 0,  //!< 位置データの演算
-        SPD     = 1,  //!< 速度データの演算
+        POS   = 0,  //!< 位置データの演算
+        VEL   = 1,  //!< 速度データの演算
         /// <summary>
-        /// Only this value makes GetUnit's accUnit argument take effect. For the others, that
+        /// Only this value makes GetUnit's accUnit argument take effect. For POS and VEL, that
         /// argument is documented as not applying.
         /// </summary>
-        ACC     = 2,  //!< 加速データの演算
+        ACC   = 2,  //!< 加速データの演算
+        SPD     = VEL,  //!< 速度データの演算 (VT1Lib's name)
         STEP    = 3,  //!< 1ステップ当たりの表示値の演算
         REVERSE = 4,  //!< 逆数（表示単位1当たり）の演算
     }
