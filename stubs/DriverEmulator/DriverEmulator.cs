@@ -16,7 +16,7 @@ namespace DriverEmulator
     {
         const string Usage =
 @"usage: mono DriverEmulator.exe [--port PATH] [options]   (no --port: the line is stdin/stdout)
-KEY is c:o (V1 command:option, hex) or @a (V2 bank<<16|address, hex); RANGE is KEY or KEY-KEY.
+KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, hex); RANGE is KEY or KEY-KEY.
   --login HDR=RES      a 1-byte login header and its reply (repeatable; default 55=AA, 56=AB)
   --header HDR=RES     V1 reply header for a command header (default: HDR|0x40); axis = low 4 bits
   --v2 NAME=CMD        V2 packet command byte: SingleRead 80, SingleWrite 81, FullAddressRead 82,
@@ -28,6 +28,21 @@ KEY is c:o (V1 command:option, hex) or @a (V2 bank<<16|address, hex); RANGE is K
   --alarm-reset KEY    any access moves the alarm into the history and clears it
   --nvsave KEY         any access stores RAM into NV       --init KEY     any access restores the defaults
   --ressize c:o=N      V1 reply of N bytes: header, status, option, BCC, then 16-bit samples
+  --position KEY       position monitor: moves while a drive is on
+  --drive KEY=SPEED    any access starts a drive at SPEED (position units per second; repeatable)
+  --stop RANGE         any access stops the drive
+  --wave-start KEY[=MS]  any access starts a waveform sampling that lasts MS ms (default 500)
+  --wave-busy KEY      reads 1 while the sampling runs, 0 once it has finished
+  --wave-bits RANGE    upload of I/O samples: 32 one-bit samples (square waves), LSB first, from the
+                       sample index in the request's low 16 bits
+  --wave-values RANGE  upload of variable samples: 2 int16 samples (sines) from that index, low word first
+  --stream-control KEY V2 streaming: a non-zero write starts it, 0 stops it
+  --stream-base KEY    base time: the last time stamp handed out
+  --stream-time RANGE[=STEP]  each read gives the next time stamp, STEP (default 1) after the last
+  --stream-data RANGE  analog data: a sine at the time stamp read before it, phase by place after it
+  --stream-bits RANGE  digital data: bit n a square wave of period 16(n+1) samples
+  --stream-state KEY   16 once the host left more than the overflow time between reads while streaming, else 0
+  --stream-overflow MS overflow time (default 1000)
   --log                trace every request on stderr";
 
         static readonly Dictionary<int, byte> logins = new Dictionary<int, byte>();
@@ -45,6 +60,26 @@ KEY is c:o (V1 command:option, hex) or @a (V2 bank<<16|address, hex); RANGE is K
         static readonly List<long> monitors = new List<long>(), ios = new List<long>(), history = new List<long>();
         static readonly Dictionary<long, int> resSizes = new Dictionary<long, int>();
         static long alarmKey = -1, alarmResetKey = -1, nvSaveKey = -1, initKey = -1;
+        // V1 commands named with any option (c:*)
+        static readonly HashSet<long> anyOpt = new HashSet<long>();
+        const long AnyOpt = 1L << 32;
+        // Test drive: the position moves at the speed of the last drive key until a stop key.
+        static readonly Dictionary<long, int> drives = new Dictionary<long, int>();
+        static readonly List<long> stops = new List<long>();
+        static long positionKey = -1;
+        static double position, speed;
+        static DateTime driveSince = DateTime.Now;
+        // Waveform sampling: started by one key, polled by another, uploaded by index.
+        static long waveStartKey = -1, waveBusyKey = -1;
+        static int waveTime = 500;
+        static DateTime waveStart = DateTime.MinValue;
+        static readonly List<long> waveBits = new List<long>(), waveValues = new List<long>();
+        // V2 streaming: time stamps, data following them, the state.
+        static long streamControlKey = -1, streamBaseKey = -1, streamStateKey = -1;
+        static readonly List<long> streamTimes = new List<long>(), streamData = new List<long>(), streamBits = new List<long>();
+        static int streamStep = 1, streamOverflow = 1000, streamTime, streamChannel;
+        static bool streaming, overflow;
+        static DateTime streamRead;
         static bool log;
         static Stream output;
         static byte frameCounter;
@@ -85,6 +120,26 @@ KEY is c:o (V1 command:option, hex) or @a (V2 bank<<16|address, hex); RANGE is K
                         case "--nvsave": nvSaveKey = Key(v); break;
                         case "--init": initKey = Key(v); break;
                         case "--ressize": resSizes[Key(Left(v))] = Num(Right(v)); break;
+                        case "--position": positionKey = Key(v); break;
+                        case "--drive": drives[Key(Left(v))] = Num(Right(v)); break;
+                        case "--stop": stops.AddRange(Range(v)); break;
+                        case "--wave-start":
+                            waveStartKey = Key(v.Contains("=") ? Left(v) : v);
+                            if (v.Contains("=")) waveTime = Num(Right(v));
+                            break;
+                        case "--wave-busy": waveBusyKey = Key(v); break;
+                        case "--wave-bits": waveBits.AddRange(Range(v)); break;
+                        case "--wave-values": waveValues.AddRange(Range(v)); break;
+                        case "--stream-control": streamControlKey = Key(v); break;
+                        case "--stream-base": streamBaseKey = Key(v); break;
+                        case "--stream-time":
+                            streamTimes.AddRange(Range(v.Contains("=") ? Left(v) : v));
+                            if (v.Contains("=")) streamStep = Num(Right(v));
+                            break;
+                        case "--stream-data": streamData.AddRange(Range(v)); break;
+                        case "--stream-bits": streamBits.AddRange(Range(v)); break;
+                        case "--stream-state": streamStateKey = Key(v); break;
+                        case "--stream-overflow": streamOverflow = Num(v); break;
                         default: throw new ArgumentException(a);
                     }
                 }
@@ -226,6 +281,7 @@ KEY is c:o (V1 command:option, hex) or @a (V2 bank<<16|address, hex); RANGE is K
             int cmd = q[1] & 0x7F, opt = q[2];
             bool write = (q[1] & 0x80) != 0;
             long key = (cmd << 8) | opt;
+            long role = anyOpt.Contains(cmd) ? AnyOpt | (uint)(cmd << 8) : key;
             int resHeader = headers.ContainsKey(header) ? headers[header] : header | 0x40;
 
             int size;
@@ -246,7 +302,7 @@ KEY is c:o (V1 command:option, hex) or @a (V2 bank<<16|address, hex); RANGE is K
                 return;
             }
 
-            int value = Access(key | ((long)axis << 16), key, write, BitConverter.ToInt32(q, 3));
+            int value = Access(key | ((long)axis << 16), role, write, BitConverter.ToInt32(q, 3));
             byte[] r = new byte[8];
             r[0] = (byte)(resHeader | axis);
             r[1] = 0;   // status OK for every formatter
@@ -384,7 +440,7 @@ KEY is c:o (V1 command:option, hex) or @a (V2 bank<<16|address, hex); RANGE is K
 
         /// <summary>
         /// Reads or writes one register. key is the register itself (V1: with the axis), role the key
-        /// the command line names (V1: without the axis).
+        /// the command line names (V1: without the axis). value is what a request carries (V1: always).
         /// </summary>
         static int Access(long key, long role, bool write, int value)
         {
@@ -412,7 +468,59 @@ KEY is c:o (V1 command:option, hex) or @a (V2 bank<<16|address, hex); RANGE is K
                     ram[alarmKey] = 0;
                     return 0;
                 }
-                int index = monitors.IndexOf(role);
+                DateTime now = DateTime.Now;
+                if (drives.ContainsKey(role) || stops.Contains(role))
+                {
+                    position += speed * (now - driveSince).TotalSeconds;
+                    driveSince = now;
+                    speed = drives.ContainsKey(role) ? drives[role] : 0;
+                }
+                if (role == positionKey) return (int)(position + speed * (now - driveSince).TotalSeconds);
+                if (role == waveStartKey) waveStart = now;
+                if (role == waveBusyKey) return now < waveStart.AddMilliseconds(waveTime) ? 1 : 0;
+                // A sampling holds the signal from its start on, 10 samples a second later each second.
+                int shift = waveStart > start ? (int)(waveStart - start).TotalSeconds * 10 : 0;
+                int index = waveBits.IndexOf(role);
+                if (index >= 0)
+                {
+                    int bits = 0;
+                    for (int i = 0; i < 32; i++) bits |= Square((value & 0xFFFF) + i + shift, 20 * (index + 1)) << i;
+                    return bits;
+                }
+                index = waveValues.IndexOf(role);
+                if (index >= 0)
+                {
+                    int n = (value & 0xFFFF) + shift;
+                    return (Sine(n, index) & 0xFFFF) | (Sine(n + 1, index) << 16);
+                }
+                if (role == streamControlKey && write)
+                {
+                    streaming = value != 0;
+                    overflow = false;
+                    streamRead = now;
+                }
+                if (role == streamBaseKey || role == streamStateKey)
+                {
+                    // Between the reads of a batch the driver buffers its samples; a late read finds the buffer overflowed.
+                    if (streaming && (now - streamRead).TotalMilliseconds > streamOverflow) overflow = true;
+                    streamRead = now;
+                    if (role == streamBaseKey) return streamTime;
+                    return overflow ? 16 : 0;
+                }
+                if (streamTimes.Contains(role))
+                {
+                    streamChannel = 0;
+                    return streamTime += streamStep;
+                }
+                if (streamData.Contains(role)) return Sine(streamTime / streamStep, streamChannel++);
+                if (streamBits.Contains(role))
+                {
+                    int bits = 0;
+                    for (int i = 0; i < 16; i++) bits |= Square(streamTime / streamStep, 16 * (i + 1)) << i;
+                    streamChannel++;
+                    return bits;
+                }
+                index = monitors.IndexOf(role);
                 if (index >= 0) return Wave(index);
                 index = ios.IndexOf(role);
                 if (index >= 0) return Bits(index);
@@ -444,6 +552,18 @@ KEY is c:o (V1 command:option, hex) or @a (V2 bank<<16|address, hex); RANGE is K
             return (int)(1000 * Math.Sin(t + index));
         }
 
+        /// <summary>Sample n of a sine of 100 samples a period, amplitude 1000, phase by channel.</summary>
+        static int Sine(int n, int channel)
+        {
+            return (int)(1000 * Math.Sin(2 * Math.PI * n / 100 + channel));
+        }
+
+        /// <summary>Sample n of a square wave: 0 for half a period, then 1.</summary>
+        static int Square(int n, int period)
+        {
+            return (n / (period / 2)) & 1;
+        }
+
         /// <summary>I/O word: one bit walking through the word, at its own pace per register.</summary>
         static int Bits(int index)
         {
@@ -463,6 +583,11 @@ KEY is c:o (V1 command:option, hex) or @a (V2 bank<<16|address, hex); RANGE is K
             if (s.StartsWith("@")) return V2 | (uint)Hex(s.Substring(1));
             int c = s.IndexOf(':');
             if (c < 0) throw new ArgumentException(s);
+            if (s.Substring(c + 1) == "*")
+            {
+                anyOpt.Add(Hex(s.Substring(0, c)) & 0x7F);
+                return AnyOpt | (uint)((Hex(s.Substring(0, c)) & 0x7F) << 8);
+            }
             return ((Hex(s.Substring(0, c)) & 0x7F) << 8) | Hex(s.Substring(c + 1));
         }
 
