@@ -478,7 +478,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                 if (role == positionKey) return (int)(position + speed * (now - driveSince).TotalSeconds);
                 if (role == waveStartKey) waveStart = now;
                 if (role == waveBusyKey) return now < waveStart.AddMilliseconds(waveTime) ? 1 : 0;
-                // A sampling holds the signal from its start on, 10 samples a second later each second.
+                // Each sampling starts 10 samples further into the signal per second since the emulator started.
                 int shift = waveStart > start ? (int)(waveStart - start).TotalSeconds * 10 : 0;
                 int index = waveBits.IndexOf(role);
                 if (index >= 0)
