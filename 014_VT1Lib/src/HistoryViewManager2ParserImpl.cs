@@ -45,7 +45,7 @@ namespace VT1Lib {
             NAPL2ModeManager napl2Man = (NAPL2ModeManager)doc.GetProperty(napl2ModeManName);
             if (napl2Man != null)
             {
-                baseViewMan.Setnapl2ModeManager(napl2Man);
+                ((HistoryViewManager2Impl)baseViewMan).Setnapl2ModeManager(napl2Man);
             }
 
 			// Element XÉÇÅ[ÉhÉ}ÉvÉ}ÉlÅ[ÉWÉÉ

@@ -43,7 +43,7 @@ namespace VT1Lib
         /// <param name="hi">ヘッダーアイテム</param>
         /// <param name="fs">現在のファイルストリーム</param>
 
-        private void SetHeaderItem(HeaderItem hi, Stream fs)
+        protected virtual void SetHeaderItem(HeaderItem hi, Stream fs)
         {
             BinaryWriter bw = new BinaryWriter(fs);
 
