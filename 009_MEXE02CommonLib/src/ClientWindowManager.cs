@@ -24,6 +24,9 @@ namespace MEXE02CommonLib
 		// モード名 → (ファンクションキー名 → 有効・無効)
 		protected Hashtable modeEnableTable = new Hashtable();
 
+		// Views taken off the window; disposed with it (under Mono they still get mouse messages).
+		protected ArrayList removedViews = new ArrayList();
+
 		protected int lastError = 0;
 
 		public ClientWindowManager(IDocument doc, ClientWindow clientWin, TreeViewManager treeViewMan, ToolBarButtonManager toolBarButtonMan)
@@ -109,6 +112,8 @@ namespace MEXE02CommonLib
 				if(currentViewMan != null)
 				{
 					currentViewMan.IsCurrentView = false;
+					foreach(Control old in panel.Controls)
+						removedViews.Add(old);
 					panel.Controls.Clear();
 					currentViewMan.DeleteView();
 				}
@@ -328,6 +333,10 @@ namespace MEXE02CommonLib
 				}
 			}
 			currentViewMan = null;
+			foreach(Control old in removedViews)
+				if(old.Parent == null)
+					old.Dispose();
+			removedViews.Clear();
 		}
 
 		/// <summary>

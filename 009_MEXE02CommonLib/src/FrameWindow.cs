@@ -27,6 +27,11 @@ namespace MEXE02CommonLib
 
 			// The status bar manager is a singleton; only the frame owns a status bar.
 			StatusBarManager.GetStatusBarManager().SetStatusBar(statusBar1);
+
+			// With no document window left, no series name is shown (an activated window sets its own).
+			foreach(Control control in this.Controls)
+				if(control is MdiClient)
+					control.ControlRemoved += (sender, e) => { if(this.MdiChildren.Length == 0) SetSeriesName(""); };
 		}
 
 		private void InitializeComponent()

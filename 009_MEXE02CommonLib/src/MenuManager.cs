@@ -114,11 +114,11 @@ namespace MEXE02CommonLib
 			MenuItem menuItem = new MenuItem(text);
 			menuItem.Shortcut = shortcut;
 			// Mono's MDI menu merge raises the events on copies of the item; the handlers still get the
-			// item itself as sender, as under .NET.
+			// item itself as sender, as under .NET, and the copy shown takes the state of the items.
 			if(clickEvt != null)
 				menuItem.Click += (sender, e) => clickEvt(menuItem, e);
 			if(popupEvt != null)
-				menuItem.Popup += (sender, e) => popupEvt(menuItem, e);
+				menuItem.Popup += (sender, e) => { popupEvt(menuItem, e); UpdateShownItems(menuItem, (MenuItem)sender); };
 			parent.MenuItems.Add(menuItem);
 			if(!funcKey.Equals(""))
 			{
@@ -172,6 +172,41 @@ namespace MEXE02CommonLib
 			MenuItem menuItem = GetMenuItem(funcKey);
 			if(menuItem != null)
 				menuItem.Enabled = isEnabled;
+		}
+
+		// Under .NET a merged MDI menu shares its items' state with the frame's and the document window's
+		// own items; Mono copies them once per window, so as a copy opens its items take their state.
+		protected virtual void UpdateShownItems(MenuItem original, MenuItem shown)
+		{
+			MainMenu mainMenu = original.GetMainMenu();
+			Form form = (mainMenu == null || shown == original) ? null : mainMenu.GetForm();
+			if(form == null)
+				return;
+			Form frame = form.IsMdiChild ? form.MdiParent : form;
+			ArrayList path = new ArrayList();
+			for(Menu item = original; item is MenuItem; item = ((MenuItem)item).Parent)
+				path.Insert(0, ((MenuItem)item).Text);
+			foreach(Form owner in new Form[] { frame, frame.ActiveMdiChild })
+			{
+				Menu own = (owner == null) ? null : owner.Menu;
+				for(int i = 0; i < path.Count && own != null; i++)
+				{
+					Menu parent = own;
+					own = null;
+					foreach(MenuItem item in parent.MenuItems)
+						if(item.Text == (string)path[i])
+							own = item;
+				}
+				if(own == null)
+					continue;
+				foreach(MenuItem item in own.MenuItems)
+					foreach(MenuItem copy in shown.MenuItems)
+						if(copy.Text == item.Text && item.Text != "-")
+						{
+							copy.Enabled = item.Enabled;
+							copy.Checked = item.Checked;
+						}
+			}
 		}
 
 		// Frame menu: a leaf item runs its application function on click.
