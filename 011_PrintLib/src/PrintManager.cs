@@ -375,6 +375,11 @@ namespace PrintLib
         {
             // Clears any error left by an earlier step before the page events run.
             LastError = 0;
+            // Mono's PrintPreviewControl leaves its preview controller on the document: print to the printer again.
+            if (printDocument.PrintDocument.PrintController.IsPreview)
+            {
+                printDocument.PrintDocument.PrintController = new StandardPrintController();
+            }
             printDocument.PrintDocument.Print();
         }
 
@@ -609,6 +614,13 @@ namespace PrintLib
         /// <param name="e"></param>
         private void PrintDocument_PrintPage(object sender, PrintPageEventArgs e)
         {
+            // Mono's printer graphics places text in points but draws the rest in 1/100 inch: draw in
+            // points scaled to 1/100 inch (once per page; shared pages recurse with the same Graphics).
+            if (Type.GetType("Mono.Runtime") != null && !((PrintDocument)sender).PrintController.IsPreview && e.Graphics.PageUnit == GraphicsUnit.Display)
+            {
+                e.Graphics.PageUnit = GraphicsUnit.Point;
+                e.Graphics.ScaleTransform(0.72f, 0.72f);
+            }
             //プレビュー・印刷する情報を得る
             PrintPageItem printPageItem = printItemTable[NowPrintPage];
             //印刷するアイテムを得る
