@@ -4,8 +4,9 @@ namespace MEXE02CommonLib
 {
 	/// <summary>
 	/// クライアントウィンドウの部品イベント名（例 "button1_OnButtonClick"）とファンクションのキー名の対応表
+	/// （ランチャーのボタンにも使う）
 	/// </summary>
-	public class ClientWindowViewDataManager : ILastError
+	public class ClientWindowViewDataManager : IViewDataManager, ILastError
 	{
 		protected Hashtable functionNameTable = new Hashtable();
 		protected int lastError = 0;
@@ -25,6 +26,11 @@ namespace MEXE02CommonLib
 			}
 			functionNameTable.Add(eventName, functionName);
 			return true;
+		}
+
+		public virtual bool AddEventNameToFunctionKeyNameTable(string eventName, string funcKeyName)
+		{
+			return AddFunctionName(eventName, funcKeyName);
 		}
 
 		/// <summary>
