@@ -267,6 +267,10 @@ namespace MEXE02CommonLib
         REV  = 1,   //!< 回転の機構
         MM   = 2,   //!< リニアの機構
         DEG  = 3,   //!< 角度の機構
+        // The names the mechanism-spec manager of VT1Lib uses for the same numbers.
+        INCHES      = REV,
+        MILLIMETERS = MM,
+        DEGREES     = DEG,
     }
 
     /// <summary>
@@ -305,6 +309,9 @@ namespace MEXE02CommonLib
         /// argument is documented as not applying.
         /// </summary>
         ACC   = 2,  //!< 加速データの演算
+        SPD     = VEL,  //!< 速度データの演算 (VT1Lib's name)
+        STEP    = 3,  //!< 1ステップ当たりの表示値の演算
+        REVERSE = 4,  //!< 逆数（表示単位1当たり）の演算
     }
 
 }
