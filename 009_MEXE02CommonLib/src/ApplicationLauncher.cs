@@ -43,7 +43,6 @@ namespace MEXE02CommonLib
 				this.Controls.Add(button);
 			}
 			toolTipController = new ToolTipController(components);
-			toolTipController.ChangePopupAction(new PopupEventHandler(OnToolTipPopup));
 		}
 
 		public void SetResourceManager(ResourceManager launcherResourceManager)
@@ -69,7 +68,7 @@ namespace MEXE02CommonLib
 			if(resMan == null)
 				return;
 			ResourceUtil.ResourceSet(this, this.Controls.GetEnumerator(), resMan.ResourceTable);
-			ResourceUtil.SetToolTip(toolTipController.SetToolTip, this.Controls, resMan);
+			ResourceUtil.SetToolTip(SetToolTip, this.Controls, resMan);
 			Image image = BitmapManager.GetBitmapManager().GetImage("ApplicationLauncher", resMan.ResourceTable["Language"] as string);
 			if(image != null)
 			{
@@ -108,10 +107,10 @@ namespace MEXE02CommonLib
 			eventReceiver.NotifyFunctionEvent(name);
 		}
 
-		private void OnToolTipPopup(object sender, PopupEventArgs e)
+		// ツールチップのあるコントロールにその文字列をそのまま設定する
+		private void SetToolTip(Control control, string mark)
 		{
-			Control target = e.AssociatedControl;
-			toolTipController.SetToolTip(target, ResourceUtil.ConvrtText(resMan.GetControlTips(target.Name)));
+			toolTipController.SetToolTip(control, ResourceUtil.ConvrtText(resMan.GetControlTips(control.Name)));
 		}
 
 		protected override void Dispose(bool disposing)
