@@ -137,6 +137,10 @@ namespace FileLib
 
 				// The file path itself is read as a directory security object here; its rules and
 				// the file's own rules below feed the same flag.
+				bool hadWriteAttrib = false;
+				// Mono has no Windows ACLs (GetAccessControl throws): there the ReadOnly attribute and
+				// the read-write open below decide.
+				try {
 				DirectoryInfo dirInfo = new System.IO.DirectoryInfo(fileName);
 				System.Security.AccessControl.DirectorySecurity dirSec = dirInfo.GetAccessControl();
 				AuthorizationRuleCollection dirAllRules = dirSec.GetAccessRules(true,true,typeof(SecurityIdentifier));
@@ -144,7 +148,6 @@ namespace FileLib
 
 				WindowsIdentity id = WindowsIdentity.GetCurrent();
 				bool hasSid = false;
-				bool hadWriteAttrib = false;
 				// Only the first rule that names the current user or one of its groups counts,
 				// because of the break; later rules for the same identity are ignored.
 				for(int i = 0 ; i < dirAllRules.Count; i ++)
@@ -223,6 +226,7 @@ namespace FileLib
 						break;
 					}
 				}
+				} catch (Exception e) when (e is PlatformNotSupportedException || e is NotImplementedException) { }
 				FileAttributes fa = File.GetAttributes(fileName);
 				// The ReadOnly attribute also forces read-only access, even when the access rules
 				// would allow writing.
