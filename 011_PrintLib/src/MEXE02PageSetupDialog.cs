@@ -120,7 +120,7 @@ namespace PrintLib
 		private void OKButton_Click(object sender, System.EventArgs e)
 		{
 			ApplySetting();
-			Hide();
+			DialogResult = DialogResult.OK;
 		}
 
 		private void PrintButton_Click(object sender, System.EventArgs e)
@@ -132,7 +132,7 @@ namespace PrintLib
 				errorMsgMan.SetError(GetLastError((int)PRINT_ERROR.PRINT_PRINTDIALOGFAIL), LastError, MessageBoxButtons.OK);
 				return;
 			}
-			Hide();
+			DialogResult = DialogResult.OK;
 		}
 
 		private void PreviewButton_Click(object sender, System.EventArgs e)
@@ -144,12 +144,12 @@ namespace PrintLib
 				errorMsgMan.SetError(GetLastError((int)PRINT_ERROR.PRINT_PRINTPREVIEWDIALOGFAIL), LastError, MessageBoxButtons.OK);
 				return;
 			}
-			Hide();
+			DialogResult = DialogResult.OK;
 		}
 
 		private void CancelButton2_Click(object sender, System.EventArgs e)
 		{
-			Hide();
+			DialogResult = DialogResult.Cancel;
 		}
 
 		private int GetLastError(int errorCode) {

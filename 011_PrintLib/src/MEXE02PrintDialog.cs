@@ -125,7 +125,7 @@ namespace PrintLib
 				errorMsgMan.SetError(GetLastError((int)PRINT_ERROR.PRINT_PRINTPREVIEWDIALOGFAIL), LastError, MessageBoxButtons.OK);
 				return;
 			}
-			Hide();
+			DialogResult = DialogResult.OK;
 		}
 
 		private void PrintButton_Click(object sender, System.EventArgs e)
@@ -146,12 +146,12 @@ namespace PrintLib
 				errorMsgMan.SetError(LastError, MessageBoxButtons.OK);
 				return;
 			}
-			Hide();
+			DialogResult = DialogResult.OK;
 		}
 
 		private void CancelButton2_Click(object sender, System.EventArgs e)
 		{
-			Hide();
+			DialogResult = DialogResult.Cancel;
 		}
 
 		private int GetLastError(int errorCode) {

@@ -240,7 +240,6 @@ namespace PrintLib
 				LastError     = printMan.LastError;
 				errorMsgMan.SetError(GetLastError(7077), LastError, MessageBoxButtons.OK);
 				this.DialogResult = DialogResult.Cancel;
-				Hide();
 				return;
 			}
 			//プレビュー画面を更新します。
@@ -299,7 +298,8 @@ namespace PrintLib
 		private void CloseButton_Click(object sender, System.EventArgs e)
 		{
 			//ここできる動作はDialogResult.Cancel。
-			Hide();
+			// Ended by DialogResult, not Hide: on Mono a modal dialog ended by Hide leaves the other windows disabled.
+			DialogResult = DialogResult.Cancel;
 		}
 
 		private void PageSetupButton_Click(object sender, System.EventArgs e)
@@ -311,7 +311,7 @@ namespace PrintLib
 				errorMsgMan.SetError(GetLastError(7076), LastError, MessageBoxButtons.OK);
 				return;
 			}
-			Hide();
+			DialogResult = DialogResult.OK;
 		}
 
 		private void PageNumericUpDown_ValueChanged(object sender, System.EventArgs e)
@@ -348,7 +348,7 @@ namespace PrintLib
 				errorMsgMan.SetError(GetLastError(7075), LastError, MessageBoxButtons.OK);
 				return;
 			}
-			Hide();
+			DialogResult = DialogResult.OK;
 		}
 
 		private const int WM_QUERYENDSESSION = 0x0011;
