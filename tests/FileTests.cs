@@ -1,0 +1,213 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using MEXE02CommonLib;
+using Xunit;
+
+namespace MEXE02.Tests
+{
+	// J20-J22, J25-J27 on a new AZ-D document: Save As / Save and File > Open of the .mx2 file, CSV export of
+	// the parameter grid, print to the PDF printer (cups-pdf writes ~/PDF), print preview, page setup with
+	// the header dialog. Buttons that open another modal form are clicked after the timer tick returns.
+	[Collection("Program")]
+	public class FileTests
+	{
+		static readonly string dir = Path.Combine(Path.GetTempPath(), "mexe02-files-" + Process.GetCurrentProcess().Id);
+		static readonly string pdfDir = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+
+		static string NewPath(string name)
+		{
+			Directory.CreateDirectory(dir);
+			string path = Path.Combine(dir, name);
+			File.Delete(path);
+			return path;
+		}
+
+		static void Later(Form form, params string[] buttons)
+		{
+			form.BeginInvoke((Action)(() => TheProgram.Click(form, buttons)));
+		}
+
+		// The topmost modal form: the timer hands over the first one open.
+		static Form Top()
+		{
+			return Application.OpenForms.Cast<Form>().Last(f => f.Modal && f.Visible);
+		}
+
+		// Answers a file dialog: the path into its file name box, then Save / Open.
+		static Action<Form> FileDialog(string path)
+		{
+			return form => {
+				form = Top();
+				ComboBox name = TheProgram.AllControls(form).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
+				name.Text = path;
+				Later(form, "Save", "Open");
+			};
+		}
+
+		static IEditDataManager Params(IDocument doc)
+		{
+			return (IEditDataManager)doc.GetProperty("ParamData");
+		}
+
+		static void Close(IDocument doc)
+		{
+			TheProgram.Answering(form => Later(Top(), "No"), () => doc.GetFunction("CloseFunction").DoFunction());
+		}
+
+		// Prints the document from its print dialog and returns the text of the PDF the printer writes.
+		static string PrintToPdf(IDocument doc)
+		{
+			Directory.CreateDirectory(pdfDir);
+			string[] before = Directory.GetFiles(pdfDir, "*.pdf");
+			Assert.True(TheProgram.Answering(form => Later(Top(), "Print"), () => doc.GetFunction("PrintFunction").DoFunction()));
+			for (int i = 0; i < 300; i++) {
+				string pdf = Directory.GetFiles(pdfDir, "*.pdf").Except(before).FirstOrDefault();
+				if (pdf != null) {
+					Thread.Sleep(1000);
+					Process p = Process.Start(new ProcessStartInfo("pdftotext", "\"" + pdf + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
+					string text = p.StandardOutput.ReadToEnd();
+					p.WaitForExit();
+					return text;
+				}
+				Thread.Sleep(100);
+			}
+			throw new TimeoutException("no PDF in " + pdfDir);
+		}
+
+		[Fact]
+		public void SaveAsAndSaveWriteTheFile()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			string path = NewPath("saveas.mx2");
+			try {
+				Assert.True(TheProgram.OnUi(() => Params(doc).SetValue(771, 12345)));
+				Assert.True(TheProgram.Answering(FileDialog(path), () => doc.GetFunction("FileSaveAsFunction").DoFunction()));
+				Assert.Equal(path, doc.FilePath);
+				Assert.True(new FileInfo(path).Length > 0);
+
+				// Save writes the same file again, without a dialog.
+				DateTime written = File.GetLastWriteTimeUtc(path);
+				Thread.Sleep(1100);
+				Assert.True(TheProgram.OnUi(() => Params(doc).SetValue(771, 7)));
+				Assert.True(TheProgram.Answering(form => Later(Top(), "Cancel"), () => doc.GetFunction("FileSaveFunction").DoFunction()));
+				Assert.Equal(path, doc.FilePath);
+				Assert.True(File.GetLastWriteTimeUtc(path) > written);
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		[Fact]
+		public void OpenRecreatesTheSavedDocument()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			string path = NewPath("open.mx2");
+			Assert.True(TheProgram.OnUi(() => Params(doc).SetValue(771, 4321) && Params(doc).SetValue(773, 0xA)));
+			Assert.True(TheProgram.Answering(FileDialog(path), () => doc.GetFunction("FileSaveAsFunction").DoFunction()));
+			ISeries series = doc.Series;
+			Close(doc);
+
+			Assert.True(TheProgram.Answering(FileDialog(path), () => TheProgram.App.GetFunction("FileOpenFunction").DoFunction()));
+			IDocument opened = series.GetDocumentList().Cast<IDocument>().Single(d => d.FilePath == path);
+			try {
+				Assert.Equal(4321, Params(opened).GetValue(771));
+				Assert.Equal(0xA, Params(opened).GetValue(773));
+				Assert.Equal(500, Params(opened).GetValue(770));
+				Assert.Equal("AZ-D", opened.GetSystem().SystemName);
+			}
+			finally {
+				Close(opened);
+			}
+		}
+
+		[Fact]
+		public void ExportWritesTheGridAsCsv()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			string path = NewPath("grid.csv");
+			try {
+				Assert.True(TheProgram.Answering(FileDialog(path), () => doc.GetFunction("ExportFunction").DoFunction()));
+				string[] lines = File.ReadAllLines(path);
+				Assert.Equal("Parameters", lines[0]);
+				Assert.Contains("Operating speed [Hz],1000", lines);
+				Assert.Contains("Rotation direction,Clockwise", lines);
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		[Fact]
+		public void PrintWritesTheGridToThePrinter()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				string text = PrintToPdf(doc);
+				Assert.Contains("Parameters", text);
+				Assert.Contains("Standstill current [%]", text);
+				Assert.Contains("Clockwise", text);
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		[Fact]
+		public void PreviewShowsThePagesOfTheGrid()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				// The page counter leaves its designer range (1-100) once the preview has drawn the pages.
+				decimal pages = 0;
+				int ticks = 0;
+				Assert.True(TheProgram.Answering(form => {
+					form = Top();
+					NumericUpDown page = TheProgram.AllControls(form).OfType<NumericUpDown>().Single();
+					if (page.Maximum != 100 || ++ticks == 30) {
+						pages = page.Maximum;
+						Later(form, "Close");
+					}
+				}, () => doc.GetFunction("PrintPreviewFunction").DoFunction()));
+				Assert.Equal(1, pages);
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		[Fact]
+		public void PageSetupHeaderIsPrinted()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				int step = 0;
+				Assert.True(TheProgram.Answering(form => {
+					form = Top();
+					if (step == 0 && form.Text == "Page Setup") {
+						step = 1;
+						Later(form, "Header...");
+					}
+					else if (step == 1 && form.Text == "Header") {
+						step = 2;
+						TheProgram.AllControls(form).OfType<TextBox>().Single(t => t.Name == "txb_LeftString").Text = "Header of the test";
+						Later(form, "OK");
+					}
+					else if (step == 2 && form.Text == "Page Setup") {
+						step = 3;
+						Later(form, "OK");
+					}
+				}, () => doc.GetFunction("PageSetupFunction").DoFunction()));
+				Assert.Equal(3, step);
+				Assert.Contains("Header of the test", PrintToPdf(doc));
+			}
+			finally {
+				Close(doc);
+			}
+		}
+	}
+}
