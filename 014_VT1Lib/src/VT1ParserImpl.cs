@@ -31,6 +31,7 @@ namespace VT1Lib
             parseElementTable.Add("generalcommand2", new ParseElement(this.ParseGeneralCommand2));
             parseElementTable.Add("generalcommand3", new ParseElement(this.ParseGeneralCommand3));
             parseElementTable.Add("basecommand", new ParseElement(this.ParseBaseCommand));
+            parseElementTable.Add("logincommand", new ParseElement(this.ParseLoginCommand));
             parseElementTable.Add("singlereadcommand", new ParseElement(this.ParseSingleReadCommand));
             parseElementTable.Add("singlewritecommand", new ParseElement(this.ParseSingleWriteCommand));
             parseElementTable.Add("fulladdressreadcommand", new ParseElement(this.ParseFullAddressReadCommand));
@@ -65,6 +66,10 @@ namespace VT1Lib
         protected virtual bool ParseGeneralCommand3(XmlElement element)
         {
             return ParseCommand(element, (u, p) => u.ParseGeneralCommand3(element, p));
+        }
+        protected virtual bool ParseLoginCommand(XmlElement element)
+        {
+            return ParseCommand(element, (u, p) => u.ParseLoginCommand(element, p));
         }
         protected virtual bool ParseBaseCommand(XmlElement element)
         {

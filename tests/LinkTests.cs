@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using MEXE02CommonLib;
+using Xunit;
+
+namespace MEXE02.Tests
+{
+	// Issue "Talking to the driver": the shipped series against the emulated driver on the program's COM1.
+	[Collection("Program")]
+	public class LinkTests : IDisposable
+	{
+		static readonly string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
+		readonly string dir = Environment.CurrentDirectory;
+		readonly int driverPid;
+
+		public LinkTests()
+		{
+			TheProgram.App.ToString();
+			string output = Run("--log");
+			foreach (string line in output.Split('\n'))
+				if (line.StartsWith("DRIVER_PID="))
+					driverPid = int.Parse(line.Substring(11));
+			Assert.True(driverPid > 0, output);
+		}
+
+		public void Dispose()
+		{
+			Run("--stop");
+		}
+
+		string Run(params string[] args)
+		{
+			string all = args.Length > 0 && args[0] == "--stop" ? "--stop \"" + dir + "\"" : "\"" + dir + "\" " + string.Join(" ", args);
+			var psi = new ProcessStartInfo("bash", "\"" + Path.Combine(root, "stubs", "start-driver.sh") + "\" " + all);
+			psi.UseShellExecute = false;
+			psi.RedirectStandardOutput = true;
+			using (Process p = Process.Start(psi)) {
+				string text = p.StandardOutput.ReadToEnd();
+				p.WaitForExit();
+				return text;
+			}
+		}
+
+		// The text of a message box (Mono's MessageBoxForm keeps it in a private field).
+		static string MessageText(Form box)
+		{
+			FieldInfo f = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+			return f == null ? box.Text : (string)f.GetValue(box);
+		}
+
+		static IOnlineModeManager Online(IDocument doc)
+		{
+			return (IOnlineModeManager)doc.GetProperty("OnlineModeManager");
+		}
+
+		// J28: Communication > Online logs in and keeps the link; Offline logs out; with the driver not
+		// answering, going online fails with the read timeout under the online-request message.
+		[Theory]
+		[InlineData("AR", "AR-D")]
+		[InlineData("AZ", "AZ-D")]
+		public void OnlineAndOfflineAndTheErrorWithNoDriver(string series, string system)
+		{
+			IDocument doc = DocumentTests.NewDocument(series, system);
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("OnlineModeFunction").DoFunction()));
+				Assert.True(Online(doc).IsOnline);
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction()));
+				Assert.False(Online(doc).IsOnline);
+
+				Process.Start("kill", "-STOP " + driverPid).WaitForExit();
+				var texts = new List<string>();
+				bool online = TheProgram.Answering(box => { texts.Add(MessageText(box)); TheProgram.Click(box, "OK"); },
+					() => doc.GetFunction("OnlineModeFunction").DoFunction());
+				Process.Start("kill", "-CONT " + driverPid).WaitForExit();
+				Assert.False(online);
+				Assert.False(Online(doc).IsOnline);
+				Assert.Single(texts);
+				// ERR_ONLINEQUEST, detail COMMUNI_READTIMEOUT
+				Assert.True(texts[0].Contains("The link to the driver could not be started") && texts[0].Contains("11AF"), texts[0]);
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+	}
+}
