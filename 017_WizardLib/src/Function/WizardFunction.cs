@@ -46,8 +46,8 @@ namespace WizardLib.Function
 
         /// <summary>
         /// Shows the wizard modally. Abort copies the view's LastError, reports it with an OK box
-        /// and returns false without touching the spec managers. Any other result, Cancel included,
-        /// goes on to push the unit information.
+        /// and returns false without touching the spec managers. Cancel leaves them as they were;
+        /// any other result goes on to push the unit information.
         /// </summary>
         public bool DoFunction()
         {
@@ -68,6 +68,8 @@ namespace WizardLib.Function
                     }
                     ret = false;
                     break;
+                case DialogResult.Cancel:
+                    return true;
                 default:
                     break;
             }
