@@ -48,6 +48,12 @@ namespace MEXE02.Tests
 			};
 		}
 
+		static string Title(IDocument doc)
+		{
+			ClientWindowManager clientWin = (ClientWindowManager)doc.GetProperty("ClientWindowManager");
+			return TheProgram.OnUi(() => ((Control)clientWin.GetActiveEditMenuView()).FindForm().Text);
+		}
+
 		static IEditDataManager Params(IDocument doc)
 		{
 			return (IEditDataManager)doc.GetProperty("ParamData");
@@ -88,14 +94,17 @@ namespace MEXE02.Tests
 				Assert.True(TheProgram.Answering(FileDialog(path), () => doc.GetFunction("FileSaveAsFunction").DoFunction()));
 				Assert.Equal(path, doc.FilePath);
 				Assert.True(new FileInfo(path).Length > 0);
+				Assert.StartsWith("saveas.mx2 |", Title(doc));
 
 				// Save writes the same file again, without a dialog.
 				DateTime written = File.GetLastWriteTimeUtc(path);
 				Thread.Sleep(1100);
 				Assert.True(TheProgram.OnUi(() => Params(doc).SetValue(771, 7)));
+				Assert.StartsWith("saveas.mx2* |", Title(doc));
 				Assert.True(TheProgram.Answering(form => Later(Top(), "Cancel"), () => doc.GetFunction("FileSaveFunction").DoFunction()));
 				Assert.Equal(path, doc.FilePath);
 				Assert.True(File.GetLastWriteTimeUtc(path) > written);
+				Assert.StartsWith("saveas.mx2 |", Title(doc));
 			}
 			finally {
 				Close(doc);
