@@ -156,10 +156,8 @@ namespace EditLib
 		/// @brief 下層クラスの定義が使用できますので、そちらに記載します。
 		public virtual bool Update(AxMSFlexGrid axMSFlexGrid)
 		{
-			// The first grid passed in is kept; later calls with another grid still draw on the
-			// original one.
-			if (this.axMSFlexGrid == null)
-				this.axMSFlexGrid = axMSFlexGrid;
+			// The grid passed in is used, so a view built anew (docking, view change) is drawn.
+			this.axMSFlexGrid = axMSFlexGrid;
 			return Update();
 		}
 		/// @brief 下層クラスの定義が使用できますので、そちらに記載します。

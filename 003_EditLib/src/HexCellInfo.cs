@@ -510,11 +510,7 @@ namespace EditLib
         /// <returns>正常に終了した場合は true。それ以外は false。</returns>
         public override bool Update(AxMSFlexGrid axMSFlexGrid)
         {
-            // An existing grid reference takes priority over the one passed in.
-            if (this.axMSFlexGrid == null)
-            {
-                this.axMSFlexGrid = axMSFlexGrid;
-            }
+            this.axMSFlexGrid = axMSFlexGrid;
             return Update();
         }
 

@@ -315,12 +315,7 @@ namespace EditLib
         /// <returns>エラーの場合、false</returns>
         public override bool Update(AxMSFlexGrid axMSFlexGrid)
         {
-            if (this.axMSFlexGrid == null)
-            {
-                // An existing grid binding is kept; the argument is only used when none is set
-                // yet.
-                this.axMSFlexGrid = axMSFlexGrid;
-            }
+            this.axMSFlexGrid = axMSFlexGrid;
 
             return Update();
         }

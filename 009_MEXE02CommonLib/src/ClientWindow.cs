@@ -210,6 +210,7 @@ namespace MEXE02CommonLib
 			this.treeView1.NodeMouseClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.treeView1_NodeMouseClick);
 			this.treeView1.Enter += new System.EventHandler(this.OnTreeViewEnter);
 			this.treeView1.MouseDown += new System.Windows.Forms.MouseEventHandler(this.treeView1_MouseDown);
+			this.treeView1.ContextMenu = this.contextMenu1;
 			// 
 			// panel2
 			// 
@@ -503,6 +504,11 @@ namespace MEXE02CommonLib
 				{
                     //ランチャーを明示的に隠す。
                     launcherManager.HideLauncher();
+					// A function run from the tree's context menu acts on the right-clicked node's view.
+					IFunctionEx2 funcEx2 = doc.GetFunction(name) as IFunctionEx2;
+					if(funcEx2 != null && ((MenuItem)sender).Parent == contextMenu1
+						&& contextMenu1.SourceControl == treeView1 && treeViewMan.SelectViewManagerName != null)
+						funcEx2.Value = treeViewMan.SelectViewManagerName;
 					LoadDoFunction(name);
 				}
 				activeButtonTask = false;
