@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using MEXE02CommonLib;
 using Xunit;
@@ -41,6 +42,46 @@ namespace MEXE02.Tests
 				// The view built anew for the document window shows the values.
 				IEditViewManager viewMan = (IEditViewManager)doc.GetViewManager("ParamView");
 				Assert.Contains("Running current [%]\t100.0", TheProgram.OnUi(() => viewMan.GetCellDatas()).Cast<string>());
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J16: the operation data grid shows 1 of its 3 columns and all 3 again, with the menu check on the
+		// chosen count; a column width the user sets is kept in the user's settings and when columns return.
+		[Fact]
+		public void OperationDataShowsTheChosenColumnsAndKeepsTheirWidths()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				IEditViewManager viewMan = (IEditViewManager)doc.GetViewManager("OpDataView");
+				ClientMenuManager menuMan = (ClientMenuManager)doc.GetProperty("ClientMenuManager");
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("OpDataViewFunction").DoFunction()));
+				Assert.Equal("\tNo.1\tNo.2\tNo.3", TheProgram.OnUi(() => (string)viewMan.GetCellDatas()[0]));
+
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("ColumnsShow1Function").DoFunction()));
+				Assert.Equal(new[] { "\tNo.1", "Position [step]\t0", "Speed [Hz]\t1000" },
+					TheProgram.OnUi(() => viewMan.GetCellDatas()).Cast<string>());
+				Assert.True(menuMan.GetMenuItem("ColumnsShow1Function").Checked);
+				Assert.False(menuMan.GetMenuItem("ColumnsShow3Function").Checked);
+
+				// The user widens No.1 (to a width the settings don't hold yet); the grid reports it on the next mouse move.
+				string group = doc.GetSystem().RegTypeName;
+				int width = RegistryManager.GetRegistryManager().GetRegistryValue(group, "ColumnWidth1") == "2400" ? 2415 : 2400;
+				Control grid = TheProgram.OnUi(() => TheProgram.AllControls(((ClientWindowManager)doc.GetProperty("ClientWindowManager")).GetActiveEditMenuView() as Control)
+					.First(c => c.GetType().Name == "AxMSFlexGrid"));
+				TheProgram.OnUi(() => {
+					grid.GetType().GetMethod("set_ColWidth").Invoke(grid, new object[] { 1, width });
+					grid.GetType().GetMethod("OnMouseMove", BindingFlags.NonPublic | BindingFlags.Instance)
+						.Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.None, 0, 5, 5, 0) });
+				});
+				Assert.Equal(width.ToString(), RegistryManager.GetRegistryManager().GetRegistryValue(group, "ColumnWidth1"));
+
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("ColumnsShow3Function").DoFunction()));
+				Assert.Equal("Speed [Hz]\t1000\t1000\t1000", TheProgram.OnUi(() => (string)viewMan.GetCellDatas()[2]));
+				Assert.Equal(width, TheProgram.OnUi(() => (int)grid.GetType().GetMethod("get_ColWidth").Invoke(grid, new object[] { 1 })));
+				Assert.True(menuMan.GetMenuItem("ColumnsShow3Function").Checked);
 			}
 			finally {
 				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
