@@ -94,6 +94,8 @@ namespace MEXE02CommonLib
 					return false;
 				menuItem.MergeType = mergeType;
 				menuItem.MergeOrder = mergeOrder;
+				// The first check mark, e.g. of a bar shown from the start.
+				menuItem.Checked = item.GetAttribute("checked") == "true";
 				if(!LoadMenuItems(menuItem, item))
 					return false;
 			}
