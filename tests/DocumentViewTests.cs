@@ -119,8 +119,8 @@ namespace MEXE02.Tests
 			Assert.Equal("", TheProgram.OnUi(() => bar.Panels["seriesNamePanel"].Text));
 		}
 
-		// J11: the composite view of AR_D1.xml shows its two child views side by side, both on the parameter
-		// table; an edit in the first is seen in the parameter grid.
+		// J11: the composite view of AR_D1.xml shows its two child views (grids on the parameter table) side by
+		// side; only the composite is a view of the document, and the edit menu reaches its grids.
 		[Fact]
 		public void PanelViewHostsItsTwoChildViews()
 		{
