@@ -12,7 +12,7 @@ namespace MEXE02.Tests
 	public class DocumentTests
 	{
 		// Runs File > New, choosing series/system in the dialog; returns the new document.
-		static IDocument NewDocument(string series, string system)
+		internal static IDocument NewDocument(string series, string system)
 		{
 			IApplication app = TheProgram.App;
 			ISeries theSeries = app.GetSeries().Cast<ISeries>().First(s => s.SeriesName == series);

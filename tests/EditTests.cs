@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using AxMSFlexGridLib;
+using MEXE02CommonLib;
+using Xunit;
+
+namespace MEXE02.Tests
+{
+	// J6 Edit menu, J14 editing in the grid, J15 undo/redo on the AR document's parameter grid (AR_D1.xml):
+	// rows 0-2 value cells (gids 769-771), row 3 a string cell (772), rows 4-5 hex cells (773, 774).
+	[Collection("Program")]
+	public class EditTests
+	{
+		class Grid : IDisposable
+		{
+			public IDocument Doc;
+			public IEditMenuView View;
+			public AxMSFlexGrid Flex;
+			public IEditDataManager Data;
+
+			public Grid()
+			{
+				Doc = DocumentTests.NewDocument("AR", "AR-D");
+				ClientWindowManager clientWin = (ClientWindowManager)Doc.GetProperty("ClientWindowManager");
+				View = TheProgram.OnUi(() => clientWin.GetActiveEditMenuView());
+				Flex = TheProgram.OnUi(() => TheProgram.AllControls((Control)View).OfType<AxMSFlexGrid>().First());
+				Data = (IEditDataManager)Doc.GetProperty("ParamData");
+			}
+
+			// Selects data cells (col, row from 0 in the data area).
+			public void Select(int col, int row, int colSel, int rowSel)
+			{
+				TheProgram.OnUi(() => {
+					Flex.Row = row + Flex.FixedRows; Flex.Col = col + Flex.FixedCols;
+					Flex.RowSel = rowSel + Flex.FixedRows; Flex.ColSel = colSel + Flex.FixedCols;
+				});
+			}
+
+			public string Text(int col, int row)
+			{
+				return TheProgram.OnUi(() => Flex.get_TextMatrix(row + Flex.FixedRows, col + Flex.FixedCols));
+			}
+
+			// Runs a document function (menu entry) answering any message box with OK; returns the boxes answered.
+			public List<string> Run(string keyname)
+			{
+				List<string> answered = new List<string>();
+				TheProgram.Answering(form => TheProgram.Click(form, "OK"), () => Doc.GetFunction(keyname).DoFunction(), answered);
+				return answered;
+			}
+
+			// Types into the cell the way a user does: F2 on the grid puts the cell's editor over it, the text
+			// goes into the editor, Enter commits it.
+			public List<string> Type(int row, string text)
+			{
+				Select(0, row, 0, row);
+				List<string> answered = new List<string>();
+				TheProgram.Answering(form => TheProgram.Click(form, "OK"), () => {
+					Key(Flex, Keys.F2);
+					Control editor = Flex.Controls.Cast<Control>().Last(c => c.Visible);
+					editor.Focus();
+					editor.Text = text;
+					Key(editor is UpDownBase ? ((Control)editor).Controls.Cast<Control>().OfType<TextBox>().FirstOrDefault() ?? editor : editor, Keys.Return);
+					return true;
+				}, answered);
+				return answered;
+			}
+
+			static void Key(Control c, Keys key)
+			{
+				MethodInfo onKeyDown = typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance);
+				onKeyDown.Invoke(c, new object[] { new KeyEventArgs(key) });
+			}
+
+			public void Dispose()
+			{
+				// Edited documents ask whether to save: no.
+				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => Doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		[Fact]
+		public void EditMenuSelectsAllCopiesPastesAndInitializes()
+		{
+			using (Grid g = new Grid()) {
+				g.Run("EditAllSelectFunction");
+				Assert.Equal(g.Flex.Rows - 1, TheProgram.OnUi(() => Math.Max(g.Flex.Row, g.Flex.RowSel)));
+				g.Run("EditCopyFunction");
+				string copied = TheProgram.OnUi(() => Clipboard.GetText());
+				Assert.StartsWith("100.0", copied);
+
+				// Two values pasted over the first two cells, one undoable step.
+				TheProgram.OnUi(() => Clipboard.SetText("12.5\r\n20.0"));
+				g.Select(0, 0, 0, 0);
+				Assert.Empty(g.Run("EditPasteFunction"));
+				Assert.Equal(125, g.Data.GetValue(769));
+				Assert.Equal(200, g.Data.GetValue(770));
+				Assert.Equal("12.5", g.Text(0, 0));
+
+				// A block that runs past the last row does not fit: an error, nothing stored.
+				TheProgram.OnUi(() => Clipboard.SetText("1\r\n2\r\n3"));
+				g.Select(0, 5, 0, 5);
+				Assert.Single(g.Run("EditPasteFunction"));
+				Assert.Equal(0, g.Data.GetValue(774));
+
+				// Initialize selection puts the selected cells back to their defaults.
+				g.Select(0, 0, 0, 1);
+				g.Run("EditInitializePartsFunction");
+				Assert.Equal(1000, g.Data.GetValue(769));
+				Assert.Equal(500, g.Data.GetValue(770));
+				Assert.Equal("100.0", g.Text(0, 0));
+			}
+		}
+
+		[Fact]
+		public void TypedValuesAreStoredAndShown()
+		{
+			using (Grid g = new Grid()) {
+				Assert.Empty(g.Type(2, "1234"));
+				Assert.Equal(1234, g.Data.GetValue(771));
+				Assert.Equal("1234", g.Text(0, 2));
+			}
+		}
+	}
+}
