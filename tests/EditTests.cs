@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -57,13 +58,21 @@ namespace MEXE02.Tests
 			public List<string> Type(int row, string text)
 			{
 				Select(0, row, 0, row);
-				List<string> answered = new List<string>();
-				TheProgram.Answering(form => TheProgram.Click(form, "OK"), () => {
+				// Each step on its own, so the program's message loop runs between them as between a user's keys.
+				Control editor = TheProgram.OnUi(() => {
 					Key(Flex, Keys.F2);
-					Control editor = Flex.Controls.Cast<Control>().Last(c => c.Visible);
+					return Flex.Controls.Cast<Control>().Last(c => c.Visible);
+				});
+				TheProgram.OnUi(() => {
 					editor.Focus();
 					editor.Text = text;
-					Key(editor is UpDownBase ? ((Control)editor).Controls.Cast<Control>().OfType<TextBox>().FirstOrDefault() ?? editor : editor, Keys.Return);
+					// What a key typed into an up-down box sets (Mono's Text setter leaves it as it was).
+					if (editor is UpDownBase)
+						typeof(UpDownBase).GetProperty("UserEdit", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(editor, true);
+				});
+				List<string> answered = new List<string>();
+				TheProgram.Answering(form => TheProgram.Click(form, "OK"), () => {
+					Key(editor is UpDownBase ? editor.Controls.OfType<TextBox>().FirstOrDefault() ?? editor : editor, Keys.Return);
 					return true;
 				}, answered);
 				return answered;
@@ -115,13 +124,69 @@ namespace MEXE02.Tests
 			}
 		}
 
+		static Color BackColor(Grid g, int row)
+		{
+			return TheProgram.OnUi(() => {
+				g.Select(0, row, 0, row);
+				return g.Flex.CellBackColor;
+			});
+		}
+
 		[Fact]
 		public void TypedValuesAreStoredAndShown()
 		{
 			using (Grid g = new Grid()) {
+				Color unchanged = BackColor(g, 0);
+				// Value cell: the number in its display units (no decimals here).
 				Assert.Empty(g.Type(2, "1234"));
 				Assert.Equal(1234, g.Data.GetValue(771));
 				Assert.Equal("1234", g.Text(0, 2));
+				Assert.NotEqual(unchanged, BackColor(g, 2));
+				// Hex cell: hex digits, shown padded to its digits.
+				Assert.Empty(g.Type(5, "1A2B"));
+				Assert.Equal(0x1A2B, g.Data.GetValue(774));
+				Assert.Equal("1A2B", g.Text(0, 5));
+				// String cell: a text of its list stores that entry's value.
+				Assert.Empty(g.Type(3, "Counterclockwise"));
+				Assert.Equal(0, g.Data.GetValue(772));
+				Assert.Equal("Counterclockwise", g.Text(0, 3));
+				Assert.Equal(unchanged, BackColor(g, 0));
+			}
+		}
+
+		// The data manager checks each value against its parameter's limits: a pasted value past them is
+		// refused with its error and nothing is stored; so is a text that is no number.
+		[Fact]
+		public void ValuesPastTheirLimitsAreRefused()
+		{
+			using (Grid g = new Grid()) {
+				g.Select(0, 0, 0, 0);
+				TheProgram.OnUi(() => Clipboard.SetText("100.1"));
+				Assert.Single(g.Run("EditPasteFunction"));
+				Assert.Equal(1000, g.Data.GetValue(769));
+				TheProgram.OnUi(() => Clipboard.SetText("1x"));
+				Assert.Single(g.Run("EditPasteFunction"));
+				Assert.Equal(1000, g.Data.GetValue(769));
+				Assert.Equal("100.0", g.Text(0, 0));
+			}
+		}
+
+		[Fact]
+		public void EditsAreUndoneAndRedone()
+		{
+			using (Grid g = new Grid()) {
+				g.Type(2, "777");
+				Assert.Equal(777, g.Data.GetValue(771));
+				g.Type(2, "888");
+				Assert.Equal(888, g.Data.GetValue(771));
+				g.Run("UndoFunction");
+				Assert.Equal(777, g.Data.GetValue(771));
+				g.Run("UndoFunction");
+				Assert.Equal(1000, g.Data.GetValue(771));
+				Assert.Equal("1000", g.Text(0, 2));
+				g.Run("RedoFunction");
+				Assert.Equal(777, g.Data.GetValue(771));
+				Assert.Equal("777", g.Text(0, 2));
 			}
 		}
 	}
