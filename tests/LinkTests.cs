@@ -20,7 +20,9 @@ namespace MEXE02.Tests
 		public LinkTests()
 		{
 			TheProgram.App.ToString();
-			string output = Run("--log");
+			// The product/system ids of the shipped systems (AR-D: V1 command 1:00; AZ-D: V2 registers) and a
+			// parameter value (gid 771, operating speed) for uploads.
+			string output = Run("--log", "--set", "1:0=0x01010001", "--set", "3:3=12345");
 			foreach (string line in output.Split('\n'))
 				if (line.StartsWith("DRIVER_PID="))
 					driverPid = int.Parse(line.Substring(11));
@@ -50,6 +52,47 @@ namespace MEXE02.Tests
 		{
 			FieldInfo f = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
 			return f == null ? box.Text : (string)f.GetValue(box);
+		}
+
+		// Answers the dialogs of a transfer: OK in the range dialog and in message boxes (their texts are
+		// kept); the progress dialog closes by itself.
+		static Action<Form> Transfer(List<string> messages)
+		{
+			return form => {
+				string type = form.GetType().Name;
+				if (type == "DataRangeSelectDialog")
+					TheProgram.Click(form, "OK");
+				else if (type != "ProgressDialog") {
+					messages.Add(MessageText(form));
+					TheProgram.Click(form, "OK");
+				}
+			};
+		}
+
+		// The texts of the document's parameter grid.
+		static List<string> GridTexts(IDocument doc)
+		{
+			return TheProgram.OnUi(() => {
+				var texts = new List<string>();
+				var clientWin = (ClientWindowManager)doc.GetProperty("ClientWindowManager");
+				Form window = ((Control)clientWin.GetActiveEditMenuView()).FindForm();
+				foreach (Control c in TheProgram.AllControls(window)) {
+					MethodInfo cell = c.GetType().GetMethod("get_TextMatrix");
+					if (cell == null)
+						continue;
+					int rows = (int)c.GetType().GetProperty("Rows").GetValue(c), cols = (int)c.GetType().GetProperty("Cols").GetValue(c);
+					for (int r = 0; r < rows; r++)
+						for (int k = 0; k < cols; k++)
+							texts.Add((string)cell.Invoke(c, new object[] { r, k }));
+				}
+				return texts;
+			});
+		}
+
+		// Closes the document without saving what a transfer changed.
+		static void Close(IDocument doc)
+		{
+			TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
 		}
 
 		static IOnlineModeManager Online(IDocument doc)
@@ -83,7 +126,25 @@ namespace MEXE02.Tests
 				Assert.True(texts[0].Contains("The link to the driver could not be started") && texts[0].Contains("11AF"), texts[0]);
 			}
 			finally {
-				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+				Close(doc);
+			}
+		}
+
+		// J30: Communication > Upload reads the driver's parameters into the open document's grid.
+		[Theory]
+		[InlineData("AR", "AR-D")]
+		public void UploadShowsTheDriversValueInTheGrid(string series, string system)
+		{
+			IDocument doc = DocumentTests.NewDocument(series, system);
+			try {
+				Assert.DoesNotContain("12345", GridTexts(doc));
+				var messages = new List<string>();
+				Assert.True(TheProgram.Answering(Transfer(messages), () => doc.GetFunction("UploadFunction").DoFunction()));
+				Assert.True(messages.Count == 1 && messages[0].Contains("read from the driver"), string.Join(" | ", messages));
+				Assert.Contains("12345", GridTexts(doc));
+			}
+			finally {
+				Close(doc);
 			}
 		}
 	}

@@ -262,7 +262,7 @@ namespace MEXE02CommonLib {
 			ReflectResource();
 
 			//中にsleepする処理を行うので、スタンバイを防止する
-			SetThreadExecutionState(ExecutionState.SystemRequired | ExecutionState.Continuous);
+			try { SetThreadExecutionState(ExecutionState.SystemRequired | ExecutionState.Continuous); } catch (EntryPointNotFoundException) { }	// no kernel32 under Mono
 		}
 
 		public bool SetResource(Hashtable resourceTable) {
@@ -374,7 +374,7 @@ namespace MEXE02CommonLib {
 			}
 			// Passing Continuous alone clears the SystemRequired flag set in OnLoad, so the PC may
 			// sleep again.
-			SetThreadExecutionState(ExecutionState.Continuous);
+			try { SetThreadExecutionState(ExecutionState.Continuous); } catch (EntryPointNotFoundException) { }
 		}
 		private void OnCancelClick(object sender, System.EventArgs e) {
 			if(DialogResult == DialogResult.None) {
