@@ -22,7 +22,7 @@ namespace MEXE02.Tests
 			TheProgram.App.ToString();
 			// The product/system ids of the shipped systems (AR-D: V1 command 1:00; AZ-D: V2 registers) and a
 			// parameter value (gid 771, operating speed) for uploads.
-			string output = Run("--log", "--set", "1:0=0x01010001", "--set", "3:3=12345");
+			string output = Run("--log", "--set", "1:0=0x01010001", "--set", "3:3=12345", "--nvsave", "1:21");
 			foreach (string line in output.Split('\n'))
 				if (line.StartsWith("DRIVER_PID="))
 					driverPid = int.Parse(line.Substring(11));
@@ -142,6 +142,28 @@ namespace MEXE02.Tests
 				Assert.True(TheProgram.Answering(Transfer(messages), () => doc.GetFunction("UploadFunction").DoFunction()));
 				Assert.True(messages.Count == 1 && messages[0].Contains("read from the driver"), string.Join(" | ", messages));
 				Assert.Contains("12345", GridTexts(doc));
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		// J29: a value edited in the document goes to the driver's memory by Communication > Download (the
+		// write of gid 771 and the NV store after it).
+		[Theory]
+		[InlineData("AR", "AR-D", "V1 20-83-03-E1-10-00-00", "V1 20-01-21-")]
+		public void DownloadWritesTheDocumentsValueToTheDriver(string series, string system, string write, string nvSave)
+		{
+			IDocument doc = DocumentTests.NewDocument(series, system);
+			try {
+				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(771, 4321)));
+				var messages = new List<string>();
+				Assert.True(TheProgram.Answering(Transfer(messages), () => doc.GetFunction("DownloadFunction").DoFunction()));
+				Assert.True(messages.Count == 1 && messages[0].Contains("written to the driver"), string.Join(" | ", messages));
+				string log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
+				int at = log.IndexOf(write);
+				Assert.True(at > 0, log);
+				Assert.True(log.IndexOf(nvSave, at) > at, log);
 			}
 			finally {
 				Close(doc);

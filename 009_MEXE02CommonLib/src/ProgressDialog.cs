@@ -233,6 +233,9 @@ namespace MEXE02CommonLib {
 			int progressPar = progressBar1.Value * 100 / progressBar1.Maximum;
 			ProgressStatusLabel.Text = progressPar.ToString() + " %";
 			Initialize();
+			// Responses may arrive before ShowDialog: with the handle made here, Continue goes
+			// through Invoke to the dialog's thread instead of running on the response thread.
+			if(!IsHandleCreated) CreateHandle();
 		}
 
 		private void Initialize() {
