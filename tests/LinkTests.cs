@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using MEXE02CommonLib;
@@ -164,6 +165,37 @@ namespace MEXE02.Tests
 				int at = log.IndexOf(write);
 				Assert.True(at > 0, log);
 				Assert.True(log.IndexOf(nvSave, at) > at, log);
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		// J31: Communication > Verify lists the parameter whose value differs from the driver's, and the
+		// result dialog's Jump goes to its cell.
+		[Theory]
+		[InlineData("AR", "AR-D")]
+		public void VerifyListsTheDifferenceAndJumpsToItsCell(string series, string system)
+		{
+			IDocument doc = DocumentTests.NewDocument(series, system);
+			try {
+				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(771, 4321)));
+				var messages = new List<string>();
+				var rows = new List<string>();
+				Action<Form> transfer = Transfer(messages);
+				Assert.True(TheProgram.Answering(form => {
+					ListView list = form.GetType().Name == "VerifyResultDialog" ? TheProgram.AllControls(form).OfType<ListView>().First() : null;
+					if (list == null) {
+						transfer(form);
+						return;
+					}
+					foreach (ListViewItem row in list.Items)
+						rows.Add(string.Join("|", row.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(x => x.Text)));
+					TheProgram.Click(form, "Jump");
+				}, () => doc.GetFunction("VerifyFunction").DoFunction()));
+				Assert.Empty(messages);
+				Assert.Contains("Value : Operating speed [Hz]|4321|12345", rows);
+				Assert.Equal("ParamView", TheProgram.OnUi(() => ((ClientWindowManager)doc.GetProperty("ClientWindowManager")).ActiveViewManagerName));
 			}
 			finally {
 				Close(doc);

@@ -23,11 +23,12 @@ namespace VT1Lib
             : base(doc)
         {
             LgcTbl.Add("VerifySuperLogic", new SetLogic(SetVrfSpLgc));
+            LgcTbl.Add("VerifyDataRangeSelectDialog", new SetLogic(SetDialog));
         }
 
         public override bool CheckSetLogic()
         {
-            if (vrfSpLgc == null)
+            if (vrfSpLgc == null || dataRangeSelectDlg == null)
             {
                 SetLastError(800);
                 return false;
