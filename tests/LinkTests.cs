@@ -21,9 +21,12 @@ namespace MEXE02.Tests
 		public LinkTests()
 		{
 			TheProgram.App.ToString();
-			// The product/system ids of the shipped systems (AR-D: V1 command 1:00; AZ-D: V2 registers) and a
-			// parameter value (gid 771, operating speed) for uploads.
-			string output = Run("--log", "--set", "1:0=0x01010001", "--set", "3:3=12345", "--nvsave", "1:21");
+			// The product/system ids of the shipped systems (AR-D: V1 command 1:00; AZ-D: V2 registers 10/11), a
+			// parameter value (gid 771, operating speed) for uploads, AZ-D's gear parameters in their range (at
+			// least 1) and AR-D's NV store command.
+			string output = Run("--log", "--set", "1:0=0x01010001", "--set", "3:3=12345", "--nvsave", "1:21",
+				"--set", "@10=0x201", "--set", "@11=0x1", "--set", "@303=12345",
+				"--set", "@307=1", "--set", "@308=1", "--set", "@309=1");
 			foreach (string line in output.Split('\n'))
 				if (line.StartsWith("DRIVER_PID="))
 					driverPid = int.Parse(line.Substring(11));
@@ -134,6 +137,7 @@ namespace MEXE02.Tests
 		// J30: Communication > Upload reads the driver's parameters into the open document's grid.
 		[Theory]
 		[InlineData("AR", "AR-D")]
+		[InlineData("AZ", "AZ-D")]
 		public void UploadShowsTheDriversValueInTheGrid(string series, string system)
 		{
 			IDocument doc = DocumentTests.NewDocument(series, system);
@@ -141,7 +145,7 @@ namespace MEXE02.Tests
 				Assert.DoesNotContain("12345", GridTexts(doc));
 				var messages = new List<string>();
 				Assert.True(TheProgram.Answering(Transfer(messages), () => doc.GetFunction("UploadFunction").DoFunction()));
-				Assert.True(messages.Count == 1 && messages[0].Contains("read from the driver"), string.Join(" | ", messages));
+				Assert.True(messages.Count == 1 && messages[0].Contains("The data was read from the driver"), string.Join(" | ", messages));
 				Assert.Contains("12345", GridTexts(doc));
 			}
 			finally {
@@ -160,7 +164,7 @@ namespace MEXE02.Tests
 				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(771, 4321)));
 				var messages = new List<string>();
 				Assert.True(TheProgram.Answering(Transfer(messages), () => doc.GetFunction("DownloadFunction").DoFunction()));
-				Assert.True(messages.Count == 1 && messages[0].Contains("written to the driver"), string.Join(" | ", messages));
+				Assert.True(messages.Count == 1 && messages[0].Contains("The data was written to the driver"), string.Join(" | ", messages));
 				string log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
 				int at = log.IndexOf(write);
 				Assert.True(at > 0, log);
