@@ -179,6 +179,7 @@ namespace MEXE02.Tests
 		// result dialog's Jump goes to its cell.
 		[Theory]
 		[InlineData("AR", "AR-D")]
+		[InlineData("AZ", "AZ-D")]
 		public void VerifyListsTheDifferenceAndJumpsToItsCell(string series, string system)
 		{
 			IDocument doc = DocumentTests.NewDocument(series, system);
