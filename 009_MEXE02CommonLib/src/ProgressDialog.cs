@@ -63,6 +63,9 @@ namespace MEXE02CommonLib {
 			// Windows フォーム デザイナ サポートに必要です
 			//
 			InitializeComponent();
+			// Responses may arrive before SetMaxCount and ShowDialog: with the handle made here,
+			// Continue goes through Invoke and runs once the dialog is shown.
+			CreateHandle();
 		}
 
 		/// <summary>
@@ -233,9 +236,6 @@ namespace MEXE02CommonLib {
 			int progressPar = progressBar1.Value * 100 / progressBar1.Maximum;
 			ProgressStatusLabel.Text = progressPar.ToString() + " %";
 			Initialize();
-			// Responses may arrive before ShowDialog: with the handle made here, Continue goes
-			// through Invoke to the dialog's thread instead of running on the response thread.
-			if(!IsHandleCreated) CreateHandle();
 		}
 
 		private void Initialize() {
