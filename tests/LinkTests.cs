@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using MEXE02CommonLib;
@@ -20,7 +21,12 @@ namespace MEXE02.Tests
 		public LinkTests()
 		{
 			TheProgram.App.ToString();
-			string output = Run("--log");
+			// The product/system ids of the shipped systems (AR-D: V1 command 1:00; AZ-D: V2 registers 10/11), a
+			// parameter value (gid 771, operating speed) for uploads, AZ-D's gear parameters in their range (at
+			// least 1) and AR-D's NV store command.
+			string output = Run("--log", "--set", "1:0=0x01010001", "--set", "3:3=12345", "--nvsave", "1:21",
+				"--set", "@10=0x201", "--set", "@11=0x1", "--set", "@303=12345",
+				"--set", "@307=1", "--set", "@308=1", "--set", "@309=1");
 			foreach (string line in output.Split('\n'))
 				if (line.StartsWith("DRIVER_PID="))
 					driverPid = int.Parse(line.Substring(11));
@@ -50,6 +56,47 @@ namespace MEXE02.Tests
 		{
 			FieldInfo f = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
 			return f == null ? box.Text : (string)f.GetValue(box);
+		}
+
+		// Answers the dialogs of a transfer: OK in the range dialog and in message boxes (their texts are
+		// kept); the progress dialog closes by itself.
+		static Action<Form> Transfer(List<string> messages)
+		{
+			return form => {
+				string type = form.GetType().Name;
+				if (type == "DataRangeSelectDialog")
+					TheProgram.Click(form, "OK");
+				else if (type != "ProgressDialog") {
+					messages.Add(MessageText(form));
+					TheProgram.Click(form, "OK");
+				}
+			};
+		}
+
+		// The texts of the document's parameter grid.
+		static List<string> GridTexts(IDocument doc)
+		{
+			return TheProgram.OnUi(() => {
+				var texts = new List<string>();
+				var clientWin = (ClientWindowManager)doc.GetProperty("ClientWindowManager");
+				Form window = ((Control)clientWin.GetActiveEditMenuView()).FindForm();
+				foreach (Control c in TheProgram.AllControls(window)) {
+					MethodInfo cell = c.GetType().GetMethod("get_TextMatrix");
+					if (cell == null)
+						continue;
+					int rows = (int)c.GetType().GetProperty("Rows").GetValue(c), cols = (int)c.GetType().GetProperty("Cols").GetValue(c);
+					for (int r = 0; r < rows; r++)
+						for (int k = 0; k < cols; k++)
+							texts.Add((string)cell.Invoke(c, new object[] { r, k }));
+				}
+				return texts;
+			});
+		}
+
+		// Closes the document without saving what a transfer changed.
+		static void Close(IDocument doc)
+		{
+			TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
 		}
 
 		static IOnlineModeManager Online(IDocument doc)
@@ -83,7 +130,80 @@ namespace MEXE02.Tests
 				Assert.True(texts[0].Contains("The link to the driver could not be started") && texts[0].Contains("11AF"), texts[0]);
 			}
 			finally {
-				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+				Close(doc);
+			}
+		}
+
+		// J30: Communication > Upload reads the driver's parameters into the open document's grid.
+		[Theory]
+		[InlineData("AR", "AR-D")]
+		[InlineData("AZ", "AZ-D")]
+		public void UploadShowsTheDriversValueInTheGrid(string series, string system)
+		{
+			IDocument doc = DocumentTests.NewDocument(series, system);
+			try {
+				Assert.DoesNotContain("12345", GridTexts(doc));
+				var messages = new List<string>();
+				Assert.True(TheProgram.Answering(Transfer(messages), () => doc.GetFunction("UploadFunction").DoFunction()));
+				Assert.True(messages.Count == 1 && messages[0].Contains("The data was read from the driver"), string.Join(" | ", messages));
+				Assert.Contains("12345", GridTexts(doc));
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		// J29: a value edited in the document goes to the driver's memory by Communication > Download (the
+		// write of gid 771 and the NV store after it).
+		[Theory]
+		[InlineData("AR", "AR-D", "V1 20-83-03-E1-10-00-00", "V1 20-01-21-")]
+		public void DownloadWritesTheDocumentsValueToTheDriver(string series, string system, string write, string nvSave)
+		{
+			IDocument doc = DocumentTests.NewDocument(series, system);
+			try {
+				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(771, 4321)));
+				var messages = new List<string>();
+				Assert.True(TheProgram.Answering(Transfer(messages), () => doc.GetFunction("DownloadFunction").DoFunction()));
+				Assert.True(messages.Count == 1 && messages[0].Contains("The data was written to the driver"), string.Join(" | ", messages));
+				string log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
+				int at = log.IndexOf(write);
+				Assert.True(at > 0, log);
+				Assert.True(log.IndexOf(nvSave, at) > at, log);
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		// J31: Communication > Verify lists the parameter whose value differs from the driver's, and the
+		// result dialog's Jump goes to its cell.
+		[Theory]
+		[InlineData("AR", "AR-D")]
+		[InlineData("AZ", "AZ-D")]
+		public void VerifyListsTheDifferenceAndJumpsToItsCell(string series, string system)
+		{
+			IDocument doc = DocumentTests.NewDocument(series, system);
+			try {
+				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(771, 4321)));
+				var messages = new List<string>();
+				var rows = new List<string>();
+				Action<Form> transfer = Transfer(messages);
+				Assert.True(TheProgram.Answering(form => {
+					ListView list = form.GetType().Name == "VerifyResultDialog" ? TheProgram.AllControls(form).OfType<ListView>().First() : null;
+					if (list == null) {
+						transfer(form);
+						return;
+					}
+					foreach (ListViewItem row in list.Items)
+						rows.Add(string.Join("|", row.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(x => x.Text)));
+					TheProgram.Click(form, "Jump");
+				}, () => doc.GetFunction("VerifyFunction").DoFunction()));
+				Assert.Empty(messages);
+				Assert.Contains("Value : Operating speed [Hz]|4321|12345", rows);
+				Assert.Equal("ParamView", TheProgram.OnUi(() => ((ClientWindowManager)doc.GetProperty("ClientWindowManager")).ActiveViewManagerName));
+			}
+			finally {
+				Close(doc);
 			}
 		}
 	}
