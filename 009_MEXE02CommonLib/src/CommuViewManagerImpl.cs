@@ -40,6 +40,22 @@ namespace MEXE02CommonLib
 			this.doc = doc;
 		}
 
+		/// <summary>
+		/// 子ビュー管理を設定する（"1":通信する上側、"2":教示側の下側）。子は親の生成後に解析されるため。
+		/// </summary>
+		public virtual bool AddChildViewManager(string key, IViewManager childViewMan)
+		{
+			if(childViewMan == null)
+				return false;
+			if(key == "1")
+				this.childViewMan = childViewMan;
+			else if(key == "2")
+				this.childViewMan2 = childViewMan;
+			else
+				return false;
+			return true;
+		}
+
 		public virtual string ViewManagerName
 		{
 			get { return viewManagerName; }

@@ -861,6 +861,11 @@ namespace MEXE02CommonLib
 			if(resMan != null){
 				ResourceUtil.SetToolTip(toolTipController.SetToolTip, this.Controls, resMan);
 			}
+			// The child views share the window's controller too (the grid needs one).
+			foreach(Control view in new Control[]{CommuViewGroupBox, panel2})
+				foreach(Control child in view.Controls)
+					if(child is ISetToolTip)
+						((ISetToolTip)child).SetToolTip(toolTipController);
 		}
 		#endregion
 

@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using MEXE02CommonLib;
+using Xunit;
+
+namespace MEXE02.Tests
+{
+	// Issue "Monitors": monitor views of the shipped series, polled from the emulated driver on the program's COM1.
+	[Collection("Program")]
+	public class MonitorTests : IDisposable
+	{
+		static readonly string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
+		readonly string dir = Environment.CurrentDirectory;
+
+		public MonitorTests()
+		{
+			TheProgram.App.ToString();
+			// I/O words of AR_D1.xml: inputs 31:00, outputs 31:01 (a walking bit each).
+			string output = Run("\"" + dir + "\" --io 31:00-31:01");
+			Assert.Contains("DRIVER_PID=", output);
+		}
+
+		public void Dispose()
+		{
+			Run("--stop \"" + dir + "\"");
+		}
+
+		static string Run(string args)
+		{
+			var psi = new ProcessStartInfo("bash", "\"" + Path.Combine(root, "stubs", "start-driver.sh") + "\" " + args);
+			psi.UseShellExecute = false;
+			psi.RedirectStandardOutput = true;
+			using (Process p = Process.Start(psi)) {
+				string text = p.StandardOutput.ReadToEnd();
+				p.WaitForExit();
+				return text;
+			}
+		}
+
+		// A click on a control, as the mouse gives it.
+		static void ClickOn(Control control)
+		{
+			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
+		}
+
+		// The lamps lit now, as "inputLabel3" etc.
+		static string Lit(Form window)
+		{
+			Color on = ColorManager.GetInstance().GetProperty("SignalOn");
+			return TheProgram.OnUi(() => string.Join(",", TheProgram.AllControls(window).OfType<Label>()
+				.Where(l => l.Name.Contains("putLabel") && l.BackColor == on).Select(l => l.Name)));
+		}
+
+		// J43: View > I/O monitor shows the communication view; its check box goes online and polls the I/O words,
+		// the lamps follow the driver's bits; unchecking stops the polling and goes offline.
+		[Fact]
+		public void IoMonitorFollowsTheDriverBits()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("IoMonitorViewFunction").DoFunction()));
+				ClientWindowManager clientWin = (ClientWindowManager)doc.GetProperty("ClientWindowManager");
+				Assert.Equal("IoMonitorView", TheProgram.OnUi(() => clientWin.ActiveViewManagerName));
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "CommuViewCheckBox" )));
+				CheckBox check = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
+
+				var boxes = new List<string>();
+				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { ClickOn(check); return true; }, boxes);
+				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				Assert.True(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
+				var seen = new HashSet<string>();
+				for (int i = 0; i < 40 && seen.Count < 3; i++) {
+					Thread.Sleep(100);
+					string lit = Lit(window);
+					if (lit.Contains("input") && lit.Contains("output"))
+						seen.Add(lit);
+				}
+				Assert.True(seen.Count >= 2, "lamps seen: " + string.Join(" | ", seen));
+
+				TheProgram.OnUi(() => ClickOn(check));
+				Assert.False(TheProgram.OnUi(() => check.Checked));
+				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+			// No error box is left behind (a view fault shows one from the UI thread).
+			Thread.Sleep(1000);
+			string open = TheProgram.OnUi(() => string.Join(" | ", Application.OpenForms.Cast<Form>().Where(f => f.Modal).Select(f => f.Text + ":" + f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f))));
+			Assert.True(open == "", open);
+		}
+	}
+}
