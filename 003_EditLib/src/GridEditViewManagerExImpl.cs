@@ -30,34 +30,9 @@ namespace EditLib
 		{
 		}
 
-		protected override bool InitView()
+		protected override GridEditView CreateGridView()
 		{
-			lastError = 0;
-
-			if (view == null)
-			{
-				isCreateView = true;
-
-				view = new GridEditViewEx(this, resMan, viewDataMan, dataMan);
-				ClientWindowManager clientWindowManager = (ClientWindowManager)doc.GetProperty("ClientWindowManager");
-				view.SetClientWindowManager(clientWindowManager);
-				ClientMenuManager menuMan = (ClientMenuManager)doc.GetProperty("ClientMenuManager");
-				view.SetContextMenu(menuMan.GetContextMenu());
-				view.AddErrorTitleCode(errorTitleCode);
-
-				isCreateView = false;
-			}
-			else
-			{
-				if (isUpdate && !view.UpdateView())
-				{
-					lastError = view.LastError;
-					return false;
-				}
-			}
-
-			isUpdate = false;
-			return true;
+			return new GridEditViewEx(this, resMan, viewDataMan, dataMan);
 		}
 
 		#region IGridEditViewMan メンバ

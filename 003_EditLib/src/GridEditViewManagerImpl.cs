@@ -10,7 +10,7 @@ namespace EditLib
 	/// <summary>
 	/// グリッド編集ビューのビューマネージャ。
 	/// Joins the resource manager, view data manager and edit data manager and builds the grid view
-	/// (GridEditView) when it becomes current; subclasses build other view classes in InitView.
+	/// (GridEditView) when it becomes current; subclasses build other view classes in CreateGridView.
 	/// </summary>
 	public class GridEditViewManagerImpl : IEditViewManager, IDocumentSetter, ILastError, IMemoryRelease
 	{
@@ -295,6 +295,14 @@ namespace EditLib
 		#endregion
 
 		/// <summary>
+		/// このビューマネージャのビューを生成する
+		/// </summary>
+		protected virtual GridEditView CreateGridView()
+		{
+			return new GridEditView(this, resMan, viewDataMan, dataMan);
+		}
+
+		/// <summary>
 		/// ビューを生成・更新する
 		/// </summary>
 		protected virtual bool InitView()
@@ -305,7 +313,7 @@ namespace EditLib
 			{
 				isCreateView = true;
 
-				view = new GridEditView(this, resMan, viewDataMan, dataMan);
+				view = CreateGridView();
 				ClientWindowManager clientWindowManager = (ClientWindowManager)doc.GetProperty("ClientWindowManager");
 				view.SetClientWindowManager(clientWindowManager);
 				ClientMenuManager menuMan = (ClientMenuManager)doc.GetProperty("ClientMenuManager");
