@@ -22,8 +22,9 @@ namespace MEXE02.Tests
 		public MonitorTests()
 		{
 			TheProgram.App.ToString();
-			// I/O words of AR_D1.xml: inputs 31:00, outputs 31:01 (a walking bit each).
-			string output = Run("\"" + dir + "\" --io 31:00-31:01");
+			// I/O words of AR_D1.xml: inputs 31:00, outputs 31:01 (a walking bit each); AZ_D1.xml's ids and
+			// status monitor registers @40-@42.
+			string output = Run("\"" + dir + "\" --io 31:00-31:01 --set @10=0x201 --set @11=0x1 --monitor @40-@42");
 			Assert.Contains("DRIVER_PID=", output);
 		}
 
@@ -95,6 +96,48 @@ namespace MEXE02.Tests
 			Thread.Sleep(1000);
 			string open = TheProgram.OnUi(() => string.Join(" | ", Application.OpenForms.Cast<Form>().Where(f => f.Modal).Select(f => f.Text + ":" + f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f))));
 			Assert.True(open == "", open);
+		}
+
+		// The monitor view's communication check box (online, then the child views poll) and the view's window.
+		static CheckBox CommuCheckBox(IDocument doc, string viewFunction, out Form window)
+		{
+			Assert.True(TheProgram.OnUi(() => doc.GetFunction(viewFunction).DoFunction()));
+			Form w = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f).Any(c => c.Name == "CommuViewCheckBox")));
+			window = w;
+			return TheProgram.OnUi(() => TheProgram.AllControls(w).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
+		}
+
+		// J42: View > Status monitor (AZ, V2) shows the monitor parts; checking the box polls the driver's
+		// monitor registers and the values follow them; unchecking stops and goes offline.
+		[Fact]
+		public void StatusMonitorFollowsTheDriverValues()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				Form window;
+				CheckBox check = CommuCheckBox(doc, "StatusMonitorViewFunction", out window);
+TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<TextBox>().First(c => c.Name == "SpeedValueTextBox"));
+				Assert.Equal("Command speed", TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "SpeedNameLabel").Text));
+
+				var boxes = new List<string>();
+				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { ClickOn(check); return true; }, boxes);
+				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				var seen = new HashSet<string>();
+				for (int i = 0; i < 40 && seen.Count < 3; i++) {
+					Thread.Sleep(100);
+					string text = TheProgram.OnUi(() => speed.Text);
+					if (text.EndsWith(" Hz"))
+						seen.Add(text);
+				}
+				Assert.True(seen.Count >= 2, "values seen: " + string.Join(" | ", seen));
+
+				TheProgram.OnUi(() => ClickOn(check));
+				Assert.False(TheProgram.OnUi(() => check.Checked));
+				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
 		}
 	}
 }
