@@ -24,7 +24,9 @@ namespace MEXE02.Tests
 			TheProgram.App.ToString();
 			// I/O words of AR_D1.xml: inputs 31:00, outputs 31:01 (a walking bit each); AZ_D1.xml's ids and
 			// status monitor registers @40-@42.
-			string output = Run("\"" + dir + "\" --io 31:00-31:01 --set @10=0x201 --set @11=0x1 --monitor @40-@42");
+			string output = Run("\"" + dir + "\" --io 31:00-31:01 --set @10=0x201 --set @11=0x1 --monitor @40-@42" +
+				// AR_D1.xml's alarm words: present 40:00, history 40:01-40:04 (newest first).
+				" --alarm 40:00=0x30 --alarm-history 40:01-40:04 --set 40:01=0x20 --set 40:02=0x41");
 			Assert.Contains("DRIVER_PID=", output);
 		}
 
@@ -136,6 +138,44 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
 			}
 			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J44: View > Alarm history (AR) after going online: Read fills the grid with the driver's present
+		// alarm and history and their messages; Details... shows the history with the chosen alarm's cause
+		// and countermeasures.
+		[Fact]
+		public void AlarmHistoryShowsTheDriverAlarmsAndTheirDetails()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("OnlineModeFunction").DoFunction()));
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("AlarmHistoryViewFunction").DoFunction()));
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f).Any(c => c.Name == "AlarmGrid")));
+				var grid = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First(c => c.Name == "AlarmGrid"));
+				Button read = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "ReadButton"));
+				Assert.Equal("Read", TheProgram.OnUi(() => read.Text));
+				TheProgram.OnUi(() => ClickOn(read));
+				string rows = TheProgram.OnUi(() => string.Join("|", Enumerable.Range(1, 3).Select(r => grid.get_TextMatrix(r, 1) + " " + grid.get_TextMatrix(r, 2))));
+				Assert.Equal("30 Overload|20 Overcurrent|41 EEPROM error", rows);
+
+				// The details dialog: the history, and the cause and countermeasures of the second row chosen.
+				Button details = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "DetailsButton"));
+				string seen = null;
+				TheProgram.Answering(dialog => {
+					var history = TheProgram.AllControls(dialog).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First();
+					if (history.get_TextMatrix(2, 2) == "")
+						return;
+					history.Row = 2;
+					seen = history.get_TextMatrix(1, 2) + "|" + TheProgram.AllControls(dialog).First(c => c.Name == "textCause").Text
+						+ "|" + TheProgram.AllControls(dialog).First(c => c.Name == "textMeasures").Text;
+					dialog.Close();
+				}, () => { ClickOn(details); return true; });
+				Assert.Equal("Overcurrent|The stored parameters are damaged.|Initialize the parameters and write them again.", seen);
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());
 				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
 			}
 		}

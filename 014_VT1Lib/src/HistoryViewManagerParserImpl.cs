@@ -64,11 +64,6 @@ namespace VT1Lib {
 					this.lastError = doc.LastError;
 					return ret;
 				}	
-				ret = doc.SetProperty(keyname, baseViewMan);
-				if (!ret) {
-					this.lastError = doc.LastError;
-					return ret;
-				}
 			}
 			return true;
 		}
