@@ -179,5 +179,42 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
 			}
 		}
+
+		// J45: File > Export monitor information (AZ): the dialog lists the status monitor (checked); with
+		// "read the driver first" it logs in and checks the system, shows the monitor and saves its image
+		// as <folder>\<time stamp>\StatusMonitorChildView.bmp.
+		[Fact]
+		public void MonitorInformationExportSavesTheChosenViewsAsBitmaps()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			string folder = Path.Combine(Path.GetTempPath(), "monitor-export-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			try {
+				var forms = new List<string>();
+				TheProgram.Answering(form => {
+					if (form.Name != "MonitorInformationExportDialog") {
+						forms.Add(form.Text);
+						TheProgram.Click(form, "OK");
+						return;
+					}
+					ListView list = TheProgram.AllControls(form).OfType<ListView>().First();
+					forms.Add(string.Join(",", list.CheckedItems.Cast<ListViewItem>().Select(i => i.Text)));
+					TheProgram.AllControls(form).OfType<CheckBox>().First().Checked = true;
+					TheProgram.AllControls(form).First(c => c.Name == "textBoxLinkPath").Text = folder;
+					TheProgram.Click(form, "OK");
+				}, () => doc.GetFunction("MonitorInformationExportFunction").DoFunction(), forms);
+				Assert.Contains("Status monitor", forms);
+				string[] files = Directory.GetFiles(folder, "*.bmp", SearchOption.AllDirectories);
+				Assert.True(files.Length == 1, string.Join(" | ", forms));
+				Assert.Equal("StatusMonitorChildView.bmp", Path.GetFileName(files[0]));
+				using (var image = new Bitmap(files[0]))
+					Assert.True(image.Width > 100 && image.Height > 50);
+				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+				Directory.Delete(folder, true);
+			}
+		}
 	}
 }
