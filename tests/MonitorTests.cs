@@ -22,9 +22,9 @@ namespace MEXE02.Tests
 		public MonitorTests()
 		{
 			TheProgram.App.ToString();
-			// I/O words of AR_D1.xml: inputs 31:00, outputs 31:01 (a walking bit each); AZ_D1.xml's ids and
-			// status monitor registers @40-@42.
-			string output = Run("\"" + dir + "\" --io 31:00-31:01 --set @10=0x201 --set @11=0x1 --monitor @40-@42" +
+			// I/O words of AR_D1.xml: inputs 31:00, outputs 31:01 (a walking bit each); AZ_D1.xml's ids,
+			// status monitor registers @40-@42, state @43 (operating) and lamp bits @44 (green).
+			string output = Run("\"" + dir + "\" --io 31:00-31:01 --set @10=0x201 --set @11=0x1 --monitor @40-@42 --set @43=1 --set @44=2" +
 				// AR_D1.xml's alarm words: present 40:00, history 40:01-40:04 (newest first).
 				" --alarm 40:00=0x30 --alarm-history 40:01-40:04 --set 40:01=0x20 --set 40:02=0x41");
 			Assert.Contains("DRIVER_PID=", output);
@@ -214,6 +214,34 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 			finally {
 				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
 				Directory.Delete(folder, true);
+			}
+		}
+
+		// J46: the AZ status monitor also shows the driver's state as text and its lamp in the colour of
+		// the lamp's red/green/blue bits, while polling.
+		[Fact]
+		public void StatusMonitorShowsTheStateTextAndTheLampColour()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				Form window;
+				CheckBox check = CommuCheckBox(doc, "StatusMonitorViewFunction", out window);
+				Control state = TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "StateValueTextBox"));
+				Control lamp = TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "LampNameLabel"));
+				Assert.Equal("Lamp", TheProgram.OnUi(() => lamp.Text));
+				var boxes = new List<string>();
+				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { ClickOn(check); return true; }, boxes);
+				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				for (int i = 0; i < 30 && TheProgram.OnUi(() => state.Text) != "Operating"; i++)
+					Thread.Sleep(100);
+				Assert.Equal("Operating", TheProgram.OnUi(() => state.Text));
+				Color colour = TheProgram.OnUi(() => lamp.BackColor);
+				Assert.True(colour.G == 255 && colour.R == 0 && colour.B == 0, colour.ToString());
+				TheProgram.OnUi(() => ClickOn(check));
+				Assert.False(TheProgram.OnUi(() => check.Checked));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
 			}
 		}
 	}

@@ -92,6 +92,8 @@ namespace MEXE02CommonLib
 					SetLastError(389);
 				return null;
 			}
+			if(view is ISetToolTip)
+				((ISetToolTip)view).SetToolTip(clientWin.ToolTip);
 			MonitorDialogView window = new MonitorDialogView(viewMan, view);
 			window.Closed += new EventHandler(OnWindowClosed);
 			floatingWindowTable.Add(viewManName, window);

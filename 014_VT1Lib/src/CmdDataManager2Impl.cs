@@ -386,7 +386,8 @@ namespace VT1Lib
         }
         public override int GetBit(string cmdKey, int bitNo)
         {
-            int ret = -1;
+            // Before a version is known a bit reads as off (the colour logics use it as a factor).
+            int ret = 0;
             if (protocolVersion == "V1")
             {
                 ret = base.GetBit(cmdKey, bitNo);
