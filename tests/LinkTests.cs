@@ -16,17 +16,22 @@ namespace MEXE02.Tests
 	{
 		static readonly string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
 		readonly string dir = Environment.CurrentDirectory;
-		readonly int driverPid;
+		int driverPid;
 
 		public LinkTests()
 		{
 			TheProgram.App.ToString();
-			// The product/system ids of the shipped systems (AR-D: V1 command 1:00; AZ-D: V2 registers 10/11), a
-			// parameter value (gid 771, operating speed) for uploads, AZ-D's gear parameters in their range (at
-			// least 1) and AR-D's NV store command.
-			string output = Run("--log", "--set", "1:0=0x01010001", "--set", "3:3=12345", "--nvsave", "1:21",
+			Start();
+		}
+
+		// The product/system ids of the shipped systems (AR-D: V1 command 1:00; AZ-D: V2 registers 10/11), a
+		// parameter value (gid 771, operating speed) for uploads, AZ-D's gear parameters in their range (at
+		// least 1), AR-D's NV store command, and the options a test adds.
+		void Start(params string[] more)
+		{
+			string output = Run(new[] { "--log", "--set", "1:0=0x01010001", "--set", "3:3=12345", "--nvsave", "1:21",
 				"--set", "@10=0x201", "--set", "@11=0x1", "--set", "@303=12345",
-				"--set", "@307=1", "--set", "@308=1", "--set", "@309=1");
+				"--set", "@307=1", "--set", "@308=1", "--set", "@309=1" }.Concat(more).ToArray());
 			foreach (string line in output.Split('\n'))
 				if (line.StartsWith("DRIVER_PID="))
 					driverPid = int.Parse(line.Substring(11));
@@ -58,8 +63,8 @@ namespace MEXE02.Tests
 			return f == null ? box.Text : (string)f.GetValue(box);
 		}
 
-		// Answers the dialogs of a transfer: OK in the range dialog and in message boxes (their texts are
-		// kept); the progress dialog closes by itself.
+		// Answers the dialogs of a transfer: OK in the range dialog and in message boxes, No where there is
+		// no OK (keeping the texts of the boxes); the progress dialog closes by itself.
 		static Action<Form> Transfer(List<string> messages)
 		{
 			return form => {
@@ -68,7 +73,7 @@ namespace MEXE02.Tests
 					TheProgram.Click(form, "OK");
 				else if (type != "ProgressDialog") {
 					messages.Add(MessageText(form));
-					TheProgram.Click(form, "OK");
+					TheProgram.Click(form, "OK", "No");
 				}
 			};
 		}
@@ -154,9 +159,10 @@ namespace MEXE02.Tests
 		}
 
 		// J29: a value edited in the document goes to the driver's memory by Communication > Download (the
-		// write of gid 771 and the NV store after it).
+		// write of gid 771 and the NV store after it; AZ: one multi-write, then register NvWrite).
 		[Theory]
 		[InlineData("AR", "AR-D", "V1 20-83-03-E1-10-00-00", "V1 20-01-21-")]
+		[InlineData("AZ", "AZ-D", "-03-03-E1-10-00-00-", "V2 0C-00-81-00-00-01-")]
 		public void DownloadWritesTheDocumentsValueToTheDriver(string series, string system, string write, string nvSave)
 		{
 			IDocument doc = DocumentTests.NewDocument(series, system);
@@ -201,6 +207,32 @@ namespace MEXE02.Tests
 				Assert.Empty(messages);
 				Assert.Contains("Value : Operating speed [Hz]|4321|12345", rows);
 				Assert.Equal("ParamView", TheProgram.OnUi(() => ((ClientWindowManager)doc.GetProperty("ClientWindowManager")).ActiveViewManagerName));
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		// J33: Communication > Initialize driver puts the driver's defaults back: a value downloaded before
+		// is gone from the driver's memory, and an upload reads the default again.
+		[Theory]
+		[InlineData("AR", "AR-D", "1:23")]
+		[InlineData("AZ", "AZ-D", "@105")]
+		public void InitializePutsTheDriversDefaultsBack(string series, string system, string initKey)
+		{
+			Run("--stop");
+			Start("--init", initKey);
+			IDocument doc = DocumentTests.NewDocument(series, system);
+			try {
+				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(771, 4321)));
+				var messages = new List<string>();
+				Assert.True(TheProgram.Answering(Transfer(messages), () => doc.GetFunction("DownloadFunction").DoFunction()));
+				Assert.True(TheProgram.Answering(Transfer(messages), () => doc.GetFunction("InitializeFunction").DoFunction()));
+				Assert.True(TheProgram.Answering(Transfer(messages), () => doc.GetFunction("UploadFunction").DoFunction()));
+				// (the upload asks to save the edited document first: No)
+				Assert.True(messages.Count == 4 && messages[1].Contains("The driver's parameters were initialized")
+					&& messages[3].Contains("The data was read from the driver"), string.Join(" | ", messages));
+				Assert.Contains("12345", GridTexts(doc));
 			}
 			finally {
 				Close(doc);
