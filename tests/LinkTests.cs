@@ -238,5 +238,34 @@ namespace MEXE02.Tests
 				Close(doc);
 			}
 		}
+
+		// J32: when the driver asks for a configuration after a download (AZ: reboot status bit 1), Yes runs
+		// Communication > Configuration, which makes the driver take its settings (register 0x106).
+		[Fact]
+		public void DownloadOffersTheConfigurationTheDriverAsksFor()
+		{
+			Run("--stop");
+			Start("--set", "@102=2");
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				var messages = new List<string>();
+				Action<Form> transfer = Transfer(messages);
+				Assert.True(TheProgram.Answering(form => {
+					if (form.GetType().Name.StartsWith("MessageBox") && MessageText(form).Contains("now?")) {
+						messages.Add(MessageText(form));
+						TheProgram.Click(form, "Yes");
+					}
+					else
+						transfer(form);
+				}, () => doc.GetFunction("DownloadFunction").DoFunction()));
+				Assert.True(messages.Count == 3 && messages[0].Contains("Configure it now?")
+					&& messages[2].Contains("The driver took its new settings"), string.Join(" | ", messages));
+				string log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
+				Assert.True(log.IndexOf("V2 0C-00-81-00-06-01-") > log.IndexOf("V2 0C-00-81-00-00-01-"), log);
+			}
+			finally {
+				Close(doc);
+			}
+		}
 	}
 }
