@@ -43,6 +43,8 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
   --stream-bits RANGE  digital data: bit n a square wave of period 16(n+1) samples
   --stream-state KEY   16 once the host left more than the overflow time between reads while streaming, else 0
   --stream-overflow MS overflow time (default 1000)
+  --backup KEY         any access copies NV into the backup area
+  --restore KEY        any access copies the backup area into NV and RAM
   --log                trace every request on stderr";
 
         static readonly Dictionary<int, byte> logins = new Dictionary<int, byte>();
@@ -81,6 +83,9 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
         static bool streaming, overflow;
         static DateTime streamRead;
         static bool log;
+        // Backup and restore: the driver keeps one copy of its NV memory.
+        static long backupKey = -1, restoreKey = -1;
+        static readonly Dictionary<long, int> backup = new Dictionary<long, int>();
         static Stream output;
         static byte frameCounter;
         static readonly Queue<byte> input = new Queue<byte>();
@@ -140,6 +145,8 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                         case "--stream-bits": streamBits.AddRange(Range(v)); break;
                         case "--stream-state": streamStateKey = Key(v); break;
                         case "--stream-overflow": streamOverflow = Num(v); break;
+                        case "--backup": backupKey = Key(v); break;
+                        case "--restore": restoreKey = Key(v); break;
                         default: throw new ArgumentException(a);
                     }
                 }
@@ -451,6 +458,20 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                     foreach (KeyValuePair<long, int> e in ram) nv[e.Key] = e.Value;
                     return 0;
                 }
+                if (role == backupKey || role == restoreKey)
+                {
+                    // The stored data: NV over the defaults.
+                    if (role == backupKey)
+                    {
+                        backup.Clear();
+                        foreach (KeyValuePair<long, int> e in defaults) backup[e.Key] = e.Value;
+                        foreach (KeyValuePair<long, int> e in nv) backup[e.Key] = e.Value;
+                    }
+                    else
+                        foreach (KeyValuePair<long, int> e in backup) ram[e.Key] = nv[e.Key] = e.Value;
+                    if (log) Console.Error.WriteLine((role == backupKey ? "backup " : "restore ") + backup.Count);
+                    return 0;
+                }
                 if (role == initKey)
                 {
                     ram.Clear();
@@ -466,6 +487,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                         ram[history[0]] = code;
                     }
                     ram[alarmKey] = 0;
+                    if (log) Console.Error.WriteLine("alarm " + code.ToString("X") + " reset");
                     return 0;
                 }
                 DateTime now = DateTime.Now;
