@@ -20,9 +20,11 @@ namespace MEXE02.Tests
 		{
 			TheProgram.App.ToString();
 			// The ids of AR-D (V1 command 1:00) and AZ-D (V2 registers 10/11); AZ-D's alarm (code register 191,
-			// reset register 190), its backup and restore commands (1A2, 1A3) and a stored parameter (303).
+			// reset register 190), its backup and restore commands (1A2, 1A3), a stored parameter (303, 4321 in the
+			// backup the driver holds), its axis type (1B0) and the gear parameters in their range (at least 1).
 			string output = Run("--log", "--set", "1:0=0x01010001", "--set", "@10=0x201", "--set", "@11=0x1",
-				"--alarm", "@191=0x30", "--alarm-reset", "@190", "--backup", "@1A2", "--restore", "@1A3", "--set", "@303=12345");
+				"--alarm", "@191=0x30", "--alarm-reset", "@190", "--backup", "@1A2", "--restore", "@1A3", "--set", "@303=12345",
+				"--backup-value", "@303=4321", "--set", "@1B0=1", "--set", "@307=1", "--set", "@308=1", "--set", "@309=1");
 			Assert.Contains("DRIVER_PID=", output);
 		}
 
@@ -120,6 +122,39 @@ namespace MEXE02.Tests
 				List<string> texts = RunAnswering(doc, "BackupFunction", Keys("12", "34"));
 				Assert.True(texts.Count == 2 && texts[0].Contains("Back up") && texts[1].Contains("was backed up"), string.Join(" | ", texts));
 				Assert.Contains("backup ", DriverLog());
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		// J34: Driver > Backup of axes reads the axis type, takes the data selection (the current type's axes)
+		// and backs up each axis.
+		[Fact]
+		public void BackupOfAxesBacksUpTheSelectedAxis()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				List<string> texts = RunAnswering(doc, "BackupDialogFunction", Keys("12", "34"));
+				Assert.True(texts.Count == 1 && texts[0].Contains("was backed up"), string.Join(" | ", texts));
+				Assert.Contains("backup ", DriverLog());
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		// J34: Driver > Restore of axes puts the backup the driver holds back into its memory: an upload then
+		// reads the backed-up value.
+		[Fact]
+		public void RestorePutsBackTheBackedUpValues()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				List<string> texts = RunAnswering(doc, "RestoreDialogFunction", Keys("56"));
+				Assert.True(texts.Count == 1 && texts[0].Contains("was restored"), string.Join(" | ", texts));
+				Assert.True(RunAnswering(doc, "UploadFunction")[0].Contains("The data was read"));
+				Assert.Equal(4321, TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).GetValue(771)));
 			}
 			finally {
 				Close(doc);

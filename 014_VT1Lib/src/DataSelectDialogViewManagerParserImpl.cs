@@ -11,6 +11,8 @@ namespace VT1Lib
     {
         public DataSelectDialogViewManagerParserImpl():base()
         {
+            // This dialog's element is createman (the base knows createviewman)
+            parseElementTable.Add(Xml.createman, new ParseElement(ParseCreateViewMan));
         }
 
         public override object GetParseSynsesisObject()

@@ -17,6 +17,7 @@ namespace VT1Lib
         protected DataSelectDialogViewManagerImpl dialogMan;
         protected IOnlineModeManager onlineModeMan;
         protected RestoreSubFunctionImpl restoreSubFunc;
+        protected ISubFunction preCheckSubFunc;
         protected int lastError;
         protected readonly String FUNC_DIALOGCANCELLED = "FunctionCancelled";
         protected readonly String FUNC_DIALOGABORT = "FunctionAbort";
@@ -80,6 +81,27 @@ namespace VT1Lib
             {
                 ShowMessage(confirmingMessageCodeTable[FUNC_FAIL], confirmingMessageCodeTable[COMMU_ACTIVE]);
                 return false;
+            }
+            // The optional pre-check (e.g. the axis type read) runs online, as in the backup
+            if (preCheckSubFunc != null)
+            {
+                if (!onlineModeMan.RequestOnline())
+                {
+                    ShowMessage(confirmingMessageCodeTable[FUNC_FAIL], ((ILastError)onlineModeMan).LastError);
+                    return false;
+                }
+                bool ok = preCheckSubFunc.DoSubFunction();
+                onlineModeMan.RequestOffline(false);
+                if (!ok)
+                {
+                    ShowMessage(confirmingMessageCodeTable[FUNC_FAIL], preCheckSubFunc.LastError);
+                    return false;
+                }
+                if (!preCheckSubFunc.IsAllowedToDoNextStep)
+                {
+                    ShowMessage(confirmingMessageCodeTable[FUNC_DIALOGCANCELLED]);
+                    return true;
+                }
             }
             return ProcessResult(dialogMan.ShowDialog(), DataSelectDialogResultOkProcess);
         }
@@ -165,6 +187,11 @@ namespace VT1Lib
         public virtual bool AddSubFunc(string key, ISubFunction subFunc)
         {
             lastError = 0;
+            if (key == "PreCheckSubFunction" && subFunc != null)
+            {
+                preCheckSubFunc = subFunc;
+                return true;
+            }
             if (key != "RestoreSubFunction" || (restoreSubFunc = subFunc as RestoreSubFunctionImpl) == null)
             {
                 SetLastError(806);

@@ -45,6 +45,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
   --stream-overflow MS overflow time (default 1000)
   --backup KEY         any access copies NV into the backup area
   --restore KEY        any access copies the backup area into NV and RAM
+  --backup-value KEY=VALUE  a value the backup area holds from the start
   --log                trace every request on stderr";
 
         static readonly Dictionary<int, byte> logins = new Dictionary<int, byte>();
@@ -147,6 +148,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                         case "--stream-overflow": streamOverflow = Num(v); break;
                         case "--backup": backupKey = Key(v); break;
                         case "--restore": restoreKey = Key(v); break;
+                        case "--backup-value": backup[Key(Left(v))] = Num(Right(v)); break;
                         default: throw new ArgumentException(a);
                     }
                 }
