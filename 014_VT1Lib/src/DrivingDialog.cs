@@ -134,6 +134,8 @@ namespace VT1Lib
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "DrivingDialog";
 			this.Activated += new System.EventHandler(this.OnActivate);
+			// Mono raises no Activated for a dialog when no window manager runs; OnActivate acts once per SetStartDrive.
+			this.Shown += new System.EventHandler(this.OnActivate);
 			this.Closing += new System.ComponentModel.CancelEventHandler(this.OnClosing);
 			this.Load += new System.EventHandler(this.OnLoad);
 			this.ResumeLayout(false);
