@@ -31,6 +31,8 @@ namespace WaveLib
 			}
 			WaveViewManagerImpl viewMan = CreateViewManager(topViewMan, (ResourceManager)resMan, vdataMan, (BasicDataManager)dataMan);
 			viewMan.SetDocument(doc);
+			// The sampling function reaches the view through its data manager's ViewManager.
+			((BasicDataManager)dataMan).SetViewManagerName(keyname);
 			synthesisObject = viewMan;
 			if (!doc.SetProperty(keyname, viewMan))
 			{

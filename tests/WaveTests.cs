@@ -1,0 +1,101 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using MEXE02CommonLib;
+using WaveLib;
+using Xunit;
+
+namespace MEXE02.Tests
+{
+	// Issue "Waveform monitor, gain tuning and waveform favorites", against the emulated driver on the program's COM1.
+	[Collection("Program")]
+	public class WaveTests : IDisposable
+	{
+		static readonly string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
+		readonly string dir = Environment.CurrentDirectory;
+
+		public WaveTests()
+		{
+			TheProgram.App.ToString();
+			// AR_D1.xml's wave commands: the trigger 41:* starts a 300 ms sampling, 42:00 is busy meanwhile, 44:00-01
+			// upload square waves (periods 20 and 40 samples), 45:00-01 sines of 100 samples a period (phase 0 and 1).
+			string output = Run("\"" + dir + "\" --wave-start 41:*=300 --wave-busy 42:0 --wave-bits 44:0-44:1 --wave-values 45:0-45:1");
+			Assert.Contains("DRIVER_PID=", output);
+		}
+
+		public void Dispose()
+		{
+			Run("--stop \"" + dir + "\"");
+		}
+
+		static string Run(string args)
+		{
+			var psi = new ProcessStartInfo("bash", "\"" + Path.Combine(root, "stubs", "start-driver.sh") + "\" " + args);
+			psi.UseShellExecute = false;
+			psi.RedirectStandardOutput = true;
+			using (Process p = Process.Start(psi)) {
+				string text = p.StandardOutput.ReadToEnd();
+				p.WaitForExit();
+				return text;
+			}
+		}
+
+		static void ClickOn(Control control)
+		{
+			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
+		}
+
+		// The emulator's sample n of a sine (100 samples a period, amplitude 1000) on phase channel, from a start
+		// shift that grows by 10 a second.
+		static int Sine(int n, int channel)
+		{
+			return (int)(1000 * Math.Sin(2 * Math.PI * n / 100 + channel));
+		}
+
+		// J49: View > Waveform monitor; START samples once (single mode), uploads CH1-CH4 and draws them: the traces
+		// are the emulator's sines and square waves, each point at ground - value * division height / scale.
+		[Fact]
+		public void WaveformMonitorSamplesUploadsAndDrawsTheDriversSignal()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("OnlineModeFunction").DoFunction()));
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("WaveViewFunction").DoFunction()));
+				var vdataMan = (ExWaveViewDataManager)doc.GetProperty("WaveViewData");
+				var dataMan = (IWaveDataManager)doc.GetProperty("WaveData");
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "startButton")));
+				Button start = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "startButton"));
+				var boxes = new System.Collections.Generic.List<string>();
+				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { ClickOn(start); return true; }, boxes);
+				for (int i = 0; i < 100 && TheProgram.OnUi(() => vdataMan.WaveBusyFlag); i++)
+					Thread.Sleep(100);
+				Assert.False(TheProgram.OnUi(() => vdataMan.WaveBusyFlag), "still sampling");
+				Assert.Empty(boxes);
+
+				Hashtable data = dataMan.GetWaveDatas();
+				decimal[] ch1 = (decimal[])data["CH1"], ch2 = (decimal[])data["CH2"], ch3 = (decimal[])data["CH3"];
+				// The start shift s (a multiple of 10) that makes CH1 the emulator's sine; CH2 follows with phase 1.
+				int s = Enumerable.Range(-1, 11).Select(k => k * 10).Last(k => k < 0 || Enumerable.Range(0, 128).All(n => Math.Abs(ch1[n] * 1000 - Sine(n + k, 0)) <= 1));
+				Assert.True(s >= 0, string.Join(" ", ch1.Take(10)));
+				Assert.All(Enumerable.Range(0, 128), n => Assert.True(Math.Abs(ch2[n] * 1000 - Sine(n + s, 1)) <= 1));
+				Assert.All(Enumerable.Range(0, 96), n => Assert.Equal(((n + s) / 10) & 1, (int)ch3[n]));
+
+				Point[] points = TheProgram.OnUi(() => vdataMan.GetWaveData("CH1"));
+				int gnd = TheProgram.OnUi(() => vdataMan.GetChGnd("CH1").Y);
+				decimal scale = TheProgram.OnUi(() => vdataMan.GetChScale("CH1"));
+				Assert.True(points.Length > 100);
+				Assert.All(Enumerable.Range(0, points.Length), n => Assert.True(Math.Abs(points[n].Y - (gnd - (double)(ch1[n] / scale) * 40)) <= 1));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());
+				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+	}
+}
