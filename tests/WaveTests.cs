@@ -51,6 +51,16 @@ namespace MEXE02.Tests
 			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
 		}
 
+		// Answers a save dialog: the path into its file name box, then Save.
+		static Action<Form> SaveAs(string path)
+		{
+			return form => {
+				form = Application.OpenForms.Cast<Form>().Last(f => f.Modal && f.Visible);
+				TheProgram.AllControls(form).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+				form.BeginInvoke((Action)(() => TheProgram.Click(form, "Save")));
+			};
+		}
+
 		// The emulator's sample n of a sine (100 samples a period, amplitude 1000) on phase channel, from a start
 		// shift that grows by 10 a second.
 		static int Sine(int n, int channel)
@@ -91,6 +101,21 @@ namespace MEXE02.Tests
 				decimal scale = TheProgram.OnUi(() => vdataMan.GetChScale("CH1"));
 				Assert.True(points.Length > 100);
 				Assert.All(Enumerable.Range(0, points.Length), n => Assert.True(Math.Abs(points[n].Y - (gnd - (double)(ch1[n] / scale) * 40)) <= 1));
+
+				// File > Export waveform: the samples as CSV (time, then one column per channel), the picture as BMP.
+				string csv = Path.Combine(Path.GetTempPath(), "wave-" + Process.GetCurrentProcess().Id + ".csv"), bmp = Path.ChangeExtension(csv, ".bmp");
+				foreach (string path in new[] { csv, bmp }) {
+					File.Delete(path);
+					Assert.True(TheProgram.Answering(SaveAs(path), () => doc.GetFunction("WaveExportFunction").DoFunction()));
+				}
+				string[] lines = File.ReadAllLines(csv);
+				Assert.Equal("Time[],CH1:Speed[kr/min],CH2:Speed[kr/min],CH3:START[-],CH4:START[-]", lines[0]);
+				Assert.Equal(129, lines.Length);
+				Assert.Equal(ch1[10], decimal.Parse(lines[11].Split(',')[1]));
+				using (var picture = new Bitmap(bmp))
+					Assert.Equal(new Size(680, 440), picture.Size);
+				File.Delete(csv);
+				File.Delete(bmp);
 			}
 			finally {
 				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());
