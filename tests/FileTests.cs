@@ -134,6 +134,32 @@ namespace MEXE02.Tests
 			}
 		}
 
+		// J20/J21 on the AR series (V1, header with the actuator ids): Save As an .mx2a file, File > Open of it.
+		[Fact]
+		public void ArFileSavesAndOpensWithItsValues()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			string path = NewPath("ar.mx2a");
+			Assert.True(TheProgram.OnUi(() => Params(doc).SetValue(771, 2468) && Params(doc).SetValue(772, 0)));
+			Assert.True(TheProgram.Answering(FileDialog(path), () => doc.GetFunction("FileSaveAsFunction").DoFunction()));
+			Assert.StartsWith("ar.mx2a |", Title(doc));
+			ISeries series = doc.Series;
+			Close(doc);
+
+			Assert.True(TheProgram.Answering(FileDialog(path), () => TheProgram.App.GetFunction("FileOpenFunction").DoFunction()));
+			IDocument opened = series.GetDocumentList().Cast<IDocument>().Single(d => d.FilePath == path);
+			try {
+				Assert.Equal(2468, Params(opened).GetValue(771));
+				Assert.Equal(0, Params(opened).GetValue(772));
+				Assert.Equal(1000, Params(opened).GetValue(769));
+				Assert.Equal("AR-D", opened.GetSystem().SystemName);
+				Assert.StartsWith("ar.mx2a |", Title(opened));
+			}
+			finally {
+				Close(opened);
+			}
+		}
+
 		[Fact]
 		public void ExportWritesTheGridAsCsv()
 		{
