@@ -160,6 +160,28 @@ namespace MEXE02.Tests
 			}
 		}
 
+		// J23 local data: the parameters alone saved to an .edc file and loaded back into the open document.
+		[Fact]
+		public void LocalDataSavesAndLoadsTheParameters()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			string path = NewPath("local.edc");
+			try {
+				Assert.True(TheProgram.OnUi(() => Params(doc).SetValue(771, 3333)));
+				Assert.True(TheProgram.Answering(FileDialog(path), () => doc.GetFunction("LocalDataSaveFunction").DoFunction()));
+				Assert.True(new FileInfo(path).Length > 0);
+				Assert.True(TheProgram.OnUi(() => Params(doc).SetValue(771, 5) && Params(doc).SetValue(772, 0)));
+
+				Assert.True(TheProgram.Answering(FileDialog(path), () => doc.GetFunction("LocalDataOpenFunction").DoFunction()));
+				Assert.Equal(3333, Params(doc).GetValue(771));
+				Assert.Equal(1, Params(doc).GetValue(772));
+				Assert.Contains(doc, doc.Series.GetDocumentList().Cast<IDocument>());
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
 		[Fact]
 		public void ExportWritesTheGridAsCsv()
 		{

@@ -170,8 +170,7 @@ namespace FileLib
                 if (!extList.Contains(ext))  // 拡張子チェック
                 {
                     SetLastError((int)H2012Filelib02ErrorCode.FL_UNKNOWN_FILETYPE);
-                    // The stream is still null here. ErrorProcess also removes the document from
-                    // its series.
+                    // The stream is still null here.
                     ErrorProcess(fileStream, doc);
                     return false;
                 }
@@ -181,6 +180,10 @@ namespace FileLib
                 // ファイルの取得側で書き込み権限を持っていない場合でも。
                 // 取得したストリームからの読み込みができるようにReadOnly指定
                 // ※読み込み権限がなければファイルが開けないのでディレクトリ指定
+                bool isDenyUser = false;
+                // Mono has no Windows ACLs (GetAccessControl throws): there the ReadOnly attribute and
+                // the read-write open below decide.
+                try {
                 DirectoryInfo dInfo = new DirectoryInfo(localFileName);
                 // The chosen file path is read as a DirectoryInfo to get its access rules.
                 System.Security.AccessControl.DirectorySecurity dAcl = dInfo.GetAccessControl();
@@ -195,7 +198,6 @@ namespace FileLib
                 System.Security.Principal.WindowsIdentity identity = System.Security.Principal.WindowsIdentity.GetCurrent();
 
                 bool findIndentity = false;
-                bool isDenyUser = false;
                 // Only the first rule that matches the user or one of the user's groups is
                 // weighed. A Deny rule that includes WriteData, or an Allow rule without it, marks
                 // the user as read-only.
@@ -312,6 +314,7 @@ namespace FileLib
                     }
                 }
 
+                } catch (Exception e) when (e is PlatformNotSupportedException || e is NotImplementedException) { }
                 // ファイルの属性が読み取り専用の場合アクセスできないのでチェック
                 System.IO.FileAttributes fAttributes = System.IO.File.GetAttributes(localFileName);
                 // A read-only attribute always forces read access.
@@ -388,8 +391,7 @@ namespace FileLib
                     return false;
                 }
 
-                // On success the stream is closed and the document is removed from its series, the
-                // same as on the error paths.
+                // On success the stream is closed; the document stays open with the loaded values.
                 EndProcess(fileStream, doc);
 
             }
@@ -424,19 +426,11 @@ namespace FileLib
         /// <param name="doc">ドキュメント</param>
         protected virtual void EndProcess(FileStream fs, IDocument doc)
         {
-            // Setting fs and doc to null only clears these parameters, not the caller's variables.
+            // Setting fs to null only clears the parameter, not the caller's variable.
             if (fs != null)
             {
                 fs.Close();
                 fs = null;
-            }
-
-            if (doc != null)
-            {
-                // The document is always removed from its series when processing ends, whether it
-                // succeeded or failed.
-                doc.Series.RemoveDocument(doc);
-                doc = null;
             }
         }
 
