@@ -182,6 +182,38 @@ namespace MEXE02.Tests
 			}
 		}
 
+		// J24 a file whose header carries a column layout (HeaderItem3.ColumnsAppearance 1 = one column) opens with
+		// the operation data showing that many columns.
+		[Fact]
+		public void OpenAppliesTheColumnLayoutOfTheFile()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			string path = NewPath("columns.mx2");
+			Assert.True(TheProgram.Answering(FileDialog(path), () => doc.GetFunction("FileSaveAsFunction").DoFunction()));
+			ISeries series = doc.Series;
+			Close(doc);
+			using (FileStream fs = File.Open(path, FileMode.Open)) {
+				BinaryReader header = new BinaryReader(fs);
+				header.ReadString();
+				fs.Seek(8, SeekOrigin.Current);
+				header.ReadChars(HeaderItem.REVISION_LENGTH);
+				fs.Seek(8, SeekOrigin.Current);
+				new BinaryWriter(fs).Write(1UL);
+			}
+
+			Assert.True(TheProgram.Answering(FileDialog(path), () => TheProgram.App.GetFunction("FileOpenFunction").DoFunction()));
+			IDocument opened = series.GetDocumentList().Cast<IDocument>().Single(d => d.FilePath == path);
+			try {
+				Assert.Equal(1, ((ColumnsShowManagerImpl)opened.GetProperty("ColumnsShowManager")).ColShow);
+				Assert.True(((ClientMenuManager)opened.GetProperty("ClientMenuManager")).GetMenuItem("ColumnsShow1Function").Checked);
+				Assert.True(TheProgram.OnUi(() => opened.GetFunction("OpDataViewFunction").DoFunction()));
+				Assert.Equal("\tNo.1", TheProgram.OnUi(() => (string)((IEditViewManager)opened.GetViewManager("OpDataView")).GetCellDatas()[0]));
+			}
+			finally {
+				Close(opened);
+			}
+		}
+
 		[Fact]
 		public void ExportWritesTheGridAsCsv()
 		{
