@@ -22,13 +22,16 @@ namespace MEXE02.Tests
 			public AxMSFlexGrid Flex;
 			public IEditDataManager Data;
 
-			public Grid()
+			// The parameter grid, or the grid the view function shows on the data manager named.
+			public Grid(string viewFunction = null, string data = "ParamData")
 			{
 				Doc = DocumentTests.NewDocument("AR", "AR-D");
 				ClientWindowManager clientWin = (ClientWindowManager)Doc.GetProperty("ClientWindowManager");
+				if (viewFunction != null)
+					Assert.True(TheProgram.OnUi(() => Doc.GetFunction(viewFunction).DoFunction()));
 				View = TheProgram.OnUi(() => clientWin.GetActiveEditMenuView());
 				Flex = TheProgram.OnUi(() => TheProgram.AllControls((Control)View).OfType<AxMSFlexGrid>().First());
-				Data = (IEditDataManager)Doc.GetProperty("ParamData");
+				Data = (IEditDataManager)Doc.GetProperty(data);
 			}
 
 			// Selects data cells (col, row from 0 in the data area).
@@ -54,15 +57,17 @@ namespace MEXE02.Tests
 			}
 
 			// Types into the cell the way a user does: F2 on the grid puts the cell's editor over it, the text
-			// goes into the editor, Enter commits it.
+			// goes into the editor, Enter commits it. Null when the cell opens no editor.
 			public List<string> Type(int row, string text)
 			{
 				Select(0, row, 0, row);
 				// Each step on its own, so the program's message loop runs between them as between a user's keys.
 				Control editor = TheProgram.OnUi(() => {
 					Key(Flex, Keys.F2);
-					return Flex.Controls.Cast<Control>().Last(c => c.Visible);
+					return Flex.Controls.Cast<Control>().LastOrDefault(c => c.Visible);
 				});
+				if (editor == null)
+					return null;
 				TheProgram.OnUi(() => {
 					editor.Focus();
 					editor.Text = text;
@@ -187,6 +192,47 @@ namespace MEXE02.Tests
 				g.Run("RedoFunction");
 				Assert.Equal(777, g.Data.GetValue(771));
 				Assert.Equal("777", g.Text(0, 2));
+			}
+		}
+
+		// A relation cell: choosing a home-seeking method other than "None" also enables home-seeking, in one
+		// step; the network-address cell shows the name of the address it holds and takes a pasted name.
+		[Fact]
+		public void RelationAndNetworkAddressCells()
+		{
+			using (Grid g = new Grid("HomeSetupViewFunction", "SetupExData")) {
+				Assert.Equal("Disable", g.Text(0, 1));
+				Assert.Empty(g.Type(0, "3-sensor"));
+				Assert.Equal(2, g.Data.GetValue(790));
+				Assert.Equal(1, g.Data.GetValue(791));
+				Assert.Equal("Enable", g.Text(0, 1));
+				g.Run("UndoFunction");
+				Assert.Equal(0, g.Data.GetValue(791));
+				Assert.Equal("Disable", g.Text(0, 1));
+
+				Assert.Equal("Command position", g.Text(0, 2));
+				TheProgram.OnUi(() => Clipboard.SetText("Feedback position"));
+				g.Select(0, 2, 0, 2);
+				Assert.Empty(g.Run("EditPasteFunction"));
+				Assert.Equal(0xCC, g.Data.GetValue(792));
+				Assert.Equal("Feedback position", g.Text(0, 2));
+			}
+		}
+
+		// Cells enabled per mode: in the jog grid's mode the acceleration is fixed, so a paste over both
+		// cells stores only the speed, and the acceleration cannot be opened for editing.
+		[Fact]
+		public void CellsDisabledInTheModeAreNotEdited()
+		{
+			using (Grid g = new Grid("JogSetupViewFunction", "SetupExData")) {
+				TheProgram.OnUi(() => Clipboard.SetText("500\r\n20"));
+				g.Select(0, 0, 0, 1);
+				Assert.Empty(g.Run("EditPasteFunction"));
+				Assert.Equal(500, g.Data.GetValue(793));
+				Assert.Equal(10, g.Data.GetValue(794));
+				Assert.Null(g.Type(1, "30"));
+				Assert.Equal(10, g.Data.GetValue(794));
+				Assert.Equal("10", g.Text(0, 1));
 			}
 		}
 	}
