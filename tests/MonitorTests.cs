@@ -23,8 +23,8 @@ namespace MEXE02.Tests
 		{
 			TheProgram.App.ToString();
 			// I/O words of AR_D1.xml: inputs 31:00, outputs 31:01 (a walking bit each); AZ_D1.xml's ids,
-			// status monitor registers @40-@42, state @43 (operating) and lamp bits @44 (green).
-			string output = Run("\"" + dir + "\" --io 31:00-31:01 --set @10=0x201 --set @11=0x1 --monitor @40-@42 --set @43=1 --set @44=2" +
+			// status monitor registers @40-@42, state @43 (operating), lamp bits @44 (green), alarm @45 (overload).
+			string output = Run("\"" + dir + "\" --io 31:00-31:01 --set @10=0x201 --set @11=0x1 --monitor @40-@42 --set @43=1 --set @44=2 --set @45=0x30" +
 				// AR_D1.xml's alarm words: present 40:00, history 40:01-40:04 (newest first).
 				" --alarm 40:00=0x30 --alarm-history 40:01-40:04 --set 40:01=0x20 --set 40:02=0x41");
 			Assert.Contains("DRIVER_PID=", output);
@@ -237,6 +237,32 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				Assert.Equal("Operating", TheProgram.OnUi(() => state.Text));
 				Color colour = TheProgram.OnUi(() => lamp.BackColor);
 				Assert.True(colour.G == 255 && colour.R == 0 && colour.B == 0, colour.ToString());
+				TheProgram.OnUi(() => ClickOn(check));
+				Assert.False(TheProgram.OnUi(() => check.Checked));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J46: View > RS-485 status (AZ): polling shows the connected driver's model, from its product id, and
+		// its present alarm with the message of that model's alarm codes.
+		[Fact]
+		public void Rs485StatusShowsTheModelAndItsAlarm()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				Form window;
+				CheckBox check = CommuCheckBox(doc, "Rs485StatusViewFunction", out window);
+				Control model = TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "ModelValueTextBox"));
+				Control alarm = TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "AlarmValueTextBox"));
+				var boxes = new List<string>();
+				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { ClickOn(check); return true; }, boxes);
+				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				for (int i = 0; i < 30 && TheProgram.OnUi(() => alarm.Text) != "30:Overload"; i++)
+					Thread.Sleep(100);
+				Assert.Equal("30:Overload", TheProgram.OnUi(() => alarm.Text));
+				Assert.Equal("AZD-AD", TheProgram.OnUi(() => model.Text));
 				TheProgram.OnUi(() => ClickOn(check));
 				Assert.False(TheProgram.OnUi(() => check.Checked));
 			}
