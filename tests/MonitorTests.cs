@@ -26,7 +26,9 @@ namespace MEXE02.Tests
 			// status monitor registers @40-@42, state @43 (operating), lamp bits @44 (green), alarm @45 (overload).
 			string output = Run("\"" + dir + "\" --io 31:00-31:01 --set @10=0x201 --set @11=0x1 --monitor @40-@42 --set @43=1 --set @44=2 --set @45=0x30" +
 				// AR_D1.xml's alarm words: present 40:00, history 40:01-40:04 (newest first).
-				" --alarm 40:00=0x30 --alarm-history 40:01-40:04 --set 40:01=0x20 --set 40:02=0x41");
+				" --alarm 40:00=0x30 --alarm-history 40:01-40:04 --set 40:01=0x20 --set 40:02=0x41" +
+				// its information words: present 48:00 (warning bits 0 and 2), history 48:01-48:02.
+				" --set 48:00=0x5 --set 48:01=0x11 --set 48:02=0x2");
 			Assert.Contains("DRIVER_PID=", output);
 		}
 
@@ -263,6 +265,35 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 					Thread.Sleep(100);
 				Assert.Equal("30:Overload", TheProgram.OnUi(() => alarm.Text));
 				Assert.Equal("AZD-AD", TheProgram.OnUi(() => model.Text));
+				TheProgram.OnUi(() => ClickOn(check));
+				Assert.False(TheProgram.OnUi(() => check.Checked));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J44: View > Information (AR): checking the box polls the present information word, whose warning bits
+		// light their lamps, and reads the information history into the grid.
+		[Fact]
+		public void InformationViewShowsTheWarningsAndTheirHistory()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Form window;
+				CheckBox check = CommuCheckBox(doc, "InformationViewFunction", out window);
+				var grid = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First(c => c.Name == "InfoGrid"));
+				var boxes = new List<string>();
+				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { ClickOn(check); return true; }, boxes);
+				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				Assert.Equal("00000011|00000002|00000000", TheProgram.OnUi(() => string.Join("|", Enumerable.Range(1, 3).Select(r => grid.get_TextMatrix(r, 1)))));
+				Color on = ColorManager.GetInstance().GetProperty("SignalOn");
+				string lit = "";
+				for (int i = 0; i < 20 && lit == ""; i++) {
+					Thread.Sleep(100);
+					lit = TheProgram.OnUi(() => string.Join(",", TheProgram.AllControls(window).OfType<Label>().Where(l => l.BackColor == on).Select(l => l.Name)));
+				}
+				Assert.Equal("OverheatNameLabel,OvervoltageNameLabel", lit);
 				TheProgram.OnUi(() => ClickOn(check));
 				Assert.False(TheProgram.OnUi(() => check.Checked));
 			}
