@@ -267,5 +267,26 @@ namespace MEXE02.Tests
 				Close(doc);
 			}
 		}
+
+		// J3: File > Upload to new document finds the connected driver by the series' system search, opens a
+		// document of its system and reads the driver's data into it.
+		[Fact]
+		public void UploadToNewDocumentOpensTheConnectedSystemWithTheDriversData()
+		{
+			ISeries series = TheProgram.App.GetSeries().Cast<ISeries>().First(s => s.SeriesName == "AR");
+			int before = series.GetDocumentList().Count;
+			var messages = new List<string>();
+			bool done = TheProgram.Answering(Transfer(messages), () => TheProgram.App.GetFunction("ParentUploadFunction").DoFunction());
+			IDocument doc = series.GetDocumentList().Count > before ? (IDocument)series.GetDocumentList()[before] : null;
+			try {
+				Assert.True(done && doc != null, string.Join(" | ", messages));
+				Assert.Equal("AR-D", doc.GetSystem().SystemName);
+				Assert.Contains("12345", GridTexts(doc));
+			}
+			finally {
+				if (doc != null)
+					Close(doc);
+			}
+		}
 	}
 }

@@ -160,6 +160,12 @@ namespace VT1Lib
             searchCompleteEvent.Reset();
             prgDlg.SetMaxCount(searchTable.Count);
             prgDlg.SetCancelLogic(this);
+            // the callers (upload to a new document, the doc upload's fallback) leave the port closed
+            if (!protMan.OpenPort(protMan.GetAxis()))
+            {
+                lastError = ((ILastError)protMan).LastError;
+                return false;
+            }
             // the search starts once the dialog is up, so that its progress calls find a window
             EventHandler start = null;
             start = delegate
@@ -177,6 +183,7 @@ namespace VT1Lib
                 SetLastError(0x820);
             }
             searchCompleteEvent.WaitOne();
+            protMan.ClosePort();
             return result == DialogResult.OK;
         }
 
