@@ -288,5 +288,26 @@ namespace MEXE02.Tests
 					Close(doc);
 			}
 		}
+
+		// J4: Tools > System information: Search finds the connected driver and lists its series and system.
+		[Fact]
+		public void SystemInformationListsTheConnectedSystem()
+		{
+			var rows = new List<string>();
+			TheProgram.Answering(form => {
+				ListView list = TheProgram.AllControls(form).OfType<ListView>().FirstOrDefault();
+				if (list == null) {
+					TheProgram.Click(form, "OK");
+					return;
+				}
+				if (rows.Count == 0) {
+					TheProgram.Click(form, "Search");
+					foreach (ListViewItem row in list.Items)
+						rows.Add(string.Join("|", row.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(x => x.Text)));
+				}
+				TheProgram.Click(form, "Close");
+			}, () => TheProgram.App.GetFunction("SystemInformationFunction").DoFunction());
+			Assert.Equal(new[] { "AR|AR-D" }, rows);
+		}
 	}
 }
