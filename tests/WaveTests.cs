@@ -51,6 +51,13 @@ namespace MEXE02.Tests
 			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
 		}
 
+		// The text of a message box (Mono's MessageBoxForm keeps it in a private field).
+		static string MessageText(Form box)
+		{
+			FieldInfo f = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+			return f == null ? box.Text : (string)f.GetValue(box);
+		}
+
 		// Answers a save dialog: the path into its file name box, then Save.
 		static Action<Form> SaveAs(string path)
 		{
@@ -68,7 +75,7 @@ namespace MEXE02.Tests
 			return (int)(1000 * Math.Sin(2 * Math.PI * n / 100 + channel));
 		}
 
-		// J49: View > Waveform monitor; START samples once (single mode), uploads CH1-CH4 and draws them: the traces
+		// J49: View > Waveform monitor; START samples once (trigger mode single), uploads CH1-CH4 and draws them: the traces
 		// are the emulator's sines and square waves, each point at ground - value * division height / scale.
 		[Fact]
 		public void WaveformMonitorSamplesUploadsAndDrawsTheDriversSignal()
@@ -81,6 +88,8 @@ namespace MEXE02.Tests
 				var dataMan = (IWaveDataManager)doc.GetProperty("WaveData");
 				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "startButton")));
 				Button start = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "startButton"));
+				ComboBox mode = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "triggerModeComboBox"));
+				TheProgram.OnUi(() => mode.Text = "Single");
 				var boxes = new System.Collections.Generic.List<string>();
 				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { ClickOn(start); return true; }, boxes);
 				for (int i = 0; i < 100 && TheProgram.OnUi(() => vdataMan.WaveBusyFlag); i++)
@@ -119,6 +128,62 @@ namespace MEXE02.Tests
 			}
 			finally {
 				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());
+				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J51: the view's Favorites button opens the favorites dialog; Save keeps the monitor's settings under a name
+		// and comment, Load puts them back into the view, Delete removes the entry.
+		[Fact]
+		public void FavoritesSaveLoadAndDeleteTheMonitorSettings()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			string name = "fav" + Process.GetCurrentProcess().Id, group = doc.GetSystem().RegTypeName;
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("WaveViewFunction").DoFunction()));
+				var vdataMan = (ExWaveViewDataManager)doc.GetProperty("WaveViewData");
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "favoriteButton")));
+				Button favorites = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "favoriteButton"));
+				ComboBox mode = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "triggerModeComboBox"));
+				var boxes = new System.Collections.Generic.List<string>();
+				// Opens the dialog and runs step on it, then closes it; message boxes are answered OK.
+				Action<Action<Form>> inDialog = step => {
+					bool done = false;
+					TheProgram.Answering(form => {
+						form = Application.OpenForms.Cast<Form>().Last(f => f.Modal && f.Visible);
+						if (form.Name != "WaveFavoriteDialog") {
+							boxes.Add(MessageText(form));
+							form.BeginInvoke((Action)(() => TheProgram.Click(form, "OK", "Yes")));
+						}
+						else if (!done) {
+							done = true;
+							form.BeginInvoke((Action)(() => { step(form); TheProgram.Click(form, "Close"); }));
+						}
+					}, () => { ClickOn(favorites); return true; });
+				};
+				Func<Form, string, Control> control = (form, n) => TheProgram.AllControls(form).First(c => c.Name == n);
+				Action<Form> select = form => ((ListView)control(form, "listView1")).Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;
+
+				TheProgram.OnUi(() => mode.SelectedIndex = 1);
+				inDialog(form => {
+					control(form, "nameTextBox").Text = name;
+					control(form, "commentTextBox").Text = "normal trigger";
+					((Button)control(form, "saveButton")).PerformClick();
+				});
+				Assert.Equal("normal trigger", FavoriteManager.GetFavoriteManager().GetPathTable(group)[name]);
+
+				TheProgram.OnUi(() => mode.SelectedIndex = 0);
+				Assert.Equal(0, TheProgram.OnUi(() => vdataMan.GetTriggerMode()));
+				inDialog(form => { select(form); ((Button)control(form, "loadButton")).PerformClick(); });
+				Assert.Equal(1, TheProgram.OnUi(() => vdataMan.GetTriggerMode()));
+				Assert.Equal("Normal", TheProgram.OnUi(() => mode.Text));
+
+				inDialog(form => { select(form); ((Button)control(form, "deleteButton")).PerformClick(); });
+				Assert.False(FavoriteManager.GetFavoriteManager().GetPathTable(group).ContainsKey(name));
+				Assert.True(boxes.Count == 1 && boxes[0].StartsWith("Delete the selected favorite?"), string.Join(" | ", boxes));
+			}
+			finally {
+				FavoriteManager.GetFavoriteManager().RemoveFavoriteData("", name, group);
 				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
 			}
 		}

@@ -14,10 +14,12 @@ namespace WaveLib
 	/// </summary>
 	public class ExWaveView : WaveView
 	{
+		protected const string FAVORITE_EVENT = "WaveFavorite";
 		protected ExChSettingView chSettingView;
 		protected ComboBox triggerChComboBox;
 		protected ComboBox triggerEdgeComboBox;
 		protected ComboBox triggerModeComboBox;
+		protected Button favoriteButton;
 
 		public ExWaveView(string viewManagerName, IViewManager viewMan, ResourceManager resMan, ExWaveViewDataManager vdataMan, BasicDataManager dataMan)
 			: base(viewManagerName, viewMan, resMan, vdataMan, dataMan)
@@ -32,10 +34,17 @@ namespace WaveLib
 			this.triggerChComboBox = this.AddSettingComboBox("triggerChComboBox", 376, 96);
 			this.triggerEdgeComboBox = this.AddSettingComboBox("triggerEdgeComboBox", 476, 96);
 			this.triggerModeComboBox = this.AddSettingComboBox("triggerModeComboBox", 576, 100);
+			this.favoriteButton = new Button();
+			this.favoriteButton.Name = "favoriteButton";
+			this.favoriteButton.Text = "Favorites...";
+			this.favoriteButton.Location = new Point(8, 482);
+			this.favoriteButton.Size = new Size(96, 28);
+			this.favoriteButton.Click += new EventHandler(this.OnFavoriteButtonClick);
+			this.Controls.Add(this.favoriteButton);
 			this.chSettingView = new ExChSettingView(this.viewManagerName, this.viewMan, this.resMan, this.vdataMan, this.dataMan);
 			this.chSettingView.Location = new Point(this.pictureBox1.Right + 4, 0);
 			this.Controls.Add(this.chSettingView);
-			this.Size = new Size(this.chSettingView.Right, Math.Max(this.Height, this.chSettingView.Height));
+			this.Size = new Size(this.chSettingView.Right, Math.Max(this.favoriteButton.Bottom, this.chSettingView.Height));
 		}
 
 		protected ExWaveViewDataManager ExDataMan
@@ -94,6 +103,19 @@ namespace WaveLib
 			else
 			{
 				this.ExDataMan.WaveStartLogic();
+			}
+		}
+
+		/// <summary>
+		/// Runs the function the view data manager maps the event "WaveFavorite" to (the favorites dialog).
+		/// </summary>
+		protected virtual void OnFavoriteButtonClick(object sender, EventArgs e)
+		{
+			IFunction func = this.dataMan.GetFunction(this.ExDataMan.GetFunctionName(FAVORITE_EVENT));
+			if (func != null && !func.DoFunction())
+			{
+				this.lastError = func.LastError;
+				ErrorMessageManager.GetErrorMessageManager().SetError(this.lastError, MessageBoxButtons.OK);
 			}
 		}
 
