@@ -134,6 +134,86 @@ namespace MEXE02.Tests
 			}
 		}
 
+		// J20/J21 on the AR series (V1, header with the actuator ids): Save As an .mx2a file, File > Open of it.
+		[Fact]
+		public void ArFileSavesAndOpensWithItsValues()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			string path = NewPath("ar.mx2a");
+			Assert.True(TheProgram.OnUi(() => Params(doc).SetValue(771, 2468) && Params(doc).SetValue(772, 0)));
+			Assert.True(TheProgram.Answering(FileDialog(path), () => doc.GetFunction("FileSaveAsFunction").DoFunction()));
+			Assert.StartsWith("ar.mx2a |", Title(doc));
+			ISeries series = doc.Series;
+			Close(doc);
+
+			Assert.True(TheProgram.Answering(FileDialog(path), () => TheProgram.App.GetFunction("FileOpenFunction").DoFunction()));
+			IDocument opened = series.GetDocumentList().Cast<IDocument>().Single(d => d.FilePath == path);
+			try {
+				Assert.Equal(2468, Params(opened).GetValue(771));
+				Assert.Equal(0, Params(opened).GetValue(772));
+				Assert.Equal(1000, Params(opened).GetValue(769));
+				Assert.Equal("AR-D", opened.GetSystem().SystemName);
+				Assert.StartsWith("ar.mx2a |", Title(opened));
+			}
+			finally {
+				Close(opened);
+			}
+		}
+
+		// J23 local data: the parameters alone saved to an .edc file and loaded back into the open document.
+		[Fact]
+		public void LocalDataSavesAndLoadsTheParameters()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			string path = NewPath("local.edc");
+			try {
+				Assert.True(TheProgram.OnUi(() => Params(doc).SetValue(771, 3333)));
+				Assert.True(TheProgram.Answering(FileDialog(path), () => doc.GetFunction("LocalDataSaveFunction").DoFunction()));
+				Assert.True(new FileInfo(path).Length > 0);
+				Assert.True(TheProgram.OnUi(() => Params(doc).SetValue(771, 5) && Params(doc).SetValue(772, 0)));
+
+				Assert.True(TheProgram.Answering(FileDialog(path), () => doc.GetFunction("LocalDataOpenFunction").DoFunction()));
+				Assert.Equal(3333, Params(doc).GetValue(771));
+				Assert.Equal(1, Params(doc).GetValue(772));
+				Assert.Contains(doc, doc.Series.GetDocumentList().Cast<IDocument>());
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		// J24 a file whose header carries a column layout (HeaderItem3.ColumnsAppearance 1 = one column) opens with
+		// the operation data showing that many columns.
+		[Fact]
+		public void OpenAppliesTheColumnLayoutOfTheFile()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			string path = NewPath("columns.mx2");
+			Assert.True(TheProgram.Answering(FileDialog(path), () => doc.GetFunction("FileSaveAsFunction").DoFunction()));
+			ISeries series = doc.Series;
+			Close(doc);
+			using (FileStream fs = File.Open(path, FileMode.Open)) {
+				BinaryReader header = new BinaryReader(fs);
+				header.ReadString();
+				fs.Seek(8, SeekOrigin.Current);
+				header.ReadChars(HeaderItem.REVISION_LENGTH);
+				fs.Seek(8, SeekOrigin.Current);
+				new BinaryWriter(fs).Write(1UL);
+			}
+
+			Assert.True(TheProgram.Answering(FileDialog(path), () => TheProgram.App.GetFunction("FileOpenFunction").DoFunction()));
+			IDocument opened = series.GetDocumentList().Cast<IDocument>().Single(d => d.FilePath == path);
+			try {
+				Assert.Equal(1, ((ColumnsShowManagerImpl)opened.GetProperty("ColumnsShowManager")).ColShow);
+				Assert.True(((ClientMenuManager)opened.GetProperty("ClientMenuManager")).GetMenuItem("ColumnsShow1Function").Checked);
+				Assert.True(TheProgram.OnUi(() => opened.GetFunction("OpDataViewFunction").DoFunction()));
+				Assert.Equal("\tNo.1", TheProgram.OnUi(() => (string)((IEditViewManager)opened.GetViewManager("OpDataView")).GetCellDatas()[0]));
+			}
+			finally {
+				Close(opened);
+			}
+		}
+
 		[Fact]
 		public void ExportWritesTheGridAsCsv()
 		{
