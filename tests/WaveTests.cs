@@ -187,5 +187,47 @@ namespace MEXE02.Tests
 				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
 			}
 		}
+
+		// J51: Tools > Export waveform favorites writes the ticked groups to a file; Tools > Import waveform favorites
+		// reads one back, shows its groups and merges them into the favorites.
+		[Fact]
+		public void FavoritesExportToAFileAndImportBack()
+		{
+			string name = "exp" + Process.GetCurrentProcess().Id, group = "ARD";
+			string file = Path.Combine(Path.GetTempPath(), name + ".xml");
+			FavoriteManager favorites = FavoriteManager.GetFavoriteManager();
+			var boxes = new System.Collections.Generic.List<string>();
+			Action<Form> answer = form => {
+				form = Application.OpenForms.Cast<Form>().Last(f => f.Modal && f.Visible);
+				if (form.Name == "WaveFavoriteImportExportDialog") {
+					foreach (ListViewItem item in TheProgram.AllControls(form).OfType<ListView>().First().Items)
+						item.Checked = item.Text == "AR-D";
+					form.BeginInvoke((Action)(() => TheProgram.Click(form, "OK")));
+				}
+				else if (form.GetType().Name.Contains("MessageBox")) {
+					boxes.Add(MessageText(form));
+					form.BeginInvoke((Action)(() => TheProgram.Click(form, "OK")));
+				}
+				else {
+					TheProgram.AllControls(form).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+					form.BeginInvoke((Action)(() => TheProgram.Click(form, "Save", "Open")));
+				}
+			};
+			try {
+				Assert.True(TheProgram.OnUi(() => favorites.AddFavoriteData("", name, group, new ArrayList { "WaveViewTriggerMode" }, "to export")));
+				Assert.True(TheProgram.Answering(answer, () => TheProgram.App.GetFunction("WaveFavoriteExportFunction").DoFunction()));
+				Assert.Contains("name=\"" + name + "\"", File.ReadAllText(file));
+
+				Assert.True(favorites.RemoveFavoriteData("", name, group));
+				Assert.True(TheProgram.Answering(answer, () => TheProgram.App.GetFunction("WaveFavoriteImportFunction").DoFunction()));
+				Assert.Equal("to export", favorites.GetPathTable(group)[name]);
+				Assert.True(boxes.Count == 3 && boxes[0].StartsWith("The favorites were exported.") && boxes[1].StartsWith("Merge the favorites")
+					&& boxes[2].StartsWith("The favorites were imported."), string.Join(" | ", boxes));
+			}
+			finally {
+				favorites.RemoveFavoriteData("", name, group);
+				File.Delete(file);
+			}
+		}
 	}
 }
