@@ -76,7 +76,8 @@ namespace MEXE02.Tests
 		}
 
 		// J49: View > Waveform monitor; START samples once (trigger mode single), uploads CH1-CH4 and draws them: the traces
-		// are the emulator's sines and square waves, each point at ground - value * division height / scale.
+		// are the emulator's sines and square waves, each point at ground - value * division height / scale; the waveform
+		// exports as CSV and BMP and prints.
 		[Fact]
 		public void WaveformMonitorSamplesUploadsAndDrawsTheDriversSignal()
 		{
@@ -125,6 +126,21 @@ namespace MEXE02.Tests
 					Assert.Equal(new Size(680, 440), picture.Size);
 				File.Delete(csv);
 				File.Delete(bmp);
+
+				// File > Print prints the waveform's picture under its title after the parameters.
+				string pdfDir = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+				Directory.CreateDirectory(pdfDir);
+				string[] before = Directory.GetFiles(pdfDir, "*.pdf");
+				Assert.True(TheProgram.Answering(form => form.BeginInvoke((Action)(() => TheProgram.Click(form, "Print"))), () => doc.GetFunction("PrintFunction").DoFunction()));
+				string pdf = null;
+				for (int i = 0; i < 300 && pdf == null; i++, Thread.Sleep(100))
+					pdf = Directory.GetFiles(pdfDir, "*.pdf").Except(before).FirstOrDefault();
+				Assert.NotNull(pdf);
+				Thread.Sleep(1000);
+				Process text = Process.Start(new ProcessStartInfo("pdftotext", "\"" + pdf + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
+				string printed = text.StandardOutput.ReadToEnd();
+				text.WaitForExit();
+				Assert.True(printed.Contains("Parameters") && printed.Contains("Waveform"), printed);
 			}
 			finally {
 				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());

@@ -251,10 +251,9 @@ namespace WaveLib
 		/// </summary>
 		public virtual Image GetImage(ColorMode mode)
 		{
-			this.lastError = 0;
-			if (this.view == null)
+			// A view never shown is built off screen, so its last sampled data can be printed or exported.
+			if (!this.InitView())
 			{
-				this.SetLastError(393);
 				return null;
 			}
 			Size size = this.vdataMan.WavePictureBoxSize;
