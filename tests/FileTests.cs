@@ -214,6 +214,38 @@ namespace MEXE02.Tests
 			}
 		}
 
+		// The emulated driver on the program's COM1 (stubs/start-driver.sh ARGS, or --stop).
+		static void Driver(string args)
+		{
+			string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
+			var psi = new ProcessStartInfo("bash", "\"" + Path.Combine(root, "stubs", "start-driver.sh") + "\" " + args);
+			psi.UseShellExecute = false;
+			psi.RedirectStandardOutput = true;
+			using (Process p = Process.Start(psi)) {
+				p.StandardOutput.ReadToEnd();
+				p.WaitForExit();
+			}
+		}
+
+		// J23 paste of data read from the driver: the driver's position (AZ-D ids in registers 10/11, position
+		// in 40) goes into the operation data's No.1 position.
+		[Fact]
+		public void PasteTakesThePositionFromTheDriver()
+		{
+			string cwd = "\"" + Environment.CurrentDirectory + "\"";
+			TheProgram.App.ToString();
+			Driver(cwd + " --set @10=0x201 --set @11=0x1 --set @40=4321");
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				Assert.True(TheProgram.Answering(form => TheProgram.Click(form, "OK"), () => doc.GetFunction("PastePositionFunction").DoFunction()));
+				Assert.Equal(4321, ((IEditDataManager)doc.GetProperty("OpData")).GetValue(816));
+			}
+			finally {
+				Close(doc);
+				Driver("--stop " + cwd);
+			}
+		}
+
 		[Fact]
 		public void ExportWritesTheGridAsCsv()
 		{
