@@ -160,7 +160,8 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J23 local data: the parameters alone saved to an .edc file and loaded back into the open document.
+		// J23 local data: the parameters alone saved to an .edc file and loaded back into the open document; the grid
+		// saved as CSV.
 		[Fact]
 		public void LocalDataSavesAndLoadsTheParameters()
 		{
@@ -176,6 +177,11 @@ namespace MEXE02.Tests
 				Assert.Equal(3333, Params(doc).GetValue(771));
 				Assert.Equal(1, Params(doc).GetValue(772));
 				Assert.Contains(doc, doc.Series.GetDocumentList().Cast<IDocument>());
+
+				// The grid as CSV: its rows as they are (cells tab-separated).
+				string csv = NewPath("local.csv");
+				Assert.True(TheProgram.Answering(FileDialog(csv), () => doc.GetFunction("LocalDataSaveFunction").DoFunction()));
+				Assert.Contains("Operating speed [Hz]\t3333", File.ReadAllLines(csv));
 			}
 			finally {
 				Close(doc);
@@ -237,8 +243,10 @@ namespace MEXE02.Tests
 			Driver(cwd + " --set @10=0x201 --set @11=0x1 --set @40=4321");
 			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
 			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("OpDataViewFunction").DoFunction()));
 				Assert.True(TheProgram.Answering(form => TheProgram.Click(form, "OK"), () => doc.GetFunction("PastePositionFunction").DoFunction()));
 				Assert.Equal(4321, ((IEditDataManager)doc.GetProperty("OpData")).GetValue(816));
+				Assert.Equal("Position [step]\t4321\t0\t0", TheProgram.OnUi(() => (string)((IEditViewManager)doc.GetViewManager("OpDataView")).GetCellDatas()[1]));
 			}
 			finally {
 				Close(doc);

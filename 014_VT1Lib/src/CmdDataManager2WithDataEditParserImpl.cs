@@ -50,6 +50,8 @@ namespace VT1Lib
 			// 合成オブジェクトの生成
 			synthesisObject = new CmdDataManager2WithDataEditImpl(gm, dMan);
 			((MEXE02CommonLib.DataManagerBaseImpl)synthesisObject).SetViewManagerName(viewman);
+			// SetValue's undo entry and UpdateEditView name the edit view under this property.
+			((CmdDataManager2WithDataEditImpl)synthesisObject).EditViewManagerName = viewman;
 
 			// グローバルマネージャに合成オブジェクトならキー名の情報を設定
 			bool result = gm.SetProperty(keyname, synthesisObject);

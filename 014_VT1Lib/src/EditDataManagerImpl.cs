@@ -108,7 +108,8 @@ namespace VT1Lib
                 lastError = dMan.LastError;
                 return false;
             }
-            return true;
+            // Values set from outside the grid (a loaded file) show at once, as after InitializeValue.
+            return UpdateEditView();
         }
 
         /// <summary>

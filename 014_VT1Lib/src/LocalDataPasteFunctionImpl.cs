@@ -331,6 +331,11 @@ namespace VT1Lib
                                     break;
                             }
                         }
+                        // The pasted values show in the edit view (as after CmdWriteWithUpdateDataFunctionImpl's).
+                        if (lastError == 0)
+                        {
+                            ((IEditDataManager2)dataMan).UpdateEditView();
+                        }
 
                         CommErrorProcess();
                     }
