@@ -51,6 +51,13 @@ namespace MEXE02.Tests
 			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
 		}
 
+		// The text of a message box (Mono's MessageBoxForm keeps it in a private field).
+		static string MessageText(Form box)
+		{
+			FieldInfo f = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+			return f == null ? box.Text : (string)f.GetValue(box);
+		}
+
 		// Answers a save dialog: the path into its file name box, then Save.
 		static Action<Form> SaveAs(string path)
 		{
@@ -68,8 +75,9 @@ namespace MEXE02.Tests
 			return (int)(1000 * Math.Sin(2 * Math.PI * n / 100 + channel));
 		}
 
-		// J49: View > Waveform monitor; START samples once (single mode), uploads CH1-CH4 and draws them: the traces
-		// are the emulator's sines and square waves, each point at ground - value * division height / scale.
+		// J49: View > Waveform monitor; START samples once (trigger mode single), uploads CH1-CH4 and draws them: the traces
+		// are the emulator's sines and square waves, each point at ground - value * division height / scale; the waveform
+		// exports as CSV and BMP and prints.
 		[Fact]
 		public void WaveformMonitorSamplesUploadsAndDrawsTheDriversSignal()
 		{
@@ -81,6 +89,8 @@ namespace MEXE02.Tests
 				var dataMan = (IWaveDataManager)doc.GetProperty("WaveData");
 				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "startButton")));
 				Button start = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "startButton"));
+				ComboBox mode = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "triggerModeComboBox"));
+				TheProgram.OnUi(() => mode.Text = "Single");
 				var boxes = new System.Collections.Generic.List<string>();
 				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { ClickOn(start); return true; }, boxes);
 				for (int i = 0; i < 100 && TheProgram.OnUi(() => vdataMan.WaveBusyFlag); i++)
@@ -116,10 +126,123 @@ namespace MEXE02.Tests
 					Assert.Equal(new Size(680, 440), picture.Size);
 				File.Delete(csv);
 				File.Delete(bmp);
+
+				// File > Print prints the waveform's picture under its title after the parameters.
+				string pdfDir = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+				Directory.CreateDirectory(pdfDir);
+				string[] before = Directory.GetFiles(pdfDir, "*.pdf");
+				Assert.True(TheProgram.Answering(form => form.BeginInvoke((Action)(() => TheProgram.Click(form, "Print"))), () => doc.GetFunction("PrintFunction").DoFunction()));
+				string pdf = null;
+				for (int i = 0; i < 300 && pdf == null; i++, Thread.Sleep(100))
+					pdf = Directory.GetFiles(pdfDir, "*.pdf").Except(before).FirstOrDefault();
+				Assert.NotNull(pdf);
+				Thread.Sleep(1000);
+				Process text = Process.Start(new ProcessStartInfo("pdftotext", "\"" + pdf + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
+				string printed = text.StandardOutput.ReadToEnd();
+				text.WaitForExit();
+				Assert.True(printed.Contains("Parameters") && printed.Contains("Waveform"), printed);
 			}
 			finally {
 				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());
 				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J51: the view's Favorites button opens the favorites dialog; Save keeps the monitor's settings under a name
+		// and comment, Load puts them back into the view, Delete removes the entry.
+		[Fact]
+		public void FavoritesSaveLoadAndDeleteTheMonitorSettings()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			string name = "fav" + Process.GetCurrentProcess().Id, group = doc.GetSystem().RegTypeName;
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("WaveViewFunction").DoFunction()));
+				var vdataMan = (ExWaveViewDataManager)doc.GetProperty("WaveViewData");
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "favoriteButton")));
+				Button favorites = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "favoriteButton"));
+				ComboBox mode = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "triggerModeComboBox"));
+				var boxes = new System.Collections.Generic.List<string>();
+				// Opens the dialog and runs step on it, then closes it; message boxes are answered OK.
+				Action<Action<Form>> inDialog = step => {
+					bool done = false;
+					TheProgram.Answering(form => {
+						form = Application.OpenForms.Cast<Form>().Last(f => f.Modal && f.Visible);
+						if (form.Name != "WaveFavoriteDialog") {
+							boxes.Add(MessageText(form));
+							form.BeginInvoke((Action)(() => TheProgram.Click(form, "OK", "Yes")));
+						}
+						else if (!done) {
+							done = true;
+							form.BeginInvoke((Action)(() => { step(form); TheProgram.Click(form, "Close"); }));
+						}
+					}, () => { ClickOn(favorites); return true; });
+				};
+				Func<Form, string, Control> control = (form, n) => TheProgram.AllControls(form).First(c => c.Name == n);
+				Action<Form> select = form => ((ListView)control(form, "listView1")).Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;
+
+				TheProgram.OnUi(() => mode.SelectedIndex = 1);
+				inDialog(form => {
+					control(form, "nameTextBox").Text = name;
+					control(form, "commentTextBox").Text = "normal trigger";
+					((Button)control(form, "saveButton")).PerformClick();
+				});
+				Assert.Equal("normal trigger", FavoriteManager.GetFavoriteManager().GetPathTable(group)[name]);
+
+				TheProgram.OnUi(() => mode.SelectedIndex = 0);
+				Assert.Equal(0, TheProgram.OnUi(() => vdataMan.GetTriggerMode()));
+				inDialog(form => { select(form); ((Button)control(form, "loadButton")).PerformClick(); });
+				Assert.Equal(1, TheProgram.OnUi(() => vdataMan.GetTriggerMode()));
+				Assert.Equal("Normal", TheProgram.OnUi(() => mode.Text));
+
+				inDialog(form => { select(form); ((Button)control(form, "deleteButton")).PerformClick(); });
+				Assert.False(FavoriteManager.GetFavoriteManager().GetPathTable(group).ContainsKey(name));
+				Assert.True(boxes.Count == 1 && boxes[0].StartsWith("Delete the selected favorite?"), string.Join(" | ", boxes));
+			}
+			finally {
+				FavoriteManager.GetFavoriteManager().RemoveFavoriteData("", name, group);
+				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J51: Tools > Export waveform favorites writes the ticked groups to a file; Tools > Import waveform favorites
+		// reads one back, shows its groups and merges them into the favorites.
+		[Fact]
+		public void FavoritesExportToAFileAndImportBack()
+		{
+			string name = "exp" + Process.GetCurrentProcess().Id, group = "ARD";
+			string file = Path.Combine(Path.GetTempPath(), name + ".xml");
+			FavoriteManager favorites = FavoriteManager.GetFavoriteManager();
+			var boxes = new System.Collections.Generic.List<string>();
+			Action<Form> answer = form => {
+				form = Application.OpenForms.Cast<Form>().Last(f => f.Modal && f.Visible);
+				if (form.Name == "WaveFavoriteImportExportDialog") {
+					foreach (ListViewItem item in TheProgram.AllControls(form).OfType<ListView>().First().Items)
+						item.Checked = item.Text == "AR-D";
+					form.BeginInvoke((Action)(() => TheProgram.Click(form, "OK")));
+				}
+				else if (form.GetType().Name.Contains("MessageBox")) {
+					boxes.Add(MessageText(form));
+					form.BeginInvoke((Action)(() => TheProgram.Click(form, "OK")));
+				}
+				else {
+					TheProgram.AllControls(form).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+					form.BeginInvoke((Action)(() => TheProgram.Click(form, "Save", "Open")));
+				}
+			};
+			try {
+				Assert.True(TheProgram.OnUi(() => favorites.AddFavoriteData("", name, group, new ArrayList { "WaveViewTriggerMode" }, "to export")));
+				Assert.True(TheProgram.Answering(answer, () => TheProgram.App.GetFunction("WaveFavoriteExportFunction").DoFunction()));
+				Assert.Contains("name=\"" + name + "\"", File.ReadAllText(file));
+
+				Assert.True(favorites.RemoveFavoriteData("", name, group));
+				Assert.True(TheProgram.Answering(answer, () => TheProgram.App.GetFunction("WaveFavoriteImportFunction").DoFunction()));
+				Assert.Equal("to export", favorites.GetPathTable(group)[name]);
+				Assert.True(boxes.Count == 3 && boxes[0].StartsWith("The favorites were exported.") && boxes[1].StartsWith("Merge the favorites")
+					&& boxes[2].StartsWith("The favorites were imported."), string.Join(" | ", boxes));
+			}
+			finally {
+				favorites.RemoveFavoriteData("", name, group);
+				File.Delete(file);
 			}
 		}
 	}
