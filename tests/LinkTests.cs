@@ -309,5 +309,37 @@ namespace MEXE02.Tests
 			}, () => TheProgram.App.GetFunction("SystemInformationFunction").DoFunction());
 			Assert.Equal(new[] { "AR|AR-D" }, rows);
 		}
+
+		// J35: opening the link of View > Parameters online (its check box) finds the driver's data out of step
+		// with the new document and offers upload or download; Upload reads the driver's value into the grid.
+		// Unchecking closes the link.
+		[Fact]
+		public void OpeningTheLinkOffersToSynchronizeAndUploads()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("SyncParamViewFunction").DoFunction()));
+				CheckBox check = TheProgram.OnUi(() => TheProgram.AllControls(TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f)
+					.Any(c => c.Name == "CommuViewCheckBox"))).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
+				var messages = new List<string>();
+				var forms = new List<string>();
+				Action<Form> transfer = Transfer(messages);
+				MethodInfo onClick = typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance);
+				TheProgram.Answering(form => {
+					if (form.GetType().Name == "SynchroSelectDialog")
+						TheProgram.Click(form, "OK");
+					else
+						transfer(form);
+				}, () => { onClick.Invoke(check, new object[] { EventArgs.Empty }); return true; }, forms);
+				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", forms.Concat(messages)));
+				Assert.Contains("Synchronize", forms);
+				Assert.Contains("12345", GridTexts(doc));
+				TheProgram.OnUi(() => onClick.Invoke(check, new object[] { EventArgs.Empty }));
+				Assert.False(TheProgram.OnUi(() => check.Checked));
+			}
+			finally {
+				Close(doc);
+			}
+		}
 	}
 }
