@@ -341,5 +341,28 @@ namespace MEXE02.Tests
 				Close(doc);
 			}
 		}
+
+		// Live editing: with View > Parameters live online (its check box), an edit of a cell goes to the
+		// driver at once (the write of gid 771 in the driver's log); unchecking goes offline.
+		[Fact]
+		public void LiveEditWritesToTheDriverAtOnce()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("LiveParamViewFunction").DoFunction()));
+				CheckBox check = TheProgram.OnUi(() => TheProgram.AllControls(TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f)
+					.Any(c => c.Name == "CommuViewCheckBox"))).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
+				MethodInfo onClick = typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance);
+				TheProgram.OnUi(() => onClick.Invoke(check, new object[] { EventArgs.Empty }));
+				Assert.True(Online(doc).IsOnline);
+				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("OnlineParamData")).SetValue(771, 4321)));
+				Assert.Contains("V1 20-83-03-E1-10-00-00", File.ReadAllText(Path.Combine(dir, ".driver.log")));
+				TheProgram.OnUi(() => onClick.Invoke(check, new object[] { EventArgs.Empty }));
+				Assert.False(Online(doc).IsOnline);
+			}
+			finally {
+				Close(doc);
+			}
+		}
 	}
 }
