@@ -77,7 +77,7 @@ namespace MEXE02.Tests
 
 		// J49: View > Waveform monitor; START samples once (trigger mode single), uploads CH1-CH4 and draws them: the traces
 		// are the emulator's sines and square waves, each point at ground - value * division height / scale; the waveform
-		// exports as CSV and BMP and prints.
+		// follows the channel panel, exports as CSV and BMP and prints.
 		[Fact]
 		public void WaveformMonitorSamplesUploadsAndDrawsTheDriversSignal()
 		{
@@ -90,7 +90,12 @@ namespace MEXE02.Tests
 				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "startButton")));
 				Button start = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "startButton"));
 				ComboBox mode = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "triggerModeComboBox"));
-				TheProgram.OnUi(() => mode.Text = "Single");
+				// The settings this test takes (the last ones are kept in the settings file).
+				TheProgram.OnUi(() => {
+					mode.Text = "Single";
+					TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "groupBox11ComboBox2").Text = "0.5";
+					TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "groupBox12CheckBox1").Checked = true;
+				});
 				var boxes = new System.Collections.Generic.List<string>();
 				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { ClickOn(start); return true; }, boxes);
 				for (int i = 0; i < 100 && TheProgram.OnUi(() => vdataMan.WaveBusyFlag); i++)
@@ -141,6 +146,16 @@ namespace MEXE02.Tests
 				string printed = text.StandardOutput.ReadToEnd();
 				text.WaitForExit();
 				Assert.True(printed.Contains("Parameters") && printed.Contains("Waveform"), printed);
+
+				// The channel panel: CH1's scale 2 redraws its trace at a quarter of the height, CH2 unticked hides it.
+				TheProgram.OnUi(() => {
+					TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "groupBox11ComboBox2").Text = "2";
+					TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "groupBox12CheckBox1").Checked = false;
+				});
+				Assert.Equal(2, TheProgram.OnUi(() => vdataMan.GetChScale("CH1")));
+				Assert.False(TheProgram.OnUi(() => vdataMan.GetChVisible("CH2")));
+				points = TheProgram.OnUi(() => vdataMan.GetWaveData("CH1"));
+				Assert.All(Enumerable.Range(0, points.Length), n => Assert.True(Math.Abs(points[n].Y - (gnd - (double)(ch1[n] / 2) * 40)) <= 1));
 			}
 			finally {
 				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());

@@ -205,6 +205,15 @@ namespace WaveLib
 			}
 		}
 
+		/// <summary>
+		/// The view data manager invalidates the view after a setting; the waveform is drawn in the picture box.
+		/// </summary>
+		protected override void OnInvalidated(InvalidateEventArgs e)
+		{
+			base.OnInvalidated(e);
+			this.pictureBox1.Invalidate();
+		}
+
 		private void OnWavePaint(object sender, PaintEventArgs e)
 		{
 			if (!this.vdataMan.Draw(e.Graphics))
