@@ -19,6 +19,7 @@ namespace MEXE02.Tests
 	{
 		static readonly string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
 		readonly string dir = Environment.CurrentDirectory;
+		readonly int driverPid;
 
 		public WaveTests()
 		{
@@ -26,7 +27,10 @@ namespace MEXE02.Tests
 			// AR_D1.xml's wave commands: the trigger 41:* starts a 300 ms sampling, 42:00 is busy meanwhile, 44:00-01
 			// upload square waves (periods 20 and 40 samples), 45:00-01 sines of 100 samples a period (phase 0 and 1).
 			string output = Run("\"" + dir + "\" --wave-start 41:*=300 --wave-busy 42:0 --wave-bits 44:0-44:1 --wave-values 45:0-45:1");
-			Assert.Contains("DRIVER_PID=", output);
+			foreach (string line in output.Split('\n'))
+				if (line.StartsWith("DRIVER_PID="))
+					driverPid = int.Parse(line.Substring(11));
+			Assert.True(driverPid > 0, output);
 		}
 
 		public void Dispose()
@@ -258,6 +262,45 @@ namespace MEXE02.Tests
 			finally {
 				favorites.RemoveFavoriteData("", name, group);
 				File.Delete(file);
+			}
+		}
+
+		// J49: with the driver silent, START ends the sampling with the link's error in a message box and the view
+		// ready to start again.
+		[Fact]
+		public void SamplingWithTheDriverSilentReportsTheError()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("OnlineModeFunction").DoFunction()));
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("WaveViewFunction").DoFunction()));
+				var vdataMan = (ExWaveViewDataManager)doc.GetProperty("WaveViewData");
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "startButton")));
+				Button start = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "startButton"));
+				var boxes = new System.Collections.Generic.List<string>();
+				Process.Start("kill", "-STOP " + driverPid).WaitForExit();
+				try {
+					TheProgram.Answering(box => { }, () => { ClickOn(start); return true; });
+					for (int i = 0; i < 100 && boxes.Count == 0; i++) {
+						Thread.Sleep(100);
+						TheProgram.OnUi(() => {
+							Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+							if (box != null) {
+								boxes.Add(MessageText(box));
+								box.BeginInvoke((Action)(() => TheProgram.Click(box, "OK")));
+							}
+						});
+					}
+				}
+				finally {
+					Process.Start("kill", "-CONT " + driverPid).WaitForExit();
+				}
+				Assert.True(boxes.Count == 1 && boxes[0].StartsWith("The waveform could not be sampled.") && boxes[0].Contains("The driver did not answer."), string.Join(" | ", boxes));
+				Assert.False(TheProgram.OnUi(() => vdataMan.WaveBusyFlag));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());
+				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
 			}
 		}
 	}
