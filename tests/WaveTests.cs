@@ -141,14 +141,16 @@ namespace MEXE02.Tests
 				Directory.CreateDirectory(pdfDir);
 				string[] before = Directory.GetFiles(pdfDir, "*.pdf");
 				Assert.True(TheProgram.Answering(form => form.BeginInvoke((Action)(() => TheProgram.Click(form, "Print"))), () => doc.GetFunction("PrintFunction").DoFunction()));
-				string pdf = null;
-				for (int i = 0; i < 300 && pdf == null; i++, Thread.Sleep(100))
-					pdf = Directory.GetFiles(pdfDir, "*.pdf").Except(before).FirstOrDefault();
-				Assert.NotNull(pdf);
-				Thread.Sleep(1000);
-				Process text = Process.Start(new ProcessStartInfo("pdftotext", "\"" + pdf + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
-				string printed = text.StandardOutput.ReadToEnd();
-				text.WaitForExit();
+				// The printer may still hand over another test's page first: the first new PDF with the waveform counts.
+				string printed = "";
+				var seen = new System.Collections.Generic.HashSet<string>(before);
+				for (int i = 0; i < 300 && !printed.Contains("Waveform"); i++, Thread.Sleep(100))
+					foreach (string pdf in Directory.GetFiles(pdfDir, "*.pdf").Where(seen.Add)) {
+						Thread.Sleep(1000);
+						Process text = Process.Start(new ProcessStartInfo("pdftotext", "\"" + pdf + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
+						printed = text.StandardOutput.ReadToEnd();
+						text.WaitForExit();
+					}
 				Assert.True(printed.Contains("Parameters") && printed.Contains("Waveform"), printed);
 
 				// The channel panel: CH1's scale 2 redraws its trace at a quarter of the height, CH2 unticked hides it.
