@@ -37,6 +37,12 @@ namespace MEXE02.Tests
 
 		static IApplication Start()
 		{
+			// The program's saved settings (ApplicationData, under Mono XDG_CONFIG_HOME) start empty in a folder of this
+			// run, so runs beside each other do not share them.
+			string settings = System.IO.Path.Combine(Environment.CurrentDirectory, "test-settings");
+			if (System.IO.Directory.Exists(settings))
+				System.IO.Directory.Delete(settings, true);
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", settings);
 			Assembly exe = Assembly.Load("MEXE02");
 			FieldInfo field = exe.GetType("MEXE02.StartUp").GetField("app", BindingFlags.NonPublic | BindingFlags.Static);
 			Exception failure = null;

@@ -24,7 +24,14 @@ namespace Streaming
         {
             public int Compare(string x, string y)
             {
-                return StrCmpLogicalW(x, y);
+                // shlwapi is missing under Mono: digit runs (odd parts of the split) compare by value.
+                string[] a = System.Text.RegularExpressions.Regex.Split(x, "([0-9]+)"), b = System.Text.RegularExpressions.Regex.Split(y, "([0-9]+)");
+                for (int i = 0; i < a.Length && i < b.Length; i++)
+                {
+                    int c = i % 2 == 1 ? decimal.Parse(a[i]).CompareTo(decimal.Parse(b[i])) : string.Compare(a[i], b[i], StringComparison.CurrentCultureIgnoreCase);
+                    if (c != 0) return c;
+                }
+                return a.Length.CompareTo(b.Length);
             }
         }
 

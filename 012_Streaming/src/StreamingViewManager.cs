@@ -999,8 +999,11 @@ namespace Streaming
         public void DeleteView()
         {
             // Only the streaming view is disposed here. The grid forms in childViews are not
-            // touched.
-            this.view.Dispose(); // Disposes the streaming view and the unmanaged resources it holds.
+            // touched. A document closed before its streaming view was shown has none; a disposed
+            // view is dropped so that the next CreateView builds a new one.
+            if (this.view != null)
+                this.view.Dispose(); // Disposes the streaming view and the unmanaged resources it holds.
+            this.view = null;
         }
 
         public void ErrorNotify(int errorCode)

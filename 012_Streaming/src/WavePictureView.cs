@@ -109,8 +109,9 @@ namespace Streaming
 
 		private void ViewModel_Updated()
 		{
-			// Invalidate only queues a repaint of the picture box.
-			pictureBox1.Invalidate();
+			// Invalidate only queues a repaint of the picture box; under Mono it must be queued from the UI thread.
+			if (pictureBox1.IsHandleCreated)
+				pictureBox1.BeginInvoke(new Action(pictureBox1.Invalidate));
 		}
 
 		protected override void Dispose(bool disposing)
