@@ -1,0 +1,249 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using MEXE02CommonLib;
+using WaveLib;
+using Xunit;
+
+namespace MEXE02.Tests
+{
+	// Issue "Waveform monitor, gain tuning and waveform favorites", against the emulated driver on the program's COM1.
+	[Collection("Program")]
+	public class WaveTests : IDisposable
+	{
+		static readonly string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
+		readonly string dir = Environment.CurrentDirectory;
+
+		public WaveTests()
+		{
+			TheProgram.App.ToString();
+			// AR_D1.xml's wave commands: the trigger 41:* starts a 300 ms sampling, 42:00 is busy meanwhile, 44:00-01
+			// upload square waves (periods 20 and 40 samples), 45:00-01 sines of 100 samples a period (phase 0 and 1).
+			string output = Run("\"" + dir + "\" --wave-start 41:*=300 --wave-busy 42:0 --wave-bits 44:0-44:1 --wave-values 45:0-45:1");
+			Assert.Contains("DRIVER_PID=", output);
+		}
+
+		public void Dispose()
+		{
+			Run("--stop \"" + dir + "\"");
+		}
+
+		static string Run(string args)
+		{
+			var psi = new ProcessStartInfo("bash", "\"" + Path.Combine(root, "stubs", "start-driver.sh") + "\" " + args);
+			psi.UseShellExecute = false;
+			psi.RedirectStandardOutput = true;
+			using (Process p = Process.Start(psi)) {
+				string text = p.StandardOutput.ReadToEnd();
+				p.WaitForExit();
+				return text;
+			}
+		}
+
+		static void ClickOn(Control control)
+		{
+			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
+		}
+
+		// The text of a message box (Mono's MessageBoxForm keeps it in a private field).
+		static string MessageText(Form box)
+		{
+			FieldInfo f = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+			return f == null ? box.Text : (string)f.GetValue(box);
+		}
+
+		// Answers a save dialog: the path into its file name box, then Save.
+		static Action<Form> SaveAs(string path)
+		{
+			return form => {
+				form = Application.OpenForms.Cast<Form>().Last(f => f.Modal && f.Visible);
+				TheProgram.AllControls(form).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+				form.BeginInvoke((Action)(() => TheProgram.Click(form, "Save")));
+			};
+		}
+
+		// The emulator's sample n of a sine (100 samples a period, amplitude 1000) on phase channel, from a start
+		// shift that grows by 10 a second.
+		static int Sine(int n, int channel)
+		{
+			return (int)(1000 * Math.Sin(2 * Math.PI * n / 100 + channel));
+		}
+
+		// J49: View > Waveform monitor; START samples once (trigger mode single), uploads CH1-CH4 and draws them: the traces
+		// are the emulator's sines and square waves, each point at ground - value * division height / scale; the waveform
+		// exports as CSV and BMP and prints.
+		[Fact]
+		public void WaveformMonitorSamplesUploadsAndDrawsTheDriversSignal()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("OnlineModeFunction").DoFunction()));
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("WaveViewFunction").DoFunction()));
+				var vdataMan = (ExWaveViewDataManager)doc.GetProperty("WaveViewData");
+				var dataMan = (IWaveDataManager)doc.GetProperty("WaveData");
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "startButton")));
+				Button start = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "startButton"));
+				ComboBox mode = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "triggerModeComboBox"));
+				TheProgram.OnUi(() => mode.Text = "Single");
+				var boxes = new System.Collections.Generic.List<string>();
+				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { ClickOn(start); return true; }, boxes);
+				for (int i = 0; i < 100 && TheProgram.OnUi(() => vdataMan.WaveBusyFlag); i++)
+					Thread.Sleep(100);
+				Assert.False(TheProgram.OnUi(() => vdataMan.WaveBusyFlag), "still sampling");
+				Assert.Empty(boxes);
+
+				Hashtable data = dataMan.GetWaveDatas();
+				decimal[] ch1 = (decimal[])data["CH1"], ch2 = (decimal[])data["CH2"], ch3 = (decimal[])data["CH3"];
+				// The start shift s (a multiple of 10) that makes CH1 the emulator's sine; CH2 follows with phase 1.
+				int s = Enumerable.Range(-1, 11).Select(k => k * 10).Last(k => k < 0 || Enumerable.Range(0, 128).All(n => Math.Abs(ch1[n] * 1000 - Sine(n + k, 0)) <= 1));
+				Assert.True(s >= 0, string.Join(" ", ch1.Take(10)));
+				Assert.All(Enumerable.Range(0, 128), n => Assert.True(Math.Abs(ch2[n] * 1000 - Sine(n + s, 1)) <= 1));
+				Assert.All(Enumerable.Range(0, 96), n => Assert.Equal(((n + s) / 10) & 1, (int)ch3[n]));
+
+				Point[] points = TheProgram.OnUi(() => vdataMan.GetWaveData("CH1"));
+				int gnd = TheProgram.OnUi(() => vdataMan.GetChGnd("CH1").Y);
+				decimal scale = TheProgram.OnUi(() => vdataMan.GetChScale("CH1"));
+				Assert.True(points.Length > 100);
+				Assert.All(Enumerable.Range(0, points.Length), n => Assert.True(Math.Abs(points[n].Y - (gnd - (double)(ch1[n] / scale) * 40)) <= 1));
+
+				// File > Export waveform: the samples as CSV (time, then one column per channel), the picture as BMP.
+				string csv = Path.Combine(Path.GetTempPath(), "wave-" + Process.GetCurrentProcess().Id + ".csv"), bmp = Path.ChangeExtension(csv, ".bmp");
+				foreach (string path in new[] { csv, bmp }) {
+					File.Delete(path);
+					Assert.True(TheProgram.Answering(SaveAs(path), () => doc.GetFunction("WaveExportFunction").DoFunction()));
+				}
+				string[] lines = File.ReadAllLines(csv);
+				Assert.Equal("Time[],CH1:Speed[kr/min],CH2:Speed[kr/min],CH3:START[-],CH4:START[-]", lines[0]);
+				Assert.Equal(129, lines.Length);
+				Assert.Equal(ch1[10], decimal.Parse(lines[11].Split(',')[1]));
+				using (var picture = new Bitmap(bmp))
+					Assert.Equal(new Size(680, 440), picture.Size);
+				File.Delete(csv);
+				File.Delete(bmp);
+
+				// File > Print prints the waveform's picture under its title after the parameters.
+				string pdfDir = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+				Directory.CreateDirectory(pdfDir);
+				string[] before = Directory.GetFiles(pdfDir, "*.pdf");
+				Assert.True(TheProgram.Answering(form => form.BeginInvoke((Action)(() => TheProgram.Click(form, "Print"))), () => doc.GetFunction("PrintFunction").DoFunction()));
+				string pdf = null;
+				for (int i = 0; i < 300 && pdf == null; i++, Thread.Sleep(100))
+					pdf = Directory.GetFiles(pdfDir, "*.pdf").Except(before).FirstOrDefault();
+				Assert.NotNull(pdf);
+				Thread.Sleep(1000);
+				Process text = Process.Start(new ProcessStartInfo("pdftotext", "\"" + pdf + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
+				string printed = text.StandardOutput.ReadToEnd();
+				text.WaitForExit();
+				Assert.True(printed.Contains("Parameters") && printed.Contains("Waveform"), printed);
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());
+				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J51: the view's Favorites button opens the favorites dialog; Save keeps the monitor's settings under a name
+		// and comment, Load puts them back into the view, Delete removes the entry.
+		[Fact]
+		public void FavoritesSaveLoadAndDeleteTheMonitorSettings()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			string name = "fav" + Process.GetCurrentProcess().Id, group = doc.GetSystem().RegTypeName;
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("WaveViewFunction").DoFunction()));
+				var vdataMan = (ExWaveViewDataManager)doc.GetProperty("WaveViewData");
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "favoriteButton")));
+				Button favorites = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "favoriteButton"));
+				ComboBox mode = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "triggerModeComboBox"));
+				var boxes = new System.Collections.Generic.List<string>();
+				// Opens the dialog and runs step on it, then closes it; message boxes are answered OK.
+				Action<Action<Form>> inDialog = step => {
+					bool done = false;
+					TheProgram.Answering(form => {
+						form = Application.OpenForms.Cast<Form>().Last(f => f.Modal && f.Visible);
+						if (form.Name != "WaveFavoriteDialog") {
+							boxes.Add(MessageText(form));
+							form.BeginInvoke((Action)(() => TheProgram.Click(form, "OK", "Yes")));
+						}
+						else if (!done) {
+							done = true;
+							form.BeginInvoke((Action)(() => { step(form); TheProgram.Click(form, "Close"); }));
+						}
+					}, () => { ClickOn(favorites); return true; });
+				};
+				Func<Form, string, Control> control = (form, n) => TheProgram.AllControls(form).First(c => c.Name == n);
+				Action<Form> select = form => ((ListView)control(form, "listView1")).Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;
+
+				TheProgram.OnUi(() => mode.SelectedIndex = 1);
+				inDialog(form => {
+					control(form, "nameTextBox").Text = name;
+					control(form, "commentTextBox").Text = "normal trigger";
+					((Button)control(form, "saveButton")).PerformClick();
+				});
+				Assert.Equal("normal trigger", FavoriteManager.GetFavoriteManager().GetPathTable(group)[name]);
+
+				TheProgram.OnUi(() => mode.SelectedIndex = 0);
+				Assert.Equal(0, TheProgram.OnUi(() => vdataMan.GetTriggerMode()));
+				inDialog(form => { select(form); ((Button)control(form, "loadButton")).PerformClick(); });
+				Assert.Equal(1, TheProgram.OnUi(() => vdataMan.GetTriggerMode()));
+				Assert.Equal("Normal", TheProgram.OnUi(() => mode.Text));
+
+				inDialog(form => { select(form); ((Button)control(form, "deleteButton")).PerformClick(); });
+				Assert.False(FavoriteManager.GetFavoriteManager().GetPathTable(group).ContainsKey(name));
+				Assert.True(boxes.Count == 1 && boxes[0].StartsWith("Delete the selected favorite?"), string.Join(" | ", boxes));
+			}
+			finally {
+				FavoriteManager.GetFavoriteManager().RemoveFavoriteData("", name, group);
+				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J51: Tools > Export waveform favorites writes the ticked groups to a file; Tools > Import waveform favorites
+		// reads one back, shows its groups and merges them into the favorites.
+		[Fact]
+		public void FavoritesExportToAFileAndImportBack()
+		{
+			string name = "exp" + Process.GetCurrentProcess().Id, group = "ARD";
+			string file = Path.Combine(Path.GetTempPath(), name + ".xml");
+			FavoriteManager favorites = FavoriteManager.GetFavoriteManager();
+			var boxes = new System.Collections.Generic.List<string>();
+			Action<Form> answer = form => {
+				form = Application.OpenForms.Cast<Form>().Last(f => f.Modal && f.Visible);
+				if (form.Name == "WaveFavoriteImportExportDialog") {
+					foreach (ListViewItem item in TheProgram.AllControls(form).OfType<ListView>().First().Items)
+						item.Checked = item.Text == "AR-D";
+					form.BeginInvoke((Action)(() => TheProgram.Click(form, "OK")));
+				}
+				else if (form.GetType().Name.Contains("MessageBox")) {
+					boxes.Add(MessageText(form));
+					form.BeginInvoke((Action)(() => TheProgram.Click(form, "OK")));
+				}
+				else {
+					TheProgram.AllControls(form).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+					form.BeginInvoke((Action)(() => TheProgram.Click(form, "Save", "Open")));
+				}
+			};
+			try {
+				Assert.True(TheProgram.OnUi(() => favorites.AddFavoriteData("", name, group, new ArrayList { "WaveViewTriggerMode" }, "to export")));
+				Assert.True(TheProgram.Answering(answer, () => TheProgram.App.GetFunction("WaveFavoriteExportFunction").DoFunction()));
+				Assert.Contains("name=\"" + name + "\"", File.ReadAllText(file));
+
+				Assert.True(favorites.RemoveFavoriteData("", name, group));
+				Assert.True(TheProgram.Answering(answer, () => TheProgram.App.GetFunction("WaveFavoriteImportFunction").DoFunction()));
+				Assert.Equal("to export", favorites.GetPathTable(group)[name]);
+				Assert.True(boxes.Count == 3 && boxes[0].StartsWith("The favorites were exported.") && boxes[1].StartsWith("Merge the favorites")
+					&& boxes[2].StartsWith("The favorites were imported."), string.Join(" | ", boxes));
+			}
+			finally {
+				favorites.RemoveFavoriteData("", name, group);
+				File.Delete(file);
+			}
+		}
+	}
+}
