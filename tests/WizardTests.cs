@@ -42,15 +42,12 @@ namespace MEXE02.Tests
 			return null;
 		}
 
-		// The scenes and the end of the wizard need the document's "MechaSpecManager"/"MechaSpecViewManager"
-		// (mechanism spec, not yet in AZ_D1.xml) and the system's actuator.
-		[Fact(Skip = "needs the mechanism spec (MechaSpecManager, MechaSpecViewManager) in AZ_D1.xml")]
+		[Fact]
 		public void WizardWritesTheGearAndReducerIntoTheParameters()
 		{
 			IDocument doc = NewAzDocument();
 			try {
 				List<string> answered = new List<string>();
-				string ga = null, gb = null;
 				bool done = TheProgram.Answering(form => {
 					if (form.Text != "AZ setup wizard") {
 						form.Close();
@@ -69,9 +66,7 @@ namespace MEXE02.Tests
 						Find<NumericUpDown>(form, "reductionRatioUpDown").Value = 5;
 						break;
 					case "SetupMinMove":
-						Find<NumericUpDown>(form, "minMoveNumUpDwn").Value = 0.01m;
-						ga = Find<Label>(form, "gearValAlbl").Text;
-						gb = Find<Label>(form, "gearValBlbl").Text;
+						Find<NumericUpDown>(form, "minMoveNumUpDwn").Value = 0.004m;
 						break;
 					}
 					TheProgram.Click(form, scene.Name == "Summary" ? "Finish" : "Next >");
@@ -80,16 +75,49 @@ namespace MEXE02.Tests
 				Assert.True(done);
 				Assert.DoesNotContain(answered, t => t != "AZ setup wizard");
 				IDataManager dataMan = (IDataManager)doc.GetProperty("DataManager");
+				// B / A = lead 10 mm / (0.004 mm x ratio 5 x 1000 steps) = 1 / 2; the display unit mm (2) is kept.
 				Assert.Equal(5, dataMan.GetValue(777));
-				Assert.Equal(ga, dataMan.GetValue(775).ToString());
-				Assert.Equal(gb, dataMan.GetValue(776).ToString());
+				Assert.Equal(2, dataMan.GetValue(775));
+				Assert.Equal(1, dataMan.GetValue(776));
+				Assert.Equal(2, dataMan.GetValue(781));
 				ClientWindowManager clientWin = (ClientWindowManager)doc.GetProperty("ClientWindowManager");
 				Control grid = TheProgram.OnUi(() => TheProgram.AllControls((Control)clientWin.GetActiveEditMenuView()).First(c => c.GetType().Name == "AxMSFlexGrid"));
 				Assert.Equal("5", TheProgram.OnUi(() => GridValue(grid, "Reduction ratio")));
-				Assert.Equal(ga, TheProgram.OnUi(() => GridValue(grid, "Electronic gear A")));
+				Assert.Equal("2", TheProgram.OnUi(() => GridValue(grid, "Electronic gear A")));
 			}
 			finally {
-				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// Cancel leaves the parameters and the unit settings (the units the mechanism spec offers) as they were.
+		[Fact]
+		public void CancelLeavesTheParametersAndUnitsAsTheyWere()
+		{
+			IDocument doc = NewAzDocument();
+			try {
+				IDataManager dataMan = (IDataManager)doc.GetProperty("DataManager");
+				IMechaSpecManager specMan = (IMechaSpecManager)doc.GetProperty("MechaSpecManager");
+				int[] gids = { 775, 776, 777, 781 };
+				int[] before = gids.Select(g => dataMan.GetValue(g)).ToArray();
+				var units = specMan.GetModel();
+				bool done = TheProgram.Answering(form => {
+					Control scene = TheProgram.AllControls(form).First(c => c is UserControl && c.Visible);
+					if (scene.Name == "SelectMechaType") {
+						Find<RadioButton>(form, "linearRadioBtn").Checked = true;
+						TheProgram.Click(form, "Next >");
+						return;
+					}
+					Find<RadioButton>(form, "radioButton2").Checked = true;
+					TheProgram.Click(form, "Cancel");
+				}, () => doc.GetFunction("WizardFunction").DoFunction());
+
+				Assert.True(done);
+				Assert.Equal(before, gids.Select(g => dataMan.GetValue(g)).ToArray());
+				Assert.Equal(units, specMan.GetModel());
+			}
+			finally {
+				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
 			}
 		}
 	}

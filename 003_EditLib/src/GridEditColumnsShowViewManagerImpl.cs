@@ -30,6 +30,7 @@ namespace EditLib
         protected override bool InitView()
         {
             lastError = 0;
+            SetFixedReplaceTable();
 
             // The view is built only once; later calls only refresh it, and only when isUpdate is
             // set.

@@ -34,16 +34,7 @@ namespace EditLib
 		{
 			lastError = 0;
 
-			if (resMan is GridEditViewResourceManager3)
-			{
-				// The fixed-column text replacement comes from an optional document property. If
-				// that property is missing, the step is skipped.
-				IMechaSpecViewManager viewMan = (IMechaSpecViewManager)doc.GetProperty("MechaSpecViewManager");
-				if (viewMan != null)
-				{
-					((GridEditViewResourceManager3)resMan).SetFixedColReplaceTable(viewMan.ReplaceWordRegex);
-				}
-			}
+			SetFixedReplaceTable();
 
 			if (view == null)
 			{
@@ -76,7 +67,22 @@ namespace EditLib
 		}
 		#endregion Parser
 
-
+		/// <summary>
+		/// The fixed texts take the unit words of the mechanism spec (also for the views of derived managers).
+		/// </summary>
+		protected void SetFixedReplaceTable()
+		{
+			if (resMan is GridEditViewResourceManager3)
+			{
+				// The fixed-column text replacement comes from an optional document property. If
+				// that property is missing, the step is skipped.
+				IMechaSpecViewManager viewMan = (IMechaSpecViewManager)doc.GetProperty("MechaSpecViewManager");
+				if (viewMan != null)
+				{
+					((GridEditViewResourceManager3)resMan).SetFixedColReplaceTable(viewMan.ReplaceWordRegex);
+				}
+			}
+		}
 
 		#region View
 		/// <summary>

@@ -1568,7 +1568,12 @@ namespace MEXE02CommonLib
 			}
 			//ランチャーを明示的に隠す。
 			launcherManager.HideLauncher();
-			LoadDoFunction(name);
+			// A function that takes the clicked item (IFunctionPrm2) gets it.
+			IFunctionPrm2 prm2Function = doc.GetFunction(name) as IFunctionPrm2;
+			if(prm2Function != null)
+				prm2Function.DoFunction(senderItem);
+			else
+				LoadDoFunction(name);
 		}
 
 		protected virtual void SearchAndToolTipSwitch(Control parentControl)

@@ -9,7 +9,7 @@ namespace MEXE02CommonLib
 	public class ToolStripDataManager : ILastError
 	{
 		protected ToolStripManager toolStripMan = null;
-		// 定義: object[]{name, text, imageIndex, string[][] menuItems}、区切り線は null
+		// 定義: object[]{name, text, imageIndex, string[][] menuItems, bool radio}、区切り線は null
 		protected ArrayList itemDefs = new ArrayList();
 		protected int lastError = 0;
 
@@ -25,7 +25,7 @@ namespace MEXE02CommonLib
 
 		/// <summary>
 		/// 要素の子 &lt;button name text imageindex&gt;（子に &lt;menuitem name text/&gt; でドロップダウン）
-		/// と &lt;separator/&gt; を定義として登録する。
+		/// 、&lt;radiobutton name text imageindex&gt;（ToolStripRadioBotton）と &lt;separator/&gt; を定義として登録する。
 		/// </summary>
 		public virtual bool LoadItems(XmlElement element)
 		{
@@ -40,7 +40,7 @@ namespace MEXE02CommonLib
 					itemDefs.Add(null);
 					continue;
 				}
-				if(item.Name != "button")
+				if(item.Name != "button" && item.Name != "radiobutton")
 					continue;
 				string name = item.GetAttribute("name");
 				int imageIndex = -1;
@@ -58,7 +58,7 @@ namespace MEXE02CommonLib
 						menuItems.Add(new string[] { menuItem.GetAttribute("name"), menuItem.GetAttribute("text") });
 				}
 				itemDefs.Add(new object[] { name, item.GetAttribute("text"), imageIndex,
-					(string[][])menuItems.ToArray(typeof(string[])) });
+					(string[][])menuItems.ToArray(typeof(string[])), item.Name == "radiobutton" });
 			}
 			return true;
 		}
@@ -74,7 +74,7 @@ namespace MEXE02CommonLib
 				if(def == null)
 					toolStripMan.AddSeparator();
 				else
-					toolStripMan.AddButton((string)def[0], (string)def[1], (int)def[2], (string[][])def[3]);
+					toolStripMan.AddButton((string)def[0], (string)def[1], (int)def[2], (string[][])def[3], (bool)def[4]);
 			}
 		}
 

@@ -20,9 +20,9 @@ namespace MEXE02CommonLib
 		}
 
 		/// <summary>
-		/// ボタンを追加する。menuItems（名前, 表示テキスト の組）があればスプリットボタンにする。
+		/// ボタンを追加する。menuItems（名前, 表示テキスト の組）があればスプリットボタン、radio ならラジオボタンにする。
 		/// </summary>
-		public virtual ToolStripItem AddButton(string name, string text, int imageIndex, string[][] menuItems)
+		public virtual ToolStripItem AddButton(string name, string text, int imageIndex, string[][] menuItems, bool radio = false)
 		{
 			ToolStripItem button;
 			if(menuItems != null && menuItems.Length > 0)
@@ -39,7 +39,7 @@ namespace MEXE02CommonLib
 			}
 			else
 			{
-				button = new ToolStripButton();
+				button = radio ? new ToolStripRadioBotton() : new ToolStripButton();
 			}
 			button.Name = name;
 			button.Text = text;
