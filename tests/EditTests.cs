@@ -202,7 +202,7 @@ namespace MEXE02.Tests
 		{
 			using (Grid g = new Grid("HomeSetupViewFunction", "SetupExData")) {
 				Assert.Equal("Disable", g.Text(0, 1));
-				Assert.Empty(g.Type(0, "3-sensor"));
+				Assert.Empty(g.Type(0, "3-sensor with home sensor"));
 				Assert.Equal(2, g.Data.GetValue(790));
 				Assert.Equal(1, g.Data.GetValue(791));
 				Assert.Equal("Enable", g.Text(0, 1));
