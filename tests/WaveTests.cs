@@ -118,8 +118,9 @@ namespace MEXE02.Tests
 				Point[] points = TheProgram.OnUi(() => vdataMan.GetWaveData("CH1"));
 				int gnd = TheProgram.OnUi(() => vdataMan.GetChGnd("CH1").Y);
 				decimal scale = TheProgram.OnUi(() => vdataMan.GetChScale("CH1"));
+				int div = TheProgram.OnUi(() => vdataMan.DivHeight);
 				Assert.True(points.Length > 100);
-				Assert.All(Enumerable.Range(0, points.Length), n => Assert.True(Math.Abs(points[n].Y - (gnd - (double)(ch1[n] / scale) * 40)) <= 1));
+				Assert.All(Enumerable.Range(0, points.Length), n => Assert.True(Math.Abs(points[n].Y - (gnd - (double)(ch1[n] / scale) * div)) <= 1));
 
 				// File > Export waveform: the samples as CSV (time, then one column per channel), the picture as BMP.
 				string csv = Path.Combine(Path.GetTempPath(), "wave-" + Process.GetCurrentProcess().Id + ".csv"), bmp = Path.ChangeExtension(csv, ".bmp");
@@ -161,7 +162,7 @@ namespace MEXE02.Tests
 				Assert.Equal(2, TheProgram.OnUi(() => vdataMan.GetChScale("CH1")));
 				Assert.False(TheProgram.OnUi(() => vdataMan.GetChVisible("CH2")));
 				points = TheProgram.OnUi(() => vdataMan.GetWaveData("CH1"));
-				Assert.All(Enumerable.Range(0, points.Length), n => Assert.True(Math.Abs(points[n].Y - (gnd - (double)(ch1[n] / 2) * 40)) <= 1));
+				Assert.All(Enumerable.Range(0, points.Length), n => Assert.True(Math.Abs(points[n].Y - (gnd - (double)(ch1[n] / 2) * div)) <= 1));
 			}
 			finally {
 				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());
