@@ -69,7 +69,6 @@ namespace MEXE02.Tests
 		}
 
 		// Opens the streaming monitor and goes online with its check box; returns the view's window.
-		internal static Form OnlineX(IDocument d, CheckBox[] c) { return Online(d, c); }
 		static Form Online(IDocument doc, CheckBox[] check)
 		{
 			Assert.True(TheProgram.OnUi(() => doc.GetFunction("MonitorStreamingViewFunction").DoFunction()));
@@ -82,7 +81,6 @@ namespace MEXE02.Tests
 		}
 
 		// Clicks the button of that name inside the streaming view's part of that name.
-		internal static void PressX(Form w, string p, string n) { Press(w, p, n); }
 		static void Press(Form window, string part, string name)
 		{
 			TheProgram.OnUi(() => TheProgram.AllControls(TheProgram.AllControls(window).First(c => c.Name == part))
