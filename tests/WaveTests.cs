@@ -19,6 +19,7 @@ namespace MEXE02.Tests
 	{
 		static readonly string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
 		readonly string dir = Environment.CurrentDirectory;
+		readonly int driverPid;
 
 		public WaveTests()
 		{
@@ -26,7 +27,10 @@ namespace MEXE02.Tests
 			// AR_D1.xml's wave commands: the trigger 41:* starts a 300 ms sampling, 42:00 is busy meanwhile, 44:00-01
 			// upload square waves (periods 20 and 40 samples), 45:00-01 sines of 100 samples a period (phase 0 and 1).
 			string output = Run("\"" + dir + "\" --wave-start 41:*=300 --wave-busy 42:0 --wave-bits 44:0-44:1 --wave-values 45:0-45:1");
-			Assert.Contains("DRIVER_PID=", output);
+			foreach (string line in output.Split('\n'))
+				if (line.StartsWith("DRIVER_PID="))
+					driverPid = int.Parse(line.Substring(11));
+			Assert.True(driverPid > 0, output);
 		}
 
 		public void Dispose()
@@ -77,7 +81,7 @@ namespace MEXE02.Tests
 
 		// J49: View > Waveform monitor; START samples once (trigger mode single), uploads CH1-CH4 and draws them: the traces
 		// are the emulator's sines and square waves, each point at ground - value * division height / scale; the waveform
-		// exports as CSV and BMP and prints.
+		// follows the channel panel, exports as CSV and BMP and prints.
 		[Fact]
 		public void WaveformMonitorSamplesUploadsAndDrawsTheDriversSignal()
 		{
@@ -90,7 +94,12 @@ namespace MEXE02.Tests
 				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "startButton")));
 				Button start = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "startButton"));
 				ComboBox mode = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "triggerModeComboBox"));
-				TheProgram.OnUi(() => mode.Text = "Single");
+				// The settings this test takes (the last ones are kept in the settings file).
+				TheProgram.OnUi(() => {
+					mode.Text = "Single";
+					TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "groupBox11ComboBox2").Text = "0.5";
+					TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "groupBox12CheckBox1").Checked = true;
+				});
 				var boxes = new System.Collections.Generic.List<string>();
 				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { ClickOn(start); return true; }, boxes);
 				for (int i = 0; i < 100 && TheProgram.OnUi(() => vdataMan.WaveBusyFlag); i++)
@@ -132,15 +141,27 @@ namespace MEXE02.Tests
 				Directory.CreateDirectory(pdfDir);
 				string[] before = Directory.GetFiles(pdfDir, "*.pdf");
 				Assert.True(TheProgram.Answering(form => form.BeginInvoke((Action)(() => TheProgram.Click(form, "Print"))), () => doc.GetFunction("PrintFunction").DoFunction()));
-				string pdf = null;
-				for (int i = 0; i < 300 && pdf == null; i++, Thread.Sleep(100))
-					pdf = Directory.GetFiles(pdfDir, "*.pdf").Except(before).FirstOrDefault();
-				Assert.NotNull(pdf);
-				Thread.Sleep(1000);
-				Process text = Process.Start(new ProcessStartInfo("pdftotext", "\"" + pdf + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
-				string printed = text.StandardOutput.ReadToEnd();
-				text.WaitForExit();
+				// The printer may still hand over another test's page first: the first new PDF with the waveform counts.
+				string printed = "";
+				var seen = new System.Collections.Generic.HashSet<string>(before);
+				for (int i = 0; i < 300 && !printed.Contains("Waveform"); i++, Thread.Sleep(100))
+					foreach (string pdf in Directory.GetFiles(pdfDir, "*.pdf").Where(seen.Add)) {
+						Thread.Sleep(1000);
+						Process text = Process.Start(new ProcessStartInfo("pdftotext", "\"" + pdf + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
+						printed = text.StandardOutput.ReadToEnd();
+						text.WaitForExit();
+					}
 				Assert.True(printed.Contains("Parameters") && printed.Contains("Waveform"), printed);
+
+				// The channel panel: CH1's scale 2 redraws its trace at a quarter of the height, CH2 unticked hides it.
+				TheProgram.OnUi(() => {
+					TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "groupBox11ComboBox2").Text = "2";
+					TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "groupBox12CheckBox1").Checked = false;
+				});
+				Assert.Equal(2, TheProgram.OnUi(() => vdataMan.GetChScale("CH1")));
+				Assert.False(TheProgram.OnUi(() => vdataMan.GetChVisible("CH2")));
+				points = TheProgram.OnUi(() => vdataMan.GetWaveData("CH1"));
+				Assert.All(Enumerable.Range(0, points.Length), n => Assert.True(Math.Abs(points[n].Y - (gnd - (double)(ch1[n] / 2) * 40)) <= 1));
 			}
 			finally {
 				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());
@@ -243,6 +264,45 @@ namespace MEXE02.Tests
 			finally {
 				favorites.RemoveFavoriteData("", name, group);
 				File.Delete(file);
+			}
+		}
+
+		// J49: with the driver silent, START ends the sampling with the link's error in a message box and the view
+		// ready to start again.
+		[Fact]
+		public void SamplingWithTheDriverSilentReportsTheError()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("OnlineModeFunction").DoFunction()));
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("WaveViewFunction").DoFunction()));
+				var vdataMan = (ExWaveViewDataManager)doc.GetProperty("WaveViewData");
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "startButton")));
+				Button start = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "startButton"));
+				var boxes = new System.Collections.Generic.List<string>();
+				Process.Start("kill", "-STOP " + driverPid).WaitForExit();
+				try {
+					TheProgram.Answering(box => { }, () => { ClickOn(start); return true; });
+					for (int i = 0; i < 100 && boxes.Count == 0; i++) {
+						Thread.Sleep(100);
+						TheProgram.OnUi(() => {
+							Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+							if (box != null) {
+								boxes.Add(MessageText(box));
+								box.BeginInvoke((Action)(() => TheProgram.Click(box, "OK")));
+							}
+						});
+					}
+				}
+				finally {
+					Process.Start("kill", "-CONT " + driverPid).WaitForExit();
+				}
+				Assert.True(boxes.Count == 1 && boxes[0].StartsWith("The waveform could not be sampled.") && boxes[0].Contains("The driver did not answer."), string.Join(" | ", boxes));
+				Assert.False(TheProgram.OnUi(() => vdataMan.WaveBusyFlag));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());
+				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
 			}
 		}
 	}
