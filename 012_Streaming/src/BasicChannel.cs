@@ -100,6 +100,10 @@ namespace Streaming
             IsFocused = false;
             FocusedIndex = 0;
             if (PointerLabelChanged != null) PointerLabelChanged();
+            // The state is told even where it did not change, so a view built again (after a view
+            // switch) shows it.
+            foreach (Action changed in new[] { VisibleChanged, SignalChanged, ScaleChanged, InvertToggled, GrabbableChanged, FocusToggled, SignalChangeEnabledChanged })
+                if (changed != null) changed();
         }
 
         #region signal and scale
