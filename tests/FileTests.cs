@@ -140,11 +140,15 @@ namespace MEXE02.Tests
 		{
 			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
 			string path = NewPath("ar.mx2a");
-			Assert.True(TheProgram.OnUi(() => Params(doc).SetValue(771, 2468) && Params(doc).SetValue(772, 0)));
-			Assert.True(TheProgram.Answering(FileDialog(path), () => doc.GetFunction("FileSaveAsFunction").DoFunction()));
-			Assert.StartsWith("ar.mx2a |", Title(doc));
 			ISeries series = doc.Series;
-			Close(doc);
+			try {
+				Assert.True(TheProgram.OnUi(() => Params(doc).SetValue(771, 2468) && Params(doc).SetValue(772, 0)));
+				Assert.True(TheProgram.Answering(FileDialog(path), () => doc.GetFunction("FileSaveAsFunction").DoFunction()));
+				Assert.StartsWith("ar.mx2a |", Title(doc));
+			}
+			finally {
+				Close(doc);
+			}
 
 			Assert.True(TheProgram.Answering(FileDialog(path), () => TheProgram.App.GetFunction("FileOpenFunction").DoFunction()));
 			IDocument opened = series.GetDocumentList().Cast<IDocument>().Single(d => d.FilePath == path);
@@ -195,9 +199,13 @@ namespace MEXE02.Tests
 		{
 			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
 			string path = NewPath("columns.mx2");
-			Assert.True(TheProgram.Answering(FileDialog(path), () => doc.GetFunction("FileSaveAsFunction").DoFunction()));
 			ISeries series = doc.Series;
-			Close(doc);
+			try {
+				Assert.True(TheProgram.Answering(FileDialog(path), () => doc.GetFunction("FileSaveAsFunction").DoFunction()));
+			}
+			finally {
+				Close(doc);
+			}
 			using (FileStream fs = File.Open(path, FileMode.Open)) {
 				BinaryReader header = new BinaryReader(fs);
 				header.ReadString();
