@@ -104,7 +104,7 @@ namespace MEXE02.Tests
 		{
 			return form => {
 				foreach (Control c in TheProgram.AllControls(form))
-					if (c.Name == "accessKeyTextBox")
+					if (c.Name == "accessKeyTextBox" || c.Name == "textAccessKey")
 						c.Text = access;
 					else if (c.Name == "writeKeyTextBox")
 						c.Text = write;
@@ -155,6 +155,22 @@ namespace MEXE02.Tests
 				Assert.True(texts.Count == 1 && texts[0].Contains("was restored"), string.Join(" | ", texts));
 				Assert.True(RunAnswering(doc, "UploadFunction")[0].Contains("The data was read"));
 				Assert.Equal(4321, TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).GetValue(771)));
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		// J37: Driver > HMI cancel takes the access key, asks, and writes it to the driver's HMI cancel register.
+		[Fact]
+		public void HmiCancelWritesTheAccessKey()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				List<string> texts = RunAnswering(doc, "HMICancelFunction", Keys("42"));
+				Assert.True(texts.Count == 2 && texts[0].Contains("Release") && texts[1].Contains("lock was released"), string.Join(" | ", texts));
+				// single write of register 0x1A7, value 42
+				Assert.Contains("V2 0C-00-81-00-A7-01-2A-00-00-00", DriverLog());
 			}
 			finally {
 				Close(doc);
