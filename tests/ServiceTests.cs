@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using MEXE02CommonLib;
@@ -19,12 +20,14 @@ namespace MEXE02.Tests
 		public ServiceTests()
 		{
 			TheProgram.App.ToString();
-			// The ids of AR-D (V1 command 1:00) and AZ-D (V2 registers 10/11); AZ-D's alarm (code register 191,
-			// reset register 190), its backup and restore commands (1A2, 1A3), a stored parameter (303, 4321 in the
-			// backup the driver holds), its axis type (1B0) and the gear parameters in their range (at least 1).
-			string output = Run("--log", "--set", "1:0=0x01010001", "--set", "@10=0x201", "--set", "@11=0x1",
-				"--alarm", "@191=0x30", "--alarm-reset", "@190", "--backup", "@1A2", "--restore", "@1A3", "--set", "@303=12345",
-				"--backup-value", "@303=4321", "--set", "@1B0=1", "--set", "@307=1", "--set", "@308=1", "--set", "@309=1");
+		}
+
+		// Starts the emulated driver with the ids of AR-D (V1 command 1:00) and AZ-D (V2 registers 10/11), AZ-D's
+		// gear parameters in their range (at least 1) and the options a test adds.
+		void Start(params string[] options)
+		{
+			string output = Run(new[] { "--log", "--set", "1:0=0x01010001", "--set", "@10=0x201", "--set", "@11=0x1",
+				"--set", "@307=1", "--set", "@308=1", "--set", "@309=1" }.Concat(options).ToArray());
 			Assert.Contains("DRIVER_PID=", output);
 		}
 
@@ -35,7 +38,7 @@ namespace MEXE02.Tests
 
 		string Run(params string[] args)
 		{
-			string all = args[0] == "--stop" ? "--stop \"" + dir + "\"" : "\"" + dir + "\" " + string.Join(" ", args);
+			string all = args.Length > 0 && args[0] == "--stop" ? "--stop \"" + dir + "\"" : "\"" + dir + "\" " + string.Join(" ", args);
 			var psi = new ProcessStartInfo("bash", "\"" + Path.Combine(root, "stubs", "start-driver.sh") + "\" " + all);
 			psi.UseShellExecute = false;
 			psi.RedirectStandardOutput = true;
@@ -77,6 +80,12 @@ namespace MEXE02.Tests
 			return texts;
 		}
 
+		// A click on a control, as the mouse gives it.
+		static void ClickOn(Control control)
+		{
+			TheProgram.OnUi(() => typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty }));
+		}
+
 		static void Close(IDocument doc)
 		{
 			TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
@@ -87,6 +96,8 @@ namespace MEXE02.Tests
 		[Fact]
 		public void OneTimeWriteCommandResetsTheDriversAlarm()
 		{
+			// AZ-D's alarm: code register 191, reset register 190
+			Start("--alarm", "@191=0x30", "--alarm-reset", "@190");
 			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
 			try {
 				List<string> texts = RunAnswering(doc, "OneTimeAlarmResetFunction");
@@ -117,6 +128,8 @@ namespace MEXE02.Tests
 		[Fact]
 		public void BackupHasTheDriverKeepItsData()
 		{
+			// backup command 1A2, axis type 1B0
+			Start("--backup", "@1A2", "--set", "@1B0=1");
 			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
 			try {
 				List<string> texts = RunAnswering(doc, "BackupFunction", Keys("12", "34"));
@@ -133,6 +146,8 @@ namespace MEXE02.Tests
 		[Fact]
 		public void BackupOfAxesBacksUpTheSelectedAxis()
 		{
+			// backup command 1A2, axis type 1B0
+			Start("--backup", "@1A2", "--set", "@1B0=1");
 			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
 			try {
 				List<string> texts = RunAnswering(doc, "BackupDialogFunction", Keys("12", "34"));
@@ -149,6 +164,8 @@ namespace MEXE02.Tests
 		[Fact]
 		public void RestorePutsBackTheBackedUpValues()
 		{
+			// restore command 1A3, operating speed 303 (4321 in the backup the driver holds), axis type 1B0
+			Start("--restore", "@1A3", "--set", "@303=12345", "--backup-value", "@303=4321", "--set", "@1B0=1");
 			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
 			try {
 				List<string> texts = RunAnswering(doc, "RestoreDialogFunction", Keys("56"));
@@ -165,6 +182,7 @@ namespace MEXE02.Tests
 		[Fact]
 		public void HmiCancelWritesTheAccessKey()
 		{
+			Start();
 			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
 			try {
 				List<string> texts = RunAnswering(doc, "HMICancelFunction", Keys("42"));
@@ -173,6 +191,37 @@ namespace MEXE02.Tests
 				Assert.Contains("V2 0C-00-81-00-A7-01-2A-00-00-00", DriverLog());
 			}
 			finally {
+				Close(doc);
+			}
+		}
+
+		// J36: the AR alarm history view's Reset button resets the driver's alarm (it moves into the history)
+		// and Clear history clears the history and shows it read again.
+		[Fact]
+		public void AlarmHistoryViewResetsTheAlarmAndClearsTheHistory()
+		{
+			Start("--alarm", "40:00=0x30", "--alarm-history", "40:01-40:04", "--set", "40:01=0x20",
+				"--alarm-reset", "40:11", "--alarm-history-clear", "40:10");
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("OnlineModeFunction").DoFunction()));
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("AlarmHistoryViewFunction").DoFunction()));
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f).Any(c => c.Name == "AlarmGrid")));
+				var grid = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First(c => c.Name == "AlarmGrid"));
+				Func<string, Button> button = name => TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == name));
+				Func<string> rows = () => TheProgram.OnUi(() => string.Join("|", Enumerable.Range(1, 3).Select(r => grid.get_TextMatrix(r, 1))));
+
+				ClickOn(button("ResetButton"));
+				Assert.Contains("alarm 30 reset", DriverLog());
+				ClickOn(button("ReadButton"));
+				Assert.Equal("00|30|20", rows());
+
+				ClickOn(button("ClearButton"));
+				Assert.Contains("alarm history cleared", DriverLog());
+				Assert.Equal("00|00|00", rows());
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());
 				Close(doc);
 			}
 		}

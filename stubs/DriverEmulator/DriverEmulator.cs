@@ -46,6 +46,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
   --backup KEY         any access copies NV into the backup area
   --restore KEY        any access copies the backup area into NV and RAM
   --backup-value KEY=VALUE  a value the backup area holds from the start
+  --alarm-history-clear KEY  any access clears the alarm history
   --log                trace every request on stderr";
 
         static readonly Dictionary<int, byte> logins = new Dictionary<int, byte>();
@@ -85,7 +86,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
         static DateTime streamRead;
         static bool log;
         // Backup and restore: the driver keeps one copy of its NV memory.
-        static long backupKey = -1, restoreKey = -1;
+        static long backupKey = -1, restoreKey = -1, historyClearKey = -1;
         static readonly Dictionary<long, int> backup = new Dictionary<long, int>();
         static Stream output;
         static byte frameCounter;
@@ -149,6 +150,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                         case "--backup": backupKey = Key(v); break;
                         case "--restore": restoreKey = Key(v); break;
                         case "--backup-value": backup[Key(Left(v))] = Num(Right(v)); break;
+                        case "--alarm-history-clear": historyClearKey = Key(v); break;
                         default: throw new ArgumentException(a);
                     }
                 }
@@ -458,6 +460,12 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                 if (role == nvSaveKey)
                 {
                     foreach (KeyValuePair<long, int> e in ram) nv[e.Key] = e.Value;
+                    return 0;
+                }
+                if (role == historyClearKey)
+                {
+                    foreach (long h in history) ram[h] = 0;
+                    if (log) Console.Error.WriteLine("alarm history cleared");
                     return 0;
                 }
                 if (role == backupKey || role == restoreKey)
