@@ -225,5 +225,43 @@ namespace MEXE02.Tests
 				Close(doc);
 			}
 		}
+
+		// J38: Driver > Reset alarm (AR) asks, goes online for the write of the reset command, goes offline and
+		// reports it; the driver's alarm is cleared.
+		[Fact]
+		public void CommandWriteRequestResetsTheAlarm()
+		{
+			Start("--alarm", "40:00=0x30", "--alarm-reset", "40:11");
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				List<string> texts = RunAnswering(doc, "AlarmResetRequestFunction");
+				Assert.True(texts.Count == 2 && texts[0].Contains("Write the command") && texts[1].Contains("The command was written"),
+					string.Join(" | ", texts));
+				Assert.Contains("alarm 30 reset", DriverLog());
+				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		// J36: the AR alarm history view's Reset position lost button writes the position-lost alarm reset.
+		[Fact]
+		public void AlarmHistoryViewResetsThePositionLostAlarm()
+		{
+			Start("--alarm", "40:00=0x62", "--alarm-reset", "40:14");
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("OnlineModeFunction").DoFunction()));
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("AlarmHistoryViewFunction").DoFunction()));
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f).Any(c => c.Name == "AlarmGrid")));
+				ClickOn(TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "PosLostResetButton")));
+				Assert.Contains("alarm 62 reset", DriverLog());
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());
+				Close(doc);
+			}
+		}
 	}
 }
