@@ -263,5 +263,22 @@ namespace MEXE02.Tests
 				Close(doc);
 			}
 		}
+
+		// J34: a key that is not all digits stops the backup before anything is sent: the failure names the rule.
+		[Fact]
+		public void BackupRefusesAKeyThatIsNotDigits()
+		{
+			Start("--backup", "@1A2");
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				List<string> texts = RunAnswering(doc, "BackupFunction", Keys("1a", "34"));
+				Assert.True(texts.Count == 2 && texts[1].Contains("The backup failed") && texts[1].Contains("The key must be digits only"),
+					string.Join(" | ", texts));
+				Assert.DoesNotContain("backup ", DriverLog());
+			}
+			finally {
+				Close(doc);
+			}
+		}
 	}
 }
