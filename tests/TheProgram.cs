@@ -87,17 +87,26 @@ namespace MEXE02.Tests
 		{
 			return OnUi(() => {
 				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+				Exception failed = null;
 				timer.Interval = 300;
 				timer.Tick += (s, e) => {
-					Form open = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal && x.Visible);
+					// The newest modal form is the one waiting for an answer.
+					Form open = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal && x.Visible);
 					if (open == null)
 						return;
 					if (answered != null)
 						answered.Add(open.Text);
-					answer(open);
+					// An answer that fails closes its form, so the next tests don't meet it.
+					try { answer(open); }
+					catch (Exception ex) { failed = failed ?? ex; open.Close(); }
 				};
 				timer.Start();
-				try { return f(); }
+				try {
+					T result = f();
+					if (failed != null)
+						throw new InvalidOperationException("answering a dialog failed", failed);
+					return result;
+				}
 				finally { timer.Stop(); timer.Dispose(); }
 			});
 		}
