@@ -165,9 +165,10 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				// The details dialog: the history, and the cause and countermeasures of the second row chosen.
 				Button details = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "DetailsButton"));
 				string seen = null;
+				int ticks = 0;
 				TheProgram.Answering(dialog => {
 					var history = TheProgram.AllControls(dialog).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First();
-					if (history.get_TextMatrix(2, 2) == "")
+					if (history.get_TextMatrix(2, 2) == "" && ++ticks < 10)
 						return;
 					history.Row = 2;
 					seen = history.get_TextMatrix(1, 2) + "|" + TheProgram.AllControls(dialog).First(c => c.Name == "textCause").Text
