@@ -22,11 +22,13 @@ namespace MEXE02.Tests
 		public MonitorTests()
 		{
 			TheProgram.App.ToString();
-			// I/O words of AR_D1.xml: inputs 31:00, outputs 31:01 (a walking bit each); AZ_D1.xml's ids and
-			// status monitor registers @40-@42.
-			string output = Run("\"" + dir + "\" --io 31:00-31:01 --set @10=0x201 --set @11=0x1 --monitor @40-@42" +
+			// I/O words of AR_D1.xml: inputs 31:00, outputs 31:01 (a walking bit each); AZ_D1.xml's ids,
+			// status monitor registers @40-@42, state @43 (operating), lamp bits @44 (green), alarm @45 (overload).
+			string output = Run("\"" + dir + "\" --io 31:00-31:01 --set @10=0x201 --set @11=0x1 --monitor @40-@42 --set @43=1 --set @44=2 --set @45=0x30" +
 				// AR_D1.xml's alarm words: present 40:00, history 40:01-40:04 (newest first).
-				" --alarm 40:00=0x30 --alarm-history 40:01-40:04 --set 40:01=0x20 --set 40:02=0x41");
+				" --alarm 40:00=0x30 --alarm-history 40:01-40:04 --set 40:01=0x20 --set 40:02=0x41" +
+				// its information words: present 48:00 (warning bits 0 and 2), history 48:01-48:02.
+				" --set 48:00=0x5 --set 48:01=0x11 --set 48:02=0x2");
 			Assert.Contains("DRIVER_PID=", output);
 		}
 
@@ -176,6 +178,126 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 			}
 			finally {
 				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J45: File > Export monitor information (AZ): the dialog lists the status monitor (checked); with
+		// "read the driver first" it logs in and checks the system, shows the monitor and saves its image
+		// as <folder>\<time stamp>\StatusMonitorChildView.bmp.
+		[Fact]
+		public void MonitorInformationExportSavesTheChosenViewsAsBitmaps()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			string folder = Path.Combine(Path.GetTempPath(), "monitor-export-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			try {
+				var forms = new List<string>();
+				TheProgram.Answering(form => {
+					if (form.Name != "MonitorInformationExportDialog") {
+						forms.Add(form.Text);
+						TheProgram.Click(form, "OK");
+						return;
+					}
+					ListView list = TheProgram.AllControls(form).OfType<ListView>().First();
+					forms.Add(string.Join(",", list.CheckedItems.Cast<ListViewItem>().Select(i => i.Text)));
+					TheProgram.AllControls(form).OfType<CheckBox>().First().Checked = true;
+					TheProgram.AllControls(form).First(c => c.Name == "textBoxLinkPath").Text = folder;
+					TheProgram.Click(form, "OK");
+				}, () => doc.GetFunction("MonitorInformationExportFunction").DoFunction(), forms);
+				Assert.Contains("Status monitor", forms);
+				string[] files = Directory.GetFiles(folder, "*.bmp", SearchOption.AllDirectories);
+				Assert.True(files.Length == 1, string.Join(" | ", forms));
+				Assert.Equal("StatusMonitorChildView.bmp", Path.GetFileName(files[0]));
+				using (var image = new Bitmap(files[0]))
+					Assert.True(image.Width > 100 && image.Height > 50);
+				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+				Directory.Delete(folder, true);
+			}
+		}
+
+		// J46: the AZ status monitor also shows the driver's state as text and its lamp in the colour of
+		// the lamp's red/green/blue bits, while polling.
+		[Fact]
+		public void StatusMonitorShowsTheStateTextAndTheLampColour()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				Form window;
+				CheckBox check = CommuCheckBox(doc, "StatusMonitorViewFunction", out window);
+				Control state = TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "StateValueTextBox"));
+				Control lamp = TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "LampNameLabel"));
+				Assert.Equal("Lamp", TheProgram.OnUi(() => lamp.Text));
+				var boxes = new List<string>();
+				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { ClickOn(check); return true; }, boxes);
+				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				for (int i = 0; i < 30 && TheProgram.OnUi(() => state.Text) != "Operating"; i++)
+					Thread.Sleep(100);
+				Assert.Equal("Operating", TheProgram.OnUi(() => state.Text));
+				Color colour = TheProgram.OnUi(() => lamp.BackColor);
+				Assert.True(colour.G == 255 && colour.R == 0 && colour.B == 0, colour.ToString());
+				TheProgram.OnUi(() => ClickOn(check));
+				Assert.False(TheProgram.OnUi(() => check.Checked));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J46: View > RS-485 status (AZ): polling shows the connected driver's model, from its product id, and
+		// its present alarm with the message of that model's alarm codes.
+		[Fact]
+		public void Rs485StatusShowsTheModelAndItsAlarm()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				Form window;
+				CheckBox check = CommuCheckBox(doc, "Rs485StatusViewFunction", out window);
+				Control model = TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "ModelValueTextBox"));
+				Control alarm = TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "AlarmValueTextBox"));
+				var boxes = new List<string>();
+				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { ClickOn(check); return true; }, boxes);
+				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				for (int i = 0; i < 30 && TheProgram.OnUi(() => alarm.Text) != "30:Overload"; i++)
+					Thread.Sleep(100);
+				Assert.Equal("30:Overload", TheProgram.OnUi(() => alarm.Text));
+				Assert.Equal("AZD-AD", TheProgram.OnUi(() => model.Text));
+				TheProgram.OnUi(() => ClickOn(check));
+				Assert.False(TheProgram.OnUi(() => check.Checked));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J44: View > Information (AR): checking the box polls the present information word, whose warning bits
+		// light their lamps, and reads the information history into the grid.
+		[Fact]
+		public void InformationViewShowsTheWarningsAndTheirHistory()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Form window;
+				CheckBox check = CommuCheckBox(doc, "InformationViewFunction", out window);
+				var grid = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First(c => c.Name == "InfoGrid"));
+				var boxes = new List<string>();
+				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { ClickOn(check); return true; }, boxes);
+				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				Assert.Equal("00000011|00000002|00000000", TheProgram.OnUi(() => string.Join("|", Enumerable.Range(1, 3).Select(r => grid.get_TextMatrix(r, 1)))));
+				Color on = ColorManager.GetInstance().GetProperty("SignalOn");
+				string lit = "";
+				for (int i = 0; i < 20 && lit == ""; i++) {
+					Thread.Sleep(100);
+					lit = TheProgram.OnUi(() => string.Join(",", TheProgram.AllControls(window).OfType<Label>().Where(l => l.BackColor == on).Select(l => l.Name)));
+				}
+				Assert.Equal("OverheatNameLabel,OvervoltageNameLabel", lit);
+				TheProgram.OnUi(() => ClickOn(check));
+				Assert.False(TheProgram.OnUi(() => check.Checked));
+			}
+			finally {
 				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
 			}
 		}

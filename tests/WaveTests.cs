@@ -19,6 +19,7 @@ namespace MEXE02.Tests
 	{
 		static readonly string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
 		readonly string dir = Environment.CurrentDirectory;
+		readonly int driverPid;
 
 		public WaveTests()
 		{
@@ -26,7 +27,10 @@ namespace MEXE02.Tests
 			// AR_D1.xml's wave commands: the trigger 41:* starts a 300 ms sampling, 42:00 is busy meanwhile, 44:00-01
 			// upload square waves (periods 20 and 40 samples), 45:00-01 sines of 100 samples a period (phase 0 and 1).
 			string output = Run("\"" + dir + "\" --wave-start 41:*=300 --wave-busy 42:0 --wave-bits 44:0-44:1 --wave-values 45:0-45:1");
-			Assert.Contains("DRIVER_PID=", output);
+			foreach (string line in output.Split('\n'))
+				if (line.StartsWith("DRIVER_PID="))
+					driverPid = int.Parse(line.Substring(11));
+			Assert.True(driverPid > 0, output);
 		}
 
 		public void Dispose()
@@ -51,6 +55,13 @@ namespace MEXE02.Tests
 			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
 		}
 
+		// The text of a message box (Mono's MessageBoxForm keeps it in a private field).
+		static string MessageText(Form box)
+		{
+			FieldInfo f = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+			return f == null ? box.Text : (string)f.GetValue(box);
+		}
+
 		// Answers a save dialog: the path into its file name box, then Save.
 		static Action<Form> SaveAs(string path)
 		{
@@ -68,8 +79,9 @@ namespace MEXE02.Tests
 			return (int)(1000 * Math.Sin(2 * Math.PI * n / 100 + channel));
 		}
 
-		// J49: View > Waveform monitor; START samples once (single mode), uploads CH1-CH4 and draws them: the traces
-		// are the emulator's sines and square waves, each point at ground - value * division height / scale.
+		// J49: View > Waveform monitor; START samples once (trigger mode single), uploads CH1-CH4 and draws them: the traces
+		// are the emulator's sines and square waves, each point at ground - value * division height / scale; the waveform
+		// follows the channel panel, exports as CSV and BMP and prints.
 		[Fact]
 		public void WaveformMonitorSamplesUploadsAndDrawsTheDriversSignal()
 		{
@@ -81,6 +93,13 @@ namespace MEXE02.Tests
 				var dataMan = (IWaveDataManager)doc.GetProperty("WaveData");
 				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "startButton")));
 				Button start = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "startButton"));
+				ComboBox mode = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "triggerModeComboBox"));
+				// The settings this test takes (the last ones are kept in the settings file).
+				TheProgram.OnUi(() => {
+					mode.Text = "Single";
+					TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "groupBox11ComboBox2").Text = "0.5";
+					TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "groupBox12CheckBox1").Checked = true;
+				});
 				var boxes = new System.Collections.Generic.List<string>();
 				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { ClickOn(start); return true; }, boxes);
 				for (int i = 0; i < 100 && TheProgram.OnUi(() => vdataMan.WaveBusyFlag); i++)
@@ -99,8 +118,9 @@ namespace MEXE02.Tests
 				Point[] points = TheProgram.OnUi(() => vdataMan.GetWaveData("CH1"));
 				int gnd = TheProgram.OnUi(() => vdataMan.GetChGnd("CH1").Y);
 				decimal scale = TheProgram.OnUi(() => vdataMan.GetChScale("CH1"));
+				int div = TheProgram.OnUi(() => vdataMan.DivHeight);
 				Assert.True(points.Length > 100);
-				Assert.All(Enumerable.Range(0, points.Length), n => Assert.True(Math.Abs(points[n].Y - (gnd - (double)(ch1[n] / scale) * 40)) <= 1));
+				Assert.All(Enumerable.Range(0, points.Length), n => Assert.True(Math.Abs(points[n].Y - (gnd - (double)(ch1[n] / scale) * div)) <= 1));
 
 				// File > Export waveform: the samples as CSV (time, then one column per channel), the picture as BMP.
 				string csv = Path.Combine(Path.GetTempPath(), "wave-" + Process.GetCurrentProcess().Id + ".csv"), bmp = Path.ChangeExtension(csv, ".bmp");
@@ -116,6 +136,170 @@ namespace MEXE02.Tests
 					Assert.Equal(new Size(680, 440), picture.Size);
 				File.Delete(csv);
 				File.Delete(bmp);
+
+				// File > Print prints the waveform's picture under its title after the parameters.
+				string pdfDir = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+				Directory.CreateDirectory(pdfDir);
+				string[] before = Directory.GetFiles(pdfDir, "*.pdf");
+				Assert.True(TheProgram.Answering(form => form.BeginInvoke((Action)(() => TheProgram.Click(form, "Print"))), () => doc.GetFunction("PrintFunction").DoFunction()));
+				// The printer may still hand over another test's page first: the first new PDF with the waveform counts.
+				string printed = "";
+				var seen = new System.Collections.Generic.HashSet<string>(before);
+				for (int i = 0; i < 300 && !printed.Contains("Waveform"); i++, Thread.Sleep(100))
+					foreach (string pdf in Directory.GetFiles(pdfDir, "*.pdf").Where(seen.Add)) {
+						Thread.Sleep(1000);
+						Process text = Process.Start(new ProcessStartInfo("pdftotext", "\"" + pdf + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
+						printed = text.StandardOutput.ReadToEnd();
+						text.WaitForExit();
+					}
+				Assert.True(printed.Contains("Parameters") && printed.Contains("Waveform"), printed);
+
+				// The channel panel: CH1's scale 2 redraws its trace at a quarter of the height, CH2 unticked hides it.
+				TheProgram.OnUi(() => {
+					TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "groupBox11ComboBox2").Text = "2";
+					TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "groupBox12CheckBox1").Checked = false;
+				});
+				Assert.Equal(2, TheProgram.OnUi(() => vdataMan.GetChScale("CH1")));
+				Assert.False(TheProgram.OnUi(() => vdataMan.GetChVisible("CH2")));
+				points = TheProgram.OnUi(() => vdataMan.GetWaveData("CH1"));
+				Assert.All(Enumerable.Range(0, points.Length), n => Assert.True(Math.Abs(points[n].Y - (gnd - (double)(ch1[n] / 2) * div)) <= 1));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());
+				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J51: the view's Favorites button opens the favorites dialog; Save keeps the monitor's settings under a name
+		// and comment, Load puts them back into the view, Delete removes the entry.
+		[Fact]
+		public void FavoritesSaveLoadAndDeleteTheMonitorSettings()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			string name = "fav" + Process.GetCurrentProcess().Id, group = doc.GetSystem().RegTypeName;
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("WaveViewFunction").DoFunction()));
+				var vdataMan = (ExWaveViewDataManager)doc.GetProperty("WaveViewData");
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "favoriteButton")));
+				Button favorites = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "favoriteButton"));
+				ComboBox mode = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "triggerModeComboBox"));
+				var boxes = new System.Collections.Generic.List<string>();
+				// Opens the dialog and runs step on it, then closes it; message boxes are answered OK.
+				Action<Action<Form>> inDialog = step => {
+					bool done = false;
+					TheProgram.Answering(form => {
+						form = Application.OpenForms.Cast<Form>().Last(f => f.Modal && f.Visible);
+						if (form.Name != "WaveFavoriteDialog") {
+							boxes.Add(MessageText(form));
+							form.BeginInvoke((Action)(() => TheProgram.Click(form, "OK", "Yes")));
+						}
+						else if (!done) {
+							done = true;
+							form.BeginInvoke((Action)(() => { step(form); TheProgram.Click(form, "Close"); }));
+						}
+					}, () => { ClickOn(favorites); return true; });
+				};
+				Func<Form, string, Control> control = (form, n) => TheProgram.AllControls(form).First(c => c.Name == n);
+				Action<Form> select = form => ((ListView)control(form, "listView1")).Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;
+
+				TheProgram.OnUi(() => mode.SelectedIndex = 1);
+				inDialog(form => {
+					control(form, "nameTextBox").Text = name;
+					control(form, "commentTextBox").Text = "normal trigger";
+					((Button)control(form, "saveButton")).PerformClick();
+				});
+				Assert.Equal("normal trigger", FavoriteManager.GetFavoriteManager().GetPathTable(group)[name]);
+
+				TheProgram.OnUi(() => mode.SelectedIndex = 0);
+				Assert.Equal(0, TheProgram.OnUi(() => vdataMan.GetTriggerMode()));
+				inDialog(form => { select(form); ((Button)control(form, "loadButton")).PerformClick(); });
+				Assert.Equal(1, TheProgram.OnUi(() => vdataMan.GetTriggerMode()));
+				Assert.Equal("Normal", TheProgram.OnUi(() => mode.Text));
+
+				inDialog(form => { select(form); ((Button)control(form, "deleteButton")).PerformClick(); });
+				Assert.False(FavoriteManager.GetFavoriteManager().GetPathTable(group).ContainsKey(name));
+				Assert.True(boxes.Count == 1 && boxes[0].StartsWith("Delete the selected favorite?"), string.Join(" | ", boxes));
+			}
+			finally {
+				FavoriteManager.GetFavoriteManager().RemoveFavoriteData("", name, group);
+				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J51: Tools > Export waveform favorites writes the ticked groups to a file; Tools > Import waveform favorites
+		// reads one back, shows its groups and merges them into the favorites.
+		[Fact]
+		public void FavoritesExportToAFileAndImportBack()
+		{
+			string name = "exp" + Process.GetCurrentProcess().Id, group = "ARD";
+			string file = Path.Combine(Path.GetTempPath(), name + ".xml");
+			FavoriteManager favorites = FavoriteManager.GetFavoriteManager();
+			var boxes = new System.Collections.Generic.List<string>();
+			Action<Form> answer = form => {
+				form = Application.OpenForms.Cast<Form>().Last(f => f.Modal && f.Visible);
+				if (form.Name == "WaveFavoriteImportExportDialog") {
+					foreach (ListViewItem item in TheProgram.AllControls(form).OfType<ListView>().First().Items)
+						item.Checked = item.Text == "AR-D";
+					form.BeginInvoke((Action)(() => TheProgram.Click(form, "OK")));
+				}
+				else if (form.GetType().Name.Contains("MessageBox")) {
+					boxes.Add(MessageText(form));
+					form.BeginInvoke((Action)(() => TheProgram.Click(form, "OK")));
+				}
+				else {
+					TheProgram.AllControls(form).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+					form.BeginInvoke((Action)(() => TheProgram.Click(form, "Save", "Open")));
+				}
+			};
+			try {
+				Assert.True(TheProgram.OnUi(() => favorites.AddFavoriteData("", name, group, new ArrayList { "WaveViewTriggerMode" }, "to export")));
+				Assert.True(TheProgram.Answering(answer, () => TheProgram.App.GetFunction("WaveFavoriteExportFunction").DoFunction()));
+				Assert.Contains("name=\"" + name + "\"", File.ReadAllText(file));
+
+				Assert.True(favorites.RemoveFavoriteData("", name, group));
+				Assert.True(TheProgram.Answering(answer, () => TheProgram.App.GetFunction("WaveFavoriteImportFunction").DoFunction()));
+				Assert.Equal("to export", favorites.GetPathTable(group)[name]);
+				Assert.True(boxes.Count == 3 && boxes[0].StartsWith("The favorites were exported.") && boxes[1].StartsWith("Merge the favorites")
+					&& boxes[2].StartsWith("The favorites were imported."), string.Join(" | ", boxes));
+			}
+			finally {
+				favorites.RemoveFavoriteData("", name, group);
+				File.Delete(file);
+			}
+		}
+
+		// J49: with the driver silent, START ends the sampling with the link's error in a message box and the view
+		// ready to start again.
+		[Fact]
+		public void SamplingWithTheDriverSilentReportsTheError()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("OnlineModeFunction").DoFunction()));
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("WaveViewFunction").DoFunction()));
+				var vdataMan = (ExWaveViewDataManager)doc.GetProperty("WaveViewData");
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "startButton")));
+				Button start = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "startButton"));
+				var boxes = new System.Collections.Generic.List<string>();
+				Process.Start("kill", "-STOP " + driverPid).WaitForExit();
+				try {
+					TheProgram.Answering(box => { }, () => { ClickOn(start); return true; });
+					for (int i = 0; i < 100 && boxes.Count == 0; i++) {
+						Thread.Sleep(100);
+						TheProgram.OnUi(() => {
+							Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+							if (box != null) {
+								boxes.Add(MessageText(box));
+								box.BeginInvoke((Action)(() => TheProgram.Click(box, "OK")));
+							}
+						});
+					}
+				}
+				finally {
+					Process.Start("kill", "-CONT " + driverPid).WaitForExit();
+				}
+				Assert.True(boxes.Count == 1 && boxes[0].StartsWith("The waveform could not be sampled.") && boxes[0].Contains("The driver did not answer."), string.Join(" | ", boxes));
+				Assert.False(TheProgram.OnUi(() => vdataMan.WaveBusyFlag));
 			}
 			finally {
 				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());
