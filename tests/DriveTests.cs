@@ -62,50 +62,84 @@ namespace MEXE02.Tests
 			return int.Parse(TheProgram.OnUi(() => label.Text));
 		}
 
-		// J48: View > Test drive; its check box goes online with remote mode and polls the position, which JOG +
-		// moves up and Stop holds; Return to origin (confirmed with Yes, driving dialog) moves it down.
+		// Opens View > Test drive of a new AR-D document and turns its communication on; returns the view's window.
+		static Form OpenAndStart(IDocument doc)
+		{
+			Assert.True(TheProgram.OnUi(() => doc.GetFunction("TestDriveViewFunction").DoFunction()));
+			Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "TestDriveView")));
+			var boxes = new List<string>();
+			TheProgram.Answering(box => { boxes.Add(MessageText(box)); TheProgram.Click(box, "OK"); }, () => { ClickOn(Find(window, "CommuViewCheckBox")); return true; });
+			Assert.True(TheProgram.OnUi(() => ((CheckBox)Find(window, "CommuViewCheckBox")).Checked), string.Join(" | ", boxes));
+			return window;
+		}
+
+		static Control Find(Form window, string name)
+		{
+			return TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == name));
+		}
+
+		// J47: the communication check box of the test drive turns remote mode on and polls the position, which
+		// JOG + moves and Stop holds; unchecking turns remote mode off and goes offline.
 		[Fact]
-		public void ArTestDriveMovesThePositionAndStops()
+		public void TestDriveJogMovesThePositionAndStopHoldsIt()
 		{
 			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
 			try {
-				Assert.True(TheProgram.OnUi(() => doc.GetFunction("TestDriveViewFunction").DoFunction()));
-				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "TestDriveView")));
-				Func<string, Control> find = name => TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == name));
-				CheckBox check = (CheckBox)find("CommuViewCheckBox");
-				Control position = find("positionLabel");
-
-				var boxes = new List<string>();
-				TheProgram.Answering(box => { boxes.Add(MessageText(box)); TheProgram.Click(box, "OK"); }, () => { ClickOn(check); return true; });
-				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				Form window = OpenAndStart(doc);
+				Control position = Find(window, "positionLabel");
 				int start = Position(position);
-
-				TheProgram.OnUi(() => ClickOn(find("jogPlusButton")));
+				TheProgram.OnUi(() => ClickOn(Find(window, "jogPlusButton")));
 				int moving = Position(position);
 				Assert.True(moving > start, start + " -> " + moving);
-				TheProgram.OnUi(() => ClickOn(find("stopButton")));
+				TheProgram.OnUi(() => ClickOn(Find(window, "stopButton")));
 				int stopped = Position(position);
 				Assert.Equal(stopped, Position(position));
 
-				var answered = new List<string>();
-				int waited = 0;
-				TheProgram.Answering(box => {
-					// The driving dialog closes itself once the drive is on (stopped if it hangs).
-					if (box.GetType().Name == "DrivingDialog" && ++waited < 20)
-						return;
-					answered.Add(MessageText(box));
-					TheProgram.Click(box, "Yes", "OK");
-				}, () => { ClickOn(find("returnDriveButton")); return true; });
-				Assert.True(waited < 20 && answered.Count == 1 && answered[0].Contains("stroke origin"), string.Join(" | ", answered));
-				int back = Position(position);
-				Assert.True(back < stopped, stopped + " -> " + back);
-				TheProgram.OnUi(() => ClickOn(find("stopButton")));
-
-				TheProgram.OnUi(() => ClickOn(check));
-				Assert.False(TheProgram.OnUi(() => check.Checked));
+				TheProgram.OnUi(() => ClickOn(Find(window, "CommuViewCheckBox")));
 				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
 				string log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
-				Assert.True(log.Contains("V1 20-40-00-") && log.Contains("V1 20-40-01-"), log);
+				Assert.True(log.Contains("V1 20-40-00-") && log.Contains("V1 20-40-01-"), "remote mode on and off");
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J48: Return to origin asks first (No: nothing moves); Yes drives back while the driving dialog is open,
+		// and the dialog's Stop stops the motor.
+		[Fact]
+		public void ReturnDriveRunsUntilTheDrivingDialogsStop()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Form window = OpenAndStart(doc);
+				Control position = Find(window, "positionLabel");
+				Control button = Find(window, "returnDriveButton");
+				int start = Position(position);
+				var answered = new List<string>();
+				TheProgram.Answering(box => { answered.Add(MessageText(box)); TheProgram.Click(box, "No"); }, () => { ClickOn(button); return true; });
+				Assert.True(answered.Count == 1 && answered[0].Contains("stroke origin"), string.Join(" | ", answered));
+				Assert.Equal(start, Position(position));
+
+				int first = int.MinValue, moved = 0, ticks = 0;
+				TheProgram.Answering(box => {
+					if (box.GetType().Name != "DrivingDialog") {
+						answered.Add(MessageText(box));
+						TheProgram.Click(box, "Yes", "OK");
+						return;
+					}
+					// While the dialog is open the position falls; its Stop ends the drive.
+					int now = int.Parse(position.Text);
+					if (first == int.MinValue)
+						first = now;
+					moved = first - now;
+					if (moved > 500 || ++ticks > 30)
+						TheProgram.Click(box, "Stop");
+				}, () => { ClickOn(button); return true; });
+				Assert.True(answered.Count == 2 && moved > 500, moved + ": " + string.Join(" | ", answered));
+				int stopped = Position(position);
+				Assert.True(stopped < start, start + " -> " + stopped);
+				Assert.Equal(stopped, Position(position));
 			}
 			finally {
 				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());

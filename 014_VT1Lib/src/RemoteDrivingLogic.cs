@@ -54,8 +54,9 @@ namespace VT1Lib
 		}
 
 		/// <summary>
-		/// Runs the drive with the dialog open. True when the drive command was accepted, false on
-		/// a cancel or an error (LastError).
+		/// Runs the drive with the dialog open: the drive command goes once the PC is steady, and the
+		/// drive lasts until the dialog's Stop (or Cancel) sends the stop. True when the drive ran and
+		/// stopped, false on an error (LastError).
 		/// </summary>
 		public virtual bool StartDrive()
 		{
@@ -78,10 +79,6 @@ namespace VT1Lib
 					lastError = result;
 					drivingDlg.BeginInvoke(new MethodInvoker(drivingDlg.SendCmdErrorClose));
 				}
-				else
-				{
-					drivingDlg.BeginInvoke(new MethodInvoker(drivingDlg.SuccessClose));
-				}
 			});
 			sender.IsBackground = true;
 			sender.Name = "RemoteDrivingLogic StartDrive";
@@ -90,7 +87,7 @@ namespace VT1Lib
 			DialogResult res = drivingDlg.ShowDialog(ErrorMessageManager.GetErrorMessageManager().OwnerWindow);
 			// A dialog closed before the PC became steady still releases the sender thread.
 			steady.Set();
-			if (res == DialogResult.OK)
+			if (res == DialogResult.OK || (res == DialogResult.Cancel && lastError == 0))
 			{
 				return true;
 			}
