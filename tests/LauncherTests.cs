@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using MEXE02CommonLib;
 using Xunit;
@@ -34,6 +35,29 @@ namespace MEXE02.Tests
 					Assert.False(TheProgram.OnUi(() => launcher.Visible));
 					Assert.Equal(!treeShown, TheProgram.OnUi(() => tree.Visible));
 				}
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// The document's shortcut bar: a button runs the view function its eventtofunctionkey names.
+		[Fact]
+		public void ShortcutBarButtonSwitchesTheView()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				ClientWindowManager clientWinMan = (ClientWindowManager)doc.GetProperty("ClientWindowManager");
+				Form window = TheProgram.OnUi(() => ((Control)clientWinMan.GetActiveEditMenuView()).FindForm());
+				// A mouse click on the item raises the strip's ItemClicked (Mono's PerformClick does not).
+				void Click(string name) => TheProgram.OnUi(() => {
+					ToolStripItem item = TheProgram.AllControls(window).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Single(i => i.Name == name);
+					typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item.Owner, new object[] { new ToolStripItemClickedEventArgs(item) });
+				});
+				Click("StatusMonitorViewFunction");
+				Assert.Equal("StatusMonitorView", TheProgram.OnUi(() => clientWinMan.ActiveViewManagerName));
+				Click("ParamViewFunction");
+				Assert.Equal("ParamView", TheProgram.OnUi(() => clientWinMan.ActiveViewManagerName));
 			}
 			finally {
 				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
