@@ -48,6 +48,26 @@ namespace MEXE02.Tests
 			}
 		}
 
+		// The grids a floated and docked view leaves behind are disposed with the document window: the
+		// pointer over where they were must not reach their mouse-move handler after the data is released.
+		[Fact]
+		public void GridsLeftByFloatingAreDisposedWithTheDocument()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			AxMSFlexGridLib.AxMSFlexGrid docked, floated;
+			try {
+				ClientWindowManager clientWin = (ClientWindowManager)doc.GetProperty("ClientWindowManager");
+				docked = TheProgram.OnUi(() => TheProgram.AllControls((Control)clientWin.GetActiveEditMenuView()).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First());
+				Assert.True(Run(doc, "FloatingWindowFunction", "ParamView"));
+				floated = TheProgram.OnUi(() => TheProgram.AllControls(Application.OpenForms.OfType<MonitorDialogView>().Single()).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First());
+				Assert.True(Run(doc, "DockingWindowFunction", "ParamView"));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+			Assert.True(TheProgram.OnUi(() => docked.IsDisposed && floated.IsDisposed));
+		}
+
 		// J16: the operation data grid shows 1 of its 3 columns and all 3 again, with the menu check on the
 		// chosen count; a column width the user sets is kept in the user's settings and when columns return.
 		[Fact]

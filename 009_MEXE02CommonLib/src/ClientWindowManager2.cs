@@ -40,6 +40,7 @@ namespace MEXE02CommonLib
 				if(viewMan == currentViewMan)
 				{
 					currentViewMan = null;
+					removedViews.AddRange(clientWin.GetViewPanel().Controls);
 					clientWin.GetViewPanel().Controls.Clear();
 				}
 				window = ShowWindow(viewManName, viewMan);
@@ -110,6 +111,9 @@ namespace MEXE02CommonLib
 			IViewManager viewMan = window.ViewManager;
 			viewMan.CloseView();
 			viewMan.IsCurrentView = false;
+			// Views taken out of a window are disposed with the document window (ReleaseViewReference),
+			// so they get no more events once their data managers are released.
+			removedViews.AddRange(window.Controls);
 			window.Controls.Clear();
 			viewMan.DeleteView();
 			floatingWindowTable.Remove(viewMan.ViewManagerName);
