@@ -357,8 +357,43 @@ namespace MEXE02.Tests
 				Assert.True(Online(doc).IsOnline);
 				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("OnlineParamData")).SetValue(771, 4321)));
 				Assert.Contains("V1 20-83-03-E1-10-00-00", File.ReadAllText(Path.Combine(dir, ".driver.log")));
-				TheProgram.OnUi(() => onClick.Invoke(check, new object[] { EventArgs.Empty }));
+				// (going offline asks to store the values in NV: No)
+				TheProgram.Answering(box => TheProgram.Click(box, "No"), () => { onClick.Invoke(check, new object[] { EventArgs.Empty }); return true; });
 				Assert.False(Online(doc).IsOnline);
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		// J32: View > Parameters live going online has the driver reload its RAM from NV (driver read); going
+		// offline stores the live edit in NV after a Yes (driver write) and makes it the document's value.
+		[Fact]
+		public void DriverWriteStoresTheLiveEditInNvAndTheDocument()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("LiveParamViewFunction").DoFunction()));
+				CheckBox check = TheProgram.OnUi(() => TheProgram.AllControls(TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f)
+					.Any(c => c.Name == "CommuViewCheckBox"))).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
+				MethodInfo onClick = typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance);
+				var messages = new List<string>();
+				TheProgram.Answering(Transfer(messages), () => { onClick.Invoke(check, new object[] { EventArgs.Empty }); return true; });
+				Assert.True(Online(doc).IsOnline, string.Join(" | ", messages));
+				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("OnlineParamData")).SetValue(771, 4321)));
+				TheProgram.Answering(box => {
+					if (box.GetType().Name != "ProgressDialog") {
+						messages.Add(MessageText(box));
+						TheProgram.Click(box, "Yes", "OK");
+					}
+				},
+					() => { onClick.Invoke(check, new object[] { EventArgs.Empty }); return true; });
+				Assert.False(Online(doc).IsOnline);
+				Assert.True(messages.Count == 1 && messages[0].Contains("non-volatile memory?"), string.Join(" | ", messages));
+				string log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
+				int read = log.IndexOf("V1 20-01-24-"), write = log.IndexOf("V1 20-83-03-E1-10-00-00");
+				Assert.True(read > 0 && write > read && log.IndexOf("V1 20-01-21-", write) > write, log);
+				Assert.Equal(4321, TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).GetValue(771)));
 			}
 			finally {
 				Close(doc);
