@@ -313,10 +313,12 @@ namespace MEXE02.Tests
 		// J35: opening the link of View > Parameters online (its check box) finds the driver's data out of step
 		// with the new document and offers upload or download; Upload reads the driver's value into the grid.
 		// Unchecking closes the link.
-		[Fact]
-		public void OpeningTheLinkOffersToSynchronizeAndUploads()
+		[Theory]
+		[InlineData("AR", "AR-D")]
+		[InlineData("AZ", "AZ-D")]
+		public void OpeningTheLinkOffersToSynchronizeAndUploads(string series, string system)
 		{
-			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			IDocument doc = DocumentTests.NewDocument(series, system);
 			try {
 				Assert.True(TheProgram.OnUi(() => doc.GetFunction("SyncParamViewFunction").DoFunction()));
 				CheckBox check = TheProgram.OnUi(() => TheProgram.AllControls(TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f)
