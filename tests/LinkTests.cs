@@ -401,5 +401,32 @@ namespace MEXE02.Tests
 				Close(doc);
 			}
 		}
+
+		// J29 with "Verify afterwards" ticked in the range dialog: the download reads the range back after the
+		// NV store and, with no difference, ends with the one success message.
+		[Theory]
+		[InlineData("AR", "AR-D", "V1 20-01-21-", "V1 20-03-03-")]
+		[InlineData("AZ", "AZ-D", "V2 0C-00-81-00-00-01-", "V2 18-00-82-00-01-03-")]
+		public void DownloadWithVerifyReadsTheRangeBack(string series, string system, string nvSave, string readBack)
+		{
+			IDocument doc = DocumentTests.NewDocument(series, system);
+			try {
+				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(771, 4321)));
+				var messages = new List<string>();
+				Action<Form> transfer = Transfer(messages);
+				bool done = TheProgram.Answering(form => {
+					if (form.GetType().Name == "DataRangeSelectDialog")
+						TheProgram.AllControls(form).OfType<CheckBox>().First(c => c.Text == "Verify afterwards").Checked = true;
+					transfer(form);
+				}, () => doc.GetFunction("DownloadFunction").DoFunction());
+				Assert.True(done, string.Join(" | ", messages));
+				Assert.True(messages.Count == 1 && messages[0].Contains("The data was written to the driver"), string.Join(" | ", messages));
+				string log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
+				Assert.True(log.IndexOf(readBack, Math.Max(0, log.IndexOf(nvSave))) > log.IndexOf(nvSave), log);
+			}
+			finally {
+				Close(doc);
+			}
+		}
 	}
 }
