@@ -428,5 +428,38 @@ namespace MEXE02.Tests
 				Close(doc);
 			}
 		}
+
+		// J3 from a document: an AZ document's upload that finds an AR-D driver (its ids) offers a new
+		// document; Yes opens an AR-D document through the app's ParentUploadFunction with the driver's data.
+		[Fact]
+		public void UploadOfAnotherSystemHandsOverToANewDocument()
+		{
+			Run("--stop");
+			Start("--set", "@10=0x101");
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			ISeries ar = TheProgram.App.GetSeries().Cast<ISeries>().First(s => s.SeriesName == "AR");
+			int before = ar.GetDocumentList().Count;
+			IDocument opened = null;
+			try {
+				var messages = new List<string>();
+				Action<Form> transfer = Transfer(messages);
+				TheProgram.Answering(form => {
+					if (form.GetType().Name.StartsWith("MessageBox") && MessageText(form).Contains("new document?")) {
+						messages.Add(MessageText(form));
+						TheProgram.Click(form, "Yes");
+					}
+					else
+						transfer(form);
+				}, () => doc.GetFunction("UploadFunction").DoFunction());
+				opened = ar.GetDocumentList().Count > before ? (IDocument)ar.GetDocumentList()[before] : null;
+				Assert.True(opened != null && messages[0].Contains("another system"), string.Join(" | ", messages));
+				Assert.Contains("12345", GridTexts(opened));
+			}
+			finally {
+				if (opened != null)
+					Close(opened);
+				Close(doc);
+			}
+		}
 	}
 }

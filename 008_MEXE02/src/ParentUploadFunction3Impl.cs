@@ -351,7 +351,9 @@ namespace MEXE02
                 }
 
                 // This is the same Sid0 substitution and actuator match as in the parameterless
-                // DoFunction. Keep the two in step.
+                // DoFunction, which needs a SearchSystemItem2 too. Keep the two in step.
+                if (!(searchItem is SearchSystemItem2))
+                    return ChildUpload(series, system, axis, useID);
                 if (((SearchSystemItem2)searchItem).EncoderConection == 0 && ((SearchSystemItem2)searchItem).Sid0 != 1 )
                 {
                     ((SearchSystemItem2)searchItem).Sid0 = ((SearchSystemItem2)searchItem).MexeSid0;
