@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using MEXE02CommonLib;
+using Xunit;
+
+namespace MEXE02.Tests
+{
+	// Issue 11 J13: the AZ document's Tools > Firmware update against the emulated driver.
+	[Collection("Program")]
+	public class FirmwareTests : IDisposable
+	{
+		static readonly string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
+		readonly string dir = Environment.CurrentDirectory;
+
+		public FirmwareTests()
+		{
+			TheProgram.App.ToString();
+			Run("\"" + dir + "\" --set @10=0x201 --set @11=0x1");
+		}
+
+		public void Dispose()
+		{
+			Run("--stop \"" + dir + "\"");
+		}
+
+		static void Run(string args)
+		{
+			var psi = new ProcessStartInfo("bash", "\"" + Path.Combine(root, "stubs", "start-driver.sh") + "\" " + args);
+			psi.UseShellExecute = false;
+			psi.RedirectStandardOutput = true;
+			using (Process p = Process.Start(psi)) {
+				p.StandardOutput.ReadToEnd();
+				p.WaitForExit();
+			}
+		}
+
+		static string MessageText(Form box)
+		{
+			FieldInfo f = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+			return f == null ? box.Text : (string)f.GetValue(box);
+		}
+
+		// The check session passes (login, ids, logout), the tool run with /VER answers its version (0x20:
+		// status "0.20"), drive prohibit and permit pass, and the tool run with /COM<port> opens the driver's
+		// line (exit 0; a run without the port gives -1 and the failure message): completed.
+		[Fact]
+		public void FirmwareUpdateRunsTheToolAndCompletes()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				var messages = new List<string>();
+				bool done = TheProgram.Answering(box => { messages.Add(MessageText(box)); TheProgram.Click(box, "OK", "Yes"); },
+					() => doc.GetFunction("FirmwareUpdateFunction").DoFunction());
+				string all = string.Join(" | ", messages);
+				Assert.True(done && messages.Count == 3, all);
+				Assert.Contains("Update the driver's firmware", messages[0]);
+				Assert.True(messages[1].Contains("status 0.20") && messages[1].Contains("Start the update"), all);
+				Assert.Contains("The firmware update is complete", messages[2]);
+			}
+			finally {
+				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+	}
+}
