@@ -235,5 +235,25 @@ namespace MEXE02.Tests
 				Assert.Equal("10", g.Text(0, 1));
 			}
 		}
+
+		// J18 input-support view: View > Address input lists the series' monitor addresses (write and read
+		// address); choosing one writes its name and write address into the target box.
+		[Fact]
+		public void AddressInputWritesTheChosenAddress()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("InputSupportViewFunction").DoFunction()));
+				Control view = TheProgram.OnUi(() => (Control)((IViewManager)doc.GetProperty("InputSupportView")).CreateView());
+				ListView list = TheProgram.OnUi(() => TheProgram.AllControls(view).OfType<ListView>().First(l => l.Name == "AddressListView"));
+				Assert.Equal("Command position 00C6,Feedback position 00CC,Operating speed 00C8", TheProgram.OnUi(() =>
+					string.Join(",", list.Items.Cast<ListViewItem>().Select(item => item.Text + " " + item.SubItems[1].Text))));
+				TheProgram.OnUi(() => list.Items[1].Selected = true);
+				Assert.Equal("Feedback position (00CC)", TheProgram.OnUi(() =>
+					TheProgram.AllControls(view).First(c => c.Name == "TargetInputTextBox").Text));
+			} finally {
+				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
 	}
 }
