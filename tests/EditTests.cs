@@ -237,7 +237,7 @@ namespace MEXE02.Tests
 		}
 
 		// J18 input-support view: View > Address input lists the series' monitor addresses (write and read
-		// address); choosing one writes its name and write address into the target box.
+		// address); choosing one writes its name and write address into the target box; its numeric field is checked when left.
 		[Fact]
 		public void AddressInputWritesTheChosenAddress()
 		{
@@ -251,6 +251,14 @@ namespace MEXE02.Tests
 				TheProgram.OnUi(() => list.Items[1].Selected = true);
 				Assert.Equal("Feedback position (00CC)", TheProgram.OnUi(() =>
 					TheProgram.AllControls(view).First(c => c.Name == "TargetInputTextBox").Text));
+
+				// The numeric field (0-5000, increment 10) when left: clamped, down to the increment, bad text undone.
+				NumericUpDown speed = TheProgram.OnUi(() => TheProgram.AllControls(view).OfType<NumericUpDown>().First(n => n.Name == "SpeedValueNumericUpDown"));
+				MethodInfo onLeave = typeof(Control).GetMethod("OnLeave", BindingFlags.NonPublic | BindingFlags.Instance);
+				Func<string, decimal> leave = text => TheProgram.OnUi(() => { speed.Text = text; onLeave.Invoke(speed, new object[] { EventArgs.Empty }); return speed.Value; });
+				Assert.Equal(5000m, leave("12345"));
+				Assert.Equal(1230m, leave("1234"));
+				Assert.Equal(1230m, leave("12a"));
 			} finally {
 				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
 			}
