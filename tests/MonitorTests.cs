@@ -183,6 +183,32 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 			}
 		}
 
+		// J22: File > Export alarm history (AR): after Read in the alarm history view, the export writes the
+		// view's grid as CSV, one row per alarm with its code and message.
+		[Fact]
+		public void AlarmHistoryExportWritesTheRowsAsCsv()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			string path = Path.Combine(Path.GetTempPath(), "alarm-history-" + Guid.NewGuid().ToString("N") + ".csv");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("OnlineModeFunction").DoFunction()));
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("AlarmHistoryViewFunction").DoFunction()));
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f).Any(c => c.Name == "AlarmGrid")));
+				TheProgram.OnUi(() => ClickOn(TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "ReadButton")));
+				Assert.True(TheProgram.Answering(form => {
+					TheProgram.AllControls(form).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+					form.BeginInvoke((Action)(() => TheProgram.Click(form, "Save")));
+				}, () => doc.GetFunction("HistoryExportFunction").DoFunction()));
+				string[] lines = File.ReadAllLines(path);
+				Assert.Equal(new[] { "Present,30,Overload", "1,20,Overcurrent", "2,41,EEPROM error" }, lines.Skip(1).Take(3));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+				File.Delete(path);
+			}
+		}
+
 		// J45: File > Export monitor information (AZ): the dialog lists the status monitor (checked); with
 		// "read the driver first" it logs in and checks the system, shows the monitor and saves its image
 		// as <folder>\<time stamp>\StatusMonitorChildView.bmp.
