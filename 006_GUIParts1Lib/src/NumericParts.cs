@@ -24,7 +24,6 @@ namespace GUIParts1Lib
 			ValueNumericUpDown.Name = "ValueNumericUpDown";
 			ValueNumericUpDown.Location = new Point( 144, 3 );
 			ValueNumericUpDown.Size = new Size( 100, 20 );
-			ValueNumericUpDown.TextAlign = HorizontalAlignment.Right;
 			ValueNumericUpDown.Leave += new EventHandler( OnLeave );
 			Name = "";
 			Size = new Size( 248, 26 );
