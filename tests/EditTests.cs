@@ -237,7 +237,7 @@ namespace MEXE02.Tests
 		}
 
 		// J18 input-support view: View > Address input lists the series' monitor addresses (write and read
-		// address); choosing one writes its name and write address into the target box; its numeric field is checked when left.
+		// address); choosing one writes its name and write address into the target box; its numeric field is checked when left and stepped by Up/Down.
 		[Fact]
 		public void AddressInputWritesTheChosenAddress()
 		{
@@ -259,6 +259,15 @@ namespace MEXE02.Tests
 				Assert.Equal(5000m, leave("12345"));
 				Assert.Equal(1230m, leave("1234"));
 				Assert.Equal(1230m, leave("12a"));
+				// Up and Down add and take the step field's value, within the range.
+				NumericUpDown step = TheProgram.OnUi(() => TheProgram.AllControls(view).OfType<NumericUpDown>().First(n => n.Name == "StepValueNumericUpDown"));
+				TheProgram.OnUi(() => step.Value = 1000);
+				Func<string, decimal> press = name => TheProgram.OnUi(() => {
+					typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(TheProgram.AllControls(view).First(c => c.Name == name), new object[] { EventArgs.Empty });
+					return speed.Value; });
+				Assert.Equal(230m, press("DownButton"));
+				Assert.Equal(0m, press("DownButton"));
+				Assert.Equal(1000m, press("UpButton"));
 			} finally {
 				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
 			}
