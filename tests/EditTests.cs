@@ -235,5 +235,42 @@ namespace MEXE02.Tests
 				Assert.Equal("10", g.Text(0, 1));
 			}
 		}
+
+		// J18 input-support view: View > Address input lists the series' monitor addresses (write and read
+		// address); choosing one writes its name and write address into the target box; its numeric field is checked when left and stepped by Up/Down.
+		[Fact]
+		public void AddressInputWritesTheChosenAddress()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("InputSupportViewFunction").DoFunction()));
+				Control view = TheProgram.OnUi(() => (Control)((IViewManager)doc.GetProperty("InputSupportView")).CreateView());
+				ListView list = TheProgram.OnUi(() => TheProgram.AllControls(view).OfType<ListView>().First(l => l.Name == "AddressListView"));
+				Assert.Equal("Command position 00C6,Feedback position 00CC,Operating speed 00C8", TheProgram.OnUi(() =>
+					string.Join(",", list.Items.Cast<ListViewItem>().Select(item => item.Text + " " + item.SubItems[1].Text))));
+				TheProgram.OnUi(() => list.Items[1].Selected = true);
+				Assert.Equal("Feedback position (00CC)", TheProgram.OnUi(() =>
+					TheProgram.AllControls(view).First(c => c.Name == "TargetInputTextBox").Text));
+
+				// The numeric field (0-5000, increment 10) when left: clamped, down to the increment, bad text undone.
+				NumericUpDown speed = TheProgram.OnUi(() => TheProgram.AllControls(view).OfType<NumericUpDown>().First(n => n.Name == "SpeedValueNumericUpDown"));
+				MethodInfo onLeave = typeof(Control).GetMethod("OnLeave", BindingFlags.NonPublic | BindingFlags.Instance);
+				Func<string, decimal> leave = text => TheProgram.OnUi(() => { speed.Text = text; onLeave.Invoke(speed, new object[] { EventArgs.Empty }); return speed.Value; });
+				Assert.Equal(5000m, leave("12345"));
+				Assert.Equal(1230m, leave("1234"));
+				Assert.Equal(1230m, leave("12a"));
+				// Up and Down add and take the step field's value, within the range.
+				NumericUpDown step = TheProgram.OnUi(() => TheProgram.AllControls(view).OfType<NumericUpDown>().First(n => n.Name == "StepValueNumericUpDown"));
+				TheProgram.OnUi(() => step.Value = 1000);
+				Func<string, decimal> press = name => TheProgram.OnUi(() => {
+					typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(TheProgram.AllControls(view).First(c => c.Name == name), new object[] { EventArgs.Empty });
+					return speed.Value; });
+				Assert.Equal(230m, press("DownButton"));
+				Assert.Equal(0m, press("DownButton"));
+				Assert.Equal(1000m, press("UpButton"));
+			} finally {
+				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
 	}
 }

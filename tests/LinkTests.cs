@@ -313,10 +313,12 @@ namespace MEXE02.Tests
 		// J35: opening the link of View > Parameters online (its check box) finds the driver's data out of step
 		// with the new document and offers upload or download; Upload reads the driver's value into the grid.
 		// Unchecking closes the link.
-		[Fact]
-		public void OpeningTheLinkOffersToSynchronizeAndUploads()
+		[Theory]
+		[InlineData("AR", "AR-D")]
+		[InlineData("AZ", "AZ-D")]
+		public void OpeningTheLinkOffersToSynchronizeAndUploads(string series, string system)
 		{
-			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			IDocument doc = DocumentTests.NewDocument(series, system);
 			try {
 				Assert.True(TheProgram.OnUi(() => doc.GetFunction("SyncParamViewFunction").DoFunction()));
 				CheckBox check = TheProgram.OnUi(() => TheProgram.AllControls(TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f)
@@ -357,10 +359,105 @@ namespace MEXE02.Tests
 				Assert.True(Online(doc).IsOnline);
 				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("OnlineParamData")).SetValue(771, 4321)));
 				Assert.Contains("V1 20-83-03-E1-10-00-00", File.ReadAllText(Path.Combine(dir, ".driver.log")));
-				TheProgram.OnUi(() => onClick.Invoke(check, new object[] { EventArgs.Empty }));
+				// (going offline asks to store the values in NV: No)
+				TheProgram.Answering(box => TheProgram.Click(box, "No"), () => { onClick.Invoke(check, new object[] { EventArgs.Empty }); return true; });
 				Assert.False(Online(doc).IsOnline);
 			}
 			finally {
+				Close(doc);
+			}
+		}
+
+		// J32: View > Parameters live going online has the driver reload its RAM from NV (driver read); going
+		// offline stores the live edit in NV after a Yes (driver write) and makes it the document's value.
+		[Fact]
+		public void DriverWriteStoresTheLiveEditInNvAndTheDocument()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("LiveParamViewFunction").DoFunction()));
+				CheckBox check = TheProgram.OnUi(() => TheProgram.AllControls(TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f)
+					.Any(c => c.Name == "CommuViewCheckBox"))).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
+				MethodInfo onClick = typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance);
+				var messages = new List<string>();
+				TheProgram.Answering(Transfer(messages), () => { onClick.Invoke(check, new object[] { EventArgs.Empty }); return true; });
+				Assert.True(Online(doc).IsOnline, string.Join(" | ", messages));
+				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("OnlineParamData")).SetValue(771, 4321)));
+				TheProgram.Answering(box => {
+					if (box.GetType().Name != "ProgressDialog") {
+						messages.Add(MessageText(box));
+						TheProgram.Click(box, "Yes", "OK");
+					}
+				},
+					() => { onClick.Invoke(check, new object[] { EventArgs.Empty }); return true; });
+				Assert.False(Online(doc).IsOnline);
+				Assert.True(messages.Count == 1 && messages[0].Contains("non-volatile memory?"), string.Join(" | ", messages));
+				string log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
+				int read = log.IndexOf("V1 20-01-24-"), write = log.IndexOf("V1 20-83-03-E1-10-00-00");
+				Assert.True(read > 0 && write > read && log.IndexOf("V1 20-01-21-", write) > write, log);
+				Assert.Equal(4321, TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).GetValue(771)));
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		// J29 with "Verify afterwards" ticked in the range dialog: the download reads the range back after the
+		// NV store and, with no difference, ends with the one success message.
+		[Theory]
+		[InlineData("AR", "AR-D", "V1 20-01-21-", "V1 20-03-03-")]
+		[InlineData("AZ", "AZ-D", "V2 0C-00-81-00-00-01-", "V2 18-00-82-00-01-03-")]
+		public void DownloadWithVerifyReadsTheRangeBack(string series, string system, string nvSave, string readBack)
+		{
+			IDocument doc = DocumentTests.NewDocument(series, system);
+			try {
+				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(771, 4321)));
+				var messages = new List<string>();
+				Action<Form> transfer = Transfer(messages);
+				bool done = TheProgram.Answering(form => {
+					if (form.GetType().Name == "DataRangeSelectDialog")
+						TheProgram.AllControls(form).OfType<CheckBox>().First(c => c.Text == "Verify afterwards").Checked = true;
+					transfer(form);
+				}, () => doc.GetFunction("DownloadFunction").DoFunction());
+				Assert.True(done, string.Join(" | ", messages));
+				Assert.True(messages.Count == 1 && messages[0].Contains("The data was written to the driver"), string.Join(" | ", messages));
+				string log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
+				Assert.True(log.IndexOf(readBack, Math.Max(0, log.IndexOf(nvSave))) > log.IndexOf(nvSave), log);
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		// J3 from a document: an AZ document's upload that finds an AR-D driver (its ids) offers a new
+		// document; Yes opens an AR-D document through the app's ParentUploadFunction with the driver's data.
+		[Fact]
+		public void UploadOfAnotherSystemHandsOverToANewDocument()
+		{
+			Run("--stop");
+			Start("--set", "@10=0x101");
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			ISeries ar = TheProgram.App.GetSeries().Cast<ISeries>().First(s => s.SeriesName == "AR");
+			int before = ar.GetDocumentList().Count;
+			IDocument opened = null;
+			try {
+				var messages = new List<string>();
+				Action<Form> transfer = Transfer(messages);
+				TheProgram.Answering(form => {
+					if (form.GetType().Name.StartsWith("MessageBox") && MessageText(form).Contains("new document?")) {
+						messages.Add(MessageText(form));
+						TheProgram.Click(form, "Yes");
+					}
+					else
+						transfer(form);
+				}, () => doc.GetFunction("UploadFunction").DoFunction());
+				opened = ar.GetDocumentList().Count > before ? (IDocument)ar.GetDocumentList()[before] : null;
+				Assert.True(opened != null && messages[0].Contains("another system"), string.Join(" | ", messages));
+				Assert.Contains("12345", GridTexts(opened));
+			}
+			finally {
+				if (opened != null)
+					Close(opened);
 				Close(doc);
 			}
 		}
