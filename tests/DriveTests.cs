@@ -16,43 +16,19 @@ namespace MEXE02.Tests
 	[Collection("Program")]
 	public class DriveTests : IDisposable
 	{
-		static readonly string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
 		readonly string dir = Environment.CurrentDirectory;
 
 		public DriveTests()
 		{
 			TheProgram.App.ToString();
 			// AR-D: position 32:00; JOG + 41:00, JOG - 41:01, return to origin 41:02; stop 41:10.
-			string output = Run("\"" + dir + "\" --log --position 32:00 --drive 41:00=2000 --drive 41:01=-2000 --drive 41:02=-4000 --stop 41:10");
+			string output = TheProgram.Driver("\"" + dir + "\" --log --position 32:00 --drive 41:00=2000 --drive 41:01=-2000 --drive 41:02=-4000 --stop 41:10");
 			Assert.Contains("DRIVER_PID=", output);
 		}
 
 		public void Dispose()
 		{
-			Run("--stop \"" + dir + "\"");
-		}
-
-		static string Run(string args)
-		{
-			var psi = new ProcessStartInfo("bash", "\"" + Path.Combine(root, "stubs", "start-driver.sh") + "\" " + args);
-			psi.UseShellExecute = false;
-			psi.RedirectStandardOutput = true;
-			using (Process p = Process.Start(psi)) {
-				string text = p.StandardOutput.ReadToEnd();
-				p.WaitForExit();
-				return text;
-			}
-		}
-
-		static void ClickOn(Control control)
-		{
-			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
-		}
-
-		static string MessageText(Form box)
-		{
-			FieldInfo f = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-			return f == null ? box.Text : (string)f.GetValue(box);
+			TheProgram.Driver("--stop \"" + dir + "\"");
 		}
 
 		// The position shown, read after the polling had time to bring a new value.
@@ -68,7 +44,7 @@ namespace MEXE02.Tests
 			Assert.True(TheProgram.OnUi(() => doc.GetFunction("TestDriveViewFunction").DoFunction()));
 			Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "TestDriveView")));
 			var boxes = new List<string>();
-			TheProgram.Answering(box => { boxes.Add(MessageText(box)); TheProgram.Click(box, "OK"); }, () => { ClickOn(Find(window, "CommuViewCheckBox")); return true; });
+			TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(Find(window, "CommuViewCheckBox")); return true; });
 			Assert.True(TheProgram.OnUi(() => ((CheckBox)Find(window, "CommuViewCheckBox")).Checked), string.Join(" | ", boxes));
 			return window;
 		}
@@ -88,14 +64,14 @@ namespace MEXE02.Tests
 				Form window = OpenAndStart(doc);
 				Control position = Find(window, "positionLabel");
 				int start = Position(position);
-				TheProgram.OnUi(() => ClickOn(Find(window, "jogPlusButton")));
+				TheProgram.OnUi(() => TheProgram.ClickOn(Find(window, "jogPlusButton")));
 				int moving = Position(position);
 				Assert.True(moving > start, start + " -> " + moving);
-				TheProgram.OnUi(() => ClickOn(Find(window, "stopButton")));
+				TheProgram.OnUi(() => TheProgram.ClickOn(Find(window, "stopButton")));
 				int stopped = Position(position);
 				Assert.Equal(stopped, Position(position));
 
-				TheProgram.OnUi(() => ClickOn(Find(window, "CommuViewCheckBox")));
+				TheProgram.OnUi(() => TheProgram.ClickOn(Find(window, "CommuViewCheckBox")));
 				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
 				string log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
 				Assert.True(log.Contains("V1 20-40-00-") && log.Contains("V1 20-40-01-"), "remote mode on and off");
@@ -117,14 +93,14 @@ namespace MEXE02.Tests
 				Control button = Find(window, "returnDriveButton");
 				int start = Position(position);
 				var answered = new List<string>();
-				TheProgram.Answering(box => { answered.Add(MessageText(box)); TheProgram.Click(box, "No"); }, () => { ClickOn(button); return true; });
+				TheProgram.Answering(box => { answered.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "No"); }, () => { TheProgram.ClickOn(button); return true; });
 				Assert.True(answered.Count == 1 && answered[0].Contains("stroke origin"), string.Join(" | ", answered));
 				Assert.Equal(start, Position(position));
 
 				int first = int.MinValue, moved = 0, ticks = 0;
 				TheProgram.Answering(box => {
 					if (box.GetType().Name != "DrivingDialog") {
-						answered.Add(MessageText(box));
+						answered.Add(TheProgram.MessageText(box));
 						TheProgram.Click(box, "Yes", "OK");
 						return;
 					}
@@ -135,7 +111,7 @@ namespace MEXE02.Tests
 					moved = first - now;
 					if (moved > 500 || ++ticks > 30)
 						TheProgram.Click(box, "Stop");
-				}, () => { ClickOn(button); return true; });
+				}, () => { TheProgram.ClickOn(button); return true; });
 				Assert.True(answered.Count == 2 && moved > 500, moved + ": " + string.Join(" | ", answered));
 				int stopped = Position(position);
 				Assert.True(stopped < start, start + " -> " + stopped);

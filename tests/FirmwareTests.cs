@@ -13,35 +13,17 @@ namespace MEXE02.Tests
 	[Collection("Program")]
 	public class FirmwareTests : IDisposable
 	{
-		static readonly string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
 		readonly string dir = Environment.CurrentDirectory;
 
 		public FirmwareTests()
 		{
 			TheProgram.App.ToString();
-			Run("\"" + dir + "\" --set @10=0x201 --set @11=0x1");
+			TheProgram.Driver("\"" + dir + "\" --set @10=0x201 --set @11=0x1");
 		}
 
 		public void Dispose()
 		{
-			Run("--stop \"" + dir + "\"");
-		}
-
-		static void Run(string args)
-		{
-			var psi = new ProcessStartInfo("bash", "\"" + Path.Combine(root, "stubs", "start-driver.sh") + "\" " + args);
-			psi.UseShellExecute = false;
-			psi.RedirectStandardOutput = true;
-			using (Process p = Process.Start(psi)) {
-				p.StandardOutput.ReadToEnd();
-				p.WaitForExit();
-			}
-		}
-
-		static string MessageText(Form box)
-		{
-			FieldInfo f = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-			return f == null ? box.Text : (string)f.GetValue(box);
+			TheProgram.Driver("--stop \"" + dir + "\"");
 		}
 
 		// The check session passes (login, ids, logout), the tool run with /VER answers its version (0x20:
@@ -53,7 +35,7 @@ namespace MEXE02.Tests
 			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
 			try {
 				var messages = new List<string>();
-				bool done = TheProgram.Answering(box => { messages.Add(MessageText(box)); TheProgram.Click(box, "OK", "Yes"); },
+				bool done = TheProgram.Answering(box => { messages.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK", "Yes"); },
 					() => doc.GetFunction("FirmwareUpdateFunction").DoFunction());
 				string all = string.Join(" | ", messages);
 				Assert.True(done && messages.Count == 3, all);

@@ -14,7 +14,6 @@ namespace MEXE02.Tests
 	[Collection("Program")]
 	public class LinkTests : IDisposable
 	{
-		static readonly string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
 		readonly string dir = Environment.CurrentDirectory;
 		int driverPid;
 
@@ -46,21 +45,7 @@ namespace MEXE02.Tests
 		string Run(params string[] args)
 		{
 			string all = args.Length > 0 && args[0] == "--stop" ? "--stop \"" + dir + "\"" : "\"" + dir + "\" " + string.Join(" ", args);
-			var psi = new ProcessStartInfo("bash", "\"" + Path.Combine(root, "stubs", "start-driver.sh") + "\" " + all);
-			psi.UseShellExecute = false;
-			psi.RedirectStandardOutput = true;
-			using (Process p = Process.Start(psi)) {
-				string text = p.StandardOutput.ReadToEnd();
-				p.WaitForExit();
-				return text;
-			}
-		}
-
-		// The text of a message box (Mono's MessageBoxForm keeps it in a private field).
-		static string MessageText(Form box)
-		{
-			FieldInfo f = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-			return f == null ? box.Text : (string)f.GetValue(box);
+			return TheProgram.Driver(all);
 		}
 
 		// Answers the dialogs of a transfer: OK in the range dialog and in message boxes, No where there is
@@ -72,7 +57,7 @@ namespace MEXE02.Tests
 				if (type == "DataRangeSelectDialog")
 					TheProgram.Click(form, "OK");
 				else if (type != "ProgressDialog") {
-					messages.Add(MessageText(form));
+					messages.Add(TheProgram.MessageText(form));
 					TheProgram.Click(form, "OK", "No");
 				}
 			};
@@ -125,7 +110,7 @@ namespace MEXE02.Tests
 
 				Process.Start("kill", "-STOP " + driverPid).WaitForExit();
 				var texts = new List<string>();
-				bool online = TheProgram.Answering(box => { texts.Add(MessageText(box)); TheProgram.Click(box, "OK"); },
+				bool online = TheProgram.Answering(box => { texts.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); },
 					() => doc.GetFunction("OnlineModeFunction").DoFunction());
 				Process.Start("kill", "-CONT " + driverPid).WaitForExit();
 				Assert.False(online);
@@ -251,8 +236,8 @@ namespace MEXE02.Tests
 				var messages = new List<string>();
 				Action<Form> transfer = Transfer(messages);
 				Assert.True(TheProgram.Answering(form => {
-					if (form.GetType().Name.StartsWith("MessageBox") && MessageText(form).Contains("now?")) {
-						messages.Add(MessageText(form));
+					if (form.GetType().Name.StartsWith("MessageBox") && TheProgram.MessageText(form).Contains("now?")) {
+						messages.Add(TheProgram.MessageText(form));
 						TheProgram.Click(form, "Yes");
 					}
 					else
@@ -385,7 +370,7 @@ namespace MEXE02.Tests
 				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("OnlineParamData")).SetValue(771, 4321)));
 				TheProgram.Answering(box => {
 					if (box.GetType().Name != "ProgressDialog") {
-						messages.Add(MessageText(box));
+						messages.Add(TheProgram.MessageText(box));
 						TheProgram.Click(box, "Yes", "OK");
 					}
 				},
@@ -444,8 +429,8 @@ namespace MEXE02.Tests
 				var messages = new List<string>();
 				Action<Form> transfer = Transfer(messages);
 				TheProgram.Answering(form => {
-					if (form.GetType().Name.StartsWith("MessageBox") && MessageText(form).Contains("new document?")) {
-						messages.Add(MessageText(form));
+					if (form.GetType().Name.StartsWith("MessageBox") && TheProgram.MessageText(form).Contains("new document?")) {
+						messages.Add(TheProgram.MessageText(form));
 						TheProgram.Click(form, "Yes");
 					}
 					else

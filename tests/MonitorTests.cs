@@ -16,7 +16,6 @@ namespace MEXE02.Tests
 	[Collection("Program")]
 	public class MonitorTests : IDisposable
 	{
-		static readonly string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
 		readonly string dir = Environment.CurrentDirectory;
 
 		public MonitorTests()
@@ -24,7 +23,7 @@ namespace MEXE02.Tests
 			TheProgram.App.ToString();
 			// I/O words of AR_D1.xml: inputs 31:00, outputs 31:01 (a walking bit each); AZ_D1.xml's ids,
 			// status monitor registers @40-@42, state @43 (operating), lamp bits @44 (green), alarm @45 (overload).
-			string output = Run("\"" + dir + "\" --io 31:00-31:01 --set @10=0x201 --set @11=0x1 --monitor @40-@42 --set @43=1 --set @44=2 --set @45=0x30" +
+			string output = TheProgram.Driver("\"" + dir + "\" --io 31:00-31:01 --set @10=0x201 --set @11=0x1 --monitor @40-@42 --set @43=1 --set @44=2 --set @45=0x30" +
 				// AR_D1.xml's alarm words: present 40:00, history 40:01-40:04 (newest first).
 				" --alarm 40:00=0x30 --alarm-history 40:01-40:04 --set 40:01=0x20 --set 40:02=0x41" +
 				// its information words: present 48:00 (warning bits 0 and 2), history 48:01-48:02.
@@ -34,25 +33,7 @@ namespace MEXE02.Tests
 
 		public void Dispose()
 		{
-			Run("--stop \"" + dir + "\"");
-		}
-
-		static string Run(string args)
-		{
-			var psi = new ProcessStartInfo("bash", "\"" + Path.Combine(root, "stubs", "start-driver.sh") + "\" " + args);
-			psi.UseShellExecute = false;
-			psi.RedirectStandardOutput = true;
-			using (Process p = Process.Start(psi)) {
-				string text = p.StandardOutput.ReadToEnd();
-				p.WaitForExit();
-				return text;
-			}
-		}
-
-		// A click on a control, as the mouse gives it.
-		static void ClickOn(Control control)
-		{
-			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
+			TheProgram.Driver("--stop \"" + dir + "\"");
 		}
 
 		// The lamps lit now, as "inputLabel3" etc.
@@ -77,7 +58,7 @@ namespace MEXE02.Tests
 				CheckBox check = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
 
 				var boxes = new List<string>();
-				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { ClickOn(check); return true; }, boxes);
+				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
 				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
 				Assert.True(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
 				var seen = new HashSet<string>();
@@ -89,7 +70,7 @@ namespace MEXE02.Tests
 				}
 				Assert.True(seen.Count >= 2, "lamps seen: " + string.Join(" | ", seen));
 
-				TheProgram.OnUi(() => ClickOn(check));
+				TheProgram.OnUi(() => TheProgram.ClickOn(check));
 				Assert.False(TheProgram.OnUi(() => check.Checked));
 				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
 			}
@@ -124,7 +105,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				Assert.Equal("Command speed", TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "SpeedNameLabel").Text));
 
 				var boxes = new List<string>();
-				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { ClickOn(check); return true; }, boxes);
+				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
 				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
 				var seen = new HashSet<string>();
 				for (int i = 0; i < 40 && seen.Count < 3; i++) {
@@ -135,7 +116,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				}
 				Assert.True(seen.Count >= 2, "values seen: " + string.Join(" | ", seen));
 
-				TheProgram.OnUi(() => ClickOn(check));
+				TheProgram.OnUi(() => TheProgram.ClickOn(check));
 				Assert.False(TheProgram.OnUi(() => check.Checked));
 				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
 			}
@@ -158,7 +139,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				var grid = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First(c => c.Name == "AlarmGrid"));
 				Button read = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "ReadButton"));
 				Assert.Equal("Read", TheProgram.OnUi(() => read.Text));
-				TheProgram.OnUi(() => ClickOn(read));
+				TheProgram.OnUi(() => TheProgram.ClickOn(read));
 				string rows = TheProgram.OnUi(() => string.Join("|", Enumerable.Range(1, 3).Select(r => grid.get_TextMatrix(r, 1) + " " + grid.get_TextMatrix(r, 2))));
 				Assert.Equal("30 Overload|20 Overcurrent|41 EEPROM error", rows);
 
@@ -174,7 +155,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 					seen = history.get_TextMatrix(1, 2) + "|" + TheProgram.AllControls(dialog).First(c => c.Name == "textCause").Text
 						+ "|" + TheProgram.AllControls(dialog).First(c => c.Name == "textMeasures").Text;
 					dialog.Close();
-				}, () => { ClickOn(details); return true; });
+				}, () => { TheProgram.ClickOn(details); return true; });
 				Assert.Equal("Overcurrent|The stored parameters are damaged.|Initialize the parameters and write them again.", seen);
 			}
 			finally {
@@ -194,7 +175,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				Assert.True(TheProgram.OnUi(() => doc.GetFunction("OnlineModeFunction").DoFunction()));
 				Assert.True(TheProgram.OnUi(() => doc.GetFunction("AlarmHistoryViewFunction").DoFunction()));
 				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f).Any(c => c.Name == "AlarmGrid")));
-				TheProgram.OnUi(() => ClickOn(TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "ReadButton")));
+				TheProgram.OnUi(() => TheProgram.ClickOn(TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "ReadButton")));
 				Assert.True(TheProgram.Answering(form => {
 					TheProgram.AllControls(form).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
 					form.BeginInvoke((Action)(() => TheProgram.Click(form, "Save")));
@@ -259,14 +240,14 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				Control lamp = TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "LampNameLabel"));
 				Assert.Equal("Lamp", TheProgram.OnUi(() => lamp.Text));
 				var boxes = new List<string>();
-				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { ClickOn(check); return true; }, boxes);
+				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
 				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
 				for (int i = 0; i < 30 && TheProgram.OnUi(() => state.Text) != "Operating"; i++)
 					Thread.Sleep(100);
 				Assert.Equal("Operating", TheProgram.OnUi(() => state.Text));
 				Color colour = TheProgram.OnUi(() => lamp.BackColor);
 				Assert.True(colour.G == 255 && colour.R == 0 && colour.B == 0, colour.ToString());
-				TheProgram.OnUi(() => ClickOn(check));
+				TheProgram.OnUi(() => TheProgram.ClickOn(check));
 				Assert.False(TheProgram.OnUi(() => check.Checked));
 			}
 			finally {
@@ -286,13 +267,13 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				Control model = TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "ModelValueTextBox"));
 				Control alarm = TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "AlarmValueTextBox"));
 				var boxes = new List<string>();
-				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { ClickOn(check); return true; }, boxes);
+				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
 				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
 				for (int i = 0; i < 30 && TheProgram.OnUi(() => alarm.Text) != "30:Overload"; i++)
 					Thread.Sleep(100);
 				Assert.Equal("30:Overload", TheProgram.OnUi(() => alarm.Text));
 				Assert.Equal("AZD-AD", TheProgram.OnUi(() => model.Text));
-				TheProgram.OnUi(() => ClickOn(check));
+				TheProgram.OnUi(() => TheProgram.ClickOn(check));
 				Assert.False(TheProgram.OnUi(() => check.Checked));
 			}
 			finally {
@@ -311,7 +292,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				CheckBox check = CommuCheckBox(doc, "InformationViewFunction", out window);
 				var grid = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First(c => c.Name == "InfoGrid"));
 				var boxes = new List<string>();
-				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { ClickOn(check); return true; }, boxes);
+				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
 				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
 				Assert.Equal("00000011|00000002|00000000", TheProgram.OnUi(() => string.Join("|", Enumerable.Range(1, 3).Select(r => grid.get_TextMatrix(r, 1)))));
 				Color on = ColorManager.GetInstance().GetProperty("SignalOn");
@@ -321,7 +302,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 					lit = TheProgram.OnUi(() => string.Join(",", TheProgram.AllControls(window).OfType<Label>().Where(l => l.BackColor == on).Select(l => l.Name)));
 				}
 				Assert.Equal("OverheatNameLabel,OvervoltageNameLabel", lit);
-				TheProgram.OnUi(() => ClickOn(check));
+				TheProgram.OnUi(() => TheProgram.ClickOn(check));
 				Assert.False(TheProgram.OnUi(() => check.Checked));
 			}
 			finally {

@@ -14,7 +14,6 @@ namespace MEXE02.Tests
 	[Collection("Program")]
 	public class ServiceTests : IDisposable
 	{
-		static readonly string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
 		readonly string dir = Environment.CurrentDirectory;
 
 		public ServiceTests()
@@ -39,26 +38,12 @@ namespace MEXE02.Tests
 		string Run(params string[] args)
 		{
 			string all = args.Length > 0 && args[0] == "--stop" ? "--stop \"" + dir + "\"" : "\"" + dir + "\" " + string.Join(" ", args);
-			var psi = new ProcessStartInfo("bash", "\"" + Path.Combine(root, "stubs", "start-driver.sh") + "\" " + all);
-			psi.UseShellExecute = false;
-			psi.RedirectStandardOutput = true;
-			using (Process p = Process.Start(psi)) {
-				string text = p.StandardOutput.ReadToEnd();
-				p.WaitForExit();
-				return text;
-			}
+			return TheProgram.Driver(all);
 		}
 
 		string DriverLog()
 		{
 			return File.ReadAllText(Path.Combine(dir, ".driver.log"));
-		}
-
-		// The text of a message box (Mono's MessageBoxForm keeps it in a private field).
-		static string MessageText(Form box)
-		{
-			FieldInfo f = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-			return f == null ? box.Text : (string)f.GetValue(box);
 		}
 
 		// Runs a document function, answering Yes to questions and OK to the rest; returns the texts shown.
@@ -69,7 +54,7 @@ namespace MEXE02.Tests
 				if (form.GetType().Name == "ProgressDialog")
 					return;
 				if (form.GetType().Name.StartsWith("MessageBox")) {
-					texts.Add(MessageText(form));
+					texts.Add(TheProgram.MessageText(form));
 					TheProgram.Click(form, "Yes", "OK");
 				}
 				else if (dialog != null)

@@ -16,7 +16,6 @@ namespace MEXE02.Tests
 	[Collection("Program")]
 	public class StreamingTests : IDisposable
 	{
-		static readonly string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
 		readonly string dir = Environment.CurrentDirectory;
 
 		public StreamingTests()
@@ -24,7 +23,7 @@ namespace MEXE02.Tests
 			TheProgram.App.ToString();
 			// AZ-D's ids and the streaming registers of AZ_D1.xml (bank 0): control 400, state 401, base time 403,
 			// 20 buffered samples of time stamps 500-513, CH1-CH4 600-613 ... 900-913, digital words A00-A13.
-			string output = Run("\"" + dir + "\" --set @10=0x201 --set @11=0x1 --stream-control @400 --stream-state @401"
+			string output = TheProgram.Driver("\"" + dir + "\" --set @10=0x201 --set @11=0x1 --stream-control @400 --stream-state @401"
 				+ " --stream-base @403 --stream-time @500-513 --stream-data @600-613 --stream-data @700-713"
 				+ " --stream-data @800-813 --stream-data @900-913 --stream-bits @A00-A13");
 			Assert.Contains("DRIVER_PID=", output);
@@ -32,24 +31,7 @@ namespace MEXE02.Tests
 
 		public void Dispose()
 		{
-			Run("--stop \"" + dir + "\"");
-		}
-
-		static string Run(string args)
-		{
-			var psi = new ProcessStartInfo("bash", "\"" + Path.Combine(root, "stubs", "start-driver.sh") + "\" " + args);
-			psi.UseShellExecute = false;
-			psi.RedirectStandardOutput = true;
-			using (Process p = Process.Start(psi)) {
-				string text = p.StandardOutput.ReadToEnd();
-				p.WaitForExit();
-				return text;
-			}
-		}
-
-		static void ClickOn(Control control)
-		{
-			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
+			TheProgram.Driver("--stop \"" + dir + "\"");
 		}
 
 		static object Call(object o, string name, params object[] args)
@@ -75,7 +57,7 @@ namespace MEXE02.Tests
 			Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "RunStopView")));
 			check[0] = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
 			var boxes = new List<string>();
-			TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { ClickOn(check[0]); return true; }, boxes);
+			TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check[0]); return true; }, boxes);
 			Assert.True(TheProgram.OnUi(() => check[0].Checked), string.Join(" | ", boxes));
 			return window;
 		}
@@ -91,7 +73,7 @@ namespace MEXE02.Tests
 		static void StopStreaming(Form window, CheckBox check)
 		{
 			Press(window, "RunStopView", "stopButton");
-			TheProgram.Answering(box => TheProgram.Click(box, "Yes", "OK"), () => { ClickOn(check); return true; });
+			TheProgram.Answering(box => TheProgram.Click(box, "Yes", "OK"), () => { TheProgram.ClickOn(check); return true; });
 		}
 
 		// Closes the document; a stream still running is stopped first (its view asks before stopping).

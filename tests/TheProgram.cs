@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -109,6 +111,33 @@ namespace MEXE02.Tests
 				}
 				finally { timer.Stop(); timer.Dispose(); }
 			});
+		}
+
+		// Runs stubs/start-driver.sh with args (start the emulated driver in a folder, or --stop it); returns its output.
+		public static string Driver(string args)
+		{
+			string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
+			var psi = new ProcessStartInfo("bash", "\"" + Path.Combine(root, "stubs", "start-driver.sh") + "\" " + args);
+			psi.UseShellExecute = false;
+			psi.RedirectStandardOutput = true;
+			using (Process p = Process.Start(psi)) {
+				string text = p.StandardOutput.ReadToEnd();
+				p.WaitForExit();
+				return text;
+			}
+		}
+
+		// A click on a control, as the mouse gives it.
+		public static void ClickOn(Control control)
+		{
+			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
+		}
+
+		// The text of a message box (Mono's MessageBoxForm keeps it in a private field).
+		public static string MessageText(Form box)
+		{
+			FieldInfo f = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+			return f == null ? box.Text : (string)f.GetValue(box);
 		}
 
 		// Clicks the button of a form whose text is one of texts (the first found), or closes the form.

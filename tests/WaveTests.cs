@@ -17,7 +17,6 @@ namespace MEXE02.Tests
 	[Collection("Program")]
 	public class WaveTests : IDisposable
 	{
-		static readonly string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
 		readonly string dir = Environment.CurrentDirectory;
 		readonly int driverPid;
 
@@ -26,7 +25,7 @@ namespace MEXE02.Tests
 			TheProgram.App.ToString();
 			// AR_D1.xml's wave commands: the trigger 41:* starts a 300 ms sampling, 42:00 is busy meanwhile, 44:00-01
 			// upload square waves (periods 20 and 40 samples), 45:00-01 sines of 100 samples a period (phase 0 and 1).
-			string output = Run("\"" + dir + "\" --wave-start 41:*=300 --wave-busy 42:0 --wave-bits 44:0-44:1 --wave-values 45:0-45:1");
+			string output = TheProgram.Driver("\"" + dir + "\" --wave-start 41:*=300 --wave-busy 42:0 --wave-bits 44:0-44:1 --wave-values 45:0-45:1");
 			foreach (string line in output.Split('\n'))
 				if (line.StartsWith("DRIVER_PID="))
 					driverPid = int.Parse(line.Substring(11));
@@ -35,31 +34,7 @@ namespace MEXE02.Tests
 
 		public void Dispose()
 		{
-			Run("--stop \"" + dir + "\"");
-		}
-
-		static string Run(string args)
-		{
-			var psi = new ProcessStartInfo("bash", "\"" + Path.Combine(root, "stubs", "start-driver.sh") + "\" " + args);
-			psi.UseShellExecute = false;
-			psi.RedirectStandardOutput = true;
-			using (Process p = Process.Start(psi)) {
-				string text = p.StandardOutput.ReadToEnd();
-				p.WaitForExit();
-				return text;
-			}
-		}
-
-		static void ClickOn(Control control)
-		{
-			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
-		}
-
-		// The text of a message box (Mono's MessageBoxForm keeps it in a private field).
-		static string MessageText(Form box)
-		{
-			FieldInfo f = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-			return f == null ? box.Text : (string)f.GetValue(box);
+			TheProgram.Driver("--stop \"" + dir + "\"");
 		}
 
 		// Answers a save dialog: the path into its file name box, then Save.
@@ -101,7 +76,7 @@ namespace MEXE02.Tests
 					TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "groupBox12CheckBox1").Checked = true;
 				});
 				var boxes = new System.Collections.Generic.List<string>();
-				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { ClickOn(start); return true; }, boxes);
+				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(start); return true; }, boxes);
 				for (int i = 0; i < 100 && TheProgram.OnUi(() => vdataMan.WaveBusyFlag); i++)
 					Thread.Sleep(100);
 				Assert.False(TheProgram.OnUi(() => vdataMan.WaveBusyFlag), "still sampling");
@@ -190,14 +165,14 @@ namespace MEXE02.Tests
 					TheProgram.Answering(form => {
 						form = Application.OpenForms.Cast<Form>().Last(f => f.Modal && f.Visible);
 						if (form.Name != "WaveFavoriteDialog") {
-							boxes.Add(MessageText(form));
+							boxes.Add(TheProgram.MessageText(form));
 							form.BeginInvoke((Action)(() => TheProgram.Click(form, "OK", "Yes")));
 						}
 						else if (!done) {
 							done = true;
 							form.BeginInvoke((Action)(() => { step(form); TheProgram.Click(form, "Close"); }));
 						}
-					}, () => { ClickOn(favorites); return true; });
+					}, () => { TheProgram.ClickOn(favorites); return true; });
 				};
 				Func<Form, string, Control> control = (form, n) => TheProgram.AllControls(form).First(c => c.Name == n);
 				Action<Form> select = form => ((ListView)control(form, "listView1")).Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;
@@ -243,7 +218,7 @@ namespace MEXE02.Tests
 					form.BeginInvoke((Action)(() => TheProgram.Click(form, "OK")));
 				}
 				else if (form.GetType().Name.Contains("MessageBox")) {
-					boxes.Add(MessageText(form));
+					boxes.Add(TheProgram.MessageText(form));
 					form.BeginInvoke((Action)(() => TheProgram.Click(form, "OK")));
 				}
 				else {
@@ -283,13 +258,13 @@ namespace MEXE02.Tests
 				var boxes = new System.Collections.Generic.List<string>();
 				Process.Start("kill", "-STOP " + driverPid).WaitForExit();
 				try {
-					TheProgram.Answering(box => { }, () => { ClickOn(start); return true; });
+					TheProgram.Answering(box => { }, () => { TheProgram.ClickOn(start); return true; });
 					for (int i = 0; i < 100 && boxes.Count == 0; i++) {
 						Thread.Sleep(100);
 						TheProgram.OnUi(() => {
 							Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
 							if (box != null) {
-								boxes.Add(MessageText(box));
+								boxes.Add(TheProgram.MessageText(box));
 								box.BeginInvoke((Action)(() => TheProgram.Click(box, "OK")));
 							}
 						});
