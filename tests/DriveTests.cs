@@ -121,5 +121,71 @@ namespace MEXE02.Tests
 				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
 			}
 		}
+
+		// J47 jog parameter (JogParamRegSetFunction): the jog speed entered is stored in the test drive's settings
+		// on leave and shown again by the next test drive view; JOG + and JOG - send it as the drive's speed.
+		[Fact]
+		public void JogSpeedIsStoredAndTheJogDrivesAtIt()
+		{
+			TheProgram.Driver("--stop \"" + dir + "\"");
+			TheProgram.Driver("\"" + dir + "\" --log --position 32:00 --drive-data 41:00-41:01 --stop 41:10");
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			int value = 0;
+			try {
+				Form window = OpenAndStart(doc);
+				NumericUpDown speed = (NumericUpDown)Find(window, "jogSpeedNumericUpDown");
+				TheProgram.OnUi(() => {
+					value = speed.Value == 3000 ? 2500 : 3000;
+					speed.Value = value;
+					typeof(Control).GetMethod("OnLeave", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(speed, new object[] { EventArgs.Empty });
+				});
+				Assert.Equal(value.ToString(), RegistryManager.GetRegistryManager().GetRegistryValue("TestDriveView", "jogSpeedNumericUpDown"));
+
+				Control position = Find(window, "positionLabel");
+				int start = Position(position);
+				TheProgram.OnUi(() => TheProgram.ClickOn(Find(window, "jogPlusButton")));
+				int moving = Position(position);
+				Assert.True(moving > start, start + " -> " + moving);
+				TheProgram.OnUi(() => TheProgram.ClickOn(Find(window, "jogMinusButton")));
+				Assert.True(Position(position) < moving);
+				TheProgram.OnUi(() => TheProgram.ClickOn(Find(window, "stopButton")));
+				string log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
+				Assert.Contains("V1 20-41-00-" + BitConverter.ToString(BitConverter.GetBytes(value)), log);
+				Assert.Contains("V1 20-41-01-" + BitConverter.ToString(BitConverter.GetBytes(-value)), log);
+				TheProgram.OnUi(() => TheProgram.ClickOn(Find(window, "CommuViewCheckBox")));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+			IDocument next = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => next.GetFunction("TestDriveViewFunction").DoFunction()));
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "TestDriveView")));
+				Assert.Equal(value, TheProgram.OnUi(() => (int)((NumericUpDown)Find(window, "jogSpeedNumericUpDown")).Value));
+			}
+			finally {
+				TheProgram.OnUi(() => next.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J41 positioning drive: with View > Positioning online, Drive starts the positioning operation (0x41:03).
+		[Fact]
+		public void PositioningDriveStartsThePositioningOperation()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("PositioningViewFunction").DoFunction()));
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "DriveButton")));
+				var boxes = new List<string>();
+				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(Find(window, "CommuViewCheckBox")); return true; });
+				Assert.True(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline, string.Join(" | ", boxes));
+				TheProgram.OnUi(() => TheProgram.ClickOn(Find(window, "DriveButton")));
+				TheProgram.OnUi(() => TheProgram.ClickOn(Find(window, "CommuViewCheckBox")));
+				Assert.Contains("V1 20-41-03-", File.ReadAllText(Path.Combine(dir, ".driver.log")));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
 	}
 }

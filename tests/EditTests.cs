@@ -272,5 +272,40 @@ namespace MEXE02.Tests
 				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
 			}
 		}
+
+		// J41 position data (View > Positioning): the positioning view's edit managers are its position table's
+		// (IBaseViewManager.GetEditDataManager/GetEditViewManager): leaving the position No. shows the No.'s position
+		// from the table; Set copies the target position and speed into the No.'s row.
+		[Fact]
+		public void PositioningSetCopiesTheTargetsIntoTheRowOfTheNo()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("PositioningViewFunction").DoFunction()));
+				IBaseViewManager positioning = (IBaseViewManager)doc.GetProperty("PositioningChildView");
+				Assert.Same(doc.GetProperty("PosDataView"), positioning.GetEditViewManager());
+				IEditDataManager data = positioning.GetEditDataManager();
+				Control view = TheProgram.OnUi(() => (Control)((IViewManager)doc.GetProperty("PositioningView")).CreateView());
+				Func<string, Control> find = name => TheProgram.OnUi(() => TheProgram.AllControls(view).First(c => c.Name == name));
+				NumericUpDown no = (NumericUpDown)find("NoValueNumericUpDown");
+				TheProgram.OnUi(() => {
+					data.SetValue(786, 55);
+					no.Value = 1;
+					typeof(Control).GetMethod("OnLeave", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(no, new object[] { EventArgs.Empty });
+				});
+				Assert.Equal("55", TheProgram.OnUi(() => find("PositionInputTextBox").Text));
+
+				TheProgram.OnUi(() => {
+					find("PositionInputTextBox").Text = "1234";
+					find("SpeedInputTextBox").Text = "567";
+					TheProgram.ClickOn(find("SetButton"));
+				});
+				Assert.Equal(new[] { 0, 1000, 1234, 567, 0, 1000 }, new[] { 784, 785, 786, 787, 788, 789 }.Select(gid => data.GetValue(gid)).ToArray());
+				AxMSFlexGrid table = TheProgram.OnUi(() => TheProgram.AllControls(view).OfType<AxMSFlexGrid>().First());
+				Assert.Equal("1234 567", TheProgram.OnUi(() => table.get_TextMatrix(2, 1) + " " + table.get_TextMatrix(2, 2)));
+			} finally {
+				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
 	}
 }

@@ -39,6 +39,16 @@ namespace ARLib
                 controlList.Add(caption);
                 controlList.Add(value);
             }
+            // Jog speed: stored on leave (JogParamRegSetFunction), sent with JOG + / JOG -.
+            Label jogSpeedCaption = new Label { Name = "jogSpeedNumericUpDownCaption", Text = "jogSpeedNumericUpDown", Location = new Point(8, 58), Size = new Size(150, 22) };
+            jogSpeed = new NumericUpDown { Name = "jogSpeedNumericUpDown", Minimum = 1, Maximum = 500000, Value = 1000, Location = new Point(166, 56), Size = new Size(104, 22) };
+            jogSpeed.Leave += (sender, e) => DoFunction(jogSpeed.Name, jogSpeed);
+            driveGroup.Height += 30;
+            monitorGroup.Top += 30;
+            driveGroup.Controls.Add(jogSpeedCaption);
+            driveGroup.Controls.Add(jogSpeed);
+            controlList.Add(jogSpeedCaption);
+            controlList.Add(jogSpeed);
             Controls.Add(driveGroup);
             Controls.Add(monitorGroup);
             controlList.Add(driveGroup);
@@ -46,13 +56,33 @@ namespace ARLib
             InitializeView();
         }
 
+        private readonly NumericUpDown jogSpeed;
+
         private void Button_Click(object sender, EventArgs e)
         {
             lastError = 0;
-            if (LoadDoFunction(((Control)sender).Name + "_Click", true))
+            string key = ((Control)sender).Name + "_Click";
+            // JOG + and JOG - drive at the jog speed.
+            if (key.StartsWith("jog") ? DoFunction(key, jogSpeed) : LoadDoFunction(key, true))
             {
                 UpdateView();
             }
+        }
+
+        // Runs the function mapped to key with a parameter field as its control (LoadDoFunction hands it the view).
+        private bool DoFunction(string key, Control field)
+        {
+            IFunction func = dataMan.GetFunction(vdataMan.GetFunctionName(key));
+            if (!(func is IFunctionPrm) || ((IFunctionPrm)func).DoFunction(field))
+            {
+                return true;
+            }
+            lastError = func.LastError;
+            if (dataMan.CheckPortError(lastError))
+            {
+                viewMan.ErrorNotify(lastError);
+            }
+            return false;
         }
 
         public override void CloseView()

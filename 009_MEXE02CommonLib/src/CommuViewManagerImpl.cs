@@ -5,7 +5,7 @@ namespace MEXE02CommonLib
 	/// <summary>
 	/// 通信ビュー（TeachingView）の管理クラス。通信の開始・停止を受け持ち、子ビューを内側に表示する。
 	/// </summary>
-	public class CommuViewManagerImpl : IViewManager, IReleaseObject
+	public class CommuViewManagerImpl : IViewManager, IReleaseObject, IBaseViewManager
 	{
 		protected IDocument doc = null;
 		protected string viewManagerName;
@@ -21,6 +21,8 @@ namespace MEXE02CommonLib
 		protected bool isCreateView = false;
 		protected bool isFloatingView = false;
 		protected int lastError = 0;
+		// The lock the child views take through GetMutex (they forward to this top view).
+		protected System.Threading.Mutex processMutex = new System.Threading.Mutex(false);
 
 		public CommuViewManagerImpl(string viewManagerName, string viewName, string imageIndex, ResourceManager resMan,
 			BasicDataManager dataMan, TeachingViewDataManager vdataMan, IViewManager childViewMan, IViewManager childViewMan2)
@@ -179,6 +181,47 @@ namespace MEXE02CommonLib
 			get { return isFloatingView; }
 			set { isFloatingView = value; }
 		}
+
+		#region IBaseViewManager メンバ
+
+		public virtual bool GetMutex()
+		{
+			return processMutex.WaitOne();
+		}
+
+		public virtual void ReleaseMutex()
+		{
+			processMutex.ReleaseMutex();
+		}
+
+		/// <summary>
+		/// 子ビューの数値入力 name の値をこのビューのレジストリグループに保存する（例：ジョグパラメータ）。
+		/// </summary>
+		public virtual void RegSetValue(string name)
+		{
+			lastError = 0;
+			vdataMan.WriteRegistry(name);
+			lastError = vdataMan.LastError;
+		}
+
+		/// <summary>
+		/// 下側の編集ビュー（"2"）のデータ編集用データマネージャ
+		/// </summary>
+		public virtual IEditDataManager GetEditDataManager()
+		{
+			IGridEditViewMan gridViewMan = childViewMan2 as IGridEditViewMan;
+			return gridViewMan != null ? gridViewMan.GetEditDataManager() : null;
+		}
+
+		/// <summary>
+		/// 下側の編集ビュー（"2"）
+		/// </summary>
+		public virtual IEditViewManager GetEditViewManager()
+		{
+			return childViewMan2 as IEditViewManager;
+		}
+
+		#endregion
 
 		public virtual void ReleaseObject()
 		{

@@ -1,9 +1,11 @@
+using System.Globalization;
 using System.Windows.Forms;
 
 namespace MEXE02CommonLib
 {
     /// <summary>
-    /// ティーチングビューの表示データ管理。分割位置（SplitContainer.SplitterDistance）を
+    /// ティーチングビューの表示データ管理。分割位置（SplitContainer.SplitterDistance）と
+    /// 子ビューの数値入力（NumericUpDown.Value、例：ジョグパラメータ）を
     /// レジストリのグループ registryGroup に保存・復元します。
     /// </summary>
     public class TeachingViewDataManager : ILastError
@@ -50,15 +52,31 @@ namespace MEXE02CommonLib
                     split.SplitterDistance = distance;
                 }
             }
+            foreach (NumericUpDown numeric in FindControls<NumericUpDown>(view.Controls))
+            {
+                string value = regMan.GetRegistryValue(registryGroup, numeric.Name);
+                decimal number;
+                if (value != null && decimal.TryParse(value, NumberStyles.Number, CultureInfo.InvariantCulture, out number)
+                    && number >= numeric.Minimum && number <= numeric.Maximum)
+                {
+                    numeric.Value = number;
+                }
+            }
         }
 
         /// <summary>
-        /// 指定の SplitContainer の分割位置を保存します。
+        /// 指定の SplitContainer の分割位置、または NumericUpDown の値を保存します。
         /// </summary>
         public void WriteRegistry(string splitContainerName)
         {
             lastError = 0;
             Control[] found = view.Controls.Find(splitContainerName, true);
+            if (found.Length != 0 && found[0] is NumericUpDown)
+            {
+                RegistryManager.GetRegistryManager().AddRegistryValue(registryGroup, splitContainerName,
+                    ((NumericUpDown)found[0]).Value.ToString(CultureInfo.InvariantCulture));
+                return;
+            }
             if (found.Length == 0 || !(found[0] is SplitContainer))
             {
                 SetLastError(0x18C);
@@ -70,14 +88,19 @@ namespace MEXE02CommonLib
 
         private static System.Collections.Generic.List<SplitContainer> FindSplitContainers(Control.ControlCollection controls)
         {
-            System.Collections.Generic.List<SplitContainer> list = new System.Collections.Generic.List<SplitContainer>();
+            return FindControls<SplitContainer>(controls);
+        }
+
+        private static System.Collections.Generic.List<T> FindControls<T>(Control.ControlCollection controls) where T : Control
+        {
+            System.Collections.Generic.List<T> list = new System.Collections.Generic.List<T>();
             foreach (Control control in controls)
             {
-                if (control is SplitContainer)
+                if (control is T)
                 {
-                    list.Add((SplitContainer)control);
+                    list.Add((T)control);
                 }
-                list.AddRange(FindSplitContainers(control.Controls));
+                list.AddRange(FindControls<T>(control.Controls));
             }
             return list;
         }

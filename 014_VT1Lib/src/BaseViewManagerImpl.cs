@@ -92,7 +92,9 @@ namespace VT1Lib
         /// </summary>
         public virtual IEditDataManager GetEditDataManager()
         {
-            return null;
+            // A view that edits data has a data manager that is also the edit data manager
+            // (CmdDataManager(2)WithDataEditImpl).
+            return dataMan as IEditDataManager;
         }
         /// <summary>
         /// 編集情報取得
@@ -100,6 +102,11 @@ namespace VT1Lib
         /// <returns></returns>
         public virtual IEditViewManager GetEditViewManager()
         {
+            // That data manager's view manager (its viewman) is the edit view it edits.
+            if (dataMan is IEditDataManager)
+            {
+                return dataMan.ViewManager as IEditViewManager;
+            }
             return null;
         }
         /// <summary>

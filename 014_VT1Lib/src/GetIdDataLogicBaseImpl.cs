@@ -30,6 +30,19 @@ namespace VT1Lib
             this.viewMan = viewMan as IBaseViewManager;
         }
 
+        /// <summary>
+        /// The view manager by its name in the document, taken when the logic first runs (the
+        /// view is built after the data manager whose functions hold this logic).
+        /// </summary>
+        public void SetViewManagerName(IDocument doc, string viewManName)
+        {
+            this.doc = doc;
+            this.viewManName = viewManName;
+        }
+
+        private IDocument doc;
+        private string viewManName;
+
         public void SetInOutControlName(string inControlName, string outControlName)
         {
             this.inControlName = inControlName;
@@ -83,6 +96,10 @@ namespace VT1Lib
                 return false;
             }
             int gid = idTbl[no];
+            if (viewMan == null && doc != null)
+            {
+                viewMan = doc.GetProperty(viewManName) as IBaseViewManager;
+            }
             if (editDataMan == null || editViewMan == null)
             {
                 editDataMan = viewMan.GetEditDataManager();

@@ -47,6 +47,8 @@ namespace VT1Lib
             IViewManager viewMan = (IViewManager)doc.GetProperty(viewman);
             // Created before base.Parse so that the child handlers have a logic to fill.
             getIdDataLgc = new GetIdDataNumericLogicImpl(viewMan);
+            // A view parsed after this logic's data manager is taken from the document when it runs.
+            getIdDataLgc.SetViewManagerName(doc, viewman);
 
             // The helper is set before base.Parse so the datatbl list can be read.
             util = new ParserUtil(doc);

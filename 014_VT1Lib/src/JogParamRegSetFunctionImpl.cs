@@ -24,13 +24,17 @@ namespace VT1Lib
         /// </summary>
         private IBaseViewManager viewMan;
 
+        private IDocument doc;
+        private string viewManKey;
+
         /// <summary>
         /// 構築処理
         /// </summary>
-        public JogParamRegSetFunctionImpl(MEXE02CommonLib.IBaseViewManager viewMan)
+        public JogParamRegSetFunctionImpl(IDocument doc, string viewManKey)
         {
-            // This view manager receives the control name in DoFunction(Control).
-            this.viewMan = viewMan;
+            // The view manager named viewManKey receives the control name in DoFunction(Control).
+            this.doc = doc;
+            this.viewManKey = viewManKey;
         }
 
         #region IFunction メンバ
@@ -111,6 +115,10 @@ namespace VT1Lib
         {
             //必ず結果をチェック
             bool result = true;
+            if (viewMan == null)
+            {
+                viewMan = (IBaseViewManager)doc.GetProperty(viewManKey);
+            }
             // ctl must be a NumericUpDown, otherwise the cast throws. Only the control's Name is
             // passed on, not its value.
             viewMan.RegSetValue(((NumericUpDown)ctl).Name);

@@ -68,11 +68,8 @@ namespace VT1Lib
                 return false;
             }
 
-            //ビュードキュメントマネージャのインスタンスを取得
-            MEXE02CommonLib.IBaseViewManager viewMan = (MEXE02CommonLib.IBaseViewManager)doc.GetProperty(viewManKey);
-
-            //セットファンクションロジックの生成
-            getIdDataFunc = new JogParamRegSetFunctionImpl(viewMan);
+            //セットファンクションロジックの生成（ビューはこの関数のデータマネージャより後に作られるため、実行時に取得する）
+            getIdDataFunc = new JogParamRegSetFunctionImpl(doc, viewManKey);
 
             //解析ユーティリティインスタンスの作成
             util = new MEXE02CommonLib.ParserUtil(doc);

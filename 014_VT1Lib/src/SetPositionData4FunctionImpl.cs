@@ -36,6 +36,18 @@ namespace VT1Lib
 		{
 		}
 
+		private IDocument doc;
+		private string viewManName;
+
+		/// <summary>
+		/// コンストラクタ（ビューマネージャは実行時にドキュメントから取得する）
+		/// </summary>
+		public SetPositionData4FunctionImpl(IDocument doc, string viewManName) : base(null)
+		{
+			this.doc = doc;
+			this.viewManName = viewManName;
+		}
+
 		/// <summary>
 		/// コンボボックスの選択された要素に基づいて目標位置Control にIDを記述する
 		/// </summary>
@@ -54,6 +66,10 @@ namespace VT1Lib
 
 			// The edit managers are fetched once and cached; later calls reuse them without asking
 			// the view manager again.
+			if (this.viewMan == null)
+			{
+				this.viewMan = (IViewManager)this.doc.GetProperty(this.viewManName);
+			}
 			if (this.editDataMan == null || this.editViewMan == null)
 			{
 				this.editDataMan = ((IBaseViewManager)this.viewMan).GetEditDataManager();

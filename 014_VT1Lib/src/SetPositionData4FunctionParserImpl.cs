@@ -62,10 +62,9 @@ namespace VT1Lib
 				return false;
 			}
 
-			// The function is built from the view manager the document holds under the viewman
-			// name; it must exist when this element is parsed.
-			IViewManager view = (IViewManager)this.doc.GetProperty(viewMan);
-			this.getIdDataFunc = new SetPositionData4FunctionImpl(view);
+			// The view is built after its data manager's functions, so the function takes it from
+			// the document when it runs.
+			this.getIdDataFunc = new SetPositionData4FunctionImpl(this.doc, viewMan);
 
 			// The parser utility needs the document, so it is created only after the function
 			// object exists and before the child elements are parsed.

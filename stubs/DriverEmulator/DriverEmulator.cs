@@ -47,7 +47,8 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
   --restore KEY        any access copies the backup area into NV and RAM
   --backup-value KEY=VALUE  a value the backup area holds from the start
   --alarm-history-clear KEY  any access clears the alarm history
-  --log                trace every request on stderr";
+  --log                trace every request on stderr
+  --drive-data RANGE   any access starts a drive at the request's data as speed (signed; the jog speed)";
 
         static readonly Dictionary<int, byte> logins = new Dictionary<int, byte>();
         static readonly Dictionary<int, int> headers = new Dictionary<int, int>();
@@ -88,6 +89,8 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
         // Backup and restore: the driver keeps one copy of its NV memory.
         static long backupKey = -1, restoreKey = -1, historyClearKey = -1;
         static readonly Dictionary<long, int> backup = new Dictionary<long, int>();
+        // Jog: drives at the speed the request carries.
+        static readonly List<long> dataDrives = new List<long>();
         static Stream output;
         static byte frameCounter;
         static readonly Queue<byte> input = new Queue<byte>();
@@ -151,6 +154,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                         case "--restore": restoreKey = Key(v); break;
                         case "--backup-value": backup[Key(Left(v))] = Num(Right(v)); break;
                         case "--alarm-history-clear": historyClearKey = Key(v); break;
+                        case "--drive-data": dataDrives.AddRange(Range(v)); break;
                         default: throw new ArgumentException(a);
                     }
                 }
@@ -506,6 +510,12 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                     position += speed * (now - driveSince).TotalSeconds;
                     driveSince = now;
                     speed = drives.ContainsKey(role) ? drives[role] : 0;
+                }
+                if (dataDrives.Contains(role))
+                {
+                    position += speed * (now - driveSince).TotalSeconds;
+                    driveSince = now;
+                    speed = value;
                 }
                 if (role == positionKey) return (int)(position + speed * (now - driveSince).TotalSeconds);
                 if (role == waveStartKey) waveStart = now;
