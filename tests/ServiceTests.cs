@@ -265,5 +265,88 @@ namespace MEXE02.Tests
 				Close(doc);
 			}
 		}
+
+		// Runs a document function from its item in the document's menu; message boxes are answered Yes/OK
+		// and their texts returned, other forms go to dialog.
+		static List<string> FromMenu(IDocument doc, string function, Action<Form> dialog)
+		{
+			var texts = new List<string>();
+			MenuItem item = ((ClientMenuManager)doc.GetProperty("ClientMenuManager")).GetMenuItem(function);
+			TheProgram.Answering(form => {
+				if (form.GetType().Name.StartsWith("MessageBox")) {
+					texts.Add(TheProgram.MessageText(form));
+					TheProgram.Click(form, "Yes", "OK");
+				}
+				else if (form.GetType().Name != "ProgressDialog")
+					dialog(form);
+			}, () => { item.PerformClick(); return true; });
+			return texts;
+		}
+
+		// J39: Driver > Export unit information logs in, checks the system, reads the driver's ids, serial number
+		// and firmware version and saves them as "name,value" lines of a CSV file.
+		[Fact]
+		public void UnitInformationExportSavesWhatItReads()
+		{
+			// serial number register 12, firmware version 13
+			Start("--set", "@12=12345", "--set", "@13=0x0102");
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			string path = Path.Combine(Path.GetTempPath(), "unit-" + Guid.NewGuid().ToString("N") + ".csv");
+			try {
+				List<string> texts = FromMenu(doc, "UnitInformationExportFunction", form => {
+					TheProgram.AllControls(form).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+					form.BeginInvoke((Action)(() => TheProgram.Click(form, "Save")));
+				});
+				Assert.True(texts.Count == 1 && texts[0].StartsWith("The unit information was saved."), string.Join(" | ", texts));
+				Assert.Equal(new[] { "Product ID,00000201", "System ID,00000001", "Serial number,12345", "Firmware version,0102" },
+					File.ReadAllLines(path));
+			}
+			finally {
+				Close(doc);
+				File.Delete(path);
+			}
+		}
+
+		// J40: Driver > Electronic damper information: Read shows the driver's damper settings, Paste takes hex
+		// values into the selected Hex cells (a value out of range is refused and the cell keeps its value),
+		// Write asks and writes them to the driver.
+		[Fact]
+		public void DamperInformationReadsPastesAndWritesBack()
+		{
+			// damper settings: registers 320-323
+			Start("--set", "@320=100", "--set", "@321=0x1F4");
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				var seen = new List<string>();
+				int step = 0;
+				List<string> texts = FromMenu(doc, "DamperInformationFunction", form => {
+					var grid = TheProgram.AllControls(form).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First();
+					Func<string, Button> button = name => TheProgram.AllControls(form).OfType<Button>().First(b => b.Name == name);
+					Action<string> paste = text => {
+						Clipboard.SetText(text);
+						grid.Row = grid.RowSel = 1;
+						grid.Col = grid.ColSel = 2;
+						form.BeginInvoke((Action)(() => TheProgram.ClickOn(button("buttonPaste"))));
+					};
+					string cells = grid.get_TextMatrix(1, 1) + " " + grid.get_TextMatrix(1, 2) + " " + grid.get_TextMatrix(2, 2);
+					switch (step++) {
+					case 0: TheProgram.ClickOn(button("buttonRead")); return;
+					case 1: seen.Add(cells); paste("12345"); return;
+					case 2: seen.Add(cells); paste("0010\r\n0020"); return;
+					case 3: seen.Add(cells); form.BeginInvoke((Action)(() => TheProgram.ClickOn(button("buttonWrite")))); return;
+					default: TheProgram.Click(form, "Close"); return;
+					}
+				});
+				Assert.Equal(new[] { "100 0064 01F4", "100 0064 01F4", "16 0010 0020" }, seen);
+				Assert.Equal(new[] { "A pasted value is not valid.", "Write the electronic damper information to the driver?",
+					"The electronic damper information was written to the driver." }, texts.Select(t => t.Split('\n')[0]));
+				// single writes (81) of 0x10 to 320 and 0x20 to 321
+				Assert.Contains("81-00-20-03-10-00-00-00", DriverLog());
+				Assert.Contains("81-00-21-03-20-00-00-00", DriverLog());
+			}
+			finally {
+				Close(doc);
+			}
+		}
 	}
 }

@@ -346,10 +346,9 @@ namespace VT1Lib
             datcom.Val = val;
             ArrayList dataItemList = new ArrayList();
             dataItemList.Add(datcom);
-            // A write failure records its error but the view is still refreshed, and the return
-            // value comes only from UpdateView, so a failed write with a good refresh returns
-            // true.
-            if (!dMan.SetValue(dataItemList, relationViewManagerName))
+            // A write failure records its error and fails the call; the view is still refreshed.
+            bool written = dMan.SetValue(dataItemList, relationViewManagerName);
+            if (!written)
             {
                 lastError = ((MExC.ILastError)dMan).LastError;
             }
@@ -360,7 +359,7 @@ namespace VT1Lib
                 lastError = ((MExC.ILastError)relationViewMan).LastError;
             }
 
-            return ret;
+            return written && ret;
         }
 
         /// <summary>

@@ -147,9 +147,13 @@ namespace VT1Lib
 
 		private void OnPaste(object sender, EventArgs e)
 		{
-			if (!vdataMan.Paste(gridInformation.Grid, gridInformation.Name))
+			// The pasted (or restored) values show at once; a refused paste is reported after.
+			bool pasted = vdataMan.Paste(gridInformation.Grid, gridInformation.Name);
+			int error = vdataMan.LastError;
+			UpdateView();
+			if (!pasted)
 			{
-				ShowError(vdataMan.LastError);
+				ShowError(error);
 			}
 		}
 

@@ -584,9 +584,7 @@ namespace VT1Lib
                 {
                     // The old text is saved before each write so it can be restored if a later
                     // cell is refused.
-                    checkBackOld.Add(keyVal, axMsFlexGrid.get_TextMatrix
-                            ((axMsFlexGrid.RowSel - axMsFlexGrid.FixedRows) + rows,
-                             (axMsFlexGrid.ColSel - axMsFlexGrid.FixedCols)));
+                    checkBackOld.Add(keyVal, axMsFlexGrid.get_TextMatrix(axMsFlexGrid.RowSel + rows, axMsFlexGrid.ColSel));
 
                     string keyData = pastData[0][rows];
                     chkResult = ((ISetLogic)logicHash[keyVal]).SetValue(keyData);

@@ -304,7 +304,7 @@ namespace VT1Lib
                 {
                     tmpLastError = GetLastError((int)swapMessageCodeTbl[lastError & 0xffff]);
                 }
-                errMesManager.SetError(GetLastError(errorTitleCode), tmpLastError, MessageBoxButtons.OK);
+                errMesManager.SetError(errorTitleCode, tmpLastError, MessageBoxButtons.OK);
                 return false;
             }
         }
@@ -405,8 +405,7 @@ namespace VT1Lib
         {
             set
             {
-                // Stored already offset, so DoFunction passes errorTitleCode through GetLastError
-                // a second time.
+                // Stored already offset; DoFunction shows it as it is.
                 errorTitleCode = GetLastError(value);
             }
         }

@@ -598,9 +598,11 @@ namespace VT1Lib {
 
 
 
-        // Overwrites ret, so a failed command still leads to the save dialog. A cancelled dialog
-        // makes the function fail.
-        ret = this.ViewFileDialog();
+        // The save dialog only follows a read that succeeded. A cancelled dialog makes the
+        // function fail.
+        if (ret) {
+          ret = this.ViewFileDialog();
+        }
 
       }
 
