@@ -200,10 +200,14 @@ namespace VT1Lib
 				{
 					grid.set_TextMatrix(0, c + 1, (string)cols[c]);
 				}
+				int width = 0;
 				for (int r = 0; r < rows.Count; r++)
 				{
 					grid.set_TextMatrix(r + 1, 0, (string)rows[r]);
+					width = Math.Max(width, TextRenderer.MeasureText((string)rows[r], Font).Width + 8);
 				}
+				// the heading column fits its longest heading (twips, 15 a pixel)
+				grid.set_ColWidth(0, width * 15);
 			}
 
 			public bool SetFixedTextMatrix(int row, int col, string text)
