@@ -283,6 +283,12 @@ namespace MEXE02.Tests
 			return texts;
 		}
 
+		// Raises a control's event as the user's input does.
+		static void Raise(Control control, string method, EventArgs e)
+		{
+			control.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(control, new object[] { e });
+		}
+
 		// J39: Driver > Export unit information logs in, checks the system, reads the driver's ids, serial number
 		// and firmware version and saves them as "name,value" lines of a CSV file.
 		[Fact]
@@ -308,8 +314,8 @@ namespace MEXE02.Tests
 		}
 
 		// J40: Driver > Electronic damper information: Read shows the driver's damper settings, Paste takes hex
-		// values into the selected Hex cells (a value out of range is refused and the cell keeps its value),
-		// Write asks and writes them to the driver.
+		// values into the selected Hex cells (a value out of range is refused and the cell keeps its value), a
+		// Hex cell is edited in place, Write asks and writes them to the driver.
 		[Fact]
 		public void DamperInformationReadsPastesAndWritesBack()
 		{
@@ -333,16 +339,30 @@ namespace MEXE02.Tests
 					case 0: TheProgram.ClickOn(button("buttonRead")); return;
 					case 1: seen.Add(cells); paste("12345"); return;
 					case 2: seen.Add(cells); paste("0010\r\n0020"); return;
-					case 3: seen.Add(cells); form.BeginInvoke((Action)(() => TheProgram.ClickOn(button("buttonWrite")))); return;
+					case 3:
+						seen.Add(cells);
+						// a double click on the last Hex cell, a value typed and Enter
+						grid.Row = grid.RowSel = 4;
+						grid.Col = grid.ColSel = 2;
+						Raise(grid, "OnDoubleClick", EventArgs.Empty);
+						TextBox box = grid.Controls.OfType<TextBox>().First();
+						box.Text = "3";
+						Raise(box, "OnKeyDown", new KeyEventArgs(System.Windows.Forms.Keys.Enter));
+						return;
+					case 4:
+						seen.Add(grid.get_TextMatrix(4, 1) + " " + grid.get_TextMatrix(4, 2));
+						form.BeginInvoke((Action)(() => TheProgram.ClickOn(button("buttonWrite"))));
+						return;
 					default: TheProgram.Click(form, "Close"); return;
 					}
 				});
-				Assert.Equal(new[] { "100 0064 01F4", "100 0064 01F4", "16 0010 0020" }, seen);
+				Assert.Equal(new[] { "100 0064 01F4", "100 0064 01F4", "16 0010 0020", "3 0003" }, seen);
 				Assert.Equal(new[] { "A pasted value is not valid.", "Write the electronic damper information to the driver?",
 					"The electronic damper information was written to the driver." }, texts.Select(t => t.Split('\n')[0]));
-				// single writes (81) of 0x10 to 320 and 0x20 to 321
+				// single writes (81) of 0x10 to 320, 0x20 to 321 and 3 to 323
 				Assert.Contains("81-00-20-03-10-00-00-00", DriverLog());
 				Assert.Contains("81-00-21-03-20-00-00-00", DriverLog());
+				Assert.Contains("81-00-23-03-03-00-00-00", DriverLog());
 			}
 			finally {
 				Close(doc);

@@ -64,6 +64,7 @@ namespace VT1Lib
 			buttonPaste.Location = new Point(184, 322);
 			buttonPaste.Size = new Size(80, 25);
 			buttonPaste.Click += new EventHandler(OnPaste);
+			gridInformation.Grid.DblClick += new EventHandler(OnEditCell);
 			buttonClose.Name = "buttonClose";
 			buttonClose.Text = "Close";
 			buttonClose.DialogResult = DialogResult.OK;
@@ -155,6 +156,40 @@ namespace VT1Lib
 			{
 				ShowError(error);
 			}
+		}
+
+		/// <summary>
+		/// A double click on an editable cell opens a text box over it; Enter sets the text typed as the
+		/// cell's value, leaving the box drops it.
+		/// </summary>
+		private void OnEditCell(object sender, EventArgs e)
+		{
+			AxMSFlexGrid grid = gridInformation.Grid;
+			int row = grid.Row - grid.FixedRows;
+			int col = grid.Col - grid.FixedCols;
+			if (!vdataMan.IsGridEditable(gridInformation, row, col))
+			{
+				return;
+			}
+			TextBox box = new TextBox();
+			box.Bounds = new Rectangle(grid.CellLeft / 15, grid.CellTop / 15, grid.CellWidth / 15, grid.CellHeight / 15);
+			box.Text = grid.get_TextMatrix(grid.Row, grid.Col);
+			box.LostFocus += delegate { grid.Controls.Remove(box); };
+			box.KeyDown += delegate(object s, KeyEventArgs k)
+			{
+				if (k.KeyCode != Keys.Enter)
+				{
+					return;
+				}
+				string text = box.Text;
+				grid.Controls.Remove(box);
+				if (!vdataMan.SetValue(gridInformation.Name, row + "-" + col, text))
+				{
+					ShowError(vdataMan.LastError);
+				}
+			};
+			grid.Controls.Add(box);
+			box.Focus();
 		}
 
 		private void ShowError(int code)
