@@ -254,18 +254,25 @@ namespace MEXE02.Tests
 		}
 
 		// J3: File > Upload to new document finds the connected driver by the series' system search, opens a
-		// document of its system and reads the driver's data into it.
-		[Fact]
-		public void UploadToNewDocumentOpensTheConnectedSystemWithTheDriversData()
+		// document of its system and reads the driver's data into it (AZ: a driver that answers V2 only, found
+		// by the V2 search after its login).
+		[Theory]
+		[InlineData("AR", "AR-D")]
+		[InlineData("AZ", "AZ-D")]
+		public void UploadToNewDocumentOpensTheConnectedSystemWithTheDriversData(string name, string system)
 		{
-			ISeries series = TheProgram.App.GetSeries().Cast<ISeries>().First(s => s.SeriesName == "AR");
+			if (name == "AZ") {
+				Run("--stop");
+				Start("--v2-only");
+			}
+			ISeries series = TheProgram.App.GetSeries().Cast<ISeries>().First(s => s.SeriesName == name);
 			int before = series.GetDocumentList().Count;
 			var messages = new List<string>();
 			bool done = TheProgram.Answering(Transfer(messages), () => TheProgram.App.GetFunction("ParentUploadFunction").DoFunction());
 			IDocument doc = series.GetDocumentList().Count > before ? (IDocument)series.GetDocumentList()[before] : null;
 			try {
 				Assert.True(done && doc != null, string.Join(" | ", messages));
-				Assert.Equal("AR-D", doc.GetSystem().SystemName);
+				Assert.Equal(system, doc.GetSystem().SystemName);
 				Assert.Contains("12345", GridTexts(doc));
 			}
 			finally {
@@ -274,25 +281,41 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J4: Tools > System information: Search finds the connected driver and lists its series and system.
-		[Fact]
-		public void SystemInformationListsTheConnectedSystem()
+		// J4: Tools > System information: Search finds the connected driver and lists its series and system
+		// (AZ: and its actuator).
+		[Theory]
+		[InlineData("AR", "AR|AR-D")]
+		[InlineData("AZ", "AZ|AZ-D|Standard")]
+		public void SystemInformationListsTheConnectedSystem(string name, string row)
 		{
+			if (name == "AZ") {
+				Run("--stop");
+				Start("--v2-only");
+			}
 			var rows = new List<string>();
+			var messages = new List<string>();
+			bool searched = false;
+			// (the search runs after the answer, so that a message box it shows is answered too)
 			TheProgram.Answering(form => {
 				ListView list = TheProgram.AllControls(form).OfType<ListView>().FirstOrDefault();
 				if (list == null) {
-					TheProgram.Click(form, "OK");
-					return;
+					if (form.GetType().Name != "ProgressDialog") {
+						messages.Add(TheProgram.MessageText(form));
+						TheProgram.Click(form, "OK");
+					}
 				}
-				if (rows.Count == 0) {
-					TheProgram.Click(form, "Search");
-					foreach (ListViewItem row in list.Items)
-						rows.Add(string.Join("|", row.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(x => x.Text)));
+				else if (!searched) {
+					searched = true;
+					form.BeginInvoke(new Action(() => {
+						TheProgram.Click(form, "Search");
+						foreach (ListViewItem item in list.Items)
+							rows.Add(string.Join("|", item.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(x => x.Text)));
+						TheProgram.Click(form, "Close");
+					}));
 				}
-				TheProgram.Click(form, "Close");
 			}, () => TheProgram.App.GetFunction("SystemInformationFunction").DoFunction());
-			Assert.Equal(new[] { "AR|AR-D" }, rows);
+			Assert.True(messages.Count == 0, string.Join(" | ", messages));
+			Assert.Equal(new[] { row }, rows);
 		}
 
 		// J35: opening the link of View > Parameters online (its check box) finds the driver's data out of step

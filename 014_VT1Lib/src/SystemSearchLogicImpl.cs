@@ -11,7 +11,8 @@ namespace VT1Lib
     /// for every axis it sends the search command (the first generalcommand; its answer holds PID
     /// and SID) in a worker thread while a progress dialog (loadlogic ProgressDialog) is shown.
     /// Error codes listed as unconnectionerrorcode mean "no driver on this axis" (the axis stays
-    /// null); any other error stops the search. An optional GetStringLogic adds a text per axis.
+    /// null); any other error stops the search. An optional GetStringLogic adds a text per axis; an
+    /// optional login logic logs in before the search and out after it.
     /// </summary>
     public class SystemSearchLogicImpl : ISystemSearchLogic, IAddLogic, ICancelLogic, ILastError
     {
@@ -28,6 +29,7 @@ namespace VT1Lib
 
         protected ProgressDialog prgDlg;
         protected GetStringLogicImpl getStringLgc;
+        protected ILoginLogoutLogic loginoutLgc;
         protected ManualResetEvent searchCompleteEvent = new ManualResetEvent(false);
         protected bool cancelFlg = false;
         protected bool isFinedFlg = false;
@@ -71,6 +73,10 @@ namespace VT1Lib
             else if (o is GetStringLogicImpl)
             {
                 getStringLgc = (GetStringLogicImpl)o;
+            }
+            else if (o is ILoginLogoutLogic)
+            {
+                loginoutLgc = (ILoginLogoutLogic)o;
             }
             else
             {
@@ -166,6 +172,13 @@ namespace VT1Lib
                 lastError = ((ILastError)protMan).LastError;
                 return false;
             }
+            // a login logic (V2 link) settles the protocol version the search commands are built for
+            if (loginoutLgc != null && !loginoutLgc.Login(null))
+            {
+                lastError = loginoutLgc.LastError;
+                protMan.ClosePort();
+                return false;
+            }
             // the search starts once the dialog is up, so that its progress calls find a window
             EventHandler start = null;
             start = delegate
@@ -183,6 +196,10 @@ namespace VT1Lib
                 SetLastError(0x820);
             }
             searchCompleteEvent.WaitOne();
+            if (loginoutLgc != null)
+            {
+                loginoutLgc.Logout(0);
+            }
             protMan.ClosePort();
             return result == DialogResult.OK;
         }

@@ -47,7 +47,8 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
   --restore KEY        any access copies the backup area into NV and RAM
   --backup-value KEY=VALUE  a value the backup area holds from the start
   --alarm-history-clear KEY  any access clears the alarm history
-  --log                trace every request on stderr";
+  --log                trace every request on stderr
+  --v2-only            V1 requests get no answer (a driver of a V2 series)";
 
         static readonly Dictionary<int, byte> logins = new Dictionary<int, byte>();
         static readonly Dictionary<int, int> headers = new Dictionary<int, int>();
@@ -84,7 +85,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
         static int streamStep = 1, streamOverflow = 1000, streamTime, streamChannel;
         static bool streaming, overflow;
         static DateTime streamRead;
-        static bool log;
+        static bool log, v2Only;
         // Backup and restore: the driver keeps one copy of its NV memory.
         static long backupKey = -1, restoreKey = -1, historyClearKey = -1;
         static readonly Dictionary<long, int> backup = new Dictionary<long, int>();
@@ -107,6 +108,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                 {
                     string a = args[i];
                     if (a == "--log") { log = true; continue; }
+                    if (a == "--v2-only") { v2Only = true; continue; }
                     if (a == "--help") { Console.Error.WriteLine(Usage); return 0; }
                     if (i + 1 >= args.Length) throw new ArgumentException(a);
                     string v = args[++i];
@@ -186,6 +188,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                 {
                     if (b == 0xFF) V2Request();
                     else if (logins.ContainsKey(b)) Login(b);
+                    else if (v2Only) Flush();
                     else V1Request((byte)b);
                 }
                 catch (Exception e)
