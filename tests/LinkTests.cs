@@ -353,11 +353,14 @@ namespace MEXE02.Tests
 		}
 
 		// Live editing: with View > Parameters live online (its check box), an edit of a cell goes to the
-		// driver at once (the write of gid 771 in the driver's log); unchecking goes offline.
-		[Fact]
-		public void LiveEditWritesToTheDriverAtOnce()
+		// driver at once (the write of gid 771 in the driver's log; AZ: an address write of register 0x303);
+		// unchecking goes offline.
+		[Theory]
+		[InlineData("AR", "AR-D", "V1 20-83-03-E1-10-00-00")]
+		[InlineData("AZ", "AZ-D", "-03-03-E1-10-00-00-")]
+		public void LiveEditWritesToTheDriverAtOnce(string series, string system, string write)
 		{
-			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			IDocument doc = DocumentTests.NewDocument(series, system);
 			try {
 				Assert.True(TheProgram.OnUi(() => doc.GetFunction("LiveParamViewFunction").DoFunction()));
 				CheckBox check = TheProgram.OnUi(() => TheProgram.AllControls(TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f)
@@ -366,7 +369,7 @@ namespace MEXE02.Tests
 				TheProgram.OnUi(() => onClick.Invoke(check, new object[] { EventArgs.Empty }));
 				Assert.True(Online(doc).IsOnline);
 				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("OnlineParamData")).SetValue(771, 4321)));
-				Assert.Contains("V1 20-83-03-E1-10-00-00", File.ReadAllText(Path.Combine(dir, ".driver.log")));
+				Assert.Contains(write, File.ReadAllText(Path.Combine(dir, ".driver.log")));
 				// (going offline asks to store the values in NV: No)
 				TheProgram.Answering(box => TheProgram.Click(box, "No"), () => { onClick.Invoke(check, new object[] { EventArgs.Empty }); return true; });
 				Assert.False(Online(doc).IsOnline);
@@ -377,11 +380,14 @@ namespace MEXE02.Tests
 		}
 
 		// J32: View > Parameters live going online has the driver reload its RAM from NV (driver read); going
-		// offline stores the live edit in NV after a Yes (driver write) and makes it the document's value.
-		[Fact]
-		public void DriverWriteStoresTheLiveEditInNvAndTheDocument()
+		// offline stores the live edit in NV after a Yes (driver write) and makes it the document's value
+		// (AZ: registers NvRead 0x107 and NvWrite 0x100).
+		[Theory]
+		[InlineData("AR", "AR-D", "V1 20-01-24-", "V1 20-83-03-E1-10-00-00", "V1 20-01-21-")]
+		[InlineData("AZ", "AZ-D", "V2 0C-00-81-00-07-01-", "-03-03-E1-10-00-00-", "V2 0C-00-81-00-00-01-")]
+		public void DriverWriteStoresTheLiveEditInNvAndTheDocument(string series, string system, string nvRead, string write, string nvWrite)
 		{
-			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			IDocument doc = DocumentTests.NewDocument(series, system);
 			try {
 				Assert.True(TheProgram.OnUi(() => doc.GetFunction("LiveParamViewFunction").DoFunction()));
 				CheckBox check = TheProgram.OnUi(() => TheProgram.AllControls(TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f)
@@ -401,8 +407,8 @@ namespace MEXE02.Tests
 				Assert.False(Online(doc).IsOnline);
 				Assert.True(messages.Count == 1 && messages[0].Contains("non-volatile memory?"), string.Join(" | ", messages));
 				string log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
-				int read = log.IndexOf("V1 20-01-24-"), write = log.IndexOf("V1 20-83-03-E1-10-00-00");
-				Assert.True(read > 0 && write > read && log.IndexOf("V1 20-01-21-", write) > write, log);
+				int read = log.IndexOf(nvRead), written = log.IndexOf(write);
+				Assert.True(read > 0 && written > read && log.IndexOf(nvWrite, written) > written, log);
 				Assert.Equal(4321, TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).GetValue(771)));
 			}
 			finally {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Threading;
 using MEXE02CommonLib;
 using VTCommonLib;
 
@@ -104,6 +105,7 @@ namespace VT1Lib
 
             IEnumerator e = dataItemList.GetEnumerator();
             ArrayList pubProt = new ArrayList();
+            ArrayList pubData = new ArrayList();
             while (e.MoveNext())
             {
                 DataItem item = (DataItem)e.Current;
@@ -134,13 +136,14 @@ namespace VT1Lib
                     // command message
                     CommandItem cmdMsg = new CommandItem(commandDataKey, cmd, receiveSize);
                     pubProt.Add(cmdMsg);
+                    pubData.Add(onlineDataCommand);
                 }
             }
             if (pubProt.Count != 0)
             {
                 // All queued commands go out in one Write call after the loop, and its result
                 // replaces lastError.
-                this.lastError = protMan.Write(pubProt);
+                this.lastError = Write(pubProt, pubData);
             }
             // A value error ends the loop and also skips nothing already queued, since queued
             // commands are still written.
@@ -161,6 +164,7 @@ namespace VT1Lib
 
             IEnumerator e = dataItemList.GetEnumerator();
             ArrayList pubProt = new ArrayList();
+            ArrayList pubData = new ArrayList();
             while (e.MoveNext())
             {
                 DataItem item = (DataItem)e.Current;
@@ -188,11 +192,12 @@ namespace VT1Lib
                     // command message
                     CommandItem cmdMsg = new CommandItem(commandDataKey, cmd, receiveSize);
                     pubProt.Add(cmdMsg);
+                    pubData.Add(onlineDataCommand);
                 }
             }
             if (pubProt.Count != 0)
             {
-                this.lastError = protMan.Write(pubProt);
+                this.lastError = Write(pubProt, pubData);
             }
             if (lastError != ErrorMessageManager.NOERR)
             {
@@ -210,6 +215,7 @@ namespace VT1Lib
             lastError = 0;
 
             ArrayList pubProt = new ArrayList();
+            ArrayList pubData = new ArrayList();
             foreach (int gid in gidList)
             {
                 Data onlineDataCommand = (Data)onlineDataTable[gid];
@@ -226,16 +232,55 @@ namespace VT1Lib
                 // command message
                 CommandItem cmdMsg = new CommandItem(commandDataKey, cmd, receiveSize);
                 pubProt.Add(cmdMsg);
+                pubData.Add(onlineDataCommand);
             }
             if (pubProt.Count != 0)
             {
-                this.lastError = protMan.Write(pubProt);
+                this.lastError = Write(pubProt, pubData);
             }
             if (lastError != ErrorMessageManager.NOERR)
             {
                 valid = false;
             }
             return valid;
+        }
+        /// <summary>
+        /// Sends the write commands of the data. A V2 link takes the data themselves: the protocol
+        /// manager packs them into its address write packets (as a V2 download does), and this waits
+        /// for every packet's answer.
+        /// </summary>
+        protected virtual int Write(ArrayList cmdItems, ArrayList datas)
+        {
+            ProtocolManager2Impl protMan2 = protMan as ProtocolManager2Impl;
+            if (protMan2 == null || protMan2.ProtocolVersion != "V2")
+            {
+                return protMan.Write(cmdItems);
+            }
+            object sync = new object();
+            int answers = 0, result = 0;
+            SendDataIdItem sid = protMan2.WriteMulti((Data[])datas.ToArray(typeof(Data)), delegate(int res)
+            {
+                lock (sync)
+                {
+                    answers++;
+                    result = (result != 0) ? result : res;
+                    Monitor.Pulse(sync);
+                }
+            });
+            if (sid == null)
+            {
+                return protMan2.LastError;
+            }
+            int count = protMan2.SendDataCount;
+            lock (sync)
+            {
+                while (answers < count && result == 0)
+                {
+                    Monitor.Wait(sync);
+                }
+            }
+            protMan2.DeleteSendData(sid);
+            return result;
         }
         //*****************************
         //***************************
