@@ -27,7 +27,11 @@ namespace MEXE02.Tests
 				// AR_D1.xml's alarm words: present 40:00, history 40:01-40:04 (newest first).
 				" --alarm 40:00=0x30 --alarm-history 40:01-40:04 --set 40:01=0x20 --set 40:02=0x41" +
 				// its information words: present 48:00 (warning bits 0 and 2), history 48:01-48:02.
-				" --set 48:00=0x5 --set 48:01=0x11 --set 48:02=0x2");
+				" --set 48:00=0x5 --set 48:01=0x11 --set 48:02=0x2" +
+				// its communication-error words: history 46:01-46:02.
+				" --set 46:01=0x85 --set 46:02=0x84" +
+				// AR_D1.xml's I/O test outputs 32:01 (bits 0 and 2 on); AZ_D1.xml's I/O words @60-@61.
+				" --set 32:01=0x5 --io @60-@61");
 			Assert.Contains("DRIVER_PID=", output);
 		}
 
@@ -46,10 +50,12 @@ namespace MEXE02.Tests
 
 		// J43: View > I/O monitor shows the communication view; its check box goes online and polls the I/O words,
 		// the lamps follow the driver's bits; unchecking stops the polling and goes offline.
-		[Fact]
-		public void IoMonitorFollowsTheDriverBits()
+		[Theory]
+		[InlineData("AR", "AR-D")]
+		[InlineData("AZ", "AZ-D")]
+		public void IoMonitorFollowsTheDriverBits(string series, string system)
 		{
-			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			IDocument doc = DocumentTests.NewDocument(series, system);
 			try {
 				Assert.True(TheProgram.OnUi(() => doc.GetFunction("IoMonitorViewFunction").DoFunction()));
 				ClientWindowManager clientWin = (ClientWindowManager)doc.GetProperty("ClientWindowManager");
@@ -309,5 +315,59 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
 			}
 		}
+
+		// J44: View > Communication errors (AR): checking the box reads the driver's communication-error
+		// history once into the grid, each code with its message.
+		[Fact]
+		public void CommuErrorHistoryShowsTheDriverErrors()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Form window;
+				CheckBox check = CommuCheckBox(doc, "CommuErrorViewFunction", out window);
+				var grid = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First(c => c.Name == "CommuErrorGrid"));
+				var boxes = new List<string>();
+				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
+				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				Assert.Equal("85 RS-485 communication timeout|84 RS-485 communication error|00 No error",
+					TheProgram.OnUi(() => string.Join("|", Enumerable.Range(1, 3).Select(r => grid.get_TextMatrix(r, 1) + " " + grid.get_TextMatrix(r, 2)))));
+				TheProgram.OnUi(() => TheProgram.ClickOn(check));
+				Assert.False(TheProgram.OnUi(() => check.Checked));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J43: View > I/O test (AR): checking the box starts the test with the driver's test outputs (lamps 0 and 2);
+		// a click on output lamp 1 writes that bit; unchecking ends the test (test mode off) and goes offline. Started
+		// again, the test reads the outputs the driver now holds.
+		[Fact]
+		public void IoTestWritesAnOutputAndStopEndsTheTest()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Form window;
+				CheckBox check = CommuCheckBox(doc, "IoTestViewFunction", out window);
+				Label output1 = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Label>().First(c => c.Name == "outputLabel1"));
+				var boxes = new List<string>();
+				for (int run = 0; run < 2; run++) {
+					TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
+					Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+					string outputs = string.Join(",", Lit(window).Split(',').Where(n => n.StartsWith("output")));
+					Assert.Equal(run == 0 ? "outputLabel0,outputLabel2" : "outputLabel0,outputLabel1,outputLabel2", outputs);
+					if (run == 0)
+						TheProgram.OnUi(() => TheProgram.ClickOn(output1));
+					TheProgram.OnUi(() => TheProgram.ClickOn(check));
+					Assert.False(TheProgram.OnUi(() => check.Checked));
+					Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
+				}
+				Assert.Empty(boxes);
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
 	}
 }

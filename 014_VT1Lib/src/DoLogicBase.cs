@@ -6,7 +6,7 @@ namespace VT1Lib
     /// A logic that a function runs as one step (DoLogic). Its own logics arrive through loadlogic
     /// (AddLogic) and are checked after parsing (CheckSetLogic).
     /// </summary>
-    public abstract class DoLogicBase : IAddLogic, ILastError
+    public abstract class DoLogicBase : ILogic, IAddLogic, ILastError
     {
         protected int lastError = 0;
 
