@@ -31,7 +31,9 @@ namespace MEXE02.Tests
 				// its communication-error words: history 46:01-46:02.
 				" --set 46:01=0x85 --set 46:02=0x84" +
 				// AR_D1.xml's I/O test outputs 32:01 (bits 0 and 2 on); AZ_D1.xml's I/O words @60-@61.
-				" --set 32:01=0x5 --io @60-@61");
+				" --set 32:01=0x5 --io @60-@61" +
+				// AR_D1.xml's status monitor: speed 34:00 (changing) with 1 decimal place (34:10).
+				" --monitor 34:00 --set 34:10=1");
 			Assert.Contains("DRIVER_PID=", output);
 		}
 
@@ -369,5 +371,58 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 			}
 		}
 
+		// J42 DecimalMonitorStartFunction (AR): View > Status monitor reads the speed's decimal places from the
+		// driver when it starts, then polls; the speed shows with one decimal place as the driver's value changes.
+		[Fact]
+		public void StatusMonitorShowsTheSpeedWithTheDriversDecimalPlaces()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Form window;
+				CheckBox check = CommuCheckBox(doc, "StatusMonitorViewFunction", out window);
+				TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<TextBox>().First(c => c.Name == "SpeedValueTextBox"));
+				var boxes = new List<string>();
+				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
+				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				var seen = new HashSet<string>();
+				for (int i = 0; i < 40 && seen.Count < 3; i++) {
+					Thread.Sleep(100);
+					seen.Add(TheProgram.OnUi(() => speed.Text));
+				}
+				Assert.True(seen.Count(t => System.Text.RegularExpressions.Regex.IsMatch(t, @"^-?\d+\.\d r/min$")) >= 2, "values seen: " + string.Join(" | ", seen));
+				TheProgram.OnUi(() => TheProgram.ClickOn(check));
+				Assert.False(TheProgram.OnUi(() => check.Checked));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J42 RegexMonitorViewDataManager (AZ): View > Position monitor polls the position and speed into the cells
+		// of its grid part (gridmon3, in the mechanism-spec unit); the values follow the driver's.
+		[Fact]
+		public void PositionMonitorGridFollowsTheDriverValues()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				Form window;
+				CheckBox check = CommuCheckBox(doc, "PosMonitorViewFunction", out window);
+				var grid = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First(c => c.Name == "PosMonitorGrid"));
+				var boxes = new List<string>();
+				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
+				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				var seen = new HashSet<string>();
+				for (int i = 0; i < 40 && seen.Count < 3; i++) {
+					Thread.Sleep(100);
+					seen.Add(TheProgram.OnUi(() => grid.get_TextMatrix(0, 0) + "|" + grid.get_TextMatrix(1, 0)));
+				}
+				Assert.True(seen.Count(t => System.Text.RegularExpressions.Regex.IsMatch(t, @"^-?\d+\|-?\d+$")) >= 2, "values seen: " + string.Join(" ; ", seen));
+				TheProgram.OnUi(() => TheProgram.ClickOn(check));
+				Assert.False(TheProgram.OnUi(() => check.Checked));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
 	}
 }
