@@ -33,7 +33,9 @@ namespace MEXE02.Tests
 				// AR_D1.xml's I/O test outputs 32:01 (bits 0 and 2 on); AZ_D1.xml's I/O words @60-@61.
 				" --set 32:01=0x5 --io @60-@61" +
 				// AR_D1.xml's status monitor: speed 34:00 (changing) with 1 decimal place (34:10).
-				" --monitor 34:00 --set 34:10=1");
+				" --monitor 34:00 --set 34:10=1" +
+				// AZ_D1.xml's axis type (one axis).
+				" --set @1B0=1");
 			Assert.Contains("DRIVER_PID=", output);
 		}
 
@@ -225,6 +227,9 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				string[] files = Directory.GetFiles(folder, "*.bmp", SearchOption.AllDirectories);
 				Assert.True(files.Length == 1, string.Join(" | ", forms));
 				Assert.Equal("StatusMonitorChildView.bmp", Path.GetFileName(files[0]));
+				// The monitor's values were read from the driver first (CmdReadMultiLogic4), never polled here.
+				object data = doc.GetProperty("StatusMonitorData");
+				Assert.NotEqual(0, (int)data.GetType().GetMethod("GetValue", new[] { typeof(string) }).Invoke(data, new object[] { "MonPosition" }));
 				using (var image = new Bitmap(files[0]))
 					Assert.True(image.Width > 100 && image.Height > 50);
 				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
