@@ -121,5 +121,45 @@ namespace MEXE02.Tests
 				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
 			}
 		}
+
+		// J47 on AZ (V2): View > Test drive; the check box goes online in mode TestDrive, turns remote mode on
+		// (register 0x200) and polls the position, which JOG + moves while its button part animates. Unchecking
+		// while the motor moves asks first (Yes: stop, animation stopped, then asks to end), then turns remote
+		// mode off and goes offline.
+		[Fact]
+		public void AzTestDriveJogAnimatesAndThePreStopStopsTheMotorFirst()
+		{
+			TheProgram.Driver("--stop \"" + dir + "\"");
+			// AZ_D1.xml: position @40, JOG + @210, JOG - @211, stop @212, drive status @213.
+			Assert.Contains("DRIVER_PID=", TheProgram.Driver("\"" + dir + "\" --log --position @40 --drive @210=2000 --drive @211=-2000 --stop @212 --moving @213"));
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("TestDriveViewFunction").DoFunction()));
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "JogPlusButton")));
+				CheckBox check = (CheckBox)Find(window, "CommuViewCheckBox");
+				var boxes = new List<string>();
+				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; });
+				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				Control position = Find(window, "PositionValueTextBox");
+				Func<int> at = () => { Thread.Sleep(600); string t = TheProgram.OnUi(() => position.Text); int v; Assert.True(int.TryParse(t.Replace(" step", ""), out v), "position: " + t); return v; };
+				int start = at();
+				IPartsAnimation jog = (IPartsAnimation)Find(window, "JogPlus");
+				TheProgram.OnUi(() => TheProgram.ClickOn(Find(window, "JogPlusButton")));
+				Assert.True(TheProgram.OnUi(() => jog.IsAnim));
+				int moving = at();
+				Assert.True(moving > start, start + " -> " + moving);
+
+				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "Yes"); }, () => { TheProgram.ClickOn(check); return true; });
+				Assert.True(boxes.Count == 2 && boxes[0].Contains("moving") && boxes[1].Contains("End"), string.Join(" | ", boxes));
+				Assert.False(TheProgram.OnUi(() => check.Checked || jog.IsAnim));
+				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
+				string log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
+				Assert.True(log.Contains("81-00-00-02-01-00-00-00") && log.Contains("81-00-00-02-00-00-00-00"), "remote mode on and off");
+				Assert.Contains("81-00-12-02-01-00-00-00", log);
+			}
+			finally {
+				TheProgram.Answering(box => TheProgram.Click(box, "Yes", "OK"), () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
 	}
 }

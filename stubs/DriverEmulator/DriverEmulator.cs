@@ -47,7 +47,8 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
   --restore KEY        any access copies the backup area into NV and RAM
   --backup-value KEY=VALUE  a value the backup area holds from the start
   --alarm-history-clear KEY  any access clears the alarm history
-  --log                trace every request on stderr";
+  --log                trace every request on stderr
+  --moving KEY         reads 1 while a drive is on, 0 once it stopped";
 
         static readonly Dictionary<int, byte> logins = new Dictionary<int, byte>();
         static readonly Dictionary<int, int> headers = new Dictionary<int, int>();
@@ -70,7 +71,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
         // Test drive: the position moves at the speed of the last drive key until a stop key.
         static readonly Dictionary<long, int> drives = new Dictionary<long, int>();
         static readonly List<long> stops = new List<long>();
-        static long positionKey = -1;
+        static long positionKey = -1, movingKey = -1;
         static double position, speed;
         static DateTime driveSince = DateTime.Now;
         // Waveform sampling: started by one key, polled by another, uploaded by index.
@@ -151,6 +152,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                         case "--restore": restoreKey = Key(v); break;
                         case "--backup-value": backup[Key(Left(v))] = Num(Right(v)); break;
                         case "--alarm-history-clear": historyClearKey = Key(v); break;
+                        case "--moving": movingKey = Key(v); break;
                         default: throw new ArgumentException(a);
                     }
                 }
@@ -508,6 +510,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                     speed = drives.ContainsKey(role) ? drives[role] : 0;
                 }
                 if (role == positionKey) return (int)(position + speed * (now - driveSince).TotalSeconds);
+                if (role == movingKey) return speed != 0 ? 1 : 0;
                 if (role == waveStartKey) waveStart = now;
                 if (role == waveBusyKey) return now < waveStart.AddMilliseconds(waveTime) ? 1 : 0;
                 // Each sampling starts 10 samples further into the signal per second since the emulator started.
