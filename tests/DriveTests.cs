@@ -17,6 +17,7 @@ namespace MEXE02.Tests
 	public class DriveTests : IDisposable
 	{
 		readonly string dir = Environment.CurrentDirectory;
+		readonly string driverPid;
 
 		public DriveTests()
 		{
@@ -24,6 +25,7 @@ namespace MEXE02.Tests
 			// AR-D: position 32:00; JOG + 41:00, JOG - 41:01, return to origin 41:02; stop 41:10.
 			string output = TheProgram.Driver("\"" + dir + "\" --log --position 32:00 --drive 41:00=2000 --drive 41:01=-2000 --drive 41:02=-4000 --stop 41:10");
 			Assert.Contains("DRIVER_PID=", output);
+			driverPid = output.Substring(output.IndexOf("DRIVER_PID=") + 11).Split('\n')[0].Trim();
 		}
 
 		public void Dispose()
@@ -119,6 +121,46 @@ namespace MEXE02.Tests
 			}
 			finally {
 				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J47/J48: the driver stops answering while the driving dialog is open: the view's error stop reaches the
+		// return drive, whose dialog closes with its error; then the communication error; the view stops, offline.
+		[Fact]
+		public void DriverLostDuringADriveIsReportedAndEndsTheLink()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Form window = OpenAndStart(doc);
+				Control button = Find(window, "returnDriveButton");
+				var answered = new List<string>();
+				bool lost = false;
+				TheProgram.Answering(box => {
+					if (box.GetType().Name == "DrivingDialog") {
+						if (!lost)
+							Process.Start("kill", "-STOP " + driverPid).WaitForExit();
+						lost = true;
+						return;
+					}
+					answered.Add(TheProgram.MessageText(box));
+					TheProgram.Click(box, "Yes", "OK");
+				}, () => {
+					TheProgram.ClickOn(button);
+					// The communication error comes from the polling thread after the dialog closed.
+					for (int i = 0; i < 50 && answered.Count < 3; i++) {
+						Thread.Sleep(100);
+						Application.DoEvents();
+					}
+					return true;
+				});
+				string all = string.Join(" | ", answered);
+				Assert.True(lost && answered.Count == 3 && answered[1].Contains("return drive could not") && answered[2].Contains("communication with the driver was stopped") && answered[2].Contains("did not answer"), all);
+				Assert.False(TheProgram.OnUi(() => ((CheckBox)Find(window, "CommuViewCheckBox")).Checked || Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "DrivingDialog" && f.Visible)), all);
+				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
+			}
+			finally {
+				Process.Start("kill", "-CONT " + driverPid).WaitForExit();
+				TheProgram.Answering(box => TheProgram.Click(box, "Yes", "OK"), () => doc.GetFunction("CloseFunction").DoFunction());
 			}
 		}
 

@@ -46,13 +46,35 @@ namespace ARLib
             InitializeView();
         }
 
+        // The function a button runs, while it runs: an error stop of the view reaches it (as a part's
+        // function does), so a drive's dialog closes when the link fails.
+        private IFunctionEx currentFunc;
+
         private void Button_Click(object sender, EventArgs e)
         {
             lastError = 0;
-            if (LoadDoFunction(((Control)sender).Name + "_Click", true))
+            string key = ((Control)sender).Name + "_Click";
+            currentFunc = dataMan.GetFunction(vdataMan != null ? vdataMan.GetFunctionName(key) : key) as IFunctionEx;
+            try
             {
-                UpdateView();
+                if (LoadDoFunction(key, true))
+                {
+                    UpdateView();
+                }
             }
+            finally
+            {
+                currentFunc = null;
+            }
+        }
+
+        public override void ErrorStop(int code)
+        {
+            if (currentFunc != null)
+            {
+                currentFunc.ErrorStop(code);
+            }
+            base.ErrorStop(code);
         }
 
         public override void CloseView()
