@@ -164,6 +164,60 @@ namespace MEXE02.Tests
 			}
 		}
 
+		// J16 the communication view (TeachingView): its split is kept in the settings and comes back in the next
+		// document's view; the check box enables the drive controls while the communication is on.
+		[Fact]
+		public void TestDriveViewKeepsItsSplitAndItsCheckBoxEnablesTheDrive()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			int split;
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("TestDriveViewFunction").DoFunction()));
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "TestDriveView")));
+				SplitContainer container = (SplitContainer)Find(window, "splitContainer1");
+				split = TheProgram.OnUi(() => { container.SplitterDistance += 37; return container.SplitterDistance; });
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+			doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Form window = OpenAndStart(doc);
+				Assert.Equal(split, TheProgram.OnUi(() => ((SplitContainer)Find(window, "splitContainer1")).SplitterDistance));
+				Control drive = Find(window, "CommuViewGroupBox");
+				Assert.True(TheProgram.OnUi(() => drive.Enabled));
+				TheProgram.OnUi(() => TheProgram.ClickOn(Find(window, "CommuViewCheckBox")));
+				Assert.False(TheProgram.OnUi(() => drive.Enabled || ((CheckBox)Find(window, "CommuViewCheckBox")).Checked));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// The AZ emulated driver (AZ_D1.xml: position @40, JOG + @210, JOG - @211, stop @212, drive status @213,
+		// return @214), a new AZ-D document's View > Test drive with its communication on; returns the window.
+		Form OpenAzAndStart(IDocument doc)
+		{
+			TheProgram.Driver("--stop \"" + dir + "\"");
+			Assert.Contains("DRIVER_PID=", TheProgram.Driver("\"" + dir + "\" --log --position @40 --drive @210=2000 --drive @211=-2000 --stop @212 --moving @213 --drive @214=-4000"));
+			Assert.True(TheProgram.OnUi(() => doc.GetFunction("TestDriveViewFunction").DoFunction()));
+			Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "JogPlusButton")));
+			CheckBox check = (CheckBox)Find(window, "CommuViewCheckBox");
+			var boxes = new List<string>();
+			TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; });
+			Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+			return window;
+		}
+
+		static int AzPosition(Form window)
+		{
+			Thread.Sleep(600);
+			string text = TheProgram.OnUi(() => Find(window, "PositionValueTextBox").Text);
+			int value;
+			Assert.True(int.TryParse(text.Replace(" step", ""), out value), "position: " + text);
+			return value;
+		}
+
 		// J47 on AZ (V2): View > Test drive; the check box goes online in mode TestDrive, turns remote mode on
 		// (register 0x200) and polls the position, which JOG + moves while its button part animates. Unchecking
 		// while the motor moves asks first (Yes: stop, animation stopped, then asks to end), then turns remote
@@ -171,26 +225,18 @@ namespace MEXE02.Tests
 		[Fact]
 		public void AzTestDriveJogAnimatesAndThePreStopStopsTheMotorFirst()
 		{
-			TheProgram.Driver("--stop \"" + dir + "\"");
-			// AZ_D1.xml: position @40, JOG + @210, JOG - @211, stop @212, drive status @213.
-			Assert.Contains("DRIVER_PID=", TheProgram.Driver("\"" + dir + "\" --log --position @40 --drive @210=2000 --drive @211=-2000 --stop @212 --moving @213"));
 			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
 			try {
-				Assert.True(TheProgram.OnUi(() => doc.GetFunction("TestDriveViewFunction").DoFunction()));
-				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "JogPlusButton")));
+				Form window = OpenAzAndStart(doc);
 				CheckBox check = (CheckBox)Find(window, "CommuViewCheckBox");
-				var boxes = new List<string>();
-				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; });
-				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
-				Control position = Find(window, "PositionValueTextBox");
-				Func<int> at = () => { Thread.Sleep(600); string t = TheProgram.OnUi(() => position.Text); int v; Assert.True(int.TryParse(t.Replace(" step", ""), out v), "position: " + t); return v; };
-				int start = at();
+				int start = AzPosition(window);
 				IPartsAnimation jog = (IPartsAnimation)Find(window, "JogPlus");
 				TheProgram.OnUi(() => TheProgram.ClickOn(Find(window, "JogPlusButton")));
 				Assert.True(TheProgram.OnUi(() => jog.IsAnim));
-				int moving = at();
+				int moving = AzPosition(window);
 				Assert.True(moving > start, start + " -> " + moving);
 
+				var boxes = new List<string>();
 				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "Yes"); }, () => { TheProgram.ClickOn(check); return true; });
 				Assert.True(boxes.Count == 2 && boxes[0].Contains("moving") && boxes[1].Contains("End"), string.Join(" | ", boxes));
 				Assert.False(TheProgram.OnUi(() => check.Checked || jog.IsAnim));
@@ -198,6 +244,41 @@ namespace MEXE02.Tests
 				string log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
 				Assert.True(log.Contains("81-00-00-02-01-00-00-00") && log.Contains("81-00-00-02-00-00-00-00"), "remote mode on and off");
 				Assert.Contains("81-00-12-02-01-00-00-00", log);
+			}
+			finally {
+				TheProgram.Answering(box => TheProgram.Click(box, "Yes", "OK"), () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J47 remote driving on AZ: Return to origin asks first, then drives (register 0x214) while the driving
+		// dialog is open; its Stop stops the motor.
+		[Fact]
+		public void AzReturnDriveRunsUntilTheDrivingDialogsStop()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				Form window = OpenAzAndStart(doc);
+				int start = AzPosition(window), first = int.MinValue, moved = 0, ticks = 0;
+				Control position = Find(window, "PositionValueTextBox");
+				var answered = new List<string>();
+				TheProgram.Answering(box => {
+					if (box.GetType().Name != "DrivingDialog") {
+						answered.Add(TheProgram.MessageText(box));
+						TheProgram.Click(box, "Yes", "OK");
+						return;
+					}
+					int now = int.Parse(position.Text.Replace(" step", ""));
+					if (first == int.MinValue)
+						first = now;
+					moved = first - now;
+					if (moved > 500 || ++ticks > 30)
+						TheProgram.Click(box, "Stop");
+				}, () => { TheProgram.ClickOn(Find(window, "ReturnDriveButton")); return true; });
+				Assert.True(answered.Count == 1 && answered[0].Contains("origin") && moved > 500, moved + ": " + string.Join(" | ", answered));
+				int stopped = AzPosition(window);
+				Assert.True(stopped < start, start + " -> " + stopped);
+				Assert.Equal(stopped, AzPosition(window));
+				Assert.Contains("81-00-14-02-01-00-00-00", File.ReadAllText(Path.Combine(dir, ".driver.log")));
 			}
 			finally {
 				TheProgram.Answering(box => TheProgram.Click(box, "Yes", "OK"), () => doc.GetFunction("CloseFunction").DoFunction());
