@@ -58,15 +58,36 @@ namespace ARLib
 
         private readonly NumericUpDown jogSpeed;
 
+        // The function a button runs, while it runs: an error stop of the view reaches it (as a part's
+        // function does), so a drive's dialog closes when the link fails.
+        private IFunctionEx currentFunc;
+
         private void Button_Click(object sender, EventArgs e)
         {
             lastError = 0;
             string key = ((Control)sender).Name + "_Click";
-            // JOG + and JOG - drive at the jog speed.
-            if (key.StartsWith("jog") ? DoFunction(key, jogSpeed) : LoadDoFunction(key, true))
+            currentFunc = dataMan.GetFunction(vdataMan != null ? vdataMan.GetFunctionName(key) : key) as IFunctionEx;
+            try
             {
-                UpdateView();
+                // JOG + and JOG - drive at the jog speed.
+                if (key.StartsWith("jog") ? DoFunction(key, jogSpeed) : LoadDoFunction(key, true))
+                {
+                    UpdateView();
+                }
             }
+            finally
+            {
+                currentFunc = null;
+            }
+        }
+
+        public override void ErrorStop(int code)
+        {
+            if (currentFunc != null)
+            {
+                currentFunc.ErrorStop(code);
+            }
+            base.ErrorStop(code);
         }
 
         // Runs the function mapped to key with a parameter field as its control (LoadDoFunction hands it the view).

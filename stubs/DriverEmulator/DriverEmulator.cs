@@ -48,7 +48,9 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
   --backup-value KEY=VALUE  a value the backup area holds from the start
   --alarm-history-clear KEY  any access clears the alarm history
   --log                trace every request on stderr
-  --drive-data RANGE   any access starts a drive at the request's data as speed (signed; the jog speed)";
+  --drive-data RANGE   any access starts a drive at the request's data as speed (signed; the jog speed)
+  --v2-only            V1 requests get no answer (a driver of a V2 series)
+  --moving KEY         reads 1 while a drive is on, 0 once it stopped";
 
         static readonly Dictionary<int, byte> logins = new Dictionary<int, byte>();
         static readonly Dictionary<int, int> headers = new Dictionary<int, int>();
@@ -71,7 +73,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
         // Test drive: the position moves at the speed of the last drive key until a stop key.
         static readonly Dictionary<long, int> drives = new Dictionary<long, int>();
         static readonly List<long> stops = new List<long>();
-        static long positionKey = -1;
+        static long positionKey = -1, movingKey = -1;
         static double position, speed;
         static DateTime driveSince = DateTime.Now;
         // Waveform sampling: started by one key, polled by another, uploaded by index.
@@ -85,7 +87,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
         static int streamStep = 1, streamOverflow = 1000, streamTime, streamChannel;
         static bool streaming, overflow;
         static DateTime streamRead;
-        static bool log;
+        static bool log, v2Only;
         // Backup and restore: the driver keeps one copy of its NV memory.
         static long backupKey = -1, restoreKey = -1, historyClearKey = -1;
         static readonly Dictionary<long, int> backup = new Dictionary<long, int>();
@@ -110,6 +112,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                 {
                     string a = args[i];
                     if (a == "--log") { log = true; continue; }
+                    if (a == "--v2-only") { v2Only = true; continue; }
                     if (a == "--help") { Console.Error.WriteLine(Usage); return 0; }
                     if (i + 1 >= args.Length) throw new ArgumentException(a);
                     string v = args[++i];
@@ -155,6 +158,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                         case "--backup-value": backup[Key(Left(v))] = Num(Right(v)); break;
                         case "--alarm-history-clear": historyClearKey = Key(v); break;
                         case "--drive-data": dataDrives.AddRange(Range(v)); break;
+                        case "--moving": movingKey = Key(v); break;
                         default: throw new ArgumentException(a);
                     }
                 }
@@ -190,6 +194,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                 {
                     if (b == 0xFF) V2Request();
                     else if (logins.ContainsKey(b)) Login(b);
+                    else if (v2Only) Flush();
                     else V1Request((byte)b);
                 }
                 catch (Exception e)
@@ -518,6 +523,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                     speed = value;
                 }
                 if (role == positionKey) return (int)(position + speed * (now - driveSince).TotalSeconds);
+                if (role == movingKey) return speed != 0 ? 1 : 0;
                 if (role == waveStartKey) waveStart = now;
                 if (role == waveBusyKey) return now < waveStart.AddMilliseconds(waveTime) ? 1 : 0;
                 // Each sampling starts 10 samples further into the signal per second since the emulator started.
