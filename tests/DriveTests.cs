@@ -350,5 +350,56 @@ namespace MEXE02.Tests
 				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
 			}
 		}
+
+		// J41 position data on V2 (AZ View > Positioning), online: Set and download is refused while the driver is
+		// not ready (state register 0x43 not 0); when ready it copies the targets into the No.'s row of the position
+		// table, downloads the table, shows the No.'s position and reads the driver's values of the No. into the grid.
+		[Fact]
+		public void PositioningSetAndDownloadWritesTheRowAndReadsItBack()
+		{
+			string az = "\"" + dir + "\" --log --set @10=0x201 --set @11=0x1 --set @307=1 --set @308=1 --set @309=1";
+			TheProgram.Driver("--stop \"" + dir + "\"");
+			TheProgram.Driver(az + " --set @43=1");
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("OnlineModeFunction").DoFunction()));
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("PositioningViewFunction").DoFunction()));
+				Control view = TheProgram.OnUi(() => (Control)((IViewManager)doc.GetProperty("PositioningView")).CreateView());
+				Func<string, Control> find = name => TheProgram.OnUi(() => TheProgram.AllControls(view).First(c => c.Name == name));
+				TheProgram.OnUi(() => {
+					((NumericUpDown)find("NoValueNumericUpDown")).Value = 2;
+					find("PositionInputTextBox").Text = "4321";
+					find("SpeedInputTextBox").Text = "765";
+				});
+				var messages = new List<string>();
+				Func<bool> setAndDownload = () => TheProgram.Answering(box => {
+					if (box.GetType().Name != "ProgressDialog") {
+						messages.Add(TheProgram.MessageText(box));
+						TheProgram.Click(box, "OK", "No");
+					}
+				}, () => { TheProgram.ClickOn(find("SetDownloadButton")); return true; });
+				IEditDataManager data = (IEditDataManager)doc.GetProperty("PosData");
+				setAndDownload();
+				Assert.Equal(0, data.GetValue(826));
+				Assert.DoesNotContain("83-00-3A-03", File.ReadAllText(Path.Combine(dir, ".driver.log")));
+
+				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());
+				TheProgram.Driver("--stop \"" + dir + "\"");
+				TheProgram.Driver(az);
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("OnlineModeFunction").DoFunction()));
+				setAndDownload();
+				Assert.True(messages.Count == 1 && messages[0].Contains("The data was written to the driver"), string.Join(" | ", messages));
+				Assert.Equal(new[] { 4321, 765 }, new[] { data.GetValue(826), data.GetValue(827) });
+				Assert.Contains("-3A-03-E1-10-00-00-3B-03-FD-02-00-00-", File.ReadAllText(Path.Combine(dir, ".driver.log")));
+				Assert.Equal("4321", TheProgram.OnUi(() => find("PositionInputTextBox").Text));
+				object grid = find("ReadGrid");
+				Func<int, int, string> cell = (r, c) => TheProgram.OnUi(() => (string)grid.GetType().GetMethod("get_TextMatrix").Invoke(grid, new object[] { r, c }));
+				Assert.Equal("4321 765", cell(0, 0) + " " + cell(1, 0));
+				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());
+			}
+			finally {
+				TheProgram.Answering(box => TheProgram.Click(box, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
 	}
 }

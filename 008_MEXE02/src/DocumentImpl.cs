@@ -110,7 +110,11 @@ namespace MEXE02
 		public bool SetProperty(string key ,Object o)
 		{
 			lastError = 0;
-			// A property can be set only once; a later value for the same key is refused.
+			// A property can be set only once; a later value for the same key is refused. Setting the
+			// same object again (a root view manager's parser does, after AddViewManager) is accepted.
+			if(propertyTable.ContainsKey(key) && propertyTable[key] == o){
+				return true;
+			}
 			if(propertyTable.ContainsKey(key)){
 				SetLastError((int)TDocumentViewErrorCode.DUPLICATE_ERROR);//登録できません
 				return false;

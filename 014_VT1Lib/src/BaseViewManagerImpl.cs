@@ -197,7 +197,8 @@ namespace VT1Lib
         /// <returns></returns>
         public virtual bool UpdateResource()
         {
-            return view.UpdateResource();
+            // A view not built yet takes its resources when it is built.
+            return view == null || view.UpdateResource();
         }
         /// <summary>
         /// モード変更

@@ -156,7 +156,7 @@ namespace VT1Lib
             string sData = data.ToString();
 
             if (editViewMan == null) {
-                editViewMan = ((IBaseViewManager)viewMan).GetEditViewManager();
+                editViewMan = GetViewManager().GetEditViewManager();
                 if (editViewMan == null) {
                     // ここで不正の場合はエラー
                     SetLastError(ErrorLevel.ERROR_LV_18);        // add_20160928

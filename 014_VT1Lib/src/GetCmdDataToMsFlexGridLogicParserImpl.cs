@@ -42,12 +42,9 @@ namespace VT1Lib
             }
             //xmlに記載しているIProtocolManager名取得
             IProtocolManager protMan = (IProtocolManager)doc.GetProperty(protocolmanName);
-            //xmlに記載しているIViewManager名取得
-            IViewManager viewMan = (IViewManager)doc.GetProperty(viewmanName);
-
-            // Views and protocol managers are checked here; the data manager is looked up only
-            // when the logic first updates.
-            if (protMan == null || viewMan == null)
+            // The protocol manager is checked here; the view (built after the data manager whose
+            // functions hold this logic) and the data manager are looked up when the logic first updates.
+            if (protMan == null)
             {
                 //エラー
                 SetLastError(ErrorLevel.ERROR_LV_17);
@@ -55,7 +52,8 @@ namespace VT1Lib
 
             }
             
-            synthesisObject = new GetCmdDataToMsFlexGridLogicImpl(doc, protMan, viewMan, datamanName);
+            synthesisObject = new GetCmdDataToMsFlexGridLogicImpl(doc, protMan, null, datamanName);
+            ((GetCmdDataToMsFlexGridLogicImpl)synthesisObject).SetViewManagerName(doc, viewmanName);
             //データ,オブジェクト情報保存(登録)
             util = new ParserUtil(doc);
 

@@ -24,6 +24,8 @@ namespace VT1Lib
         protected string inControlName = "";
         protected string outControlName = "";
         protected int[] idTbl = new int[0];
+        private IDocument doc;
+        private string viewManName;
 
         public GetIdDataLogicBaseImpl(IViewManager viewMan)
         {
@@ -40,8 +42,14 @@ namespace VT1Lib
             this.viewManName = viewManName;
         }
 
-        private IDocument doc;
-        private string viewManName;
+        protected IBaseViewManager GetViewManager()
+        {
+            if (viewMan == null && doc != null)
+            {
+                viewMan = doc.GetProperty(viewManName) as IBaseViewManager;
+            }
+            return viewMan;
+        }
 
         public void SetInOutControlName(string inControlName, string outControlName)
         {
@@ -96,14 +104,10 @@ namespace VT1Lib
                 return false;
             }
             int gid = idTbl[no];
-            if (viewMan == null && doc != null)
-            {
-                viewMan = doc.GetProperty(viewManName) as IBaseViewManager;
-            }
             if (editDataMan == null || editViewMan == null)
             {
-                editDataMan = viewMan.GetEditDataManager();
-                editViewMan = viewMan.GetEditViewManager();
+                editDataMan = GetViewManager().GetEditDataManager();
+                editViewMan = GetViewManager().GetEditViewManager();
             }
             outctl.Text = editViewMan.GetCellInfo(gid).ConvertToViewData(editDataMan.GetValue(gid));
             return true;

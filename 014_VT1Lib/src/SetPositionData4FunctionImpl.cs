@@ -29,15 +29,18 @@ namespace VT1Lib
 		private Dictionary<string, int[]> targetControlTable = new Dictionary<string, int[]>();
 
 		/// <summary>
+		/// ドキュメントとビューマネージャ名（ビューは実行時に取得する）
+		/// </summary>
+		private IDocument doc;
+		private string viewManName;
+
+		/// <summary>
 		/// コンストラクタ
 		/// </summary>
 		/// <param name="viewMan">GridViewManager</param>
 		public SetPositionData4FunctionImpl(IViewManager viewMan) : base(viewMan)
 		{
 		}
-
-		private IDocument doc;
-		private string viewManName;
 
 		/// <summary>
 		/// コンストラクタ（ビューマネージャは実行時にドキュメントから取得する）
