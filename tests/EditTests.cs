@@ -272,5 +272,28 @@ namespace MEXE02.Tests
 				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
 			}
 		}
+
+		// J15 list-view search: typing in the box above the address list selects the first name that
+		// begins with the text (and so fills the target box); text no name begins with leaves the selection.
+		[Fact]
+		public void SearchTextSelectsTheMatchingRow()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("InputSupportViewFunction").DoFunction()));
+				Control view = TheProgram.OnUi(() => (Control)((IViewManager)doc.GetProperty("InputSupportView")).CreateView());
+				ListView list = TheProgram.OnUi(() => TheProgram.AllControls(view).OfType<ListView>().First(l => l.Name == "AddressListView"));
+				Control search = TheProgram.OnUi(() => TheProgram.AllControls(view).First(c => c.Name == "AddressSearchTextBox"));
+				Func<string, string> type = text => TheProgram.OnUi(() => { search.Text = text;
+					return string.Join(",", list.SelectedItems.Cast<ListViewItem>().Select(item => item.Text)); });
+				Assert.Equal("Feedback position", type("feed"));
+				Assert.Equal("Feedback position (00CC)", TheProgram.OnUi(() =>
+					TheProgram.AllControls(view).First(c => c.Name == "TargetInputTextBox").Text));
+				Assert.Equal("Operating speed", type("Operating"));
+				Assert.Equal("Operating speed", type("xyz"));
+			} finally {
+				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
 	}
 }

@@ -446,5 +446,40 @@ namespace MEXE02.Tests
 				Close(doc);
 			}
 		}
+
+		// J29 download-permit table: AZ-D data goes to a driver of another system only when the table lists
+		// it (system 0x201/0x2, after a Yes); a driver of system 0x201/0x3 is refused before anything is written.
+		[Theory]
+		[InlineData("0x2", true)]
+		[InlineData("0x3", false)]
+		public void DownloadToAnotherSystemOnlyWhenThePermitTableListsIt(string sid, bool permitted)
+		{
+			Run("--stop");
+			Start("--set", "@11=" + sid);
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(771, 4321)));
+				var messages = new List<string>();
+				Action<Form> transfer = Transfer(messages);
+				TheProgram.Answering(form => {
+					if (form.GetType().Name.StartsWith("MessageBox") && TheProgram.MessageText(form).Contains("Download anyway?")) {
+						messages.Add(TheProgram.MessageText(form));
+						TheProgram.Click(form, "Yes");
+					}
+					else
+						transfer(form);
+				}, () => doc.GetFunction("DownloadFunction").DoFunction());
+				string all = string.Join(" | ", messages), log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
+				if (permitted)
+					Assert.True(messages.Count == 2 && messages[0].Contains("Download anyway?") && messages[1].Contains("The data was written to the driver")
+						&& log.Contains("-03-03-E1-10-00-00-"), all + "\n" + log);
+				else
+					Assert.True(messages.Count == 1 && messages[0].Contains("The data could not be written to the driver")
+						&& !log.Contains("-03-03-E1-10-00-00-"), all + "\n" + log);
+			}
+			finally {
+				Close(doc);
+			}
+		}
 	}
 }
