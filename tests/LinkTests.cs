@@ -481,5 +481,26 @@ namespace MEXE02.Tests
 				Close(doc);
 			}
 		}
+
+		// J29 compatibility check: a driver that reports a firmware version (register 0x13) refuses an operating
+		// speed of 0; the download stops with that message before anything is written.
+		[Fact]
+		public void DownloadStopsAtDataTheDriversFirmwareDoesNotTake()
+		{
+			Run("--stop");
+			Start("--set", "@13=1");
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(771, 0)));
+				var messages = new List<string>();
+				TheProgram.Answering(Transfer(messages), () => doc.GetFunction("DownloadFunction").DoFunction());
+				string log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
+				Assert.True(messages.Count == 2 && messages[0].Contains("does not take an operating speed of 0")
+					&& messages[1].Contains("cancelled") && !log.Contains("V2 3C-00-83"), string.Join(" | ", messages) + "\n" + log);
+			}
+			finally {
+				Close(doc);
+			}
+		}
 	}
 }
