@@ -17,7 +17,7 @@ namespace MEXE02.Tests
 	public class DriveTests : IDisposable
 	{
 		readonly string dir = Environment.CurrentDirectory;
-		readonly string driverPid;
+		string driverPid;
 
 		public DriveTests()
 		{
@@ -131,37 +131,55 @@ namespace MEXE02.Tests
 		{
 			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
 			try {
-				Form window = OpenAndStart(doc);
-				Control button = Find(window, "returnDriveButton");
-				var answered = new List<string>();
-				bool lost = false;
-				TheProgram.Answering(box => {
-					if (box.GetType().Name == "DrivingDialog") {
-						if (!lost)
-							Process.Start("kill", "-STOP " + driverPid).WaitForExit();
-						lost = true;
-						return;
-					}
-					answered.Add(TheProgram.MessageText(box));
-					TheProgram.Click(box, "Yes", "OK");
-				}, () => {
-					TheProgram.ClickOn(button);
-					// The communication error comes from the polling thread after the dialog closed.
-					for (int i = 0; i < 50 && answered.Count < 3; i++) {
-						Thread.Sleep(100);
-						Application.DoEvents();
-					}
-					return true;
-				});
-				string all = string.Join(" | ", answered);
-				Assert.True(lost && answered.Count == 3 && answered[1].Contains("return drive could not") && answered[2].Contains("communication with the driver was stopped") && answered[2].Contains("did not answer"), all);
-				Assert.False(TheProgram.OnUi(() => ((CheckBox)Find(window, "CommuViewCheckBox")).Checked || Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "DrivingDialog" && f.Visible)), all);
-				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
+				DriverLostDuringTheReturnDrive(doc, OpenAndStart(doc), "returnDriveButton");
 			}
 			finally {
 				Process.Start("kill", "-CONT " + driverPid).WaitForExit();
 				TheProgram.Answering(box => TheProgram.Click(box, "Yes", "OK"), () => doc.GetFunction("CloseFunction").DoFunction());
 			}
+		}
+
+		// The same on AZ, where the button part hands the error stop to the function it runs.
+		[Fact]
+		public void AzDriverLostDuringADriveIsReportedAndEndsTheLink()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				DriverLostDuringTheReturnDrive(doc, OpenAzAndStart(doc), "ReturnDriveButton");
+			}
+			finally {
+				Process.Start("kill", "-CONT " + driverPid).WaitForExit();
+				TheProgram.Answering(box => TheProgram.Click(box, "Yes", "OK"), () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		void DriverLostDuringTheReturnDrive(IDocument doc, Form window, string returnButton)
+		{
+			Control button = Find(window, returnButton);
+			var answered = new List<string>();
+			bool lost = false;
+			TheProgram.Answering(box => {
+				if (box.GetType().Name == "DrivingDialog") {
+					if (!lost)
+						Process.Start("kill", "-STOP " + driverPid).WaitForExit();
+					lost = true;
+					return;
+				}
+				answered.Add(TheProgram.MessageText(box));
+				TheProgram.Click(box, "Yes", "OK");
+			}, () => {
+				TheProgram.ClickOn(button);
+				// The communication error comes from the polling thread after the dialog closed.
+				for (int i = 0; i < 50 && answered.Count < 3; i++) {
+					Thread.Sleep(100);
+					Application.DoEvents();
+				}
+				return true;
+			});
+			string all = string.Join(" | ", answered);
+			Assert.True(lost && answered.Count == 3 && answered[1].Contains("return drive could not") && answered[2].Contains("communication with the driver was stopped") && answered[2].Contains("did not answer"), all);
+			Assert.False(TheProgram.OnUi(() => ((CheckBox)Find(window, "CommuViewCheckBox")).Checked || Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "DrivingDialog" && f.Visible)), all);
+			Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
 		}
 
 		// J16 the communication view (TeachingView): its split is kept in the settings and comes back in the next
@@ -199,7 +217,9 @@ namespace MEXE02.Tests
 		Form OpenAzAndStart(IDocument doc)
 		{
 			TheProgram.Driver("--stop \"" + dir + "\"");
-			Assert.Contains("DRIVER_PID=", TheProgram.Driver("\"" + dir + "\" --log --position @40 --drive @210=2000 --drive @211=-2000 --stop @212 --moving @213 --drive @214=-4000"));
+			string output = TheProgram.Driver("\"" + dir + "\" --log --position @40 --drive @210=2000 --drive @211=-2000 --stop @212 --moving @213 --drive @214=-4000");
+			Assert.Contains("DRIVER_PID=", output);
+			driverPid = output.Substring(output.IndexOf("DRIVER_PID=") + 11).Split('\n')[0].Trim();
 			Assert.True(TheProgram.OnUi(() => doc.GetFunction("TestDriveViewFunction").DoFunction()));
 			Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "JogPlusButton")));
 			CheckBox check = (CheckBox)Find(window, "CommuViewCheckBox");
