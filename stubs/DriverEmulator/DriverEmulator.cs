@@ -48,6 +48,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
   --backup-value KEY=VALUE  a value the backup area holds from the start
   --alarm-history-clear KEY  any access clears the alarm history
   --log                trace every request on stderr
+  --v2-only            V1 requests get no answer (a driver of a V2 series)
   --moving KEY         reads 1 while a drive is on, 0 once it stopped";
 
         static readonly Dictionary<int, byte> logins = new Dictionary<int, byte>();
@@ -85,7 +86,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
         static int streamStep = 1, streamOverflow = 1000, streamTime, streamChannel;
         static bool streaming, overflow;
         static DateTime streamRead;
-        static bool log;
+        static bool log, v2Only;
         // Backup and restore: the driver keeps one copy of its NV memory.
         static long backupKey = -1, restoreKey = -1, historyClearKey = -1;
         static readonly Dictionary<long, int> backup = new Dictionary<long, int>();
@@ -108,6 +109,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                 {
                     string a = args[i];
                     if (a == "--log") { log = true; continue; }
+                    if (a == "--v2-only") { v2Only = true; continue; }
                     if (a == "--help") { Console.Error.WriteLine(Usage); return 0; }
                     if (i + 1 >= args.Length) throw new ArgumentException(a);
                     string v = args[++i];
@@ -188,6 +190,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                 {
                     if (b == 0xFF) V2Request();
                     else if (logins.ContainsKey(b)) Login(b);
+                    else if (v2Only) Flush();
                     else V1Request((byte)b);
                 }
                 catch (Exception e)
