@@ -49,7 +49,7 @@ namespace NXLib
                     if (!ret)
                     {
                         lastError = driverWriteSuperLogic.LastError;
-                        return (ret);
+                        return Logout(ret);
                     }
 
                     // オンラインダウンロードフラグ初期化
@@ -98,7 +98,7 @@ namespace NXLib
                     if (!ret)
                     {
                         lastError = driverReadSuperLogic.LastError;
-                        return (ret);
+                        return Logout(ret);
                     }
 
                     // オンラインデータのオフライン反映
@@ -106,22 +106,26 @@ namespace NXLib
                     if (!ret)
                     {
                         lastError = onlineDataManageLogic.LastError;
-                        return (ret);
+                        return Logout(ret);
                     }
                 }
             }
 
             // ログアウト
+            // Returns true even when a view was missing; that failure shows only through lastError and
+            // logout.
+            return Logout(true);
+        }
+
+        // Logout runs on every way out and receives lastError: 0 when nothing has failed, or the code set
+        // by a callback, a failed step or a missing view.
+        private bool Logout(bool ret)
+        {
             if (loginLgc != null)
             {
-                // Logout always runs and receives lastError, which is 0 when nothing has failed,
-                // or the code set by a callback, a failed step or a missing view.
                 loginLgc.Logout(this.lastError);
             }
-
-            // Returns true even when a view was missing; failure shows only through lastError and
-            // logout, and the early returns above skip logout.
-            return (true);
+            return ret;
         }
 
         /// <summary>

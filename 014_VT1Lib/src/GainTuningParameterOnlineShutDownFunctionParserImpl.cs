@@ -77,7 +77,7 @@ namespace VT1Lib
             }
 
             // オンライン機能クラスを作る。
-            this.func = new GainTuningParameterOnlineShutDownFunctionImpl(this.doc);
+            this.func = CreateFunction();
             ((GainTuningParameterOnlineFunctionImpl)this.func).SetViewManager(offViewManNameList, onViewManName);
 
             // 親クラスのパース処理を呼び出し
@@ -104,6 +104,12 @@ namespace VT1Lib
         public override object GetParseSynsesisObject()
         {
             return this.func;
+        }
+
+        // The shut-down function of this series (NXLib has its own).
+        protected virtual IFunction CreateFunction()
+        {
+            return new GainTuningParameterOnlineShutDownFunctionImpl(this.doc);
         }
 #endregion
 

@@ -54,9 +54,9 @@ namespace VT1Lib {
             }
             // All four attributes are required; a duplicate channel name is ignored by AddCh.
             WaveChItem item = new WaveChItem(chName, type, key, samplingCycle);
-            bool true_or_false = ((WaveDataManagerImpl)synthesisObject).AddCh(item);
+            bool true_or_false = AddCh(item);
             if (!true_or_false) {
-                lastError = ((DataManagerBaseImpl)(WaveDataManagerImpl)synthesisObject).LastError;
+                lastError = ((DataManagerBaseImpl)synthesisObject).LastError;
             }
             return true_or_false;
         }
@@ -95,6 +95,15 @@ namespace VT1Lib {
                 SetLastError(864);
                 return false;
             }
+            return AddSignal(signalType, item);
+        }
+
+        // The manager's channel and signal tables (GainTuningDataManagerImpl has its own).
+        protected virtual bool AddCh(WaveChItem item) {
+            return ((WaveDataManagerImpl)synthesisObject).AddCh(item);
+        }
+
+        protected virtual bool AddSignal(string signalType, WaveSignalItem item) {
             return ((WaveDataManagerImpl)synthesisObject).AddSignal(signalType, item);
         }
 

@@ -39,6 +39,24 @@ namespace WaveLib
 				new MenuItem("Select all", new EventHandler(this.OnSelectAll)),
 				new MenuItem("Initialize values", new EventHandler(this.OnInitializeValues)) });
 			this.axMSFlexGrid1.ContextMenu = this.gridMenu;
+			// The grid's headings: a row of column headings over a column of row headings.
+			GridEditViewResourceManager gridRes = this.resMan as GridEditViewResourceManager;
+			if (gridRes != null)
+			{
+				this.axMSFlexGrid1.Rows = gridRes.GetFixedRows().Count + 1;
+				this.axMSFlexGrid1.Cols = gridRes.GetFixedCols().Count + 1;
+				this.axMSFlexGrid1.FixedRows = 1;
+				this.axMSFlexGrid1.FixedCols = 1;
+				this.axMSFlexGrid1.set_ColWidth(0, this.Width / 2);
+				for (int r = 1; r < this.axMSFlexGrid1.Rows; r++)
+				{
+					this.axMSFlexGrid1.set_TextMatrix(r, 0, gridRes.GetFixedRow(r - 1));
+				}
+				for (int c = 1; c < this.axMSFlexGrid1.Cols; c++)
+				{
+					this.axMSFlexGrid1.set_TextMatrix(0, c, gridRes.GetFixedCol(c - 1));
+				}
+			}
 			this.Controls.Add(this.axMSFlexGrid1);
 			this.Size = new Size(this.Width, this.axMSFlexGrid1.Bottom);
 			this.viewController = new GridEditViewController(this.axMSFlexGrid1);

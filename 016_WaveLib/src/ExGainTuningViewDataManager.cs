@@ -40,7 +40,18 @@ namespace WaveLib
         /// Constructor.
         /// </summary>
         /// <param name="dataMan">[in] Data manager of document</param>
-        public ExGainTuningViewDataManager(IWaveDataManager dataMan) : base(dataMan) { }
+        public ExGainTuningViewDataManager(IWaveDataManager dataMan) : base(dataMan)
+        {
+            rowCon = new RowController(this);
+        }
+
+        /// <summary>
+        /// The controller of the grid's rows (default-value marks), handed to the cells.
+        /// </summary>
+        public RowController RowController
+        {
+            get { return rowCon; }
+        }
 
         //==============================================================================
         // protected void methods

@@ -77,7 +77,7 @@ namespace WaveLib
 			IWaveDataManager waveDataMan =
 				(IWaveDataManager)this.doc.GetProperty(dataName);
 
-			this.waveViewDataMan = new ExWaveViewDataManager(waveDataMan);
+			this.waveViewDataMan = this.CreateViewDataManager(waveDataMan);
 
 			// XmlElement‚ÌÝÄÍÞÝ¥Ò²Ìß ‚t‚w‚l‚ª•K—v‚Æˆê”ŠŒÄ‚ñ‚¾
 			// ‰½‚Ìbase½Þ®þ‚Ù‚µ•ªÞÁ°À‚Ì°ÏÌß Gear set
@@ -118,6 +118,11 @@ namespace WaveLib
 		#endregion
 
 		#region protected method
+		protected virtual ExWaveViewDataManager CreateViewDataManager(IWaveDataManager waveDataMan)
+		{
+			return new ExWaveViewDataManager(waveDataMan);
+		}
+
 		/// <summary>
 		/// •K{:
 		/// ”z—ñŽO‰ñÀÞÝÄÞ:Logic loaduPropertyŽæ“¾

@@ -1,3 +1,4 @@
+using System;
 using System.Xml;
 using MEXE02CommonLib;
 
@@ -31,6 +32,22 @@ namespace WaveLib
 			lastError = 0;
 			// ValueCellInfoの作成
 			valueCellInfo = new ValueCellInfo(viewManagerName, editDataMan, rowCon);
+			// The cell's place, value id, default, range and decimals are its element's attributes.
+			try
+			{
+				valueCellInfo.Col = Convert.ToInt32(element.GetAttribute("col"));
+				valueCellInfo.Row = Convert.ToInt32(element.GetAttribute("row"));
+				valueCellInfo.Id = Convert.ToInt32(element.GetAttribute("id"));
+				valueCellInfo.Defdata = Convert.ToInt32(element.GetAttribute("default"));
+				valueCellInfo.Min = Convert.ToInt32(element.GetAttribute("min"));
+				valueCellInfo.Max = Convert.ToInt32(element.GetAttribute("max"));
+				valueCellInfo.DecimalPlaces = Convert.ToInt32(element.GetAttribute("decimalplaces"));
+			}
+			catch (FormatException)
+			{
+				SetLastError(0x122);
+				return false;
+			}
 
 			// ユーティリティの初期化
 			util = new ParserUtil(doc);
