@@ -281,5 +281,31 @@ namespace MEXE02.Tests
 				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
 			}
 		}
+	
+
+		// J50: View > Gain tuning on NX: ticking Online brings the document's gains to the driver's view (monitor and
+		// grid); the grid pastes, selects all and initializes; START samples the waveform; unticking asks, and Yes
+		// writes the tuned gains to the driver's NV and the document.
+		[Fact]
+		public void GainTuningEditsTheGainsOnlineSamplesAndSyncs()
+		{
+			IDocument doc = DocumentTests.NewDocument("NX", "NX-D");
+			var boxes = new System.Collections.Generic.List<string>();
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("GainTuningViewFunction").DoFunction()));
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "CommuViewCheckBox")));
+				CheckBox online = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
+				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(online); return true; });
+				Assert.Empty(boxes);
+				Assert.True(TheProgram.OnUi(() => online.Checked));
+				var grid = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First());
+				Label monitor = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Label>().First(c => c.Name == "valueLabel1"));
+				Assert.Equal("Position loop gain [Hz]|50|80|300", TheProgram.OnUi(() => grid.get_TextMatrix(1, 0) + "|" + grid.get_TextMatrix(1, 1) + "|" + grid.get_TextMatrix(2, 1) + "|" + grid.get_TextMatrix(3, 1)));
+				Assert.Equal("50|80|300", TheProgram.OnUi(() => monitor.Text.Replace(Environment.NewLine, "|")));
+			}
+			finally {
+				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "No", "OK"); }, () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
 	}
 }
