@@ -25,7 +25,7 @@ namespace MEXE02.Tests
 			TheProgram.App.ToString();
 			// AR_D1.xml's wave commands: the trigger 41:* starts a 300 ms sampling, 42:00 is busy meanwhile, 44:00-01
 			// upload square waves (periods 20 and 40 samples), 45:00-01 sines of 100 samples a period (phase 0 and 1).
-			string output = TheProgram.Driver("\"" + dir + "\" --wave-start 41:*=300 --wave-busy 42:0 --wave-bits 44:0-44:1 --wave-values 45:0-45:1");
+			string output = TheProgram.Driver("\"" + dir + "\" --wave-start 41:*=300 --wave-busy 42:0 --wave-bits 44:0-44:1 --wave-values 45:0-45:1 --log");
 			foreach (string line in output.Split('\n'))
 				if (line.StartsWith("DRIVER_PID="))
 					driverPid = int.Parse(line.Substring(11));
@@ -302,6 +302,83 @@ namespace MEXE02.Tests
 				Label monitor = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Label>().First(c => c.Name == "valueLabel1"));
 				Assert.Equal("Position loop gain [Hz]|50|80|300", TheProgram.OnUi(() => grid.get_TextMatrix(1, 0) + "|" + grid.get_TextMatrix(1, 1) + "|" + grid.get_TextMatrix(2, 1) + "|" + grid.get_TextMatrix(3, 1)));
 				Assert.Equal("50|80|300", TheProgram.OnUi(() => monitor.Text.Replace(Environment.NewLine, "|")));
+				var gains = (IEditDataManager)doc.GetProperty("GainData");
+				Func<int, Color> foreColor = row => TheProgram.OnUi(() => { grid.Row = row; grid.Col = 1; return grid.CellForeColor; });
+				Assert.Equal(Color.Gray, foreColor(1));
+
+				// Paste into the first cell: the gains change in the driver's view, the changed row loses its default mark.
+				MenuItem[] menu = TheProgram.OnUi(() => grid.ContextMenu.MenuItems.Cast<MenuItem>().ToArray());
+				TheProgram.OnUi(() => { Clipboard.SetText("100\r\n90"); grid.Row = grid.RowSel = 1; grid.Col = grid.ColSel = 1; menu[1].PerformClick(); });
+				Assert.Equal("100|90|300", TheProgram.OnUi(() => grid.get_TextMatrix(1, 1) + "|" + grid.get_TextMatrix(2, 1) + "|" + grid.get_TextMatrix(3, 1)));
+				Assert.Equal(100, gains.GetValue(784));
+				Assert.Equal(Color.Black, foreColor(1));
+				// The monitor follows (it refreshes on each poll of the driver).
+				for (int i = 0; i < 50 && TheProgram.OnUi(() => monitor.Text.Replace(Environment.NewLine, "|")) != "100|90|300"; i++)
+					Thread.Sleep(100);
+				Assert.Equal("100|90|300", TheProgram.OnUi(() => monitor.Text.Replace(Environment.NewLine, "|")));
+				// Select all, copy; initialize the second row only.
+				TheProgram.OnUi(() => { menu[2].PerformClick(); menu[0].PerformClick(); });
+				Assert.Equal("100\r\n90\r\n300", TheProgram.OnUi(() => Clipboard.GetText()).TrimEnd());
+				TheProgram.OnUi(() => { grid.Row = grid.RowSel = 2; grid.Col = grid.ColSel = 1; menu[3].PerformClick(); });
+				Assert.Equal(80, gains.GetValue(785));
+				Assert.Equal("80", TheProgram.OnUi(() => grid.get_TextMatrix(2, 1)));
+				Assert.Equal(Color.Gray, foreColor(2));
+
+				// START samples once: CH1 is the emulator's sine.
+				var vdataMan = (ExWaveViewDataManager)doc.GetProperty("GainWaveViewData");
+				TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "triggerModeComboBox").Text = "Single");
+				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "startButton")); return true; });
+				for (int i = 0; i < 100 && TheProgram.OnUi(() => vdataMan.WaveBusyFlag); i++)
+					Thread.Sleep(100);
+				Assert.Empty(boxes);
+				decimal[] ch1 = (decimal[])((IWaveDataManager)gains).GetWaveDatas()["CH1"];
+				Assert.Contains(Enumerable.Range(-1, 11), k => Enumerable.Range(0, 128).All(n => Math.Abs(ch1[n] * 1000 - Sine(n + k * 10, 0)) <= 1));
+				Assert.True(TheProgram.OnUi(() => vdataMan.GetWaveData("CH1")).Length > 100);
+
+				// Unticking asks; Yes stores the tuned gains in the driver and the document takes them.
+				TheProgram.Answering(box => { if (box.GetType().Name != "ProgressDialog") { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "Yes", "OK"); } }, () => { TheProgram.ClickOn(online); return true; });
+				Assert.False(TheProgram.OnUi(() => online.Checked));
+				Assert.True(boxes.Count == 1 && boxes[0].StartsWith("The gains were changed online"), string.Join(";", boxes));
+				Assert.Equal(100, ((IEditDataManager)doc.GetProperty("ParamData")).GetValue(784));
+				Assert.Contains("V1 20-01-21-", File.ReadAllText(Path.Combine(dir, ".driver.log")));
+				boxes.Clear();
+			}
+			finally {
+				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "No", "OK"); }, () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+	
+
+		// J50 NX shut-down (NXLib's online shut-down function): when the PC shuts down while the gains are tuned online,
+		// it asks; No reads the driver's own gains back (NV) and shows the document's again, then logs out.
+		[Fact]
+		public void GainTuningShutDownOnNxAsksAndReadsBack()
+		{
+			IDocument doc = DocumentTests.NewDocument("NX", "NX-D");
+			var boxes = new System.Collections.Generic.List<string>();
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("GainTuningViewFunction").DoFunction()));
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "CommuViewCheckBox")));
+				CheckBox online = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
+				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(online); return true; });
+				var grid = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First());
+				var gains = (IEditDataManager)doc.GetProperty("GainData");
+				MenuItem paste = TheProgram.OnUi(() => grid.ContextMenu.MenuItems[1]);
+				TheProgram.OnUi(() => { Clipboard.SetText("150"); grid.Row = grid.RowSel = 1; grid.Col = grid.ColSel = 1; paste.PerformClick(); });
+				Assert.Equal(150, gains.GetValue(784));
+
+				var commuView = (IViewManager)doc.GetProperty("GainTuningView");
+				bool stopped = TheProgram.Answering(box => { if (box.GetType().Name != "ProgressDialog") { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "No", "OK"); } }, () => commuView.PreStop(true));
+				Assert.True(stopped, string.Join(";", boxes) + " " + commuView.LastError.ToString("X8"));
+				Assert.True(boxes.Count == 1 && boxes[0].StartsWith("The gains were changed online"), string.Join(";", boxes));
+				Assert.Equal(0, commuView.LastError);
+				Assert.Equal(50, gains.GetValue(784));
+				Assert.Equal("50", TheProgram.OnUi(() => grid.get_TextMatrix(1, 1)));
+				Assert.Equal(50, ((IEditDataManager)doc.GetProperty("ParamData")).GetValue(784));
+				string log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
+				int written = log.IndexOf("V1 20-83-10-96-00-"), readBack = log.IndexOf("V1 20-01-24-", Math.Max(written, 0));
+				Assert.True(written > 0 && readBack > written, log);
+				boxes.Clear();
 			}
 			finally {
 				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "No", "OK"); }, () => doc.GetFunction("CloseFunction").DoFunction());
