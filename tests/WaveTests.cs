@@ -299,9 +299,10 @@ namespace MEXE02.Tests
 				Assert.Empty(boxes);
 				Assert.True(TheProgram.OnUi(() => online.Checked));
 				var grid = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First());
-				Label monitor = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Label>().First(c => c.Name == "valueLabel1"));
+				Label[] monitor = TheProgram.OnUi(() => Enumerable.Range(1, 3).Select(n => TheProgram.AllControls(window).OfType<Label>().First(c => c.Name == "valueLabel" + n)).ToArray());
+				Func<string> monitored = () => TheProgram.OnUi(() => string.Join("|", monitor.Select(l => l.Text)));
 				Assert.Equal("Position loop gain [Hz]|50|80|300", TheProgram.OnUi(() => grid.get_TextMatrix(1, 0) + "|" + grid.get_TextMatrix(1, 1) + "|" + grid.get_TextMatrix(2, 1) + "|" + grid.get_TextMatrix(3, 1)));
-				Assert.Equal("50|80|300", TheProgram.OnUi(() => monitor.Text.Replace(Environment.NewLine, "|")));
+				Assert.Equal("50|80|300", monitored());
 				var gains = (IEditDataManager)doc.GetProperty("GainData");
 				Func<int, Color> foreColor = row => TheProgram.OnUi(() => { grid.Row = row; grid.Col = 1; return grid.CellForeColor; });
 				Assert.Equal(Color.Gray, foreColor(1));
@@ -313,9 +314,9 @@ namespace MEXE02.Tests
 				Assert.Equal(100, gains.GetValue(784));
 				Assert.Equal(Color.Black, foreColor(1));
 				// The monitor follows (it refreshes on each poll of the driver).
-				for (int i = 0; i < 50 && TheProgram.OnUi(() => monitor.Text.Replace(Environment.NewLine, "|")) != "100|90|300"; i++)
+				for (int i = 0; i < 50 && monitored() != "100|90|300"; i++)
 					Thread.Sleep(100);
-				Assert.Equal("100|90|300", TheProgram.OnUi(() => monitor.Text.Replace(Environment.NewLine, "|")));
+				Assert.Equal("100|90|300", monitored());
 				// Select all, copy; initialize the second row only.
 				TheProgram.OnUi(() => { menu[2].PerformClick(); menu[0].PerformClick(); });
 				Assert.Equal("100\r\n90\r\n300", TheProgram.OnUi(() => Clipboard.GetText()).TrimEnd());

@@ -47,11 +47,14 @@ namespace WaveLib
 				this.axMSFlexGrid1.Cols = gridRes.GetFixedCols().Count + 1;
 				this.axMSFlexGrid1.FixedRows = 1;
 				this.axMSFlexGrid1.FixedCols = 1;
-				this.axMSFlexGrid1.set_ColWidth(0, this.Width / 2);
+				int width = 0;
 				for (int r = 1; r < this.axMSFlexGrid1.Rows; r++)
 				{
 					this.axMSFlexGrid1.set_TextMatrix(r, 0, gridRes.GetFixedRow(r - 1));
+					width = Math.Max(width, TextRenderer.MeasureText(gridRes.GetFixedRow(r - 1), this.axMSFlexGrid1.Font).Width);
 				}
+				// Column widths are in twips (15 a pixel).
+				this.axMSFlexGrid1.set_ColWidth(0, (width + 8) * 15);
 				for (int c = 1; c < this.axMSFlexGrid1.Cols; c++)
 				{
 					this.axMSFlexGrid1.set_TextMatrix(0, c, gridRes.GetFixedCol(c - 1));
