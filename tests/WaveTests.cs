@@ -324,6 +324,17 @@ namespace MEXE02.Tests
 				Assert.Equal(80, gains.GetValue(785));
 				Assert.Equal("80", TheProgram.OnUi(() => grid.get_TextMatrix(2, 1)));
 				Assert.Equal(Color.Gray, foreColor(2));
+				// A double click on a cell opens its edit control; Enter sends the value typed.
+				TheProgram.OnUi(() => {
+					grid.Row = grid.RowSel = 3;
+					grid.Col = grid.ColSel = 1;
+					typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { EventArgs.Empty });
+					NumericUpDown edit = grid.Controls.OfType<NumericUpDown>().First(c => c.Visible);
+					edit.Value = 350;
+					typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(edit, new object[] { new KeyEventArgs(Keys.Return) });
+				});
+				Assert.Equal(350, gains.GetValue(786));
+				Assert.Equal("350", TheProgram.OnUi(() => grid.get_TextMatrix(3, 1)));
 
 				// START samples once: CH1 is the emulator's sine.
 				var vdataMan = (ExWaveViewDataManager)doc.GetProperty("GainWaveViewData");
@@ -341,6 +352,7 @@ namespace MEXE02.Tests
 				Assert.False(TheProgram.OnUi(() => online.Checked));
 				Assert.True(boxes.Count == 1 && boxes[0].StartsWith("The gains were changed online"), string.Join(";", boxes));
 				Assert.Equal(100, ((IEditDataManager)doc.GetProperty("ParamData")).GetValue(784));
+				Assert.Equal(350, ((IEditDataManager)doc.GetProperty("ParamData")).GetValue(786));
 				Assert.Contains("V1 20-01-21-", File.ReadAllText(Path.Combine(dir, ".driver.log")));
 				boxes.Clear();
 			}

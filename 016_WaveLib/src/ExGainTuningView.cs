@@ -16,6 +16,8 @@ namespace WaveLib
 		protected AxMSFlexGrid axMSFlexGrid1;
 		protected ContextMenu gridMenu;
 		protected GridEditViewController viewController;
+		// The cell being edited, ended by OnEndEditCell.
+		protected CellInfo editCell;
 
 		public ExGainTuningView(string viewManagerName, IViewManager viewMan, ResourceManager resMan, ExGainTuningViewDataManager vdataMan, BasicDataManager dataMan)
 			: base(viewManagerName, viewMan, resMan, vdataMan, dataMan)
@@ -88,14 +90,36 @@ namespace WaveLib
 		{
 			CellInfo cell = this.GainDataMan.GetCellObject(this.axMSFlexGrid1.Col - this.axMSFlexGrid1.FixedCols,
 				this.axMSFlexGrid1.Row - this.axMSFlexGrid1.FixedRows) as CellInfo;
+			if (cell != null)
+			{
+				// The edit control's font follows the grid's (as EditLib's grid views set it).
+				cell.ControlFont = this.axMSFlexGrid1.Font;
+			}
 			if (cell != null && !cell.BeginEdit(this.axMSFlexGrid1, key, new EndEditCell(this.OnEndEditCell)))
 			{
 				this.lastError = cell.LastError;
+				return;
 			}
+			this.editCell = cell;
 		}
 
+		/// <summary>
+		/// Ends the cell's edit (its value goes to the data manager unless cancelled); the leave that
+		/// follows an Enter or Escape finds no cell left to end.
+		/// </summary>
 		protected virtual void OnEndEditCell(CellInfoResult result)
 		{
+			CellInfo cell = this.editCell;
+			this.editCell = null;
+			if (cell == null)
+			{
+				return;
+			}
+			if (!cell.EndEdit() && cell.LastError != 0)
+			{
+				this.lastError = cell.LastError;
+				this.ShowError(false);
+			}
 			this.axMSFlexGrid1.Focus();
 			if (result != CellInfoResult.Cancel)
 			{
