@@ -254,18 +254,25 @@ namespace MEXE02.Tests
 		}
 
 		// J3: File > Upload to new document finds the connected driver by the series' system search, opens a
-		// document of its system and reads the driver's data into it.
-		[Fact]
-		public void UploadToNewDocumentOpensTheConnectedSystemWithTheDriversData()
+		// document of its system and reads the driver's data into it (AZ: a driver that answers V2 only, found
+		// by the V2 search after its login).
+		[Theory]
+		[InlineData("AR", "AR-D")]
+		[InlineData("AZ", "AZ-D")]
+		public void UploadToNewDocumentOpensTheConnectedSystemWithTheDriversData(string name, string system)
 		{
-			ISeries series = TheProgram.App.GetSeries().Cast<ISeries>().First(s => s.SeriesName == "AR");
+			if (name == "AZ") {
+				Run("--stop");
+				Start("--v2-only");
+			}
+			ISeries series = TheProgram.App.GetSeries().Cast<ISeries>().First(s => s.SeriesName == name);
 			int before = series.GetDocumentList().Count;
 			var messages = new List<string>();
 			bool done = TheProgram.Answering(Transfer(messages), () => TheProgram.App.GetFunction("ParentUploadFunction").DoFunction());
 			IDocument doc = series.GetDocumentList().Count > before ? (IDocument)series.GetDocumentList()[before] : null;
 			try {
 				Assert.True(done && doc != null, string.Join(" | ", messages));
-				Assert.Equal("AR-D", doc.GetSystem().SystemName);
+				Assert.Equal(system, doc.GetSystem().SystemName);
 				Assert.Contains("12345", GridTexts(doc));
 			}
 			finally {
@@ -274,25 +281,41 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J4: Tools > System information: Search finds the connected driver and lists its series and system.
-		[Fact]
-		public void SystemInformationListsTheConnectedSystem()
+		// J4: Tools > System information: Search finds the connected driver and lists its series and system
+		// (AZ: and its actuator).
+		[Theory]
+		[InlineData("AR", "AR|AR-D")]
+		[InlineData("AZ", "AZ|AZ-D|Standard")]
+		public void SystemInformationListsTheConnectedSystem(string name, string row)
 		{
+			if (name == "AZ") {
+				Run("--stop");
+				Start("--v2-only");
+			}
 			var rows = new List<string>();
+			var messages = new List<string>();
+			bool searched = false;
+			// (the search runs after the answer, so that a message box it shows is answered too)
 			TheProgram.Answering(form => {
 				ListView list = TheProgram.AllControls(form).OfType<ListView>().FirstOrDefault();
 				if (list == null) {
-					TheProgram.Click(form, "OK");
-					return;
+					if (form.GetType().Name != "ProgressDialog") {
+						messages.Add(TheProgram.MessageText(form));
+						TheProgram.Click(form, "OK");
+					}
 				}
-				if (rows.Count == 0) {
-					TheProgram.Click(form, "Search");
-					foreach (ListViewItem row in list.Items)
-						rows.Add(string.Join("|", row.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(x => x.Text)));
+				else if (!searched) {
+					searched = true;
+					form.BeginInvoke(new Action(() => {
+						TheProgram.Click(form, "Search");
+						foreach (ListViewItem item in list.Items)
+							rows.Add(string.Join("|", item.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(x => x.Text)));
+						TheProgram.Click(form, "Close");
+					}));
 				}
-				TheProgram.Click(form, "Close");
 			}, () => TheProgram.App.GetFunction("SystemInformationFunction").DoFunction());
-			Assert.Equal(new[] { "AR|AR-D" }, rows);
+			Assert.True(messages.Count == 0, string.Join(" | ", messages));
+			Assert.Equal(new[] { row }, rows);
 		}
 
 		// J35: opening the link of View > Parameters online (its check box) finds the driver's data out of step
@@ -330,11 +353,14 @@ namespace MEXE02.Tests
 		}
 
 		// Live editing: with View > Parameters live online (its check box), an edit of a cell goes to the
-		// driver at once (the write of gid 771 in the driver's log); unchecking goes offline.
-		[Fact]
-		public void LiveEditWritesToTheDriverAtOnce()
+		// driver at once (the write of gid 771 in the driver's log; AZ: an address write of register 0x303);
+		// unchecking goes offline.
+		[Theory]
+		[InlineData("AR", "AR-D", "V1 20-83-03-E1-10-00-00")]
+		[InlineData("AZ", "AZ-D", "-03-03-E1-10-00-00-")]
+		public void LiveEditWritesToTheDriverAtOnce(string series, string system, string write)
 		{
-			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			IDocument doc = DocumentTests.NewDocument(series, system);
 			try {
 				Assert.True(TheProgram.OnUi(() => doc.GetFunction("LiveParamViewFunction").DoFunction()));
 				CheckBox check = TheProgram.OnUi(() => TheProgram.AllControls(TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f)
@@ -343,7 +369,7 @@ namespace MEXE02.Tests
 				TheProgram.OnUi(() => onClick.Invoke(check, new object[] { EventArgs.Empty }));
 				Assert.True(Online(doc).IsOnline);
 				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("OnlineParamData")).SetValue(771, 4321)));
-				Assert.Contains("V1 20-83-03-E1-10-00-00", File.ReadAllText(Path.Combine(dir, ".driver.log")));
+				Assert.Contains(write, File.ReadAllText(Path.Combine(dir, ".driver.log")));
 				// (going offline asks to store the values in NV: No)
 				TheProgram.Answering(box => TheProgram.Click(box, "No"), () => { onClick.Invoke(check, new object[] { EventArgs.Empty }); return true; });
 				Assert.False(Online(doc).IsOnline);
@@ -354,11 +380,14 @@ namespace MEXE02.Tests
 		}
 
 		// J32: View > Parameters live going online has the driver reload its RAM from NV (driver read); going
-		// offline stores the live edit in NV after a Yes (driver write) and makes it the document's value.
-		[Fact]
-		public void DriverWriteStoresTheLiveEditInNvAndTheDocument()
+		// offline stores the live edit in NV after a Yes (driver write) and makes it the document's value
+		// (AZ: registers NvRead 0x107 and NvWrite 0x100).
+		[Theory]
+		[InlineData("AR", "AR-D", "V1 20-01-24-", "V1 20-83-03-E1-10-00-00", "V1 20-01-21-")]
+		[InlineData("AZ", "AZ-D", "V2 0C-00-81-00-07-01-", "-03-03-E1-10-00-00-", "V2 0C-00-81-00-00-01-")]
+		public void DriverWriteStoresTheLiveEditInNvAndTheDocument(string series, string system, string nvRead, string write, string nvWrite)
 		{
-			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			IDocument doc = DocumentTests.NewDocument(series, system);
 			try {
 				Assert.True(TheProgram.OnUi(() => doc.GetFunction("LiveParamViewFunction").DoFunction()));
 				CheckBox check = TheProgram.OnUi(() => TheProgram.AllControls(TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f)
@@ -378,8 +407,8 @@ namespace MEXE02.Tests
 				Assert.False(Online(doc).IsOnline);
 				Assert.True(messages.Count == 1 && messages[0].Contains("non-volatile memory?"), string.Join(" | ", messages));
 				string log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
-				int read = log.IndexOf("V1 20-01-24-"), write = log.IndexOf("V1 20-83-03-E1-10-00-00");
-				Assert.True(read > 0 && write > read && log.IndexOf("V1 20-01-21-", write) > write, log);
+				int read = log.IndexOf(nvRead), written = log.IndexOf(write);
+				Assert.True(read > 0 && written > read && log.IndexOf(nvWrite, written) > written, log);
 				Assert.Equal(4321, TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).GetValue(771)));
 			}
 			finally {
@@ -443,6 +472,41 @@ namespace MEXE02.Tests
 			finally {
 				if (opened != null)
 					Close(opened);
+				Close(doc);
+			}
+		}
+
+		// J29 download-permit table: AZ-D data goes to a driver of another system only when the table lists
+		// it (system 0x201/0x2, after a Yes); a driver of system 0x201/0x3 is refused before anything is written.
+		[Theory]
+		[InlineData("0x2", true)]
+		[InlineData("0x3", false)]
+		public void DownloadToAnotherSystemOnlyWhenThePermitTableListsIt(string sid, bool permitted)
+		{
+			Run("--stop");
+			Start("--set", "@11=" + sid);
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(771, 4321)));
+				var messages = new List<string>();
+				Action<Form> transfer = Transfer(messages);
+				TheProgram.Answering(form => {
+					if (form.GetType().Name.StartsWith("MessageBox") && TheProgram.MessageText(form).Contains("Download anyway?")) {
+						messages.Add(TheProgram.MessageText(form));
+						TheProgram.Click(form, "Yes");
+					}
+					else
+						transfer(form);
+				}, () => doc.GetFunction("DownloadFunction").DoFunction());
+				string all = string.Join(" | ", messages), log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
+				if (permitted)
+					Assert.True(messages.Count == 2 && messages[0].Contains("Download anyway?") && messages[1].Contains("The data was written to the driver")
+						&& log.Contains("-03-03-E1-10-00-00-"), all + "\n" + log);
+				else
+					Assert.True(messages.Count == 1 && messages[0].Contains("The data could not be written to the driver")
+						&& !log.Contains("-03-03-E1-10-00-00-"), all + "\n" + log);
+			}
+			finally {
 				Close(doc);
 			}
 		}

@@ -27,7 +27,15 @@ namespace MEXE02.Tests
 				// AR_D1.xml's alarm words: present 40:00, history 40:01-40:04 (newest first).
 				" --alarm 40:00=0x30 --alarm-history 40:01-40:04 --set 40:01=0x20 --set 40:02=0x41" +
 				// its information words: present 48:00 (warning bits 0 and 2), history 48:01-48:02.
-				" --set 48:00=0x5 --set 48:01=0x11 --set 48:02=0x2");
+				" --set 48:00=0x5 --set 48:01=0x11 --set 48:02=0x2" +
+				// its communication-error words: history 46:01-46:02.
+				" --set 46:01=0x85 --set 46:02=0x84" +
+				// AR_D1.xml's I/O test outputs 32:01 (bits 0 and 2 on); AZ_D1.xml's I/O words @60-@61.
+				" --set 32:01=0x5 --io @60-@61" +
+				// AR_D1.xml's status monitor: speed 34:00 (changing) with 1 decimal place (34:10).
+				" --monitor 34:00 --set 34:10=1" +
+				// AZ_D1.xml's axis type (one axis).
+				" --set @1B0=1");
 			Assert.Contains("DRIVER_PID=", output);
 		}
 
@@ -46,10 +54,12 @@ namespace MEXE02.Tests
 
 		// J43: View > I/O monitor shows the communication view; its check box goes online and polls the I/O words,
 		// the lamps follow the driver's bits; unchecking stops the polling and goes offline.
-		[Fact]
-		public void IoMonitorFollowsTheDriverBits()
+		[Theory]
+		[InlineData("AR", "AR-D")]
+		[InlineData("AZ", "AZ-D")]
+		public void IoMonitorFollowsTheDriverBits(string series, string system)
 		{
-			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			IDocument doc = DocumentTests.NewDocument(series, system);
 			try {
 				Assert.True(TheProgram.OnUi(() => doc.GetFunction("IoMonitorViewFunction").DoFunction()));
 				ClientWindowManager clientWin = (ClientWindowManager)doc.GetProperty("ClientWindowManager");
@@ -217,6 +227,9 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				string[] files = Directory.GetFiles(folder, "*.bmp", SearchOption.AllDirectories);
 				Assert.True(files.Length == 1, string.Join(" | ", forms));
 				Assert.Equal("StatusMonitorChildView.bmp", Path.GetFileName(files[0]));
+				// The monitor's values were read from the driver first (CmdReadMultiLogic4), never polled here.
+				object data = doc.GetProperty("StatusMonitorData");
+				Assert.NotEqual(0, (int)data.GetType().GetMethod("GetValue", new[] { typeof(string) }).Invoke(data, new object[] { "MonPosition" }));
 				using (var image = new Bitmap(files[0]))
 					Assert.True(image.Width > 100 && image.Height > 50);
 				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
@@ -302,6 +315,113 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 					lit = TheProgram.OnUi(() => string.Join(",", TheProgram.AllControls(window).OfType<Label>().Where(l => l.BackColor == on).Select(l => l.Name)));
 				}
 				Assert.Equal("OverheatNameLabel,OvervoltageNameLabel", lit);
+				TheProgram.OnUi(() => TheProgram.ClickOn(check));
+				Assert.False(TheProgram.OnUi(() => check.Checked));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J44: View > Communication errors (AR): checking the box reads the driver's communication-error
+		// history once into the grid, each code with its message.
+		[Fact]
+		public void CommuErrorHistoryShowsTheDriverErrors()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Form window;
+				CheckBox check = CommuCheckBox(doc, "CommuErrorViewFunction", out window);
+				var grid = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First(c => c.Name == "CommuErrorGrid"));
+				var boxes = new List<string>();
+				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
+				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				Assert.Equal("85 RS-485 communication timeout|84 RS-485 communication error|00 No error",
+					TheProgram.OnUi(() => string.Join("|", Enumerable.Range(1, 3).Select(r => grid.get_TextMatrix(r, 1) + " " + grid.get_TextMatrix(r, 2)))));
+				TheProgram.OnUi(() => TheProgram.ClickOn(check));
+				Assert.False(TheProgram.OnUi(() => check.Checked));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J43: View > I/O test (AR): checking the box starts the test with the driver's test outputs (lamps 0 and 2);
+		// a click on output lamp 1 writes that bit; unchecking ends the test (test mode off) and goes offline. Started
+		// again, the test reads the outputs the driver now holds.
+		[Fact]
+		public void IoTestWritesAnOutputAndStopEndsTheTest()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Form window;
+				CheckBox check = CommuCheckBox(doc, "IoTestViewFunction", out window);
+				Label output1 = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Label>().First(c => c.Name == "outputLabel1"));
+				var boxes = new List<string>();
+				for (int run = 0; run < 2; run++) {
+					TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
+					Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+					string outputs = string.Join(",", Lit(window).Split(',').Where(n => n.StartsWith("output")));
+					Assert.Equal(run == 0 ? "outputLabel0,outputLabel2" : "outputLabel0,outputLabel1,outputLabel2", outputs);
+					if (run == 0)
+						TheProgram.OnUi(() => TheProgram.ClickOn(output1));
+					TheProgram.OnUi(() => TheProgram.ClickOn(check));
+					Assert.False(TheProgram.OnUi(() => check.Checked));
+					Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
+				}
+				Assert.Empty(boxes);
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J42 DecimalMonitorStartFunction (AR): View > Status monitor reads the speed's decimal places from the
+		// driver when it starts, then polls; the speed shows with one decimal place as the driver's value changes.
+		[Fact]
+		public void StatusMonitorShowsTheSpeedWithTheDriversDecimalPlaces()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Form window;
+				CheckBox check = CommuCheckBox(doc, "StatusMonitorViewFunction", out window);
+				TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<TextBox>().First(c => c.Name == "SpeedValueTextBox"));
+				var boxes = new List<string>();
+				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
+				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				var seen = new HashSet<string>();
+				for (int i = 0; i < 40 && seen.Count < 3; i++) {
+					Thread.Sleep(100);
+					seen.Add(TheProgram.OnUi(() => speed.Text));
+				}
+				Assert.True(seen.Count(t => System.Text.RegularExpressions.Regex.IsMatch(t, @"^-?\d+\.\d r/min$")) >= 2, "values seen: " + string.Join(" | ", seen));
+				TheProgram.OnUi(() => TheProgram.ClickOn(check));
+				Assert.False(TheProgram.OnUi(() => check.Checked));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J42 RegexMonitorViewDataManager (AZ): View > Position monitor polls the position and speed into the cells
+		// of its grid part (gridmon3, in the mechanism-spec unit); the values follow the driver's.
+		[Fact]
+		public void PositionMonitorGridFollowsTheDriverValues()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				Form window;
+				CheckBox check = CommuCheckBox(doc, "PosMonitorViewFunction", out window);
+				var grid = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First(c => c.Name == "PosMonitorGrid"));
+				var boxes = new List<string>();
+				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
+				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				var seen = new HashSet<string>();
+				for (int i = 0; i < 40 && seen.Count < 3; i++) {
+					Thread.Sleep(100);
+					seen.Add(TheProgram.OnUi(() => grid.get_TextMatrix(0, 0) + "|" + grid.get_TextMatrix(1, 0)));
+				}
+				Assert.True(seen.Count(t => System.Text.RegularExpressions.Regex.IsMatch(t, @"^-?\d+\|-?\d+$")) >= 2, "values seen: " + string.Join(" ; ", seen));
 				TheProgram.OnUi(() => TheProgram.ClickOn(check));
 				Assert.False(TheProgram.OnUi(() => check.Checked));
 			}
