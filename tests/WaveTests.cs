@@ -281,11 +281,10 @@ namespace MEXE02.Tests
 				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
 			}
 		}
-	
 
 		// J50: View > Gain tuning on NX: ticking Online brings the document's gains to the driver's view (monitor and
-		// grid); the grid pastes, selects all and initializes; START samples the waveform; unticking asks, and Yes
-		// writes the tuned gains to the driver's NV and the document.
+		// grid); the grid pastes, selects all, copies, initializes and edits a cell, marking rows at their defaults;
+		// START samples the waveform; unticking asks, and Yes writes the tuned gains to the driver's NV and the document.
 		[Fact]
 		public void GainTuningEditsTheGainsOnlineSamplesAndSyncs()
 		{
@@ -295,14 +294,16 @@ namespace MEXE02.Tests
 				Assert.True(TheProgram.OnUi(() => doc.GetFunction("GainTuningViewFunction").DoFunction()));
 				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "CommuViewCheckBox")));
 				CheckBox online = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
+				// The document's own (not default) value goes online too.
+				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(785, 85)));
 				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(online); return true; });
 				Assert.Empty(boxes);
 				Assert.True(TheProgram.OnUi(() => online.Checked));
 				var grid = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First());
 				Label[] monitor = TheProgram.OnUi(() => Enumerable.Range(1, 3).Select(n => TheProgram.AllControls(window).OfType<Label>().First(c => c.Name == "valueLabel" + n)).ToArray());
 				Func<string> monitored = () => TheProgram.OnUi(() => string.Join("|", monitor.Select(l => l.Text)));
-				Assert.Equal("Position loop gain [Hz]|50|80|300", TheProgram.OnUi(() => grid.get_TextMatrix(1, 0) + "|" + grid.get_TextMatrix(1, 1) + "|" + grid.get_TextMatrix(2, 1) + "|" + grid.get_TextMatrix(3, 1)));
-				Assert.Equal("50|80|300", monitored());
+				Assert.Equal("Position loop gain [Hz]|50|85|300", TheProgram.OnUi(() => grid.get_TextMatrix(1, 0) + "|" + grid.get_TextMatrix(1, 1) + "|" + grid.get_TextMatrix(2, 1) + "|" + grid.get_TextMatrix(3, 1)));
+				Assert.Equal("50|85|300", monitored());
 				var gains = (IEditDataManager)doc.GetProperty("GainData");
 				Func<int, Color> foreColor = row => TheProgram.OnUi(() => { grid.Row = row; grid.Col = 1; return grid.CellForeColor; });
 				Assert.Equal(Color.Gray, foreColor(1));
@@ -360,7 +361,6 @@ namespace MEXE02.Tests
 				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "No", "OK"); }, () => doc.GetFunction("CloseFunction").DoFunction());
 			}
 		}
-	
 
 		// J50 NX shut-down (NXLib's online shut-down function): when the PC shuts down while the gains are tuned online,
 		// it asks; No reads the driver's own gains back (NV) and shows the document's again, then logs out.
