@@ -16,6 +16,8 @@ namespace WaveLib
 		protected AxMSFlexGrid axMSFlexGrid1;
 		protected ContextMenu gridMenu;
 		protected GridEditViewController viewController;
+		// The cell being edited, ended by OnEndEditCell.
+		protected CellInfo editCell;
 
 		public ExGainTuningView(string viewManagerName, IViewManager viewMan, ResourceManager resMan, ExGainTuningViewDataManager vdataMan, BasicDataManager dataMan)
 			: base(viewManagerName, viewMan, resMan, vdataMan, dataMan)
@@ -39,6 +41,27 @@ namespace WaveLib
 				new MenuItem("Select all", new EventHandler(this.OnSelectAll)),
 				new MenuItem("Initialize values", new EventHandler(this.OnInitializeValues)) });
 			this.axMSFlexGrid1.ContextMenu = this.gridMenu;
+			// The grid's headings: a row of column headings over a column of row headings.
+			GridEditViewResourceManager gridRes = this.resMan as GridEditViewResourceManager;
+			if (gridRes != null)
+			{
+				this.axMSFlexGrid1.Rows = gridRes.GetFixedRows().Count + 1;
+				this.axMSFlexGrid1.Cols = gridRes.GetFixedCols().Count + 1;
+				this.axMSFlexGrid1.FixedRows = 1;
+				this.axMSFlexGrid1.FixedCols = 1;
+				int width = 0;
+				for (int r = 1; r < this.axMSFlexGrid1.Rows; r++)
+				{
+					this.axMSFlexGrid1.set_TextMatrix(r, 0, gridRes.GetFixedRow(r - 1));
+					width = Math.Max(width, TextRenderer.MeasureText(gridRes.GetFixedRow(r - 1), this.axMSFlexGrid1.Font).Width);
+				}
+				// Column widths are in twips (15 a pixel).
+				this.axMSFlexGrid1.set_ColWidth(0, (width + 8) * 15);
+				for (int c = 1; c < this.axMSFlexGrid1.Cols; c++)
+				{
+					this.axMSFlexGrid1.set_TextMatrix(0, c, gridRes.GetFixedCol(c - 1));
+				}
+			}
 			this.Controls.Add(this.axMSFlexGrid1);
 			this.Size = new Size(this.Width, this.axMSFlexGrid1.Bottom);
 			this.viewController = new GridEditViewController(this.axMSFlexGrid1);
@@ -67,14 +90,36 @@ namespace WaveLib
 		{
 			CellInfo cell = this.GainDataMan.GetCellObject(this.axMSFlexGrid1.Col - this.axMSFlexGrid1.FixedCols,
 				this.axMSFlexGrid1.Row - this.axMSFlexGrid1.FixedRows) as CellInfo;
+			if (cell != null)
+			{
+				// The edit control's font follows the grid's (as EditLib's grid views set it).
+				cell.ControlFont = this.axMSFlexGrid1.Font;
+			}
 			if (cell != null && !cell.BeginEdit(this.axMSFlexGrid1, key, new EndEditCell(this.OnEndEditCell)))
 			{
 				this.lastError = cell.LastError;
+				return;
 			}
+			this.editCell = cell;
 		}
 
+		/// <summary>
+		/// Ends the cell's edit (its value goes to the data manager unless cancelled); the leave that
+		/// follows an Enter or Escape finds no cell left to end.
+		/// </summary>
 		protected virtual void OnEndEditCell(CellInfoResult result)
 		{
+			CellInfo cell = this.editCell;
+			this.editCell = null;
+			if (cell == null)
+			{
+				return;
+			}
+			if (!cell.EndEdit() && cell.LastError != 0)
+			{
+				this.lastError = cell.LastError;
+				this.ShowError(false);
+			}
 			this.axMSFlexGrid1.Focus();
 			if (result != CellInfoResult.Cancel)
 			{
