@@ -144,7 +144,7 @@ namespace MEXE02.Tests
 			try {
 				Assert.True(TheProgram.OnUi(() => Params(doc).SetValue(771, 2468) && Params(doc).SetValue(772, 0)));
 				Assert.True(TheProgram.Answering(FileDialog(path), () => doc.GetFunction("FileSaveAsFunction").DoFunction()));
-				Assert.StartsWith("ar.mx2a |", Title(doc));
+				Assert.StartsWith("ar.mx2a ID=0 |", Title(doc));
 			}
 			finally {
 				Close(doc);
@@ -157,7 +157,7 @@ namespace MEXE02.Tests
 				Assert.Equal(0, Params(opened).GetValue(772));
 				Assert.Equal(1000, Params(opened).GetValue(769));
 				Assert.Equal("AR-D", opened.GetSystem().SystemName);
-				Assert.StartsWith("ar.mx2a |", Title(opened));
+				Assert.StartsWith("ar.mx2a ID=0 |", Title(opened));
 			}
 			finally {
 				Close(opened);

@@ -25,10 +25,10 @@ namespace MEXE02.Tests
 
 		// The product/system ids of the shipped systems (AR-D: V1 command 1:00; AZ-D: V2 registers 10/11), a
 		// parameter value (gid 771, operating speed) for uploads, AZ-D's gear parameters in their range (at
-		// least 1), AR-D's NV store command, and the options a test adds.
+		// least 1), AR-D's NV store command, and the options a test adds. One driver, on ID 0 of the AR link.
 		void Start(params string[] more)
 		{
-			string output = Run(new[] { "--log", "--set", "1:0=0x01010001", "--set", "3:3=12345", "--nvsave", "1:21",
+			string output = Run(new[] { "--log", "--axes", "0", "--set", "1:0=0x01010001", "--set", "3:3=12345", "--nvsave", "1:21",
 				"--set", "@10=0x201", "--set", "@11=0x1", "--set", "@303=12345",
 				"--set", "@307=1", "--set", "@308=1", "--set", "@309=1" }.Concat(more).ToArray());
 			foreach (string line in output.Split('\n'))
@@ -292,7 +292,8 @@ namespace MEXE02.Tests
 				}
 				TheProgram.Click(form, "Close");
 			}, () => TheProgram.App.GetFunction("SystemInformationFunction").DoFunction());
-			Assert.Equal(new[] { "AR|AR-D" }, rows);
+			// per ID of the AR series (the driver is on ID 0)
+			Assert.Equal(new[] { "0|AR|AR-D", "1|Not connected|" }, rows);
 		}
 
 		// J35: opening the link of View > Parameters online (its check box) finds the driver's data out of step

@@ -16,6 +16,8 @@ namespace MEXE02CommonLib
 		protected ArrayList axisList = new ArrayList();
 		protected ArrayList axisComboLogicList = new ArrayList();
 		protected int lastError = 0;
+		// ドキュメントの通信（軸の番号をコマンドに載せる）
+		protected IProtocolManager protMan = null;
 
 		public AxisManager(ISeries series, int defaultAxis)
 		{
@@ -26,6 +28,18 @@ namespace MEXE02CommonLib
 		public int LastError
 		{
 			get { return lastError; }
+		}
+
+		/// <summary>
+		/// 現在の軸で通信させるドキュメントのプロトコル管理
+		/// </summary>
+		public IProtocolManager ProtocolManager
+		{
+			set
+			{
+				protMan = value;
+				protMan.SetAxis(currentAxis);
+			}
 		}
 
 		public int CurrentAxis
@@ -83,6 +97,8 @@ namespace MEXE02CommonLib
 				isAxisHeld = false;
 			}
 			currentAxis = axis;
+			if(protMan != null)
+				protMan.SetAxis(axis);
 			HoldAxis(axis);
 			foreach(AxisComboLogic axisComboLgc in axisComboLogicList)
 				axisComboLgc.SetCurrentAxis();

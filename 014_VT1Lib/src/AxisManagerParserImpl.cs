@@ -77,6 +77,10 @@ namespace VT1Lib
 
                 // 軸管理クラスに軸情報を更新する
                 ((AxisManager)synthesisObject).UpdateAxisTable();
+                // the document talks to its current axis
+                IProtocolManager protMan = doc.GetProperty("ProtocolManager") as IProtocolManager;
+                if (protMan != null)
+                    ((AxisManager)synthesisObject).ProtocolManager = protMan;
                 
                 // 子要素の解析結果を返す
                 return ret;

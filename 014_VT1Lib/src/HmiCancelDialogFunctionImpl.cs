@@ -6,13 +6,15 @@ using MEXE02CommonLib;
 namespace VT1Lib
 {
 	/// <summary>
-	/// Multi-axis HMI cancel: checks the axes ("HmiStatusConfirmingSubFunction", optional), asks
+	/// Multi-axis HMI cancel: reads the drive's axis type ("PreCheckSubFunction", optional, as the
+	/// backup's), checks the axes ("HmiStatusConfirmingSubFunction", optional), asks
 	/// for the access key ("HMICancelDialog"), asks for confirmation (5602) and runs the cancel
 	/// ("HmiCancelSubFunction"); the sub-functions' message codes report the result.
 	/// </summary>
 	public class HmiCancelDialogFunctionImpl : IFunction, IAddLogic, IAddSubFunc, ILastError, IResourceData
 	{
 		protected HMICancelDialog dlg;
+		protected ISubFunction preCheckSubFunc;
 		protected ISubFunction statusSubFunc;
 		protected HmiCancelSubFunctionImpl cancelSubFunc;
 		protected Dictionary<string, string> resourceTable = new Dictionary<string, string>();
@@ -40,6 +42,12 @@ namespace VT1Lib
 
 		protected virtual bool Run()
 		{
+			if (preCheckSubFunc != null && !preCheckSubFunc.DoSubFunction())
+			{
+				lastError = preCheckSubFunc.LastError;
+				ShowMessage(preCheckSubFunc.MessageSubject, lastError);
+				return false;
+			}
 			if (statusSubFunc != null)
 			{
 				bool ok = statusSubFunc.DoSubFunction();
@@ -106,6 +114,11 @@ namespace VT1Lib
 		public virtual bool AddSubFunc(string key, ISubFunction subFunc)
 		{
 			lastError = 0;
+			if (key == "PreCheckSubFunction" && subFunc != null)
+			{
+				preCheckSubFunc = subFunc;
+				return true;
+			}
 			if (key == "HmiStatusConfirmingSubFunction" && subFunc != null)
 			{
 				statusSubFunc = subFunc;

@@ -47,6 +47,8 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
   --restore KEY        any access copies the backup area into NV and RAM
   --backup-value KEY=VALUE  a value the backup area holds from the start
   --alarm-history-clear KEY  any access clears the alarm history
+  --axes LIST          V1 axes (IDs, hex, comma-separated) on the link; others get no answer (default: all)
+  --axis-value A,KEY=VALUE  the value V1 axis A stores for KEY (what it holds in NV)
   --log                trace every request on stderr";
 
         static readonly Dictionary<int, byte> logins = new Dictionary<int, byte>();
@@ -88,6 +90,8 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
         // Backup and restore: the driver keeps one copy of its NV memory.
         static long backupKey = -1, restoreKey = -1, historyClearKey = -1;
         static readonly Dictionary<long, int> backup = new Dictionary<long, int>();
+        // Multi-axis link: the V1 axes that answer (empty: every axis).
+        static readonly List<int> axes = new List<int>();
         static Stream output;
         static byte frameCounter;
         static readonly Queue<byte> input = new Queue<byte>();
@@ -151,6 +155,8 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                         case "--restore": restoreKey = Key(v); break;
                         case "--backup-value": backup[Key(Left(v))] = Num(Right(v)); break;
                         case "--alarm-history-clear": historyClearKey = Key(v); break;
+                        case "--axes": foreach (string x in v.Split(',')) axes.Add(Hex(x)); break;
+                        case "--axis-value": nv[Key(Left(v).Substring(Left(v).IndexOf(',') + 1)) | ((long)Hex(v.Substring(0, v.IndexOf(','))) << 16)] = Num(Right(v)); break;
                         default: throw new ArgumentException(a);
                     }
                 }
@@ -294,6 +300,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
             long key = (cmd << 8) | opt;
             long role = anyOpt.Contains(cmd) ? AnyOpt | (uint)(cmd << 8) : key;
             int resHeader = headers.ContainsKey(header) ? headers[header] : header | 0x40;
+            if (axes.Count > 0 && !axes.Contains(axis)) return;
 
             int size;
             if (resSizes.TryGetValue(key, out size) && size > 8)

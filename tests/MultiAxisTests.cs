@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using MEXE02CommonLib;
+using Xunit;
+
+namespace MEXE02.Tests
+{
+	// Multi-axis: several drivers (AR: IDs on one V1 link) or axes of one drive (AZ: banks) against the emulated driver.
+	[Collection("Program")]
+	public class MultiAxisTests : IDisposable
+	{
+		readonly string dir = Environment.CurrentDirectory;
+
+		public MultiAxisTests()
+		{
+			TheProgram.App.ToString();
+		}
+
+		// The ids of AR-D (V1 1:00) and AZ-D (V2 10/11), AZ-D's gear parameters, AR-D's NV store, and a test's options.
+		void Start(params string[] options)
+		{
+			string output = TheProgram.Driver("\"" + dir + "\" " + string.Join(" ", new[] { "--log", "--set", "1:0=0x01010001",
+				"--nvsave", "1:21", "--set", "@10=0x201", "--set", "@11=0x1", "--set", "@307=1", "--set", "@308=1", "--set", "@309=1" }
+				.Concat(options)));
+			Assert.Contains("DRIVER_PID=", output);
+		}
+
+		public void Dispose()
+		{
+			TheProgram.Driver("--stop \"" + dir + "\"");
+		}
+
+		string DriverLog()
+		{
+			return File.ReadAllText(Path.Combine(dir, ".driver.log"));
+		}
+
+		static void Close(IDocument doc)
+		{
+			TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
+		}
+
+		// Issue 10: File > Upload to new document finds AR drivers on IDs 0 and 1; the axis chosen in the select-axis
+		// dialog is the one the new document reads from and downloads to.
+		[Fact]
+		public void TheAxisChosenOnUploadIsTheOneTalkedTo()
+		{
+			Start("--set", "3:3=12345", "--axis-value", "1,3:3=777");
+			ISeries series = TheProgram.App.GetSeries().Cast<ISeries>().First(s => s.SeriesName == "AR");
+			int before = series.GetDocumentList().Count;
+			var messages = new List<string>();
+			int axes = 0;
+			TheProgram.Answering(form => {
+				ListView list = form.GetType().Name == "SelectAxisDialog3" ? TheProgram.AllControls(form).OfType<ListView>().First() : null;
+				if (list != null) {
+					axes = list.Items.Count;
+					list.Items[1].Selected = true;
+					TheProgram.Click(form, "OK");
+				}
+				else if (form.GetType().Name != "ProgressDialog") {
+					messages.Add(TheProgram.MessageText(form));
+					TheProgram.Click(form, "OK", "No");
+				}
+			}, () => TheProgram.App.GetFunction("ParentUploadFunction").DoFunction());
+			IDocument doc = series.GetDocumentList().Count > before ? (IDocument)series.GetDocumentList()[before] : null;
+			try {
+				Assert.True(doc != null && axes == 2, axes + " axes; " + string.Join(" | ", messages));
+				Assert.Equal(1, ((AxisManager)doc.GetProperty("AxisManager")).CurrentAxis);
+				Assert.Equal(777, TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).GetValue(771)));
+				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(771, 4321)));
+				TheProgram.Answering(form => TheProgram.Click(form, "OK", "No"), () => doc.GetFunction("DownloadFunction").DoFunction());
+				// the write of gid 771 goes to ID 1 (header 0x20 | 1)
+				Assert.Contains("V1 21-83-03-E1-10-00-00", DriverLog());
+			}
+			finally {
+				if (doc != null)
+					Close(doc);
+			}
+		}
+
+		// Runs a document function, answering Yes/OK to message boxes (their texts returned) and dialog to the rest.
+		static List<string> RunAnswering(IDocument doc, string function, Action<Form> dialog)
+		{
+			var texts = new List<string>();
+			TheProgram.Answering(form => {
+				if (form.GetType().Name == "ProgressDialog")
+					return;
+				if (form.GetType().Name.StartsWith("MessageBox")) {
+					texts.Add(TheProgram.MessageText(form));
+					TheProgram.Click(form, "Yes", "OK");
+				}
+				else
+					dialog(form);
+			}, () => doc.GetFunction(function).DoFunction());
+			return texts;
+		}
+
+		// J37: Driver > HMI cancel of axes on a two-axis AZ drive (axis type 2) reads the axis type, takes the
+		// access key, asks, and releases the lock of both axes: the key into the access key register of bank 0
+		// and bank 1, each with its HMI cancel command.
+		[Fact]
+		public void HmiCancelOfAxesReleasesEveryAxis()
+		{
+			Start("--set", "@1B0=2");
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				List<string> texts = RunAnswering(doc, "HmiCancelDialogFunction", form => {
+					TheProgram.AllControls(form).First(c => c.Name == "accessKeyTextBox" || c.Name == "textAccessKey").Text = "42";
+					TheProgram.Click(form, "OK");
+				});
+				Assert.True(texts.Count == 2 && texts[0].Contains("Release") && texts[1].Contains("lock was released"), string.Join(" | ", texts));
+				string log = DriverLog();
+				// access key 42 into 0x1A0 of bank 0, then of bank 1; HMI cancel register 0x1A7 of both banks
+				int axis1 = log.IndexOf("-00-A0-01-2A-00-00-00"), axis2 = log.IndexOf("-01-A0-01-2A-00-00-00");
+				Assert.True(axis1 > 0 && axis2 > axis1 && log.IndexOf("-01-A7-01-", axis2) > axis2, log);
+			}
+			finally {
+				Close(doc);
+			}
+		}
+	}
+}
