@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -116,6 +117,68 @@ namespace MEXE02.Tests
 				// access key 42 into 0x1A0 of bank 0, then of bank 1; HMI cancel register 0x1A7 of both banks
 				int axis1 = log.IndexOf("-00-A0-01-2A-00-00-00"), axis2 = log.IndexOf("-01-A0-01-2A-00-00-00");
 				Assert.True(axis1 > 0 && axis2 > axis1 && log.IndexOf("-01-A7-01-", axis2) > axis2, log);
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		// Runs the export of axis 2 with "read the driver first" into a new folder; returns the bitmaps saved there
+		// and the texts of the forms answered.
+		static string[] ExportAxis2(IDocument doc, List<string> forms)
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "monitor-export-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			try {
+				TheProgram.Answering(form => {
+					if (form.Name != "MonitorInformationExportDialog") {
+						forms.Add(TheProgram.MessageText(form));
+						TheProgram.Click(form, "OK");
+						return;
+					}
+					TheProgram.AllControls(form).OfType<CheckBox>().First().Checked = true;
+					TheProgram.AllControls(form).First(c => c.Name == "textBoxLinkPath").Text = folder;
+					TheProgram.Click(form, "OK");
+				}, () => doc.GetFunction("MonitorInformationExportAxis2Function").DoFunction());
+				return Directory.GetFiles(folder, "*.bmp", SearchOption.AllDirectories).Select(Path.GetFileName).ToArray();
+			}
+			finally {
+				Directory.Delete(folder, true);
+			}
+		}
+
+		// J45: View > Export monitor information of axis 2 on a two-axis drive reads the axis type and axis 2's
+		// monitor registers (bank 1), goes offline and saves the status monitor as a bitmap.
+		[Fact]
+		public void MonitorExportOfAxis2ReadsThatAxisAndSavesTheView()
+		{
+			Start("--set", "@1B0=2", "--set", "@10040=777");
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				var forms = new List<string>();
+				string[] files = ExportAxis2(doc, forms);
+				Assert.True(files.SequenceEqual(new[] { "StatusMonitorChildView.bmp" }), string.Join(" | ", forms));
+				// single read of register 0x40 of bank 1
+				Assert.Contains("V2 08-00-80-01-40-00-", DriverLog());
+				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		// J45: when the drive has one axis (axis type 1) axis 2 is not a target: nothing is read or saved, and the
+		// export goes offline again.
+		[Fact]
+		public void MonitorExportOfAnAxisThatIsNotATargetGoesOffline()
+		{
+			Start("--set", "@1B0=1");
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				string[] files = ExportAxis2(doc, new List<string>());
+				Assert.Empty(files);
+				Assert.DoesNotContain("-80-01-40-00-", DriverLog());
+				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
 			}
 			finally {
 				Close(doc);

@@ -304,7 +304,7 @@ namespace VT1Lib
                 if ((preCmdWriteLogic != null) && (!preCmdWriteLogic.WriteCmd()))
                 {
                     lastError = preCmdWriteLogic.LastError;
-                    statusBarMan.SetOffline();
+                    CommErrorProcess();
                     retVal = false;
                     goto END;
                 }
@@ -313,7 +313,7 @@ namespace VT1Lib
                 if ((cmdWriteLogic != null) && (!cmdWriteLogic.WriteCmd()))
                 {
                     lastError = cmdWriteLogic.LastError;
-                    statusBarMan.SetOffline();
+                    CommErrorProcess();
                     retVal = false;
                     goto END;
                 }
@@ -321,6 +321,7 @@ namespace VT1Lib
                 if (!axisBankMan.GetTargetAxis()[axis])
                 {
                     SetLastError(5730);
+                    CommErrorProcess();
                     return false;
                 }
 
