@@ -184,5 +184,58 @@ namespace MEXE02.Tests
 				Close(doc);
 			}
 		}
+
+		// Runs Driver > Initialize axes with the selection dialog's first range (the current type's axes); returns the
+		// texts of the message boxes.
+		static List<string> InitializeAxes(IDocument doc, out bool done)
+		{
+			var texts = new List<string>();
+			done = TheProgram.Answering(form => {
+				if (form.GetType().Name.StartsWith("MessageBox"))
+					texts.Add(TheProgram.MessageText(form));
+				TheProgram.Click(form, "OK");
+			}, () => doc.GetFunction("InitializeAxesFunction").DoFunction());
+			return texts;
+		}
+
+		// Issue 10, the multi-axis sub-function framework: Driver > Initialize axes on a two-axis drive reads the axis
+		// type, goes online and initializes both axes (the initialize register of bank 0 and of bank 1).
+		[Fact]
+		public void InitializeAxesInitializesEveryTargetAxis()
+		{
+			Start("--set", "@1B0=2");
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				bool done;
+				List<string> texts = InitializeAxes(doc, out done);
+				Assert.True(done && texts.Count == 1 && texts[0].Contains("were initialized"), string.Join(" | ", texts));
+				string log = DriverLog();
+				int axis1 = log.IndexOf("V2 0C-00-81-00-05-01-"), axis2 = log.IndexOf("V2 0C-00-81-01-05-01-");
+				Assert.True(axis1 > 0 && axis2 > axis1, log);
+				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		// Issue 10: when a step of the sequence fails (the driver does not take single writes), the run reports the
+		// failure with its error and the function fails, instead of reporting success.
+		[Fact]
+		public void InitializeAxesReportsAFailingStep()
+		{
+			Start("--set", "@1B0=2", "--v2", "SingleWrite=7F");
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				bool done;
+				List<string> texts = InitializeAxes(doc, out done);
+				Assert.False(done);
+				Assert.True(texts.Count == 1 && texts[0].Contains("could not be initialized") && texts[0].Contains("Detail"), string.Join(" | ", texts));
+				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
+			}
+			finally {
+				Close(doc);
+			}
+		}
 	}
 }

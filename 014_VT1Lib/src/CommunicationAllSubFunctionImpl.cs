@@ -135,7 +135,8 @@ namespace VT1Lib
                 messageSubject = confirmingMessageCodeTable[SUBFUNC_FAIL];
                 return false;
             }
-            return true;
+            // a step that failed (its error kept) fails the run
+            return lastError == 0;
         }
 
         /// <summary>

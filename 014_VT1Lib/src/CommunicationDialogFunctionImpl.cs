@@ -126,7 +126,7 @@ namespace VT1Lib
             foreach (ISubFunction subFunc in subFunctions)
             {
                 last = subFunc;
-                if (!subFunc.DoSubFunction())
+                if (!DoSubFunction(subFunc))
                 {
                     lastError = subFunc.LastError;
                     ShowFunctionMessage(subFunc.MessageSubject, lastError, MessageBoxButtons.OK);
@@ -142,6 +142,27 @@ namespace VT1Lib
                 ShowFunctionMessage(last.MessageSubject, 0, MessageBoxButtons.OK);
             }
             return true;
+        }
+
+        /// <summary>
+        /// Runs a sub-function with what it takes: the axes checked in the dialog and / or its
+        /// options (the multi-axis steps), else plainly.
+        /// </summary>
+        protected virtual bool DoSubFunction(ISubFunction subFunc)
+        {
+            if (subFunc is ISubFunctionWithInfoOption)
+            {
+                return ((ISubFunctionWithInfoOption)subFunc).DoSubFunction(dialogMan.GetSelectedInfo(), dialogMan.IsOptionChecked);
+            }
+            if (subFunc is ISubFunctionWithInfo)
+            {
+                return ((ISubFunctionWithInfo)subFunc).DoSubFunction(dialogMan.GetSelectedInfo());
+            }
+            if (subFunc is ISubFunctionWithOption)
+            {
+                return ((ISubFunctionWithOption)subFunc).DoSubFunction(dialogMan.IsOptionChecked);
+            }
+            return subFunc.DoSubFunction();
         }
 
         /// <summary>
