@@ -185,14 +185,18 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// Runs Driver > Initialize axes with the selection dialog's first range (the current type's axes); returns the
-		// texts of the message boxes.
-		static List<string> InitializeAxes(IDocument doc, out bool done)
+		// Runs Driver > Initialize axes with the selection dialog's first range (the current type's axes) or the axis
+		// checked in its second range; returns the texts of the message boxes.
+		static List<string> InitializeAxes(IDocument doc, out bool done, string checkedAxis = null)
 		{
 			var texts = new List<string>();
 			done = TheProgram.Answering(form => {
 				if (form.GetType().Name.StartsWith("MessageBox"))
 					texts.Add(TheProgram.MessageText(form));
+				else if (checkedAxis != null) {
+					TheProgram.AllControls(form).OfType<RadioButton>().First(r => r.Name == "radioRange2").Checked = true;
+					TheProgram.AllControls(form).OfType<CheckBox>().First(c => c.Name == checkedAxis).Checked = true;
+				}
 				TheProgram.Click(form, "OK");
 			}, () => doc.GetFunction("InitializeAxesFunction").DoFunction());
 			return texts;
@@ -232,6 +236,24 @@ namespace MEXE02.Tests
 				Assert.False(done);
 				Assert.True(texts.Count == 1 && texts[0].Contains("could not be initialized") && texts[0].Contains("Detail"), string.Join(" | ", texts));
 				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		// Issue 10: the second range of Initialize axes initializes only the axis checked in the dialog (axis 2: bank 1).
+		[Fact]
+		public void InitializeAxesInitializesOnlyTheCheckedAxis()
+		{
+			Start("--set", "@1B0=2");
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				bool done;
+				List<string> texts = InitializeAxes(doc, out done, "Axis2");
+				Assert.True(done && texts.Count == 1 && texts[0].Contains("were initialized"), string.Join(" | ", texts));
+				string log = DriverLog();
+				Assert.True(log.Contains("V2 0C-00-81-01-05-01-") && !log.Contains("V2 0C-00-81-00-05-01-"), log);
 			}
 			finally {
 				Close(doc);

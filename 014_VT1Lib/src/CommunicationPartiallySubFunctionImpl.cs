@@ -79,7 +79,8 @@ namespace VT1Lib {
 				return false;
 			}
 
-			return true;
+			// a step that failed (its error kept) fails the run
+			return lastError == 0;
 		}
 
 		private new void SetLastError(int errorCode) {
