@@ -49,7 +49,9 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
   --alarm-history-clear KEY  any access clears the alarm history
   --axes LIST          V1 axes (IDs, hex, comma-separated) on the link; others get no answer (default: all)
   --axis-value A,KEY=VALUE  the value V1 axis A stores for KEY (what it holds in NV)
-  --log                trace every request on stderr";
+  --log                trace every request on stderr
+  --v2-only            V1 requests get no answer (a driver of a V2 series)
+  --moving KEY         reads 1 while a drive is on, 0 once it stopped";
 
         static readonly Dictionary<int, byte> logins = new Dictionary<int, byte>();
         static readonly Dictionary<int, int> headers = new Dictionary<int, int>();
@@ -72,7 +74,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
         // Test drive: the position moves at the speed of the last drive key until a stop key.
         static readonly Dictionary<long, int> drives = new Dictionary<long, int>();
         static readonly List<long> stops = new List<long>();
-        static long positionKey = -1;
+        static long positionKey = -1, movingKey = -1;
         static double position, speed;
         static DateTime driveSince = DateTime.Now;
         // Waveform sampling: started by one key, polled by another, uploaded by index.
@@ -86,7 +88,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
         static int streamStep = 1, streamOverflow = 1000, streamTime, streamChannel;
         static bool streaming, overflow;
         static DateTime streamRead;
-        static bool log;
+        static bool log, v2Only;
         // Backup and restore: the driver keeps one copy of its NV memory.
         static long backupKey = -1, restoreKey = -1, historyClearKey = -1;
         static readonly Dictionary<long, int> backup = new Dictionary<long, int>();
@@ -111,6 +113,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                 {
                     string a = args[i];
                     if (a == "--log") { log = true; continue; }
+                    if (a == "--v2-only") { v2Only = true; continue; }
                     if (a == "--help") { Console.Error.WriteLine(Usage); return 0; }
                     if (i + 1 >= args.Length) throw new ArgumentException(a);
                     string v = args[++i];
@@ -157,6 +160,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                         case "--alarm-history-clear": historyClearKey = Key(v); break;
                         case "--axes": foreach (string x in v.Split(',')) axes.Add(Hex(x)); break;
                         case "--axis-value": nv[Key(Left(v).Substring(Left(v).IndexOf(',') + 1)) | ((long)Hex(v.Substring(0, v.IndexOf(','))) << 16)] = Num(Right(v)); break;
+                        case "--moving": movingKey = Key(v); break;
                         default: throw new ArgumentException(a);
                     }
                 }
@@ -192,6 +196,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                 {
                     if (b == 0xFF) V2Request();
                     else if (logins.ContainsKey(b)) Login(b);
+                    else if (v2Only) Flush();
                     else V1Request((byte)b);
                 }
                 catch (Exception e)
@@ -515,6 +520,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                     speed = drives.ContainsKey(role) ? drives[role] : 0;
                 }
                 if (role == positionKey) return (int)(position + speed * (now - driveSince).TotalSeconds);
+                if (role == movingKey) return speed != 0 ? 1 : 0;
                 if (role == waveStartKey) waveStart = now;
                 if (role == waveBusyKey) return now < waveStart.AddMilliseconds(waveTime) ? 1 : 0;
                 // Each sampling starts 10 samples further into the signal per second since the emulator started.
