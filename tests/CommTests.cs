@@ -173,4 +173,20 @@ namespace MEXE02.Tests
 			}));
 		}
 	}
+
+	// A write's reply can come back before the writer starts waiting for it (the command goes out as soon as it
+	// is queued): the wait ends with that reply instead of timing out after 5 s.
+	public class WriteWaitTests
+	{
+		[Fact]
+		public void AReplyBeforeTheWaitEndsIt()
+		{
+			var wait = new WriteWaitThread();
+			wait.EventReset();
+			wait.OnWriteWaitResponse(0);
+			Stopwatch watch = Stopwatch.StartNew();
+			Assert.Equal(0, wait.WriteWait(1));
+			Assert.True(watch.ElapsedMilliseconds < 1000);
+		}
+	}
 }

@@ -55,13 +55,25 @@ namespace VTCommonLib
         /// <returns>送受信結果</returns>
         public virtual int WriteWait(int commandLength)
         {
-            // The event is not reset here; EventReset must be called before a new wait or WaitOne
-            // returns at once.
+            // The event and the counts are not reset here; EventReset must be called before the
+            // commands are queued.
             lastError = VTGlobals.ZERO;
-            writeWaitResult = VTGlobals.ZERO;
-            this.commandLength = commandLength;
-            // Timer runs for each expected response, not for the whole batch.
-            this.StartTimer();
+            lock (this)
+            {
+                // Responses that came back before this call (the commands are sent as soon as
+                // they are queued) were already counted down from zero by EventReset.
+                this.commandLength += commandLength;
+                if (this.commandLength == VTGlobals.ZERO)
+                {
+                    this.StopTimer();
+                    writeManualEvent.Set();
+                }
+                else
+                {
+                    // Timer runs for each expected response, not for the whole batch.
+                    this.StartTimer();
+                }
+            }
 
             // Blocks with no own timeout; only a response or the timer callback can release it.
             writeManualEvent.WaitOne();
@@ -71,6 +83,8 @@ namespace VTCommonLib
 
         public virtual void OnWriteWaitResponse(int result)
         {
+            lock (this)
+            {
             this.StopTimer();
             // Counts responses down; zero means all writes are done.
             this.commandLength--;
@@ -85,11 +99,14 @@ namespace VTCommonLib
                 // More responses are due, so the timeout is rearmed for the next one.
                 this.StartTimer();
             }
+            }
         }
 
         public virtual void EventReset()
         {
             writeManualEvent.Reset();
+            writeWaitResult = VTGlobals.ZERO;
+            commandLength = VTGlobals.ZERO;
         }
 
         /// <summary>
