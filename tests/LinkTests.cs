@@ -25,10 +25,10 @@ namespace MEXE02.Tests
 
 		// The product/system ids of the shipped systems (AR-D: V1 command 1:00; AZ-D: V2 registers 10/11), a
 		// parameter value (gid 771, operating speed) for uploads, AZ-D's gear parameters in their range (at
-		// least 1), AR-D's NV store command, and the options a test adds.
+		// least 1), AR-D's NV store command, and the options a test adds. One driver, on ID 0 of the AR link.
 		void Start(params string[] more)
 		{
-			string output = Run(new[] { "--log", "--set", "1:0=0x01010001", "--set", "3:3=12345", "--nvsave", "1:21",
+			string output = Run(new[] { "--log", "--axes", "0", "--set", "1:0=0x01010001", "--set", "3:3=12345", "--nvsave", "1:21",
 				"--set", "@10=0x201", "--set", "@11=0x1", "--set", "@303=12345",
 				"--set", "@307=1", "--set", "@308=1", "--set", "@309=1" }.Concat(more).ToArray());
 			foreach (string line in output.Split('\n'))
@@ -284,7 +284,8 @@ namespace MEXE02.Tests
 		// J4: Tools > System information: Search finds the connected driver and lists its series and system
 		// (AZ: and its actuator).
 		[Theory]
-		[InlineData("AR", "AR|AR-D")]
+		// (AR: a row per ID of the AR link, the driver is on ID 0)
+		[InlineData("AR", "0|AR|AR-D,1|Not connected|")]
 		[InlineData("AZ", "AZ|AZ-D|Standard")]
 		public void SystemInformationListsTheConnectedSystem(string name, string row)
 		{
@@ -315,7 +316,7 @@ namespace MEXE02.Tests
 				}
 			}, () => TheProgram.App.GetFunction("SystemInformationFunction").DoFunction());
 			Assert.True(messages.Count == 0, string.Join(" | ", messages));
-			Assert.Equal(new[] { row }, rows);
+			Assert.Equal(row.Split(','), rows);
 		}
 
 		// J35: opening the link of View > Parameters online (its check box) finds the driver's data out of step
@@ -472,6 +473,62 @@ namespace MEXE02.Tests
 			finally {
 				if (opened != null)
 					Close(opened);
+				Close(doc);
+			}
+		}
+
+		// J29 download-permit table: AZ-D data goes to a driver of another system only when the table lists
+		// it (system 0x201/0x2, after a Yes); a driver of system 0x201/0x3 is refused before anything is written.
+		[Theory]
+		[InlineData("0x2", true)]
+		[InlineData("0x3", false)]
+		public void DownloadToAnotherSystemOnlyWhenThePermitTableListsIt(string sid, bool permitted)
+		{
+			Run("--stop");
+			Start("--set", "@11=" + sid);
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(771, 4321)));
+				var messages = new List<string>();
+				Action<Form> transfer = Transfer(messages);
+				TheProgram.Answering(form => {
+					if (form.GetType().Name.StartsWith("MessageBox") && TheProgram.MessageText(form).Contains("Download anyway?")) {
+						messages.Add(TheProgram.MessageText(form));
+						TheProgram.Click(form, "Yes");
+					}
+					else
+						transfer(form);
+				}, () => doc.GetFunction("DownloadFunction").DoFunction());
+				string all = string.Join(" | ", messages), log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
+				if (permitted)
+					Assert.True(messages.Count == 2 && messages[0].Contains("Download anyway?") && messages[1].Contains("The data was written to the driver")
+						&& log.Contains("-03-03-E1-10-00-00-"), all + "\n" + log);
+				else
+					Assert.True(messages.Count == 1 && messages[0].Contains("The data could not be written to the driver")
+						&& !log.Contains("-03-03-E1-10-00-00-"), all + "\n" + log);
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		// J29 compatibility check: a driver that reports a firmware version (register 0x13) refuses an operating
+		// speed of 0; the download stops with that message before anything is written.
+		[Fact]
+		public void DownloadStopsAtDataTheDriversFirmwareDoesNotTake()
+		{
+			Run("--stop");
+			Start("--set", "@13=1");
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(771, 0)));
+				var messages = new List<string>();
+				TheProgram.Answering(Transfer(messages), () => doc.GetFunction("DownloadFunction").DoFunction());
+				string log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
+				Assert.True(messages.Count == 2 && messages[0].Contains("does not take an operating speed of 0")
+					&& messages[1].Contains("cancelled") && !log.Contains("V2 3C-00-83"), string.Join(" | ", messages) + "\n" + log);
+			}
+			finally {
 				Close(doc);
 			}
 		}
