@@ -304,5 +304,122 @@ namespace MEXE02.Tests
 				TheProgram.Answering(box => TheProgram.Click(box, "Yes", "OK"), () => doc.GetFunction("CloseFunction").DoFunction());
 			}
 		}
+
+		// J47 jog parameter (JogParamRegSetFunction): the jog speed entered is stored in the test drive's settings
+		// on leave and shown again by the next test drive view; JOG + and JOG - send it as the drive's speed.
+		[Fact]
+		public void JogSpeedIsStoredAndTheJogDrivesAtIt()
+		{
+			TheProgram.Driver("--stop \"" + dir + "\"");
+			TheProgram.Driver("\"" + dir + "\" --log --position 32:00 --drive-data 41:00-41:01 --stop 41:10");
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			int value = 0;
+			try {
+				Form window = OpenAndStart(doc);
+				NumericUpDown speed = (NumericUpDown)Find(window, "jogSpeedNumericUpDown");
+				TheProgram.OnUi(() => {
+					value = speed.Value == 3000 ? 2500 : 3000;
+					speed.Value = value;
+					typeof(Control).GetMethod("OnLeave", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(speed, new object[] { EventArgs.Empty });
+				});
+				Assert.Equal(value.ToString(), RegistryManager.GetRegistryManager().GetRegistryValue("TestDriveView", "jogSpeedNumericUpDown"));
+
+				Control position = Find(window, "positionLabel");
+				int start = Position(position);
+				TheProgram.OnUi(() => TheProgram.ClickOn(Find(window, "jogPlusButton")));
+				int moving = Position(position);
+				Assert.True(moving > start, start + " -> " + moving);
+				TheProgram.OnUi(() => TheProgram.ClickOn(Find(window, "jogMinusButton")));
+				Assert.True(Position(position) < moving);
+				TheProgram.OnUi(() => TheProgram.ClickOn(Find(window, "stopButton")));
+				string log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
+				Assert.Contains("V1 20-41-00-" + BitConverter.ToString(BitConverter.GetBytes(value)), log);
+				Assert.Contains("V1 20-41-01-" + BitConverter.ToString(BitConverter.GetBytes(-value)), log);
+				TheProgram.OnUi(() => TheProgram.ClickOn(Find(window, "CommuViewCheckBox")));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+			IDocument next = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => next.GetFunction("TestDriveViewFunction").DoFunction()));
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "TestDriveView")));
+				Assert.Equal(value, TheProgram.OnUi(() => (int)((NumericUpDown)Find(window, "jogSpeedNumericUpDown")).Value));
+			}
+			finally {
+				TheProgram.OnUi(() => next.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J41 positioning drive: with View > Positioning online, Drive starts the positioning operation (0x41:03).
+		[Fact]
+		public void PositioningDriveStartsThePositioningOperation()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("PositioningViewFunction").DoFunction()));
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "DriveButton")));
+				var boxes = new List<string>();
+				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(Find(window, "CommuViewCheckBox")); return true; });
+				Assert.True(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline, string.Join(" | ", boxes));
+				TheProgram.OnUi(() => TheProgram.ClickOn(Find(window, "DriveButton")));
+				TheProgram.OnUi(() => TheProgram.ClickOn(Find(window, "CommuViewCheckBox")));
+				Assert.Contains("V1 20-41-03-", File.ReadAllText(Path.Combine(dir, ".driver.log")));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J41 position data on V2 (AZ View > Positioning), online: Set and download is refused while the driver is
+		// not ready (state register 0x43 not 0); when ready it copies the targets into the No.'s row of the position
+		// table, downloads the table, shows the No.'s position and reads the driver's values of the No. into the grid.
+		[Fact]
+		public void PositioningSetAndDownloadWritesTheRowAndReadsItBack()
+		{
+			string az = "\"" + dir + "\" --log --set @10=0x201 --set @11=0x1 --set @307=1 --set @308=1 --set @309=1";
+			TheProgram.Driver("--stop \"" + dir + "\"");
+			TheProgram.Driver(az + " --set @43=1");
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("OnlineModeFunction").DoFunction()));
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("PositioningViewFunction").DoFunction()));
+				Control view = TheProgram.OnUi(() => (Control)((IViewManager)doc.GetProperty("PositioningView")).CreateView());
+				Func<string, Control> find = name => TheProgram.OnUi(() => TheProgram.AllControls(view).First(c => c.Name == name));
+				TheProgram.OnUi(() => {
+					((NumericUpDown)find("NoValueNumericUpDown")).Value = 2;
+					find("PositionInputTextBox").Text = "4321";
+					find("SpeedInputTextBox").Text = "765";
+				});
+				var messages = new List<string>();
+				Func<bool> setAndDownload = () => TheProgram.Answering(box => {
+					if (box.GetType().Name != "ProgressDialog") {
+						messages.Add(TheProgram.MessageText(box));
+						TheProgram.Click(box, "OK", "No");
+					}
+				}, () => { TheProgram.ClickOn(find("SetDownloadButton")); return true; });
+				IEditDataManager data = (IEditDataManager)doc.GetProperty("PosData");
+				setAndDownload();
+				Assert.Equal(0, data.GetValue(826));
+				Assert.DoesNotContain("83-00-3A-03", File.ReadAllText(Path.Combine(dir, ".driver.log")));
+
+				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());
+				TheProgram.Driver("--stop \"" + dir + "\"");
+				TheProgram.Driver(az);
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("OnlineModeFunction").DoFunction()));
+				setAndDownload();
+				Assert.True(messages.Count == 1 && messages[0].Contains("The data was written to the driver"), string.Join(" | ", messages));
+				Assert.Equal(new[] { 4321, 765 }, new[] { data.GetValue(826), data.GetValue(827) });
+				Assert.Contains("-3A-03-E1-10-00-00-3B-03-FD-02-00-00-", File.ReadAllText(Path.Combine(dir, ".driver.log")));
+				Assert.Equal("4321", TheProgram.OnUi(() => find("PositionInputTextBox").Text));
+				object grid = find("ReadGrid");
+				Func<int, int, string> cell = (r, c) => TheProgram.OnUi(() => (string)grid.GetType().GetMethod("get_TextMatrix").Invoke(grid, new object[] { r, c }));
+				Assert.Equal("4321 765", cell(0, 0) + " " + cell(1, 0));
+				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());
+			}
+			finally {
+				TheProgram.Answering(box => TheProgram.Click(box, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
 	}
 }

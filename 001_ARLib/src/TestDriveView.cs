@@ -39,12 +39,24 @@ namespace ARLib
                 controlList.Add(caption);
                 controlList.Add(value);
             }
+            // Jog speed: stored on leave (JogParamRegSetFunction), sent with JOG + / JOG -.
+            Label jogSpeedCaption = new Label { Name = "jogSpeedNumericUpDownCaption", Text = "jogSpeedNumericUpDown", Location = new Point(8, 58), Size = new Size(150, 22) };
+            jogSpeed = new NumericUpDown { Name = "jogSpeedNumericUpDown", Minimum = 1, Maximum = 500000, Value = 1000, Location = new Point(166, 56), Size = new Size(104, 22) };
+            jogSpeed.Leave += (sender, e) => DoFunction(jogSpeed.Name, jogSpeed);
+            driveGroup.Height += 30;
+            monitorGroup.Top += 30;
+            driveGroup.Controls.Add(jogSpeedCaption);
+            driveGroup.Controls.Add(jogSpeed);
+            controlList.Add(jogSpeedCaption);
+            controlList.Add(jogSpeed);
             Controls.Add(driveGroup);
             Controls.Add(monitorGroup);
             controlList.Add(driveGroup);
             controlList.Add(monitorGroup);
             InitializeView();
         }
+
+        private readonly NumericUpDown jogSpeed;
 
         // The function a button runs, while it runs: an error stop of the view reaches it (as a part's
         // function does), so a drive's dialog closes when the link fails.
@@ -57,7 +69,8 @@ namespace ARLib
             currentFunc = dataMan.GetFunction(vdataMan != null ? vdataMan.GetFunctionName(key) : key) as IFunctionEx;
             try
             {
-                if (LoadDoFunction(key, true))
+                // JOG + and JOG - drive at the jog speed.
+                if (key.StartsWith("jog") ? DoFunction(key, jogSpeed) : LoadDoFunction(key, true))
                 {
                     UpdateView();
                 }
@@ -75,6 +88,22 @@ namespace ARLib
                 currentFunc.ErrorStop(code);
             }
             base.ErrorStop(code);
+        }
+
+        // Runs the function mapped to key with a parameter field as its control (LoadDoFunction hands it the view).
+        private bool DoFunction(string key, Control field)
+        {
+            IFunction func = dataMan.GetFunction(vdataMan.GetFunctionName(key));
+            if (!(func is IFunctionPrm) || ((IFunctionPrm)func).DoFunction(field))
+            {
+                return true;
+            }
+            lastError = func.LastError;
+            if (dataMan.CheckPortError(lastError))
+            {
+                viewMan.ErrorNotify(lastError);
+            }
+            return false;
         }
 
         public override void CloseView()

@@ -24,10 +24,31 @@ namespace VT1Lib
         protected string inControlName = "";
         protected string outControlName = "";
         protected int[] idTbl = new int[0];
+        private IDocument doc;
+        private string viewManName;
 
         public GetIdDataLogicBaseImpl(IViewManager viewMan)
         {
             this.viewMan = viewMan as IBaseViewManager;
+        }
+
+        /// <summary>
+        /// The view manager by its name in the document, taken when the logic first runs (the
+        /// view is built after the data manager whose functions hold this logic).
+        /// </summary>
+        public void SetViewManagerName(IDocument doc, string viewManName)
+        {
+            this.doc = doc;
+            this.viewManName = viewManName;
+        }
+
+        protected IBaseViewManager GetViewManager()
+        {
+            if (viewMan == null && doc != null)
+            {
+                viewMan = doc.GetProperty(viewManName) as IBaseViewManager;
+            }
+            return viewMan;
         }
 
         public void SetInOutControlName(string inControlName, string outControlName)
@@ -85,8 +106,8 @@ namespace VT1Lib
             int gid = idTbl[no];
             if (editDataMan == null || editViewMan == null)
             {
-                editDataMan = viewMan.GetEditDataManager();
-                editViewMan = viewMan.GetEditViewManager();
+                editDataMan = GetViewManager().GetEditDataManager();
+                editViewMan = GetViewManager().GetEditViewManager();
             }
             outctl.Text = editViewMan.GetCellInfo(gid).ConvertToViewData(editDataMan.GetValue(gid));
             return true;

@@ -29,11 +29,26 @@ namespace VT1Lib
 		private Dictionary<string, int[]> targetControlTable = new Dictionary<string, int[]>();
 
 		/// <summary>
+		/// ドキュメントとビューマネージャ名（ビューは実行時に取得する）
+		/// </summary>
+		private IDocument doc;
+		private string viewManName;
+
+		/// <summary>
 		/// コンストラクタ
 		/// </summary>
 		/// <param name="viewMan">GridViewManager</param>
 		public SetPositionData4FunctionImpl(IViewManager viewMan) : base(viewMan)
 		{
+		}
+
+		/// <summary>
+		/// コンストラクタ（ビューマネージャは実行時にドキュメントから取得する）
+		/// </summary>
+		public SetPositionData4FunctionImpl(IDocument doc, string viewManName) : base(null)
+		{
+			this.doc = doc;
+			this.viewManName = viewManName;
 		}
 
 		/// <summary>
@@ -54,6 +69,10 @@ namespace VT1Lib
 
 			// The edit managers are fetched once and cached; later calls reuse them without asking
 			// the view manager again.
+			if (this.viewMan == null)
+			{
+				this.viewMan = (IViewManager)this.doc.GetProperty(this.viewManName);
+			}
 			if (this.editDataMan == null || this.editViewMan == null)
 			{
 				this.editDataMan = ((IBaseViewManager)this.viewMan).GetEditDataManager();

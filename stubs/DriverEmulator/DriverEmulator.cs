@@ -50,6 +50,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
   --axes LIST          V1 axes (IDs, hex, comma-separated) on the link; others get no answer (default: all)
   --axis-value A,KEY=VALUE  the value V1 axis A stores for KEY (what it holds in NV)
   --log                trace every request on stderr
+  --drive-data RANGE   any access starts a drive at the request's data as speed (signed; the jog speed)
   --v2-only            V1 requests get no answer (a driver of a V2 series)
   --moving KEY         reads 1 while a drive is on, 0 once it stopped";
 
@@ -92,6 +93,8 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
         // Backup and restore: the driver keeps one copy of its NV memory.
         static long backupKey = -1, restoreKey = -1, historyClearKey = -1;
         static readonly Dictionary<long, int> backup = new Dictionary<long, int>();
+        // Jog: drives at the speed the request carries.
+        static readonly List<long> dataDrives = new List<long>();
         // Multi-axis link: the V1 axes that answer (empty: every axis).
         static readonly List<int> axes = new List<int>();
         static Stream output;
@@ -158,6 +161,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                         case "--restore": restoreKey = Key(v); break;
                         case "--backup-value": backup[Key(Left(v))] = Num(Right(v)); break;
                         case "--alarm-history-clear": historyClearKey = Key(v); break;
+                        case "--drive-data": dataDrives.AddRange(Range(v)); break;
                         case "--axes": foreach (string x in v.Split(',')) axes.Add(Hex(x)); break;
                         case "--axis-value": nv[Key(Left(v).Substring(Left(v).IndexOf(',') + 1)) | ((long)Hex(v.Substring(0, v.IndexOf(','))) << 16)] = Num(Right(v)); break;
                         case "--moving": movingKey = Key(v); break;
@@ -518,6 +522,12 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                     position += speed * (now - driveSince).TotalSeconds;
                     driveSince = now;
                     speed = drives.ContainsKey(role) ? drives[role] : 0;
+                }
+                if (dataDrives.Contains(role))
+                {
+                    position += speed * (now - driveSince).TotalSeconds;
+                    driveSince = now;
+                    speed = value;
                 }
                 if (role == positionKey) return (int)(position + speed * (now - driveSince).TotalSeconds);
                 if (role == movingKey) return speed != 0 ? 1 : 0;
