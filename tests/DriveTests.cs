@@ -213,11 +213,11 @@ namespace MEXE02.Tests
 		}
 
 		// The AZ emulated driver (AZ_D1.xml: position @40, JOG + @210, JOG - @211, stop @212, drive status @213,
-		// return @214), a new AZ-D document's View > Test drive with its communication on; returns the window.
+		// return @214, ids @10/@11 for the system check on connect), a new AZ-D document's View > Test drive with its communication on; returns the window.
 		Form OpenAzAndStart(IDocument doc)
 		{
 			TheProgram.Driver("--stop \"" + dir + "\"");
-			string output = TheProgram.Driver("\"" + dir + "\" --log --position @40 --drive @210=2000 --drive @211=-2000 --stop @212 --moving @213 --drive @214=-4000");
+			string output = TheProgram.Driver("\"" + dir + "\" --log --set @10=0x201 --set @11=0x1 --position @40 --drive @210=2000 --drive @211=-2000 --stop @212 --moving @213 --drive @214=-4000");
 			Assert.Contains("DRIVER_PID=", output);
 			driverPid = output.Substring(output.IndexOf("DRIVER_PID=") + 11).Split('\n')[0].Trim();
 			Assert.True(TheProgram.OnUi(() => doc.GetFunction("TestDriveViewFunction").DoFunction()));

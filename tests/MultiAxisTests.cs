@@ -283,5 +283,36 @@ namespace MEXE02.Tests
 				File.Delete(path);
 			}
 		}
+			// J46: going online reads the drive's axis type; the status monitor greys axis 2's part on a one-axis drive
+		// (axis type 1) and polls it on a two-axis drive, while axis 1's values are polled either way.
+		[Theory]
+		[InlineData(1, false)]
+		[InlineData(2, true)]
+		public void StatusMonitorDisablesTheAxisThatIsNotATarget(int axisType, bool axis2Enabled)
+		{
+			Start("--set", "@1B0=" + axisType, "--monitor", "@41", "--set", "@10040=777");
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("StatusMonitorViewFunction").DoFunction()));
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f).Any(c => c.Name == "CommuViewCheckBox")));
+				CheckBox check = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
+				Control axis2 = TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "Axis2Position"));
+				TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<TextBox>().First(c => c.Name == "SpeedValueTextBox"));
+				var boxes = new List<string>();
+				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
+				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				var seen = new HashSet<string>();
+				for (int i = 0; i < 40 && seen.Count < 2; i++) {
+					System.Threading.Thread.Sleep(100);
+					seen.Add(TheProgram.OnUi(() => speed.Text));
+				}
+				Assert.True(seen.Count >= 2, "values seen: " + string.Join(" | ", seen));
+				Assert.Equal(axis2Enabled, TheProgram.OnUi(() => axis2.Enabled));
+				TheProgram.OnUi(() => TheProgram.ClickOn(check));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
 	}
 }
