@@ -308,7 +308,26 @@ namespace MEXE02.Tests
 				}
 				Assert.True(seen.Count >= 2, "values seen: " + string.Join(" | ", seen));
 				Assert.Equal(axis2Enabled, TheProgram.OnUi(() => axis2.Enabled));
+				if (axis2Enabled)
+					Assert.Equal("777 step", TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "Axis2PositionValueTextBox").Text));
 				TheProgram.OnUi(() => TheProgram.ClickOn(check));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+			// AR-D's window: the ID panel shows its texts from the client window's resources; "With ID" enables the ID combo.
+		[Fact]
+		public void ArWindowsIdPanelShowsItsTextsAndWithIdEnablesTheCombo()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f).Any(c => c.Name == "radioButton2")));
+				Func<string, Control> find = name => TheProgram.AllControls(window).First(c => c.Name == name);
+				Assert.Equal("Without ID|With ID|ID", TheProgram.OnUi(() => find("radioButton1").Text + "|" + find("radioButton2").Text + "|" + find("groupBox1").Text));
+				Assert.False(TheProgram.OnUi(() => find("groupBox1").Enabled));
+				TheProgram.OnUi(() => TheProgram.ClickOn(find("radioButton2")));
+				Assert.True(TheProgram.OnUi(() => find("groupBox1").Enabled && ((AxisManager)doc.GetProperty("AxisManager")).UseID));
 			}
 			finally {
 				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
