@@ -283,5 +283,55 @@ namespace MEXE02.Tests
 				File.Delete(path);
 			}
 		}
+			// J46: going online reads the drive's axis type; the status monitor greys axis 2's part on a one-axis drive
+		// (axis type 1) and polls it on a two-axis drive, while axis 1's values are polled either way.
+		[Theory]
+		[InlineData(1, false)]
+		[InlineData(2, true)]
+		public void StatusMonitorDisablesTheAxisThatIsNotATarget(int axisType, bool axis2Enabled)
+		{
+			Start("--set", "@1B0=" + axisType, "--monitor", "@41", "--set", "@10040=777");
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("StatusMonitorViewFunction").DoFunction()));
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f).Any(c => c.Name == "CommuViewCheckBox")));
+				CheckBox check = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
+				Control axis2 = TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "Axis2Position"));
+				TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<TextBox>().First(c => c.Name == "SpeedValueTextBox"));
+				var boxes = new List<string>();
+				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
+				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				var seen = new HashSet<string>();
+				for (int i = 0; i < 40 && seen.Count < 2; i++) {
+					System.Threading.Thread.Sleep(100);
+					seen.Add(TheProgram.OnUi(() => speed.Text));
+				}
+				Assert.True(seen.Count >= 2, "values seen: " + string.Join(" | ", seen));
+				Assert.Equal(axis2Enabled, TheProgram.OnUi(() => axis2.Enabled));
+				if (axis2Enabled)
+					Assert.Equal("777 step", TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "Axis2PositionValueTextBox").Text));
+				TheProgram.OnUi(() => TheProgram.ClickOn(check));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+			// AR-D's window: the ID panel shows its texts from the client window's resources; "With ID" enables the ID combo.
+		[Fact]
+		public void ArWindowsIdPanelShowsItsTextsAndWithIdEnablesTheCombo()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f).Any(c => c.Name == "radioButton2")));
+				Func<string, Control> find = name => TheProgram.AllControls(window).First(c => c.Name == name);
+				Assert.Equal("Without ID|With ID|ID", TheProgram.OnUi(() => find("radioButton1").Text + "|" + find("radioButton2").Text + "|" + find("groupBox1").Text));
+				Assert.False(TheProgram.OnUi(() => find("groupBox1").Enabled));
+				TheProgram.OnUi(() => TheProgram.ClickOn(find("radioButton2")));
+				Assert.True(TheProgram.OnUi(() => find("groupBox1").Enabled && ((AxisManager)doc.GetProperty("AxisManager")).UseID));
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
 	}
 }
