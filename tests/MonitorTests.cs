@@ -67,9 +67,7 @@ namespace MEXE02.Tests
 				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "CommuViewCheckBox" )));
 				CheckBox check = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
 
-				var boxes = new List<string>();
-				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
-				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				GoOnline(check);
 				Assert.True(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
 				var seen = new HashSet<string>();
 				for (int i = 0; i < 40 && seen.Count < 3; i++) {
@@ -102,6 +100,14 @@ namespace MEXE02.Tests
 			return TheProgram.OnUi(() => TheProgram.AllControls(w).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
 		}
 
+		// Checks the view's communication box (every box that opens is answered OK and named if it fails).
+		internal static void GoOnline(CheckBox check)
+		{
+			var boxes = new List<string>();
+			TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
+			Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+		}
+
 		// J42: View > Status monitor (AZ, V2) shows the monitor parts; checking the box polls the driver's
 		// monitor registers and the values follow them; unchecking stops and goes offline.
 		[Fact]
@@ -114,9 +120,7 @@ namespace MEXE02.Tests
 TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<TextBox>().First(c => c.Name == "SpeedValueTextBox"));
 				Assert.Equal("Command speed", TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "SpeedNameLabel").Text));
 
-				var boxes = new List<string>();
-				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
-				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				GoOnline(check);
 				var seen = new HashSet<string>();
 				for (int i = 0; i < 40 && seen.Count < 3; i++) {
 					Thread.Sleep(100);
@@ -252,9 +256,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				Control state = TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "StateValueTextBox"));
 				Control lamp = TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "LampNameLabel"));
 				Assert.Equal("Lamp", TheProgram.OnUi(() => lamp.Text));
-				var boxes = new List<string>();
-				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
-				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				GoOnline(check);
 				for (int i = 0; i < 30 && TheProgram.OnUi(() => state.Text) != "Operating"; i++)
 					Thread.Sleep(100);
 				Assert.Equal("Operating", TheProgram.OnUi(() => state.Text));
@@ -279,9 +281,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				CheckBox check = CommuCheckBox(doc, "Rs485StatusViewFunction", out window);
 				Control model = TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "ModelValueTextBox"));
 				Control alarm = TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "AlarmValueTextBox"));
-				var boxes = new List<string>();
-				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
-				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				GoOnline(check);
 				for (int i = 0; i < 30 && TheProgram.OnUi(() => alarm.Text) != "30:Overload"; i++)
 					Thread.Sleep(100);
 				Assert.Equal("30:Overload", TheProgram.OnUi(() => alarm.Text));
@@ -304,9 +304,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				Form window;
 				CheckBox check = CommuCheckBox(doc, "InformationViewFunction", out window);
 				var grid = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First(c => c.Name == "InfoGrid"));
-				var boxes = new List<string>();
-				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
-				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				GoOnline(check);
 				Assert.Equal("00000011|00000002|00000000", TheProgram.OnUi(() => string.Join("|", Enumerable.Range(1, 3).Select(r => grid.get_TextMatrix(r, 1)))));
 				Color on = ColorManager.GetInstance().GetProperty("SignalOn");
 				string lit = "";
@@ -333,9 +331,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				Form window;
 				CheckBox check = CommuCheckBox(doc, "CommuErrorViewFunction", out window);
 				var grid = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First(c => c.Name == "CommuErrorGrid"));
-				var boxes = new List<string>();
-				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
-				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				GoOnline(check);
 				Assert.Equal("85 RS-485 communication timeout|84 RS-485 communication error|00 No error",
 					TheProgram.OnUi(() => string.Join("|", Enumerable.Range(1, 3).Select(r => grid.get_TextMatrix(r, 1) + " " + grid.get_TextMatrix(r, 2)))));
 				TheProgram.OnUi(() => TheProgram.ClickOn(check));

@@ -298,9 +298,7 @@ namespace MEXE02.Tests
 				CheckBox check = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
 				Control axis2 = TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "Axis2Position"));
 				TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<TextBox>().First(c => c.Name == "SpeedValueTextBox"));
-				var boxes = new List<string>();
-				TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
-				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				MonitorTests.GoOnline(check);
 				var seen = new HashSet<string>();
 				for (int i = 0; i < 40 && seen.Count < 2; i++) {
 					System.Threading.Thread.Sleep(100);
