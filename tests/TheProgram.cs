@@ -23,6 +23,7 @@ namespace MEXE02.Tests
 		static readonly object gate = new object();
 		static IApplication app;
 		static Thread ui;
+		static Control invoker;
 
 		public static IApplication App
 		{
@@ -49,6 +50,11 @@ namespace MEXE02.Tests
 			FieldInfo field = exe.GetType("MEXE02.StartUp").GetField("app", BindingFlags.NonPublic | BindingFlags.Static);
 			Exception failure = null;
 			ui = new Thread(() => {
+				// Tests invoke through a control of this thread: Mono runs Invoke on the calling thread when the
+				// control's handle was made there, and the frame's handle may be remade; this one's never is.
+				Control c = new Control();
+				c.Handle.ToString();
+				invoker = c;
 				try { exe.EntryPoint.Invoke(null, new object[] { new string[0] }); }
 				catch (Exception e) { failure = e; }
 			});
@@ -75,12 +81,12 @@ namespace MEXE02.Tests
 
 		public static T OnUi<T>(Func<T> f)
 		{
-			return (T)Frame.Invoke(f);
+			return (T)invoker.Invoke(f);
 		}
 
 		public static void OnUi(Action a)
 		{
-			Frame.Invoke(a);
+			invoker.Invoke(a);
 		}
 
 		// Runs f on the UI thread; every modal form that opens meanwhile is handed to answer, which closes it.
