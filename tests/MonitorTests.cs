@@ -92,7 +92,7 @@ namespace MEXE02.Tests
 		}
 
 		// The monitor view's communication check box (online, then the child views poll) and the view's window.
-		static CheckBox CommuCheckBox(IDocument doc, string viewFunction, out Form window)
+		internal static CheckBox CommuCheckBox(IDocument doc, string viewFunction, out Form window)
 		{
 			Assert.True(TheProgram.OnUi(() => doc.GetFunction(viewFunction).DoFunction()));
 			Form w = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f).Any(c => c.Name == "CommuViewCheckBox")));

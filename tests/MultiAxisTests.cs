@@ -293,9 +293,8 @@ namespace MEXE02.Tests
 			Start("--set", "@1B0=" + axisType, "--monitor", "@41", "--set", "@10040=777");
 			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
 			try {
-				Assert.True(TheProgram.OnUi(() => doc.GetFunction("StatusMonitorViewFunction").DoFunction()));
-				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f).Any(c => c.Name == "CommuViewCheckBox")));
-				CheckBox check = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
+				Form window;
+				CheckBox check = MonitorTests.CommuCheckBox(doc, "StatusMonitorViewFunction", out window);
 				Control axis2 = TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == "Axis2Position"));
 				TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<TextBox>().First(c => c.Name == "SpeedValueTextBox"));
 				MonitorTests.GoOnline(check);

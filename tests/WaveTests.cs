@@ -291,9 +291,8 @@ namespace MEXE02.Tests
 			IDocument doc = DocumentTests.NewDocument("NX", "NX-D");
 			var boxes = new System.Collections.Generic.List<string>();
 			try {
-				Assert.True(TheProgram.OnUi(() => doc.GetFunction("GainTuningViewFunction").DoFunction()));
-				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "CommuViewCheckBox")));
-				CheckBox online = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
+				Form window;
+				CheckBox online = MonitorTests.CommuCheckBox(doc, "GainTuningViewFunction", out window);
 				// The document's own (not default) value goes online too.
 				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(785, 85)));
 				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(online); return true; });
@@ -370,9 +369,8 @@ namespace MEXE02.Tests
 			IDocument doc = DocumentTests.NewDocument("NX", "NX-D");
 			var boxes = new System.Collections.Generic.List<string>();
 			try {
-				Assert.True(TheProgram.OnUi(() => doc.GetFunction("GainTuningViewFunction").DoFunction()));
-				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "CommuViewCheckBox")));
-				CheckBox online = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
+				Form window;
+				CheckBox online = MonitorTests.CommuCheckBox(doc, "GainTuningViewFunction", out window);
 				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(online); return true; });
 				var grid = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First());
 				var gains = (IEditDataManager)doc.GetProperty("GainData");
