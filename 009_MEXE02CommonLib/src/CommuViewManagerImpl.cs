@@ -5,7 +5,7 @@ namespace MEXE02CommonLib
 	/// <summary>
 	/// 通信ビュー（TeachingView）の管理クラス。通信の開始・停止を受け持ち、子ビューを内側に表示する。
 	/// </summary>
-	public class CommuViewManagerImpl : IViewManager, IReleaseObject, IBaseViewManager
+	public class CommuViewManagerImpl : IViewManager, IReleaseObject, IBaseViewManager, IUpdateResourceManager
 	{
 		protected IDocument doc = null;
 		protected string viewManagerName;
@@ -222,6 +222,20 @@ namespace MEXE02CommonLib
 		}
 
 		#endregion
+
+		/// <summary>
+		/// A child view that changed its resources (BaseViewManager2Impl.ChangeResource) has both children show them again.
+		/// </summary>
+		public virtual bool UpdateResource()
+		{
+			bool ret = true;
+			foreach(IViewManager child in new IViewManager[] { childViewMan, childViewMan2 })
+			{
+				if(child is IUpdateResourceManager && !((IUpdateResourceManager)child).UpdateResource())
+					ret = false;
+			}
+			return ret;
+		}
 
 		public virtual void ReleaseObject()
 		{

@@ -314,7 +314,8 @@ namespace MEXE02CommonLib
                 }
                 string key = child.HasAttribute("key") ? child.GetAttribute("key") : child.Name;
                 string value = child.HasAttribute("value") ? child.GetAttribute("value") : child.InnerText;
-                table[key] = value;
+                // A child with elements of its own is a nested table (e.g. model -> group -> label).
+                table[key] = child.SelectSingleNode("*") != null ? ResourceTagRead(child) : value;
             }
             if (table != null)
             {

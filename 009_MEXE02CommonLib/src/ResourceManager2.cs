@@ -32,9 +32,27 @@ namespace MEXE02CommonLib
             resourceTable.Clear();
             foreach (DictionaryEntry entry in initResourceTable)
             {
-                resourceTable.Add(entry.Key, entry.Value);
+                resourceTable.Add(entry.Key, Copy(entry.Value));
             }
             return true;
+        }
+
+        /// <summary>
+        /// Nested tables (a container's children) are copied, so texts written into them later leave the defaults as defined.
+        /// </summary>
+        private static object Copy(object resource)
+        {
+            Hashtable table = resource as Hashtable;
+            if (table == null)
+            {
+                return resource;
+            }
+            Hashtable copy = new Hashtable();
+            foreach (DictionaryEntry entry in table)
+            {
+                copy.Add(entry.Key, Copy(entry.Value));
+            }
+            return copy;
         }
     }
 }
