@@ -30,8 +30,8 @@ namespace MEXE02.Tests
 				" --set 48:00=0x5 --set 48:01=0x11 --set 48:02=0x2" +
 				// its communication-error words: history 46:01-46:02.
 				" --set 46:01=0x85 --set 46:02=0x84" +
-				// AR_D1.xml's I/O test outputs 32:01 (bits 0 and 2 on); AZ_D1.xml's I/O words @60-@61.
-				" --set 32:01=0x5 --io @60-@61" +
+				// AR_D1.xml's I/O test mode 32:00 (test outputs 32:01 take writes only while it is on); AZ_D1.xml's I/O words @60-@61.
+				" --io-test 32:00=32:01 --io @60-@61" +
 				// AR_D1.xml's status monitor: speed 34:00 (changing) with 1 decimal place (34:10).
 				" --monitor 34:00 --set 34:10=1" +
 				// AZ_D1.xml's axis type (one axis).
@@ -342,9 +342,9 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 			}
 		}
 
-		// J43: View > I/O test (AR): checking the box starts the test with the driver's test outputs (lamps 0 and 2);
-		// a click on output lamp 1 writes that bit; unchecking ends the test (test mode off) and goes offline. Started
-		// again, the test reads the outputs the driver now holds.
+		// J43: View > I/O test (AR): checking the box puts the driver in I/O test mode and polls the I/O (no output lit
+		// yet); a click on output lamp 1 writes that bit, which the driver takes only in test mode, and the lamp shows
+		// its answer; unchecking ends the test (test mode off) and goes offline.
 		[Fact]
 		public void IoTestWritesAnOutputAndStopEndsTheTest()
 		{
@@ -354,17 +354,16 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				CheckBox check = CommuCheckBox(doc, "IoTestViewFunction", out window);
 				Label output1 = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Label>().First(c => c.Name == "outputLabel1"));
 				var boxes = new List<string>();
-				for (int run = 0; run < 2; run++) {
-					TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
-					Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
-					string outputs = string.Join(",", Lit(window).Split(',').Where(n => n.StartsWith("output")));
-					Assert.Equal(run == 0 ? "outputLabel0,outputLabel2" : "outputLabel0,outputLabel1,outputLabel2", outputs);
-					if (run == 0)
-						TheProgram.OnUi(() => TheProgram.ClickOn(output1));
-					TheProgram.OnUi(() => TheProgram.ClickOn(check));
-					Assert.False(TheProgram.OnUi(() => check.Checked));
-					Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
-				}
+				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
+				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				Thread.Sleep(500);
+				Func<string> outputs = () => string.Join(",", Lit(window).Split(',').Where(n => n.StartsWith("output")));
+				Assert.Equal("", outputs());
+				TheProgram.OnUi(() => TheProgram.ClickOn(output1));
+				Assert.Equal("outputLabel1", outputs());
+				TheProgram.OnUi(() => TheProgram.ClickOn(check));
+				Assert.False(TheProgram.OnUi(() => check.Checked));
+				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
 				Assert.Empty(boxes);
 			}
 			finally {

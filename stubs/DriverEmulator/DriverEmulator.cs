@@ -52,7 +52,9 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
   --log                trace every request on stderr
   --drive-data RANGE   any access starts a drive at the request's data as speed (signed; the jog speed)
   --v2-only            V1 requests get no answer (a driver of a V2 series)
-  --moving KEY         reads 1 while a drive is on, 0 once it stopped";
+  --moving KEY         reads 1 while a drive is on, 0 once it stopped
+  --io-test KEY=RANGE  I/O test mode: a write to KEY turns it on (non-zero) or off; writes to RANGE (the test
+                       outputs) are ignored while it is off (the reply holds the value kept)";
 
         static readonly Dictionary<int, byte> logins = new Dictionary<int, byte>();
         static readonly Dictionary<int, int> headers = new Dictionary<int, int>();
@@ -97,6 +99,10 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
         static readonly List<long> dataDrives = new List<long>();
         // Multi-axis link: the V1 axes that answer (empty: every axis).
         static readonly List<int> axes = new List<int>();
+        // I/O test: the mode key and the test outputs it lets be written.
+        static long ioTestKey = -1;
+        static bool ioTest;
+        static readonly List<long> ioTestOutputs = new List<long>();
         static Stream output;
         static byte frameCounter;
         static readonly Queue<byte> input = new Queue<byte>();
@@ -165,6 +171,7 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                         case "--axes": foreach (string x in v.Split(',')) axes.Add(Hex(x)); break;
                         case "--axis-value": nv[Key(Left(v).Substring(Left(v).IndexOf(',') + 1)) | ((long)Hex(v.Substring(0, v.IndexOf(','))) << 16)] = Num(Right(v)); break;
                         case "--moving": movingKey = Key(v); break;
+                        case "--io-test": ioTestKey = Key(Left(v)); ioTestOutputs.AddRange(Range(Right(v))); break;
                         default: throw new ArgumentException(a);
                     }
                 }
@@ -579,6 +586,12 @@ KEY is c:o (V1 command:option, hex; c:* any option) or @a (V2 bank<<16|address, 
                 if (index >= 0) return Wave(index);
                 index = ios.IndexOf(role);
                 if (index >= 0) return Bits(index);
+                if (write && role == ioTestKey)
+                {
+                    ioTest = value != 0;
+                    if (log) Console.Error.WriteLine("I/O test mode " + (ioTest ? "on" : "off"));
+                }
+                if (write && !ioTest && ioTestOutputs.Contains(role)) return Get(key, role);
                 if (write)
                 {
                     ram[key] = value;
