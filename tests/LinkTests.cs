@@ -63,13 +63,15 @@ namespace MEXE02.Tests
 			};
 		}
 
-		// The texts of the document's parameter grid.
-		static List<string> GridTexts(IDocument doc)
+		// The texts of the document's parameter grid, or of the grid view manager named (its view as it is drawn).
+		static List<string> GridTexts(IDocument doc, string gridView = null)
 		{
 			return TheProgram.OnUi(() => {
 				var texts = new List<string>();
 				var clientWin = (ClientWindowManager)doc.GetProperty("ClientWindowManager");
-				Form window = ((Control)clientWin.GetActiveEditMenuView()).FindForm();
+				object grid = gridView == null ? null : doc.GetProperty(gridView);
+				Control window = grid != null ? (Control)grid.GetType().GetField("view", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(grid)
+					: ((Control)clientWin.GetActiveEditMenuView()).FindForm();
 				foreach (Control c in TheProgram.AllControls(window)) {
 					MethodInfo cell = c.GetType().GetMethod("get_TextMatrix");
 					if (cell == null)
@@ -355,7 +357,7 @@ namespace MEXE02.Tests
 
 		// Live editing: with View > Parameters live online (its check box), an edit of a cell goes to the
 		// driver at once (the write of gid 771 in the driver's log; AZ: an address write of register 0x303);
-		// unchecking goes offline.
+		// the live grid shows the document's value on going online and the edit at once; unchecking goes offline.
 		[Theory]
 		[InlineData("AR", "AR-D", "V1 20-83-03-E1-10-00-00")]
 		[InlineData("AZ", "AZ-D", "-03-03-E1-10-00-00-")]
@@ -363,13 +365,16 @@ namespace MEXE02.Tests
 		{
 			IDocument doc = DocumentTests.NewDocument(series, system);
 			try {
+				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(771, 2222)));
 				Assert.True(TheProgram.OnUi(() => doc.GetFunction("LiveParamViewFunction").DoFunction()));
 				CheckBox check = TheProgram.OnUi(() => TheProgram.AllControls(TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f)
 					.Any(c => c.Name == "CommuViewCheckBox"))).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
 				MethodInfo onClick = typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance);
 				TheProgram.OnUi(() => onClick.Invoke(check, new object[] { EventArgs.Empty }));
 				Assert.True(Online(doc).IsOnline);
+				Assert.Contains("2222", GridTexts(doc, "LiveGrid"));
 				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("OnlineParamData")).SetValue(771, 4321)));
+				Assert.Contains("4321", GridTexts(doc, "LiveGrid"));
 				Assert.Contains(write, File.ReadAllText(Path.Combine(dir, ".driver.log")));
 				// (going offline asks to store the values in NV: No)
 				TheProgram.Answering(box => TheProgram.Click(box, "No"), () => { onClick.Invoke(check, new object[] { EventArgs.Empty }); return true; });
