@@ -274,16 +274,18 @@ namespace Streaming
 			}
 			// Responses dequeue in send order, so every queued WriteMulti needs exactly one
 			// matching callback.
-			var id = sendDataIdItems.Dequeue();
+			SendDataIdItem id;
+			lock (sendDataIdItems) id = sendDataIdItems.Dequeue();
 			protocol.DeleteSendData(id);
 			return;
 		}
 
 		private void StopCommandRequestResponse(int result)
 		{
-			if (sendDataIdItems.Count > 0)
+			SendDataIdItem id = null;
+			lock (sendDataIdItems) if (sendDataIdItems.Count > 0) id = sendDataIdItems.Dequeue();
+			if (id != null)
 			{
-				var id = sendDataIdItems.Dequeue();
 				protocol.DeleteSendData(id);
 			}
 			if (result != 0)
@@ -298,7 +300,8 @@ namespace Streaming
 		private void StartCommandRequestResponse(int result)
 		{
 			// A nonzero result ends the chain here without sending the stream batch.
-			SendDataIdItem id = sendDataIdItems.Dequeue();
+			SendDataIdItem id;
+			lock (sendDataIdItems) id = sendDataIdItems.Dequeue();
 			protocol.DeleteSendData(id);
 			if (result != 0)
 			{
@@ -310,7 +313,7 @@ namespace Streaming
 			}
 
 			SendDataIdItem sendIdItem = protocol.WriteStreaming(streamCommand, StreamingCommandRequestResponse, StreamingSaveResponseData);
-			sendDataIdItems.Enqueue(sendIdItem);
+			lock (sendDataIdItems) sendDataIdItems.Enqueue(sendIdItem);
 		}
 
 		private void StreamingCommandRequestResponse(int result)
@@ -329,7 +332,8 @@ namespace Streaming
 			// checked.
 			if (count <= 0)
 			{
-				var responseId = sendDataIdItems.Dequeue();
+				SendDataIdItem responseId;
+				lock (sendDataIdItems) responseId = sendDataIdItems.Dequeue();
 				protocol.DeleteSendData(responseId);
 				var stateItem = protocol.GetAddressItem(stateAddress);
 				// A state value of 16 ends streaming and reports message 12970 instead of
@@ -349,7 +353,7 @@ namespace Streaming
 				// Each finished batch immediately queues the next, so streaming continues until
 				// stopped or failed.
 				SendDataIdItem sendIdItem = protocol.WriteStreaming(streamCommand, StreamingCommandRequestResponse, StreamingSaveResponseData);
-				sendDataIdItems.Enqueue(sendIdItem);
+				lock (sendDataIdItems) sendDataIdItems.Enqueue(sendIdItem);
 				return;
 			}
 		}
