@@ -32,6 +32,8 @@ namespace MEXE02.Tests
 				" --set 46:01=0x85 --set 46:02=0x84" +
 				// AR_D1.xml's I/O test mode 32:00 (test outputs 32:01 take writes only while it is on); AZ_D1.xml's I/O words @60-@61.
 				" --io-test 32:00=32:01 --io @60-@61" +
+				// the test outputs as the driver holds them (output 1 on): NX_D1.xml's I/O test reads them back when it starts.
+				" --set 32:01=0x2" +
 				// AR_D1.xml's status monitor: speed 34:00 (changing) with 1 decimal place (34:10).
 				" --monitor 34:00 --set 34:10=1" +
 				// AZ_D1.xml's axis type (one axis).
@@ -365,6 +367,25 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				Assert.False(TheProgram.OnUi(() => check.Checked));
 				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
 				Assert.Empty(boxes);
+			}
+			finally {
+				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
+		// J43 IoTestLogic (NX): the I/O test's start reads the driver's test outputs (32:01) and writes them back as
+		// the test outputs' data before polling, so the output lamp the driver holds on shows lit at once.
+		[Fact]
+		public void IoTestStartShowsTheDriversTestOutputs()
+		{
+			IDocument doc = DocumentTests.NewDocument("NX", "NX-D");
+			try {
+				Form window;
+				CheckBox check = CommuCheckBox(doc, "IoTestViewFunction", out window);
+				GoOnline(check);
+				Assert.Equal("outputLabel1", string.Join(",", Lit(window).Split(',').Where(n => n.StartsWith("output"))));
+				TheProgram.OnUi(() => TheProgram.ClickOn(check));
+				Assert.False(TheProgram.OnUi(() => check.Checked));
 			}
 			finally {
 				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());
