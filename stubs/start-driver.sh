@@ -16,6 +16,8 @@ if [ "${1:-}" = "--stop" ]; then
       pid="$(cat "$f")"
       kill -CONT "$pid" 2>/dev/null || true
       kill "$pid" 2>/dev/null || true
+      # socat removes its link when it ends: wait for it, so a start that follows keeps its own link.
+      for _ in $(seq 50); do ps -o stat= -p "$pid" 2>/dev/null | grep -q "^[^Z]" || break; sleep 0.1; done
       rm -f "$f"
     fi
   done
@@ -48,7 +50,7 @@ chmod +x "$dir/.driver-cmd.sh"
 rm -f "$dir/COM1" "$dir/.driver-emu.pid"
 socat pty,raw,echo=0,link="$dir/COM1" EXEC:"$dir/.driver-cmd.sh" </dev/null >/dev/null 2>"$dir/.driver.log" &
 echo $! > "$dir/.driver-socat.pid"
-for _ in $(seq 100); do
+for _ in $(seq 300); do
   if [ -L "$dir/COM1" ] && [ -s "$dir/.driver-emu.pid" ] && grep -q ready "$dir/.driver.log"; then break; fi
   sleep 0.1
 done
