@@ -620,6 +620,10 @@ namespace VTCommonLib
             SaveRequestResponseHandler srrh,
             CommandResponseHandler commandResponseHandler)
         {
+            // The queue sends at once: the handler is added under the lock the response takes, so a
+            // quick response finds it.
+            lock (ResponseArray)
+            {
             // コマンド追加
             int queueId = cmdQueueManager.SetCommandList(queueLevel, cmdItemList, commandResponseHandler);
             // A negative id means the queue manager refused the list.
@@ -637,6 +641,7 @@ namespace VTCommonLib
 
             // 送信ハンドラーを返して終了
             return new SendDataIdItem(queueLevel, queueId);
+            }
         }
 
         /// <summary>
@@ -1090,7 +1095,9 @@ namespace VTCommonLib
         private void SaveDataRequestResponseHandler(int result, string commandKey, byte[] response, int queueLevel, int queueId)
         {
             Hashtable ht = (Hashtable)ResponseArray[queueLevel];
-            ResponseHandlerItem rhi = (ResponseHandlerItem)ht[queueId];
+            ResponseHandlerItem rhi;
+            lock (ResponseArray)
+                rhi = (ResponseHandlerItem)ht[queueId];
 
             // Queue ids with no registered handler, or removed ones, are skipped without error.
             if (rhi == null)
@@ -1111,7 +1118,9 @@ namespace VTCommonLib
         public void OnSynchronizedResponseHandler(int result, int queueLevel, int queueId)
         {
             Hashtable ht = (Hashtable)ResponseArray[queueLevel];
-            ResponseHandlerItem rhi = (ResponseHandlerItem)ht[queueId];
+            ResponseHandlerItem rhi;
+            lock (ResponseArray)
+                rhi = (ResponseHandlerItem)ht[queueId];
 
             if (rhi != null)
             {

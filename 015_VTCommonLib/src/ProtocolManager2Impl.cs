@@ -732,6 +732,10 @@ namespace VTCommonLib
 		protected virtual SendDataIdItem SetCommandMulti(int queueLevel, ArrayList cmdItemList, CommandRequestResponseHandler crrh,  
 			SaveRequestResponseHandler srrh, CommandResponseHandler commandResponseHandler)
 		{
+			// The queue sends at once: the handler is added under the lock the response takes, so a
+			// quick response finds it.
+			lock(ResponseArray)
+			{
 			int queueId = cmdQueueManager.SetCommandList(queueLevel, cmdItemList, commandResponseHandler);
 
 			if(queueId < 0)
@@ -744,6 +748,7 @@ namespace VTCommonLib
 				return null;
 
 			return new SendDataIdItem(queueLevel, queueId);
+			}
 		}
 
 		protected virtual ArrayList MakeWriteCommandItemList(string[] cmdKeys)
@@ -1752,7 +1757,9 @@ namespace VTCommonLib
 		{
 			// If no entry exists for this queue ID, nothing is called. Callers that pass a null
 			// srrh throw here on a successful data response.
-			ResponseHandlerItem item = (ResponseHandlerItem)((Hashtable)ResponseArray[queueLevel])[queueId];
+			ResponseHandlerItem item;
+			lock(ResponseArray)
+				item = (ResponseHandlerItem)((Hashtable)ResponseArray[queueLevel])[queueId];
 			if(item != null)
 				item.Srrh(result, commandKey, response);
 		}
@@ -1762,7 +1769,9 @@ namespace VTCommonLib
 		/// </summary>
 		public virtual void OnSynchronizedResponseHandler(int result, int queueLevel, int queueId)
 		{
-			ResponseHandlerItem item = (ResponseHandlerItem)((Hashtable)ResponseArray[queueLevel])[queueId];
+			ResponseHandlerItem item;
+			lock(ResponseArray)
+				item = (ResponseHandlerItem)((Hashtable)ResponseArray[queueLevel])[queueId];
 
 			if(item != null)
 			{
