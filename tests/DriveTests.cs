@@ -223,9 +223,7 @@ namespace MEXE02.Tests
 			Assert.True(TheProgram.OnUi(() => doc.GetFunction("TestDriveViewFunction").DoFunction()));
 			Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "JogPlusButton")));
 			CheckBox check = (CheckBox)Find(window, "CommuViewCheckBox");
-			var boxes = new List<string>();
-			TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; });
-			Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+			MonitorTests.GoOnline(check);
 			return window;
 		}
 

@@ -47,11 +47,11 @@ namespace MEXE02.Tests
 		}
 
 		// The lamps lit now, as "inputLabel3" etc.
-		static string Lit(Form window)
+		static string Lit(Form window, string prefix = "")
 		{
 			Color on = ColorManager.GetInstance().GetProperty("SignalOn");
 			return TheProgram.OnUi(() => string.Join(",", TheProgram.AllControls(window).OfType<Label>()
-				.Where(l => l.Name.Contains("putLabel") && l.BackColor == on).Select(l => l.Name)));
+				.Where(l => l.Name.StartsWith(prefix) && l.Name.Contains("putLabel") && l.BackColor == on).Select(l => l.Name)));
 		}
 
 		// J43: View > I/O monitor shows the communication view; its check box goes online and polls the I/O words,
@@ -102,12 +102,13 @@ namespace MEXE02.Tests
 			return TheProgram.OnUi(() => TheProgram.AllControls(w).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
 		}
 
-		// Checks the view's communication box (every box that opens is answered OK and named if it fails).
-		internal static void GoOnline(CheckBox check)
+		// Checks the view's communication box (every box that opens is answered OK and named if it fails); the boxes' texts.
+		internal static List<string> GoOnline(CheckBox check)
 		{
 			var boxes = new List<string>();
-			TheProgram.Answering(box => { boxes.Add(box.Text); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
+			TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
 			Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+			return boxes;
 		}
 
 		// J42: View > Status monitor (AZ, V2) shows the monitor parts; checking the box polls the driver's
@@ -355,11 +356,9 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				Form window;
 				CheckBox check = CommuCheckBox(doc, "IoTestViewFunction", out window);
 				Label output1 = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Label>().First(c => c.Name == "outputLabel1"));
-				var boxes = new List<string>();
-				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
-				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				var boxes = GoOnline(check);
 				Thread.Sleep(500);
-				Func<string> outputs = () => string.Join(",", Lit(window).Split(',').Where(n => n.StartsWith("output")));
+				Func<string> outputs = () => Lit(window, "output");
 				Assert.Equal("", outputs());
 				TheProgram.OnUi(() => TheProgram.ClickOn(output1));
 				Assert.Equal("outputLabel1", outputs());
@@ -383,7 +382,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				Form window;
 				CheckBox check = CommuCheckBox(doc, "IoTestViewFunction", out window);
 				GoOnline(check);
-				Assert.Equal("outputLabel1", string.Join(",", Lit(window).Split(',').Where(n => n.StartsWith("output"))));
+				Assert.Equal("outputLabel1", Lit(window, "output"));
 				TheProgram.OnUi(() => TheProgram.ClickOn(check));
 				Assert.False(TheProgram.OnUi(() => check.Checked));
 			}
@@ -402,9 +401,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				Form window;
 				CheckBox check = CommuCheckBox(doc, "StatusMonitorViewFunction", out window);
 				TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<TextBox>().First(c => c.Name == "SpeedValueTextBox"));
-				var boxes = new List<string>();
-				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
-				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				GoOnline(check);
 				var seen = new HashSet<string>();
 				for (int i = 0; i < 40 && seen.Count < 3; i++) {
 					Thread.Sleep(100);
@@ -429,9 +426,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				Form window;
 				CheckBox check = CommuCheckBox(doc, "PosMonitorViewFunction", out window);
 				var grid = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First(c => c.Name == "PosMonitorGrid"));
-				var boxes = new List<string>();
-				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(check); return true; }, boxes);
-				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", boxes));
+				GoOnline(check);
 				var seen = new HashSet<string>();
 				for (int i = 0; i < 40 && seen.Count < 3; i++) {
 					Thread.Sleep(100);

@@ -295,9 +295,7 @@ namespace MEXE02.Tests
 				CheckBox online = MonitorTests.CommuCheckBox(doc, "GainTuningViewFunction", out window);
 				// The document's own (not default) value goes online too.
 				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(785, 85)));
-				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(online); return true; });
-				Assert.Empty(boxes);
-				Assert.True(TheProgram.OnUi(() => online.Checked));
+				Assert.Empty(MonitorTests.GoOnline(online));
 				var grid = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First());
 				Label[] monitor = TheProgram.OnUi(() => Enumerable.Range(1, 3).Select(n => TheProgram.AllControls(window).OfType<Label>().First(c => c.Name == "valueLabel" + n)).ToArray());
 				Func<string> monitored = () => TheProgram.OnUi(() => string.Join("|", monitor.Select(l => l.Text)));
@@ -371,7 +369,7 @@ namespace MEXE02.Tests
 			try {
 				Form window;
 				CheckBox online = MonitorTests.CommuCheckBox(doc, "GainTuningViewFunction", out window);
-				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => { TheProgram.ClickOn(online); return true; });
+				Assert.Empty(MonitorTests.GoOnline(online));
 				var grid = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First());
 				var gains = (IEditDataManager)doc.GetProperty("GainData");
 				MenuItem paste = TheProgram.OnUi(() => grid.ContextMenu.MenuItems[1]);
