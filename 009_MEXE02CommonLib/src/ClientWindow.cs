@@ -1215,12 +1215,11 @@ namespace MEXE02CommonLib
 			// 適当
 
 			StackTrace stackTrace = new StackTrace(true);
-			// The close request counts as coming through the MDI child's default window procedure
-			// only when the eighth stack frame is DefMDIChildProc. This depends on the exact
-			// framework call depth, so adding or removing a wrapper method between the message and
-			// this handler shifts the frame index and silently changes whether the save and
-			// communication checks run.
-			if(stackTrace.GetFrame(7).GetMethod().Name == "DefMDIChildProc")
+			// The user's own close of the window (its close box) runs the save and communication
+			// checks: on Windows it comes through the MDI child's default window procedure (the
+			// eighth stack frame is DefMDIChildProc), under Mono through Form.Close from the MDI
+			// window's title buttons or icon menu (MdiWindowManager).
+			if(stackTrace.GetFrame(7).GetMethod().Name == "DefMDIChildProc" || stackTrace.ToString().Contains("System.Windows.Forms.MdiWindowManager."))
 			{
 				isPreClose = true;
 			}
