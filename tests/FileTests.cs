@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using MEXE02CommonLib;
@@ -161,6 +163,59 @@ namespace MEXE02.Tests
 			}
 			finally {
 				Close(opened);
+			}
+		}
+
+		// J5 closing a changed document with the window's own close box (Mono: MdiWindowManager's title buttons) asks
+		// whether to save the changes; Yes saves it (Save As for an untitled one) and closes it, in every system.
+		[Theory]
+		[InlineData("AR", "AR-D", 771, "closed.mx2a")]
+		[InlineData("AZ", "AZ-D", 771, "closed.mx2")]
+		[InlineData("NX", "NX-D", 784, "closednx.mx2a")]
+		public void CloseBoxAsksAndYesSavesTheChangedDocument(string series, string system, int id, string name)
+		{
+			IDocument doc = DocumentTests.NewDocument(series, system);
+			string path = NewPath(name);
+			string untitled = doc.FilePath;
+			ISeries theSeries = doc.Series;
+			try {
+				Assert.True(TheProgram.OnUi(() => Params(doc).SetValue(id, 10)));
+				ClientWindowManager clientWin = (ClientWindowManager)doc.GetProperty("ClientWindowManager");
+				Form window = TheProgram.OnUi(() => ((Control)clientWin.GetActiveEditMenuView()).FindForm());
+				// The close box as the mouse presses and releases it, once drawn (a maximized window's is in the frame's menu bar).
+				BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+				object manager = TheProgram.OnUi(() => typeof(Form).GetField("window_manager", all).GetValue(window));
+				Func<Rectangle> closeBox = () => {
+					object buttons = manager.GetType().GetProperty(window.WindowState == FormWindowState.Maximized ? "MaximizedTitleButtons" : "TitleButtons", all).GetValue(manager);
+					object close = buttons.GetType().GetField("CloseButton", all).GetValue(buttons);
+					return (Rectangle)close.GetType().GetField("Rectangle", all).GetValue(close);
+				};
+				for (int i = 0; i < 50 && TheProgram.OnUi(closeBox).IsEmpty; i++)
+					Thread.Sleep(100);
+				Rectangle box = TheProgram.OnUi(closeBox);
+				string question = null;
+				TheProgram.Answering(form => {
+					if (form.GetType().Name != "MessageBoxForm")
+						FileDialog(path)(form);
+					else if (question == null) {
+						question = TheProgram.MessageText(form);
+						Later(form, "Yes");
+					}
+					else
+						Later(form, "Cancel");
+				}, () => {
+					foreach (string step in new[] { "HandleTitleBarDown", "HandleTitleBarUp" })
+						manager.GetType().GetMethod(step, all).Invoke(manager, new object[] { box.X + box.Width / 2, box.Y + box.Height / 2 });
+					return true;
+				});
+
+				Assert.StartsWith("Save the changes to " + untitled + "?", question);
+				Assert.True(new FileInfo(path).Length > 0);
+				Assert.DoesNotContain(doc, theSeries.GetDocumentList().Cast<IDocument>());
+			}
+			finally {
+				if (theSeries.GetDocumentList().Contains(doc))
+					Close(doc);
 			}
 		}
 
