@@ -20,7 +20,8 @@ namespace MEXE02.Tests
 			});
 		}
 
-		// J19: the parameter grid floats in a window of its own and docks back into the document window.
+		// J19: the parameter grid floats in a window of its own and docks back into the document window; a view not
+		// shown (operation data) floats as well and its grid takes input.
 		[Fact]
 		public void ParameterViewFloatsAndDocksBack()
 		{
@@ -42,6 +43,15 @@ namespace MEXE02.Tests
 				// The view built anew for the document window shows the values.
 				IEditViewManager viewMan = (IEditViewManager)doc.GetViewManager("ParamView");
 				Assert.Contains("Running current [%]\t100.0", TheProgram.OnUi(() => viewMan.GetCellDatas()).Cast<string>());
+
+				// A view not shown floats too; its grid is entered and the pointer moves over it.
+				Assert.True(Run(doc, "FloatingWindowFunction", "OpDataView"));
+				Control grid = TheProgram.OnUi(() => TheProgram.AllControls(Application.OpenForms.OfType<MonitorDialogView>().Single()).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First());
+				TheProgram.OnUi(() => {
+					typeof(Control).GetMethod("OnEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { System.EventArgs.Empty });
+					grid.GetType().GetMethod("OnMouseMove", BindingFlags.NonPublic | BindingFlags.Instance)
+						.Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.None, 0, 5, 5, 0) });
+				});
 			}
 			finally {
 				TheProgram.OnUi(() => doc.GetFunction("CloseFunction").DoFunction());

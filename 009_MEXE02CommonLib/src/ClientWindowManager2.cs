@@ -76,12 +76,7 @@ namespace MEXE02CommonLib
 			}
 			MonitorDialogView window = (MonitorDialogView)floatingWindowTable[topViewManName];
 			if(window == null)
-			{
 				window = ShowWindow(topViewManName, viewMan);
-				// A monitor view with tips uses the window's shared tool tip controller.
-				if(window != null && window.Controls[0] is ISetToolTip)
-					((ISetToolTip)window.Controls[0]).SetToolTip(clientWin.ToolTip);
-			}
 			if(window != null)
 				window.Activate();
 		}
@@ -98,6 +93,8 @@ namespace MEXE02CommonLib
 					SetLastError(389);
 				return null;
 			}
+			if(view is ISetToolTip)
+				((ISetToolTip)view).SetToolTip(clientWin.ToolTip);
 			MonitorDialogView window = new MonitorDialogView(viewMan, view);
 			window.Closed += new EventHandler(OnWindowClosed);
 			floatingWindowTable.Add(viewManName, window);
