@@ -282,6 +282,39 @@ namespace MEXE02.Tests
 			}
 		}
 
+		// A double click on a gain tuning grid's cell opens its edit control; Enter sends the value typed.
+		static bool EditCell(AxMSFlexGridLib.AxMSFlexGrid grid, int row, int value)
+		{
+			grid.Row = grid.RowSel = row;
+			grid.Col = grid.ColSel = 1;
+			typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { EventArgs.Empty });
+			NumericUpDown edit = grid.Controls.OfType<NumericUpDown>().First(c => c.Visible);
+			edit.Value = value;
+			typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(edit, new object[] { new KeyEventArgs(Keys.Return) });
+			return true;
+		}
+
+		// J50 (mistake): a gain edited in View > Gain tuning before going online is refused with an error box and
+		// nothing goes to the driver; the program goes on.
+		[Fact]
+		public void GainTuningEditBeforeGoingOnlineIsRefused()
+		{
+			IDocument doc = DocumentTests.NewDocument("NX", "NX-D");
+			var boxes = new System.Collections.Generic.List<string>();
+			try {
+				Form window;
+				MonitorTests.CommuCheckBox(doc, "GainTuningViewFunction", out window);
+				var grid = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First());
+				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "OK"); }, () => EditCell(grid, 1, 150));
+				Assert.Single(boxes);
+				Assert.DoesNotContain("V1 20-83-", File.ReadAllText(Path.Combine(dir, ".driver.log")));
+				boxes.Clear();
+			}
+			finally {
+				TheProgram.Answering(box => { boxes.Add(TheProgram.MessageText(box)); TheProgram.Click(box, "No", "OK"); }, () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
 		// J50: View > Gain tuning on NX: ticking Online brings the document's gains to the driver's view (monitor and
 		// grid); the grid pastes, selects all, copies, initializes and edits a cell, marking rows at their defaults;
 		// START samples the waveform; unticking asks, and Yes writes the tuned gains to the driver's NV and the document.
@@ -322,15 +355,7 @@ namespace MEXE02.Tests
 				Assert.Equal(80, gains.GetValue(785));
 				Assert.Equal("80", TheProgram.OnUi(() => grid.get_TextMatrix(2, 1)));
 				Assert.Equal(Color.Gray, foreColor(2));
-				// A double click on a cell opens its edit control; Enter sends the value typed.
-				TheProgram.OnUi(() => {
-					grid.Row = grid.RowSel = 3;
-					grid.Col = grid.ColSel = 1;
-					typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { EventArgs.Empty });
-					NumericUpDown edit = grid.Controls.OfType<NumericUpDown>().First(c => c.Visible);
-					edit.Value = 350;
-					typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(edit, new object[] { new KeyEventArgs(Keys.Return) });
-				});
+				TheProgram.OnUi(() => EditCell(grid, 3, 350));
 				Assert.Equal(350, gains.GetValue(786));
 				Assert.Equal("350", TheProgram.OnUi(() => grid.get_TextMatrix(3, 1)));
 

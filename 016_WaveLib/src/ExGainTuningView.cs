@@ -94,6 +94,7 @@ namespace WaveLib
 			{
 				// The edit control's font follows the grid's (as EditLib's grid views set it).
 				cell.ControlFont = this.axMSFlexGrid1.Font;
+				cell.ViewController = this.viewController;
 			}
 			if (cell != null && !cell.BeginEdit(this.axMSFlexGrid1, key, new EndEditCell(this.OnEndEditCell)))
 			{
