@@ -372,8 +372,9 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 			}
 		}
 
-		// J43 IoTestLogic (NX): the I/O test's start reads the driver's test outputs (32:01) and writes them back as
-		// the test outputs' data before polling, so the output lamp the driver holds on shows lit at once.
+		// J43 IoTestLogic (NX): the I/O test's start puts the driver in I/O test mode, reads the driver's test outputs
+		// (32:01) and writes them back as the test outputs' data before polling, so the output lamp the driver holds on
+		// shows lit at once; a click on output lamp 3 switches it on in the driver too.
 		[Fact]
 		public void IoTestStartShowsTheDriversTestOutputs()
 		{
@@ -381,8 +382,11 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 			try {
 				Form window;
 				CheckBox check = CommuCheckBox(doc, "IoTestViewFunction", out window);
+				Label output3 = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Label>().First(c => c.Name == "outputLabel3"));
 				GoOnline(check);
 				Assert.Equal("outputLabel1", Lit(window, "output"));
+				TheProgram.OnUi(() => TheProgram.ClickOn(output3));
+				Assert.Equal("outputLabel1,outputLabel3", Lit(window, "output"));
 				TheProgram.OnUi(() => TheProgram.ClickOn(check));
 				Assert.False(TheProgram.OnUi(() => check.Checked));
 			}

@@ -22,11 +22,13 @@ namespace VT1Lib
 
 		#region 関数
 		/// <summary>
-		/// This accepts any logic and stores nothing, so the parser's completeness check always
-		/// passes.
+		/// An IoTestModeLogic is kept; any other logic is accepted and not stored, so the parser's
+		/// completeness check always passes.
 		/// </summary>
 		public override bool AddLogic(string key, object o)
 		{
+			if (o is IoTestModeLogic)
+				ioTestModeLgc = (IoTestModeLogic)o;
 			return true;
 		}
 
@@ -48,6 +50,12 @@ namespace VT1Lib
 
 		public override bool DoLogic()
 		{
+			// The driver's I/O test mode goes on first.
+			if (!ioTestModeLgc.OnIoTestMode())
+			{
+				this.lastError = ioTestModeLgc.LastError;
+				return false;
+			}
 			// The second command is sent only if the first succeeds. lastError holds the protocol
 			// result of whichever write failed.
 			bool rtnb = WriteCmd(cmdKey1);
@@ -89,6 +97,7 @@ namespace VT1Lib
 		protected string					cmdKey1;
 		protected string					cmdKey2;
 		protected IProtocolManager			protMan;
+		protected IoTestModeLogic			ioTestModeLgc;
 
 		protected Hashtable swapMessageCodeTbl = new Hashtable();
 		#endregion
