@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows.Forms;
 using MEXE02CommonLib;
@@ -6,7 +7,7 @@ using Xunit;
 namespace MEXE02.Tests
 {
 	// J12 Tools > Port option: the shipped PortOptionFunction shows the port dialog, OK stores the port in
-	// ComOption/ComPort and the status bar shows its name.
+	// ComOption/ComPort and the status bar shows its name (and the port from the start).
 	[Collection("Program")]
 	public class PortOptionTests
 	{
@@ -17,7 +18,11 @@ namespace MEXE02.Tests
 			string before = reg.GetRegistryValue("ComOption", "ComPort");
 			IFunction function = TheProgram.App.GetFunction("PortOptionFunction");
 			string chosenNumber = null, chosenName = null;
+			Func<string> shown = () => TheProgram.OnUi(() => TheProgram.AllControls(TheProgram.Frame).OfType<StatusBar>().First()
+				.Panels.Cast<StatusBarPanel>().First(p => p.Name == "portNamePanel").Text);
 			try {
+				// The port is shown from the start, before any OK.
+				Assert.Equal(TheProgram.App.PortManager.PortName, shown());
 				bool done = TheProgram.Answering(form => {
 					ComboBox ports = TheProgram.AllControls(form).OfType<ComboBox>().FirstOrDefault();
 					if (ports != null && ports.Items.Count > 0) {
@@ -31,9 +36,7 @@ namespace MEXE02.Tests
 				Assert.True(done);
 				Assert.NotNull(chosenName);	// the machine has a serial port (Mono lists /dev/ttyS*)
 				Assert.Equal(chosenNumber, reg.GetRegistryValue("ComOption", "ComPort"));
-				string shown = TheProgram.OnUi(() => TheProgram.AllControls(TheProgram.Frame).OfType<StatusBar>().First()
-					.Panels.Cast<StatusBarPanel>().First(p => p.Name == "portNamePanel").Text);
-				Assert.Equal(chosenName, shown);
+				Assert.Equal(chosenName, shown());
 			}
 			finally {
 				// The other tests open COM1 (the default).

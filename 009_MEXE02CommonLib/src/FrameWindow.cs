@@ -114,6 +114,8 @@ namespace MEXE02CommonLib
 				toolBarMan.ResetButton();
 				toolBarMan.SetToolBarButton();
 			}
+			// The panels' update logics (the port name) are shown from the start, not only after an option's OK.
+			StatusBarManager.GetStatusBarManager().UpdateView();
 			base.OnLoad(e);
 		}
 
