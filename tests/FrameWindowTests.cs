@@ -90,5 +90,39 @@ namespace MEXE02.Tests
 			}, () => TheProgram.App.GetFunction("CommonOptionFunction").DoFunction());
 			Assert.Equal((!before).ToString(), settings.GetRegistryValue("ComOption", "PortWaitEnable"));
 		}
+
+		// J9: Common options > Temporary folder > Reset where the folder cannot be made (a file stands in its place)
+		// gives its one message and goes no further.
+		[Fact]
+		public void ResetToAFolderThatCannotBeMadeGivesOneMessage()
+		{
+			IFunction options = TheProgram.App.GetFunction("CommonOptionFunction");
+			string blocker = System.IO.Path.Combine(Environment.CurrentDirectory, RegistryManager.GetRegistryManager().GetRegistryInitValue("Application", "TempFolder"));
+			System.IO.File.WriteAllText(blocker, "");
+			Form dialog = null;
+			int messages = 0;
+			Exception failure = null;
+			try {
+				TheProgram.Answering(f => {
+					if (dialog == null) {
+						dialog = f;
+						f.BeginInvoke((Action)(() => {
+							try { TheProgram.ClickOn(TheProgram.AllControls(f).First(c => c.Name == "tabPage2Button2")); }
+							catch (Exception e) { failure = e; }
+							TheProgram.Click(f, "Cancel");
+						}));
+					}
+					else if (f != dialog) {
+						messages++;
+						TheProgram.Click(f, "OK");
+					}
+				}, () => options.DoFunction());
+			}
+			finally {
+				System.IO.File.Delete(blocker);
+			}
+			Assert.Null(failure);
+			Assert.Equal(1, messages);
+		}
 	}
 }

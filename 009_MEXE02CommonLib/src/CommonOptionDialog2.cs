@@ -242,6 +242,7 @@ namespace MEXE02CommonLib
 					// 未知のエラー
 					string errorTextAll = this.GetExceptionText(e);
 					eMng.SetError(firstErrorCode, this.GetLastError(3628), errorTextAll, MessageBoxButtons.OK);
+					return;
 				}
 
 			}
