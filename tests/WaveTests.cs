@@ -54,9 +54,10 @@ namespace MEXE02.Tests
 			return (int)(1000 * Math.Sin(2 * Math.PI * n / 100 + channel));
 		}
 
-		// J49: View > Waveform monitor; START samples once (trigger mode single), uploads CH1-CH4 and draws them: the traces
-		// are the emulator's sines and square waves, each point at ground - value * division height / scale; the waveform
-		// follows the channel panel, exports as CSV and BMP and prints.
+		// J49: View > Waveform monitor; START samples once (trigger mode single, time division 2: sampling interval 2), uploads
+		// CH1-CH4 and draws them: the traces are the emulator's sines and square waves, each point at ground - value *
+		// division height / scale, its time in the CSV the time the T cursor reads there; the waveform follows the channel
+		// panel, exports as CSV and BMP and prints.
 		[Fact]
 		public void WaveformMonitorSamplesUploadsAndDrawsTheDriversSignal()
 		{
@@ -72,6 +73,7 @@ namespace MEXE02.Tests
 				// The settings this test takes (the last ones are kept in the settings file).
 				TheProgram.OnUi(() => {
 					mode.Text = "Single";
+					TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "timeScaleComboBox").Text = "2";
 					TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "groupBox11ComboBox2").Text = "0.5";
 					TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "groupBox12CheckBox1").Checked = true;
 				});
@@ -81,6 +83,7 @@ namespace MEXE02.Tests
 					Thread.Sleep(100);
 				Assert.False(TheProgram.OnUi(() => vdataMan.WaveBusyFlag), "still sampling");
 				Assert.Empty(boxes);
+				Assert.Contains("V1 20-40-02-", File.ReadAllText(Path.Combine(dir, ".driver.log")));
 
 				Hashtable data = dataMan.GetWaveDatas();
 				decimal[] ch1 = (decimal[])data["CH1"], ch2 = (decimal[])data["CH2"], ch3 = (decimal[])data["CH3"];
@@ -107,6 +110,8 @@ namespace MEXE02.Tests
 				Assert.Equal("Time[],CH1:Speed[kr/min],CH2:Speed[kr/min],CH3:START[-],CH4:START[-]", lines[0]);
 				Assert.Equal(129, lines.Length);
 				Assert.Equal(ch1[10], decimal.Parse(lines[11].Split(',')[1]));
+				int left = TheProgram.OnUi(() => vdataMan.WaveReactangle.Left), divWidth = TheProgram.OnUi(() => vdataMan.DivWidth);
+				Assert.All(Enumerable.Range(0, points.Length), n => Assert.True(Math.Abs(decimal.Parse(lines[n + 1].Split(',')[0]) - (decimal)(points[n].X - left) * 2 / divWidth) < 0.001m, lines[n + 1]));
 				using (var picture = new Bitmap(bmp))
 					Assert.Equal(new Size(680, 440), picture.Size);
 				File.Delete(csv);

@@ -22,8 +22,9 @@ namespace WaveLib
 
 		/// <summary>
 		/// The sampled data of the visible channels as CSV lines: a header
-		/// "Time[unit],CH1:signal[unit],..." and one line per sample, its time being the sample
-		/// number times the sampling period and N. Null (error 4771) when nothing was sampled.
+		/// "Time[unit],CH1:signal[unit],..." and one line per sample, its time (in the time scale's
+		/// unit, as the T cursors read it) being the sample number times the sampling period and N.
+		/// Null (error 4771) when nothing was sampled.
 		/// </summary>
 		public virtual ArrayList GetChItem()
 		{
@@ -52,10 +53,12 @@ namespace WaveLib
 			}
 			ArrayList lines = new ArrayList();
 			lines.Add(header.ToString());
-			int step = this.vdataMan.GetSamplingTime() * this.vdataMan.GetN();
+			// SamplingTime * N base units a sample, PixelScale base units a pixel, DivWidth pixels a TimeScale.
+			decimal step = (decimal)this.vdataMan.GetSamplingTime() * this.vdataMan.GetN() * this.vdataMan.GetTimeScale()
+				/ (this.vdataMan.GetPixelScale() * this.vdataMan.DivWidth);
 			for (int n = 0; n < count; n++)
 			{
-				StringBuilder line = new StringBuilder((n * step).ToString());
+				StringBuilder line = new StringBuilder((n * step).ToString("0.####"));
 				foreach (string chName in chNames)
 				{
 					line.Append("," + ((decimal[])waveDatas[chName])[n].ToString());

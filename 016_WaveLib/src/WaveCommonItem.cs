@@ -6,8 +6,9 @@ namespace WaveLib
 	/// Sampling figures shared by all channels. SamplingTime is the driver's base sampling period
 	/// and SamplingCycle the number of samples per channel; N is the sampling interval in base
 	/// periods and PixelScale the time one pixel spans, both in SamplingTime units. TimeRate is the
-	/// number of SamplingTime units in one unit of the time scale (for example 1000 for ms/div over
-	/// a period in us).
+	/// number of SamplingTime units in one unit of the time scale; the drawing divides by PixelScale
+	/// as a whole number, so TimeRate is a multiple of the division width (for example 60 for 60
+	/// pixels a division: PixelScale 1 at time scale 1, 2 at 2).
 	/// </summary>
 	public class WaveCommonItem
 	{
