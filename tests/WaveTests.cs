@@ -151,7 +151,7 @@ namespace MEXE02.Tests
 		}
 
 		// J51: the view's Favorites button opens the favorites dialog; Save keeps the monitor's settings under a name
-		// and comment, Load puts them back into the view, Delete removes the entry.
+		// and comment, Load puts them (trigger mode, time division) back into the view, Delete removes the entry.
 		[Fact]
 		public void FavoritesSaveLoadAndDeleteTheMonitorSettings()
 		{
@@ -182,7 +182,8 @@ namespace MEXE02.Tests
 				Func<Form, string, Control> control = (form, n) => TheProgram.AllControls(form).First(c => c.Name == n);
 				Action<Form> select = form => ((ListView)control(form, "listView1")).Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;
 
-				TheProgram.OnUi(() => mode.SelectedIndex = 1);
+				ComboBox timeScale = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "timeScaleComboBox"));
+				TheProgram.OnUi(() => { mode.SelectedIndex = 1; timeScale.Text = "2"; });
 				inDialog(form => {
 					control(form, "nameTextBox").Text = name;
 					control(form, "commentTextBox").Text = "normal trigger";
@@ -190,11 +191,12 @@ namespace MEXE02.Tests
 				});
 				Assert.Equal("normal trigger", FavoriteManager.GetFavoriteManager().GetPathTable(group)[name]);
 
-				TheProgram.OnUi(() => mode.SelectedIndex = 0);
+				TheProgram.OnUi(() => { mode.SelectedIndex = 0; timeScale.Text = "1"; });
 				Assert.Equal(0, TheProgram.OnUi(() => vdataMan.GetTriggerMode()));
 				inDialog(form => { select(form); ((Button)control(form, "loadButton")).PerformClick(); });
 				Assert.Equal(1, TheProgram.OnUi(() => vdataMan.GetTriggerMode()));
 				Assert.Equal("Normal", TheProgram.OnUi(() => mode.Text));
+				Assert.Equal(2, TheProgram.OnUi(() => vdataMan.GetTimeScale()));
 
 				inDialog(form => { select(form); ((Button)control(form, "deleteButton")).PerformClick(); });
 				Assert.False(FavoriteManager.GetFavoriteManager().GetPathTable(group).ContainsKey(name));

@@ -302,13 +302,34 @@ namespace WaveLib
 		}
 
 		/// <summary>
-		/// Takes an item text or, as stored in the registry, an index.
+		/// Takes an item text.
 		/// </summary>
 		public override bool SetValue(string viewData)
 		{
 			lastError = 0;
 			int index = Array.IndexOf(items, viewData);
-			if (index < 0 && (!int.TryParse(viewData, out index) || index < 0 || index >= items.Length))
+			if (index < 0)
+			{
+				SetLastError(0x12A5);
+				return false;
+			}
+			SetIndex(index);
+			return true;
+		}
+
+		/// <summary>
+		/// Takes the index stored in the registry (an item text may be a number too).
+		/// </summary>
+		public override bool ReadRegistry()
+		{
+			lastError = 0;
+			string value = regMan.GetRegistryValue(regItem.Group, regItem.Key);
+			int index;
+			if (value == null)
+			{
+				return true;
+			}
+			if (!int.TryParse(value, out index) || index < 0 || index >= items.Length)
 			{
 				SetLastError(0x12A5);
 				return false;
