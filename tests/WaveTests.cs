@@ -57,7 +57,7 @@ namespace MEXE02.Tests
 		// J49: View > Waveform monitor; START samples once (trigger mode single, time division 2: sampling interval 2), uploads
 		// CH1-CH4 and draws them: the traces are the emulator's sines and square waves, each point at ground - value *
 		// division height / scale, its time in the CSV the time the T cursor reads there; the waveform follows the channel
-		// panel, exports as CSV and BMP and prints.
+		// panel and a drag of the T cursor, exports as CSV and BMP and prints.
 		[Fact]
 		public void WaveformMonitorSamplesUploadsAndDrawsTheDriversSignal()
 		{
@@ -143,6 +143,15 @@ namespace MEXE02.Tests
 				Assert.False(TheProgram.OnUi(() => vdataMan.GetChVisible("CH2")));
 				points = TheProgram.OnUi(() => vdataMan.GetWaveData("CH1"));
 				Assert.All(Enumerable.Range(0, points.Length), n => Assert.True(Math.Abs(points[n].Y - (gnd - (double)(ch1[n] / 2) * div)) <= 1));
+
+				// The T cursor shown, a drag of T1 in the picture moves it (and its reading) one division.
+				PictureBox wave = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<PictureBox>().First(c => c.Name == "pictureBox1"));
+				int t1 = TheProgram.OnUi(() => { TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "tMeasureCheckBox").Checked = true; return vdataMan.GetTMeasureX("T1"); });
+				TheProgram.OnUi(() => {
+					foreach (var step in new[] { Tuple.Create("OnMouseDown", t1), Tuple.Create("OnMouseMove", t1 + divWidth), Tuple.Create("OnMouseUp", t1 + divWidth) })
+						typeof(Control).GetMethod(step.Item1, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wave, new object[] { new MouseEventArgs(MouseButtons.Left, 1, step.Item2, 200, 0) });
+				});
+				Assert.Equal(t1 + divWidth, TheProgram.OnUi(() => vdataMan.GetTMeasureX("T1")));
 			}
 			finally {
 				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());
