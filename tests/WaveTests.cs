@@ -57,7 +57,8 @@ namespace MEXE02.Tests
 		// J49: View > Waveform monitor; START samples once (trigger mode single, time division 2: sampling interval 2), uploads
 		// CH1-CH4 and draws them: the traces are the emulator's sines and square waves, each point at ground - value *
 		// division height / scale, its time in the CSV the time the T cursor reads there; the waveform follows the channel
-		// panel and a drag of the T cursor, exports as CSV and BMP and prints.
+		// panel (its texts from the view's resources and unit logics) and a drag of the T cursor, exports as CSV and BMP
+		// and prints.
 		[Fact]
 		public void WaveformMonitorSamplesUploadsAndDrawsTheDriversSignal()
 		{
@@ -84,6 +85,8 @@ namespace MEXE02.Tests
 				Assert.False(TheProgram.OnUi(() => vdataMan.WaveBusyFlag), "still sampling");
 				Assert.Empty(boxes);
 				Assert.Contains("V1 20-40-02-", File.ReadAllText(Path.Combine(dir, ".driver.log")));
+				Assert.Equal("CH1|Signal|Scale|kr/min|Baseline|kr/min", TheProgram.OnUi(() => string.Join("|", new[] { "CheckBox1", "Label1", "Label2", "Label3", "Label4", "Label5" }
+					.Select(n => TheProgram.AllControls(window).First(c => c.Name == "groupBox11" + n).Text))));
 
 				Hashtable data = dataMan.GetWaveDatas();
 				decimal[] ch1 = (decimal[])data["CH1"], ch2 = (decimal[])data["CH2"], ch3 = (decimal[])data["CH3"];
@@ -107,7 +110,7 @@ namespace MEXE02.Tests
 					Assert.True(TheProgram.Answering(SaveAs(path), () => doc.GetFunction("WaveExportFunction").DoFunction()));
 				}
 				string[] lines = File.ReadAllLines(csv);
-				Assert.Equal("Time[],CH1:Speed[kr/min],CH2:Speed[kr/min],CH3:START[-],CH4:START[-]", lines[0]);
+				Assert.Equal("Time[ms],CH1:Speed[kr/min],CH2:Speed[kr/min],CH3:START[-],CH4:START[-]", lines[0]);
 				Assert.Equal(129, lines.Length);
 				Assert.Equal(ch1[10], decimal.Parse(lines[11].Split(',')[1]));
 				int left = TheProgram.OnUi(() => vdataMan.WaveReactangle.Left), divWidth = TheProgram.OnUi(() => vdataMan.DivWidth);

@@ -125,6 +125,8 @@ namespace WaveLib
 				Hashtable resTable = this.resMan.ResourceTable;
 				ResourceUtil.ResourceSet(null, this.Controls.GetEnumerator(), resTable);
 				ResourceUtil.SetImage(this.Controls, resTable);
+				// The unit of the TIME label, the T cursors and the exported time column.
+				this.vdataMan.AddTimeUnit((string)resTable["TimeUnit"]);
 			}
 			return true;
 		}
