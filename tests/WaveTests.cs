@@ -54,9 +54,11 @@ namespace MEXE02.Tests
 			return (int)(1000 * Math.Sin(2 * Math.PI * n / 100 + channel));
 		}
 
-		// J49: View > Waveform monitor; START samples once (trigger mode single), uploads CH1-CH4 and draws them: the traces
-		// are the emulator's sines and square waves, each point at ground - value * division height / scale; the waveform
-		// follows the channel panel, exports as CSV and BMP and prints.
+		// J49: View > Waveform monitor; START samples once (trigger mode single, time division 2: sampling interval 2), uploads
+		// CH1-CH4 and draws them: the traces are the emulator's sines and square waves, each point at ground - value *
+		// division height / scale, its time in the CSV the time the T cursor reads there; the waveform follows the channel
+		// panel (its texts from the view's resources and unit logics) and a drag of the T cursor, exports as CSV and BMP
+		// and prints.
 		[Fact]
 		public void WaveformMonitorSamplesUploadsAndDrawsTheDriversSignal()
 		{
@@ -72,6 +74,7 @@ namespace MEXE02.Tests
 				// The settings this test takes (the last ones are kept in the settings file).
 				TheProgram.OnUi(() => {
 					mode.Text = "Single";
+					TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "timeScaleComboBox").Text = "2";
 					TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "groupBox11ComboBox2").Text = "0.5";
 					TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "groupBox12CheckBox1").Checked = true;
 				});
@@ -81,6 +84,9 @@ namespace MEXE02.Tests
 					Thread.Sleep(100);
 				Assert.False(TheProgram.OnUi(() => vdataMan.WaveBusyFlag), "still sampling");
 				Assert.Empty(boxes);
+				Assert.Contains("V1 20-40-02-", File.ReadAllText(Path.Combine(dir, ".driver.log")));
+				Assert.Equal("CH1|Signal|Scale|kr/min|Baseline|kr/min", TheProgram.OnUi(() => string.Join("|", new[] { "CheckBox1", "Label1", "Label2", "Label3", "Label4", "Label5" }
+					.Select(n => TheProgram.AllControls(window).First(c => c.Name == "groupBox11" + n).Text))));
 
 				Hashtable data = dataMan.GetWaveDatas();
 				decimal[] ch1 = (decimal[])data["CH1"], ch2 = (decimal[])data["CH2"], ch3 = (decimal[])data["CH3"];
@@ -104,9 +110,11 @@ namespace MEXE02.Tests
 					Assert.True(TheProgram.Answering(SaveAs(path), () => doc.GetFunction("WaveExportFunction").DoFunction()));
 				}
 				string[] lines = File.ReadAllLines(csv);
-				Assert.Equal("Time[],CH1:Speed[kr/min],CH2:Speed[kr/min],CH3:START[-],CH4:START[-]", lines[0]);
+				Assert.Equal("Time[ms],CH1:Speed[kr/min],CH2:Speed[kr/min],CH3:START[-],CH4:START[-]", lines[0]);
 				Assert.Equal(129, lines.Length);
 				Assert.Equal(ch1[10], decimal.Parse(lines[11].Split(',')[1]));
+				int left = TheProgram.OnUi(() => vdataMan.WaveReactangle.Left), divWidth = TheProgram.OnUi(() => vdataMan.DivWidth);
+				Assert.All(Enumerable.Range(0, points.Length), n => Assert.True(Math.Abs(decimal.Parse(lines[n + 1].Split(',')[0]) - (decimal)(points[n].X - left) * 2 / divWidth) < 0.001m, lines[n + 1]));
 				using (var picture = new Bitmap(bmp))
 					Assert.Equal(new Size(680, 440), picture.Size);
 				File.Delete(csv);
@@ -138,6 +146,15 @@ namespace MEXE02.Tests
 				Assert.False(TheProgram.OnUi(() => vdataMan.GetChVisible("CH2")));
 				points = TheProgram.OnUi(() => vdataMan.GetWaveData("CH1"));
 				Assert.All(Enumerable.Range(0, points.Length), n => Assert.True(Math.Abs(points[n].Y - (gnd - (double)(ch1[n] / 2) * div)) <= 1));
+
+				// The T cursor shown, a drag of T1 in the picture moves it (and its reading) one division.
+				PictureBox wave = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<PictureBox>().First(c => c.Name == "pictureBox1"));
+				int t1 = TheProgram.OnUi(() => { TheProgram.AllControls(window).OfType<CheckBox>().First(c => c.Name == "tMeasureCheckBox").Checked = true; return vdataMan.GetTMeasureX("T1"); });
+				TheProgram.OnUi(() => {
+					foreach (var step in new[] { Tuple.Create("OnMouseDown", t1), Tuple.Create("OnMouseMove", t1 + divWidth), Tuple.Create("OnMouseUp", t1 + divWidth) })
+						typeof(Control).GetMethod(step.Item1, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wave, new object[] { new MouseEventArgs(MouseButtons.Left, 1, step.Item2, 200, 0) });
+				});
+				Assert.Equal(t1 + divWidth, TheProgram.OnUi(() => vdataMan.GetTMeasureX("T1")));
 			}
 			finally {
 				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());
@@ -146,7 +163,7 @@ namespace MEXE02.Tests
 		}
 
 		// J51: the view's Favorites button opens the favorites dialog; Save keeps the monitor's settings under a name
-		// and comment, Load puts them back into the view, Delete removes the entry.
+		// and comment, Load puts them (trigger mode, time division) back into the view, Delete removes the entry.
 		[Fact]
 		public void FavoritesSaveLoadAndDeleteTheMonitorSettings()
 		{
@@ -177,7 +194,8 @@ namespace MEXE02.Tests
 				Func<Form, string, Control> control = (form, n) => TheProgram.AllControls(form).First(c => c.Name == n);
 				Action<Form> select = form => ((ListView)control(form, "listView1")).Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;
 
-				TheProgram.OnUi(() => mode.SelectedIndex = 1);
+				ComboBox timeScale = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<ComboBox>().First(c => c.Name == "timeScaleComboBox"));
+				TheProgram.OnUi(() => { mode.SelectedIndex = 1; timeScale.Text = "2"; });
 				inDialog(form => {
 					control(form, "nameTextBox").Text = name;
 					control(form, "commentTextBox").Text = "normal trigger";
@@ -185,11 +203,12 @@ namespace MEXE02.Tests
 				});
 				Assert.Equal("normal trigger", FavoriteManager.GetFavoriteManager().GetPathTable(group)[name]);
 
-				TheProgram.OnUi(() => mode.SelectedIndex = 0);
+				TheProgram.OnUi(() => { mode.SelectedIndex = 0; timeScale.Text = "1"; });
 				Assert.Equal(0, TheProgram.OnUi(() => vdataMan.GetTriggerMode()));
 				inDialog(form => { select(form); ((Button)control(form, "loadButton")).PerformClick(); });
 				Assert.Equal(1, TheProgram.OnUi(() => vdataMan.GetTriggerMode()));
 				Assert.Equal("Normal", TheProgram.OnUi(() => mode.Text));
+				Assert.Equal(2, TheProgram.OnUi(() => vdataMan.GetTimeScale()));
 
 				inDialog(form => { select(form); ((Button)control(form, "deleteButton")).PerformClick(); });
 				Assert.False(FavoriteManager.GetFavoriteManager().GetPathTable(group).ContainsKey(name));
