@@ -98,6 +98,9 @@ namespace MEXE02.Tests
 		{
 			IFunction options = TheProgram.App.GetFunction("CommonOptionFunction");
 			string blocker = System.IO.Path.Combine(Environment.CurrentDirectory, RegistryManager.GetRegistryManager().GetRegistryInitValue("Application", "TempFolder"));
+			bool made = System.IO.Directory.Exists(blocker);	// by an earlier job: set aside while the file stands there
+			if (made)
+				System.IO.Directory.Move(blocker, blocker + ".aside");
 			System.IO.File.WriteAllText(blocker, "");
 			Form dialog = null;
 			int messages = 0;
@@ -120,6 +123,8 @@ namespace MEXE02.Tests
 			}
 			finally {
 				System.IO.File.Delete(blocker);
+				if (made)
+					System.IO.Directory.Move(blocker + ".aside", blocker);
 			}
 			Assert.Null(failure);
 			Assert.Equal(1, messages);
