@@ -114,9 +114,10 @@ namespace MEXE02.Tests
 				});
 				Assert.True(texts.Count == 2 && texts[0].Contains("Release") && texts[1].Contains("lock was released"), string.Join(" | ", texts));
 				string log = DriverLog();
-				// access key 42 into 0x1A0 of bank 0, then of bank 1; HMI cancel register 0x1A7 of both banks
+				// access key 42 into 0x1A0 of bank 0, then of bank 1; the key into HMI cancel register 0x1A7 of both banks
 				int axis1 = log.IndexOf("-00-A0-01-2A-00-00-00"), axis2 = log.IndexOf("-01-A0-01-2A-00-00-00");
-				Assert.True(axis1 > 0 && axis2 > axis1 && log.IndexOf("-01-A7-01-", axis2) > axis2, log);
+				Assert.True(axis1 > 0 && axis2 > axis1 && log.IndexOf("-00-A7-01-2A-00-00-00", axis1) > axis1
+					&& log.IndexOf("-01-A7-01-2A-00-00-00", axis2) > axis2, log);
 			}
 			finally {
 				Close(doc);

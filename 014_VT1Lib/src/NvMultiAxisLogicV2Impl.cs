@@ -84,8 +84,9 @@ namespace VT1Lib
         }
 
         /// <summary>
-        /// For every selected axis: key values into AccessKey (and WriteKey), then one NV write of
-        /// those commands and the command of the given type. Stops at the first failure.
+        /// For every selected axis: key values into AccessKey (and WriteKey; HMICancel takes the access
+        /// key too), then one NV write of those commands and the command of the given type. Stops at
+        /// the first failure.
         /// </summary>
         protected bool Transfer(string type, List<bool> axes, string accessKey, string writeKey)
         {
@@ -116,6 +117,10 @@ namespace VT1Lib
                     SetCommandValue(keys[1], write);
                 }
                 keys.Add(commandKeyTable[type][axis]);
+                if (type == "HMICancel")
+                {
+                    SetCommandValue(keys[keys.Count - 1], access);
+                }
                 if (!NvWrite(keys.ToArray()))
                 {
                     return false;
