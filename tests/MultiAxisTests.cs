@@ -262,22 +262,30 @@ namespace MEXE02.Tests
 		}
 
 		// J39 multi-axis: Driver > Export unit information of axes reads each axis in axis order (axis 2: bank 1) and saves
-		// them in one CSV file.
+		// them in one CSV file; once going online has read the axis type (1: one axis), axis 2 is neither read nor saved.
 		[Fact]
 		public void UnitInformationExportOfAxesSavesEachAxis()
 		{
-			// serial number register 12, firmware version 13; bank 1 for axis 2
-			Start("--set", "@12=1111", "--set", "@13=0x0102", "--set", "@10012=2222", "--set", "@10013=0x0103");
+			// serial number register 12, firmware version 13; bank 1 for axis 2; axis type 1
+			Start("--set", "@12=1111", "--set", "@13=0x0102", "--set", "@10012=2222", "--set", "@10013=0x0103", "--set", "@1B0=1");
 			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
 			string path = Path.Combine(Path.GetTempPath(), "unit-" + Guid.NewGuid().ToString("N") + ".csv");
+			Func<List<string>> export = () => RunAnswering(doc, "UnitInformationExportOfAxesFunction", form => {
+				TheProgram.AllControls(form).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+				form.BeginInvoke((Action)(() => TheProgram.Click(form, "Save")));
+			});
 			try {
-				List<string> texts = RunAnswering(doc, "UnitInformationExportOfAxesFunction", form => {
-					TheProgram.AllControls(form).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-					form.BeginInvoke((Action)(() => TheProgram.Click(form, "Save")));
-				});
+				List<string> texts = export();
 				Assert.True(texts.Count == 1 && texts[0].StartsWith("The unit information was saved."), string.Join(" | ", texts));
 				Assert.Equal(new[] { "Product ID,00000201", "System ID,00000001", "Axis 1 serial number,1111", "Axis 1 firmware version,0102",
 					"Axis 2 serial number,2222", "Axis 2 firmware version,0103" }, File.ReadAllLines(path));
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("OnlineModeFunction").DoFunction()));
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction()));
+				File.Delete(path);
+				texts = export();
+				Assert.True(texts.Count == 1 && texts[0].StartsWith("The unit information was saved."), string.Join(" | ", texts));
+				Assert.Equal(new[] { "Product ID,00000201", "System ID,00000001", "Axis 1 serial number,1111", "Axis 1 firmware version,0102" },
+					File.ReadAllLines(path));
 			}
 			finally {
 				Close(doc);

@@ -1,15 +1,18 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using MEXE02CommonLib;
+using VTCommonLib;
 
 namespace VT1Lib
 {
     /// <summary>
     /// ユニット情報ファイルロジック。
     /// Saves the unit information the export read from the driver: one "name,value" line per item, the
-    /// value of its address key as the command data manager holds it after the read.
+    /// value of its address key as the command data manager holds it after the read; an item on a bank of
+    /// an axis that is not a target of the current axis type was not read and is left out.
     /// </summary>
     public class UnitInformationCsvFileLogicImpl : FileLogicImpl
     {
@@ -38,6 +41,8 @@ namespace VT1Lib
         {
             lastError = 0;
             CmdDataManager2Impl dataMan = (CmdDataManager2Impl)doc.GetProperty(dataManName);
+            AxisBankInfoManagerImpl axisBankMan = doc.GetProperty("AxisBankInfoManager") as AxisBankInfoManagerImpl;
+            List<int> banks = axisBankMan == null ? null : axisBankMan.GetTargetBank();
             MemoryStream ms = new MemoryStream();
             try
             {
@@ -49,6 +54,10 @@ namespace VT1Lib
                     {
                         lastError = dataMan.LastError;
                         return false;
+                    }
+                    if (banks != null && !banks.Contains(((ProtocolManager2Impl)doc.GetProperty("ProtocolManager")).GetAddressItem(item[1]).Bank))
+                    {
+                        continue;
                     }
                     sw.WriteLine(item[0] + "," + val.ToString(item[2]));
                 }
