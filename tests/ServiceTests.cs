@@ -290,7 +290,8 @@ namespace MEXE02.Tests
 		}
 
 		// J39: Driver > Export unit information logs in, checks the system, reads the driver's ids, serial number
-		// and firmware version and saves them as "name,value" lines of a CSV file.
+		// and firmware version and saves them as "name,value" lines of a CSV file; an upload before it (which
+		// updates the serial of the driver's data) leaves the unit's serial number as it was.
 		[Fact]
 		public void UnitInformationExportSavesWhatItReads()
 		{
@@ -299,6 +300,7 @@ namespace MEXE02.Tests
 			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
 			string path = Path.Combine(Path.GetTempPath(), "unit-" + Guid.NewGuid().ToString("N") + ".csv");
 			try {
+				Assert.True(RunAnswering(doc, "UploadFunction")[0].Contains("The data was read"));
 				List<string> texts = FromMenu(doc, "UnitInformationExportFunction", form => {
 					TheProgram.AllControls(form).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
 					form.BeginInvoke((Action)(() => TheProgram.Click(form, "Save")));
