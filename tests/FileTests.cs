@@ -192,8 +192,8 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J24 a file whose header carries a column layout (HeaderItem3.ColumnsAppearance 1 = one column) opens with
-		// the operation data showing that many columns.
+		// J24 the column layout shown is saved in the file's header (HeaderItem3.ColumnsAppearance 1 = one column) and
+		// the file opens with the operation data showing that many columns.
 		[Fact]
 		public void OpenAppliesTheColumnLayoutOfTheFile()
 		{
@@ -201,19 +201,24 @@ namespace MEXE02.Tests
 			string path = NewPath("columns.mx2");
 			ISeries series = doc.Series;
 			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("ColumnsShow1Function").DoFunction()));
 				Assert.True(TheProgram.Answering(FileDialog(path), () => doc.GetFunction("FileSaveAsFunction").DoFunction()));
 			}
 			finally {
 				Close(doc);
 			}
-			using (FileStream fs = File.Open(path, FileMode.Open)) {
+			// The file at its header's column layout (after the application name, the ids and the revision).
+			Func<FileStream> layout = () => {
+				FileStream fs = File.Open(path, FileMode.Open);
 				BinaryReader header = new BinaryReader(fs);
 				header.ReadString();
 				fs.Seek(8, SeekOrigin.Current);
 				header.ReadChars(HeaderItem.REVISION_LENGTH);
 				fs.Seek(8, SeekOrigin.Current);
-				new BinaryWriter(fs).Write(1UL);
-			}
+				return fs;
+			};
+			using (FileStream fs = layout())
+				Assert.Equal(1UL, new BinaryReader(fs).ReadUInt64());
 
 			Assert.True(TheProgram.Answering(FileDialog(path), () => TheProgram.App.GetFunction("FileOpenFunction").DoFunction()));
 			IDocument opened = series.GetDocumentList().Cast<IDocument>().Single(d => d.FilePath == path);

@@ -10,6 +10,8 @@ namespace VT1Lib
     /// </summary>
     public class Mx2bFileLogicImpl : Mx2aFileLogicImpl
     {
+        protected IDocument doc;
+
         public Mx2bFileLogicImpl()
         {
         }
@@ -17,13 +19,15 @@ namespace VT1Lib
         public Mx2bFileLogicImpl(IDocument doc)
             : base(doc)
         {
+            this.doc = doc;
         }
 
         protected override void SetHeaderItem(HeaderItem hi, Stream fs)
         {
             base.SetHeaderItem(hi, fs);
             BinaryWriter bw = new BinaryWriter(fs);
-            bw.Write(((HeaderItem3)hi).ColumnsAppearance);
+            // The column layout shown (the ColumnsShowN functions and File > Open set ColumnsShowManager, not the header).
+            bw.Write((ulong)((ColumnsShowManagerImpl)doc.GetProperty("ColumnsShowManager")).ColShow);
             bw.Flush();
         }
 
