@@ -193,7 +193,8 @@ namespace MEXE02.Tests
 		}
 
 		// J24 the column layout shown is saved in the file's header (HeaderItem3.ColumnsAppearance 1 = one column) and
-		// the file opens with the operation data showing that many columns.
+		// the file opens with the operation data showing that many columns; a layout the open's converter does not know
+		// (7) is refused and leaves no window.
 		[Fact]
 		public void OpenAppliesTheColumnLayoutOfTheFile()
 		{
@@ -231,6 +232,13 @@ namespace MEXE02.Tests
 			finally {
 				Close(opened);
 			}
+
+			using (FileStream fs = layout())
+				new BinaryWriter(fs).Write(7UL);
+			Assert.False(TheProgram.Answering(form => { if (Top().Text == "Open") FileDialog(path)(form); else Later(Top(), "OK"); },
+				() => TheProgram.App.GetFunction("FileOpenFunction").DoFunction()));
+			Assert.DoesNotContain(series.GetDocumentList().Cast<IDocument>(), d => d.FilePath == path);
+			Assert.DoesNotContain(TheProgram.OnUi(() => Application.OpenForms.Cast<Form>().Where(f => f.Visible).Select(f => f.Text).ToList()), t => t.StartsWith("columns.mx2"));
 		}
 
 		// The emulated driver on the program's COM1 (stubs/start-driver.sh ARGS, or --stop).

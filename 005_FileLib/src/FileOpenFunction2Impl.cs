@@ -427,7 +427,8 @@ namespace FileLib
 		}
 
 		/// <summary>
-		/// Closes the stream, removes a created document from its series, then shows the generic
+		/// Closes the stream, removes a created document from its series and closes its window (the
+		/// SubFileOpenFunction may have shown it), then shows the generic
 		/// open-failed message with lastError as detail. Nulling the parameters has no effect for
 		/// the caller.
 		/// </summary>
@@ -441,6 +442,7 @@ namespace FileLib
 			if(doc != null)
 			{
 				doc.Series.RemoveDocument(doc);
+				((ClientWindowManager)doc.GetProperty("ClientWindowManager")).Close();
 				doc = null;
 			}
 			this.errMesManager.SetError(this.GetLastError(ErrorMessageManager.MAJOR_OPEN_FAILED),this.lastError,System.Windows.Forms.MessageBoxButtons.OK);
