@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using MEXE02CommonLib;
@@ -64,8 +66,9 @@ namespace MEXE02.Tests
 			TheProgram.Answering(form => Later(Top(), "No"), () => doc.GetFunction("CloseFunction").DoFunction());
 		}
 
-		// Prints the document from its print dialog and returns the text of the PDF the printer writes.
-		static string PrintToPdf(IDocument doc)
+		// Prints the document from its print dialog and returns the text of the PDF the printer writes (pdftotext
+		// with option, e.g. -bbox for the words' places in points).
+		static string PrintToPdf(IDocument doc, string option = "")
 		{
 			Directory.CreateDirectory(pdfDir);
 			string[] before = Directory.GetFiles(pdfDir, "*.pdf");
@@ -74,7 +77,7 @@ namespace MEXE02.Tests
 				string pdf = Directory.GetFiles(pdfDir, "*.pdf").Except(before).FirstOrDefault();
 				if (pdf != null) {
 					Thread.Sleep(1000);
-					Process p = Process.Start(new ProcessStartInfo("pdftotext", "\"" + pdf + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
+					Process p = Process.Start(new ProcessStartInfo("pdftotext", option + " \"" + pdf + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
 					string text = p.StandardOutput.ReadToEnd();
 					p.WaitForExit();
 					return text;
@@ -345,6 +348,7 @@ namespace MEXE02.Tests
 					else if (step == 1 && form.Text == "Header") {
 						step = 2;
 						TheProgram.AllControls(form).OfType<TextBox>().Single(t => t.Name == "txb_LeftString").Text = "Header of the test";
+						TheProgram.AllControls(form).OfType<TextBox>().Single(t => t.Name == "txb_RightString").Text = "RightText";
 						Later(form, "OK");
 					}
 					else if (step == 2 && form.Text == "Page Setup") {
@@ -353,7 +357,11 @@ namespace MEXE02.Tests
 					}
 				}, () => doc.GetFunction("PageSetupFunction").DoFunction()));
 				Assert.Equal(3, step);
-				Assert.Contains("Header of the test", PrintToPdf(doc));
+				string page = PrintToPdf(doc, "-bbox");
+				Assert.Matches(">Header</word>\\s*<word[^>]*>of</word>\\s*<word[^>]*>the</word>\\s*<word[^>]*>test</word>", page);
+				// The right text ends at the right margin: 98/100 in from the A4 page's right edge (595 pt), at about 524 pt.
+				double right = double.Parse(Regex.Match(page, "xMax=\"([0-9.]+)\"[^>]*>RightText<").Groups[1].Value, CultureInfo.InvariantCulture);
+				Assert.InRange(right, 510, 530);
 			}
 			finally {
 				Close(doc);

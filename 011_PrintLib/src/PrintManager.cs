@@ -140,7 +140,9 @@ namespace PrintLib
 
                 int hm_x = marginManager.HardMargin_X;
                 int hm_y = marginManager.HardMargin_Y;
-                Rectangle RPD = printDocument.PrintDocument.DefaultPageSettings.Bounds;
+                // The page as .NET's Bounds gives it, from the paper size and orientation (Mono's Bounds leaves the margins out).
+                PageSettings pageSettings = printDocument.PrintDocument.DefaultPageSettings;
+                Rectangle RPD = pageSettings.Landscape ? new Rectangle(0, 0, pageSettings.PaperSize.Height, pageSettings.PaperSize.Width) : new Rectangle(0, 0, pageSettings.PaperSize.Width, pageSettings.PaperSize.Height);
 
                 // The margins and hard margins on both sides are taken from the page bounds, for
                 // example width 850 with hard margin 15 and margins 100 each gives 850 - (30 +
@@ -178,7 +180,9 @@ namespace PrintLib
             // document.
             int hm_x = marginManager.HardMargin_X;
             int hm_y = marginManager.HardMargin_Y;
-            Rectangle RPD = printDocument.PrintDocument.DefaultPageSettings.Bounds;
+            // The page as .NET's Bounds gives it, from the paper size and orientation (Mono's Bounds leaves the margins out).
+            PageSettings pageSettings = printDocument.PrintDocument.DefaultPageSettings;
+            Rectangle RPD = pageSettings.Landscape ? new Rectangle(0, 0, pageSettings.PaperSize.Height, pageSettings.PaperSize.Width) : new Rectangle(0, 0, pageSettings.PaperSize.Width, pageSettings.PaperSize.Height);
 
             PrintableArea = new Rectangle(marginManager.PrintMargin.Left, marginManager.PrintMargin.Top,
                     RPD.Width - ((hm_x * 2) + marginManager.PrintMargin.Left + marginManager.PrintMargin.Right),
