@@ -393,11 +393,19 @@ namespace PrintLib
         private bool CreatePrintDataAll()
         {
             LastError = 0;
-            // Mono does not implement PrinterSettings.CreateMeasurementGraphics: measure on a 100 dpi
-            // bitmap, whose pixels are the printer's 1/100 inch units.
-            Bitmap measureBitmap = new Bitmap(1, 1);
-            measureBitmap.SetResolution(100, 100);
-            Graphics graphics = Graphics.FromImage(measureBitmap);
+            Graphics graphics;
+            try
+            {
+                graphics = printDocument.PrintDocument.PrinterSettings.CreateMeasurementGraphics();
+            }
+            catch (NotImplementedException)
+            {
+                // Mono does not implement PrinterSettings.CreateMeasurementGraphics: measure on a 100 dpi
+                // bitmap, whose pixels are the printer's 1/100 inch units.
+                Bitmap measureBitmap = new Bitmap(1, 1);
+                measureBitmap.SetResolution(100, 100);
+                graphics = Graphics.FromImage(measureBitmap);
+            }
 
             List<int> itemIndexes = printDocument.PrintItems;
             IPrintLogic iprintLogic;
