@@ -1,9 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using MEXE02CommonLib;
@@ -66,8 +68,9 @@ namespace MEXE02.Tests
 			TheProgram.Answering(form => Later(Top(), "No"), () => doc.GetFunction("CloseFunction").DoFunction());
 		}
 
-		// Prints the document from its print dialog and returns the text of the PDF the printer writes.
-		static string PrintToPdf(IDocument doc)
+		// Prints the document from its print dialog and returns the text of the PDF the printer writes (pdftotext
+		// with option, e.g. -bbox for the words' places in points).
+		static string PrintToPdf(IDocument doc, string option = "")
 		{
 			Directory.CreateDirectory(pdfDir);
 			string[] before = Directory.GetFiles(pdfDir, "*.pdf");
@@ -76,7 +79,7 @@ namespace MEXE02.Tests
 				string pdf = Directory.GetFiles(pdfDir, "*.pdf").Except(before).FirstOrDefault();
 				if (pdf != null) {
 					Thread.Sleep(1000);
-					Process p = Process.Start(new ProcessStartInfo("pdftotext", "\"" + pdf + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
+					Process p = Process.Start(new ProcessStartInfo("pdftotext", option + " \"" + pdf + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
 					string text = p.StandardOutput.ReadToEnd();
 					p.WaitForExit();
 					return text;
@@ -247,8 +250,9 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J24 a file whose header carries a column layout (HeaderItem3.ColumnsAppearance 1 = one column) opens with
-		// the operation data showing that many columns.
+		// J24 the column layout shown is saved in the file's header (HeaderItem3.ColumnsAppearance 1 = one column) and
+		// the file opens with the operation data showing that many columns; a layout the open's converter does not know
+		// (7) is refused and leaves no window.
 		[Fact]
 		public void OpenAppliesTheColumnLayoutOfTheFile()
 		{
@@ -256,19 +260,24 @@ namespace MEXE02.Tests
 			string path = NewPath("columns.mx2");
 			ISeries series = doc.Series;
 			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("ColumnsShow1Function").DoFunction()));
 				Assert.True(TheProgram.Answering(FileDialog(path), () => doc.GetFunction("FileSaveAsFunction").DoFunction()));
 			}
 			finally {
 				Close(doc);
 			}
-			using (FileStream fs = File.Open(path, FileMode.Open)) {
+			// The file at its header's column layout (after the application name, the ids and the revision).
+			Func<FileStream> layout = () => {
+				FileStream fs = File.Open(path, FileMode.Open);
 				BinaryReader header = new BinaryReader(fs);
 				header.ReadString();
 				fs.Seek(8, SeekOrigin.Current);
 				header.ReadChars(HeaderItem.REVISION_LENGTH);
 				fs.Seek(8, SeekOrigin.Current);
-				new BinaryWriter(fs).Write(1UL);
-			}
+				return fs;
+			};
+			using (FileStream fs = layout())
+				Assert.Equal(1UL, new BinaryReader(fs).ReadUInt64());
 
 			Assert.True(TheProgram.Answering(FileDialog(path), () => TheProgram.App.GetFunction("FileOpenFunction").DoFunction()));
 			IDocument opened = series.GetDocumentList().Cast<IDocument>().Single(d => d.FilePath == path);
@@ -281,6 +290,13 @@ namespace MEXE02.Tests
 			finally {
 				Close(opened);
 			}
+
+			using (FileStream fs = layout())
+				new BinaryWriter(fs).Write(7UL);
+			Assert.False(TheProgram.Answering(form => { if (Top().Text == "Open") FileDialog(path)(form); else Later(Top(), "OK"); },
+				() => TheProgram.App.GetFunction("FileOpenFunction").DoFunction()));
+			Assert.DoesNotContain(series.GetDocumentList().Cast<IDocument>(), d => d.FilePath == path);
+			Assert.DoesNotContain(TheProgram.OnUi(() => Application.OpenForms.Cast<Form>().Where(f => f.Visible).Select(f => f.Text).ToList()), t => t.StartsWith("columns.mx2"));
 		}
 
 		// The emulated driver on the program's COM1 (stubs/start-driver.sh ARGS, or --stop).
@@ -387,6 +403,7 @@ namespace MEXE02.Tests
 					else if (step == 1 && form.Text == "Header") {
 						step = 2;
 						TheProgram.AllControls(form).OfType<TextBox>().Single(t => t.Name == "txb_LeftString").Text = "Header of the test";
+						TheProgram.AllControls(form).OfType<TextBox>().Single(t => t.Name == "txb_RightString").Text = "RightText";
 						Later(form, "OK");
 					}
 					else if (step == 2 && form.Text == "Page Setup") {
@@ -395,7 +412,11 @@ namespace MEXE02.Tests
 					}
 				}, () => doc.GetFunction("PageSetupFunction").DoFunction()));
 				Assert.Equal(3, step);
-				Assert.Contains("Header of the test", PrintToPdf(doc));
+				string page = PrintToPdf(doc, "-bbox");
+				Assert.Matches(">Header</word>\\s*<word[^>]*>of</word>\\s*<word[^>]*>the</word>\\s*<word[^>]*>test</word>", page);
+				// The right text ends at the right margin: 98/100 in from the A4 page's right edge (595 pt), at about 524 pt.
+				double right = double.Parse(Regex.Match(page, "xMax=\"([0-9.]+)\"[^>]*>RightText<").Groups[1].Value, CultureInfo.InvariantCulture);
+				Assert.InRange(right, 510, 530);
 			}
 			finally {
 				Close(doc);
