@@ -237,8 +237,11 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				// The monitor's values were read from the driver first (CmdReadMultiLogic4), never polled here.
 				object data = doc.GetProperty("StatusMonitorData");
 				Assert.NotEqual(0, (int)data.GetType().GetMethod("GetValue", new[] { typeof(string) }).Invoke(data, new object[] { "MonPosition" }));
-				using (var image = new Bitmap(files[0]))
+				using (var image = new Bitmap(files[0])) {
 					Assert.True(image.Width > 100 && image.Height > 50);
+					// it pictures the monitor's labels and values, not the view's background alone
+					Assert.True(Enumerable.Range(0, image.Width * image.Height).Select(i => image.GetPixel(i % image.Width, i / image.Width)).Distinct().Count() > 2);
+				}
 				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
 			}
 			finally {

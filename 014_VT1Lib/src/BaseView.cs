@@ -213,6 +213,20 @@ namespace VT1Lib
 			bitmapData.DrawToBitmap(bm, new Rectangle(0, 0, bitmapData.Width, bitmapData.Height));
 			Bitmap bm2 = new Bitmap(this.Width, this.Height);
 			this.DrawToBitmap(bm2, new Rectangle(0, 0, this.Width, this.Height));
+			// Mono's DrawToBitmap draws the control only: its visible children are drawn over it at their offsets.
+			void DrawChildren(Bitmap bmp, Control parent, int x, int y)
+			{
+				for (int i = parent.Controls.Count - 1; i >= 0; i--)
+				{
+					Control child = parent.Controls[i];
+					if (child.Visible)
+					{
+						child.DrawToBitmap(bmp, new Rectangle(x + child.Left, y + child.Top, child.Width, child.Height));
+						DrawChildren(bmp, child, x + child.Left, y + child.Top);
+					}
+				}
+			}
+			DrawChildren(bm2, this, 0, 0);
 
 			// The live view is drawn first, so the tab pages and grid pictures drawn afterwards
 			// cover it.
@@ -232,6 +246,7 @@ namespace VT1Lib
 						// 360 and a tab height of 100, the page with TabIndex 2 starts at y = 460.
 						int startY = this.Height + ctlTab.Height * (ctlChild.TabIndex - 1);
 						ctlTab2.DrawToBitmap(bm, new Rectangle(ctlTab.Bounds.X, startY, ctlTab.Width, ctlTab.Height));
+						DrawChildren(bm, ctlTab2, ctlTab.Bounds.X, startY);
 					}
 				}
 				// Restores the first page, which was shown when the capture started.
