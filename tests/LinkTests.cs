@@ -168,6 +168,33 @@ namespace MEXE02.Tests
 			}
 		}
 
+		// J41 on AR-D: the position and speed that View > Positioning's Set puts into No.1's row of the position table
+		// go to the driver with Communication > Download (0x83:0x12, 0x83:0x13).
+		[Fact]
+		public void DownloadWritesThePositionsSetInPositioning()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("PositioningViewFunction").DoFunction()));
+				Control view = TheProgram.OnUi(() => (Control)((IViewManager)doc.GetProperty("PositioningView")).CreateView());
+				Func<string, Control> find = name => TheProgram.AllControls(view).First(c => c.Name == name);
+				TheProgram.OnUi(() => {
+					((NumericUpDown)find("NoValueNumericUpDown")).Value = 1;
+					find("PositionInputTextBox").Text = "2500";
+					find("SpeedInputTextBox").Text = "800";
+					TheProgram.ClickOn(find("SetButton"));
+				});
+				var messages = new List<string>();
+				Assert.True(TheProgram.Answering(Transfer(messages), () => doc.GetFunction("DownloadFunction").DoFunction()));
+				Assert.True(messages.Count == 1 && messages[0].Contains("The data was written to the driver"), string.Join(" | ", messages));
+				string log = File.ReadAllText(Path.Combine(dir, ".driver.log"));
+				Assert.True(log.Contains("V1 20-83-12-C4-09-00-00") && log.Contains("V1 20-83-13-20-03-00-00"), log);
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
 		// J31: Communication > Verify lists the parameter whose value differs from the driver's, and the
 		// result dialog's Jump goes to its cell.
 		[Theory]
