@@ -49,9 +49,11 @@ namespace MEXE02.Tests
 		}
 
 		// Answers the dialogs of a transfer: OK in the range dialog and in message boxes, No where there is
-		// no OK (keeping the texts of the boxes); the progress dialog closes by itself.
+		// no OK (keeping the texts of the boxes); the progress dialog closes by itself (one that stays 30 s
+		// has hung: it is closed, so that the test fails instead of waiting for ever).
 		static Action<Form> Transfer(List<string> messages)
 		{
+			int waits = 0;
 			return form => {
 				string type = form.GetType().Name;
 				if (type == "DataRangeSelectDialog")
@@ -60,6 +62,8 @@ namespace MEXE02.Tests
 					messages.Add(TheProgram.MessageText(form));
 					TheProgram.Click(form, "OK", "No");
 				}
+				else if (++waits == 100)
+					form.Close();
 			};
 		}
 
@@ -162,6 +166,10 @@ namespace MEXE02.Tests
 				int at = log.IndexOf(write);
 				Assert.True(at > 0, log);
 				Assert.True(log.IndexOf(nvSave, at) > at, log);
+				// A second download in the same document (the progress dialog's second run) finishes too.
+				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(771, 1234)));
+				Assert.True(TheProgram.Answering(Transfer(messages), () => doc.GetFunction("DownloadFunction").DoFunction()));
+				Assert.Contains(write.Replace("E1-10", "D2-04"), File.ReadAllText(Path.Combine(dir, ".driver.log")));
 			}
 			finally {
 				Close(doc);

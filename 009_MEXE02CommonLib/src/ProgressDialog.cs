@@ -79,6 +79,12 @@ namespace MEXE02CommonLib {
 			}
 			base.Dispose( disposing );
 		}
+		// Under Mono ShowDialog ends by destroying the handle: a new one at once, so that the next
+		// run's first responses reach Continue through Invoke too (see the constructor).
+		protected override void DestroyHandle() {
+			base.DestroyHandle();
+			if(!Disposing && !RecreatingHandle) CreateHandle();
+		}
 		#region Windows フォーム デザイナで生成されたコード
 		/// <summary>
 		/// デザイナ サポートに必要なメソッドです。
