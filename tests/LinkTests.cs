@@ -329,6 +329,26 @@ namespace MEXE02.Tests
 			Assert.Equal(row.Split(','), rows);
 		}
 
+		// J4 with the driver gone silent after a search that found it: the search fails (its login gets no
+		// answer) and keeps nothing of the earlier one, so System information shows the error, not the
+		// earlier row as connected.
+		[Fact]
+		public void ASearchOfASilentDriverKeepsNothingOfTheLastOne()
+		{
+			Run("--stop");
+			Start("--v2-only");
+			ISystemSearchLogic search = TheProgram.App.GetSystemSearchLogic("SystemSearchLogicV2");
+			search.UseLoginCommandKey = false;
+			Assert.True(TheProgram.Answering(form => { }, () => search.SearchSystem()));
+			Assert.Contains(search.GetSearchResult().Values.Cast<object>(), item => item != null);
+			Process.Start("kill", "-STOP " + driverPid).WaitForExit();
+			bool found = TheProgram.Answering(form => { }, () => search.SearchSystem());
+			Process.Start("kill", "-CONT " + driverPid).WaitForExit();
+			Assert.False(found);
+			Assert.NotEqual(DialogResult.OK, search.Result);
+			Assert.All(search.GetSearchResult().Values.Cast<object>(), Assert.Null);
+		}
+
 		// J35: opening the link of View > Parameters online (its check box) finds the driver's data out of step
 		// with the new document and offers upload or download; Upload reads the driver's value into the grid.
 		// Unchecking closes the link.

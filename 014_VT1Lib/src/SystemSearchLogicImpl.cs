@@ -163,6 +163,13 @@ namespace VT1Lib
             lastError = 0;
             cancelFlg = false;
             isFinedFlg = false;
+            // each search starts afresh: no result and an empty table (a search that stops before its
+            // dialog, as a login the driver does not answer, reports its error, not the earlier rows)
+            result = DialogResult.None;
+            foreach (object axis in new ArrayList(searchTable.Keys))
+            {
+                searchTable[axis] = null;
+            }
             searchCompleteEvent.Reset();
             prgDlg.SetMaxCount(searchTable.Count);
             prgDlg.SetCancelLogic(this);
