@@ -15,7 +15,7 @@ namespace MEXE02.Tests
 	[Collection("Program")]
 	public class EditTests
 	{
-		class Grid : IDisposable
+		internal class Grid : IDisposable
 		{
 			public IDocument Doc;
 			public IEditMenuView View;
@@ -32,6 +32,13 @@ namespace MEXE02.Tests
 				View = TheProgram.OnUi(() => clientWin.GetActiveEditMenuView());
 				Flex = TheProgram.OnUi(() => TheProgram.AllControls((Control)View).OfType<AxMSFlexGrid>().First());
 				Data = (IEditDataManager)Doc.GetProperty(data);
+			}
+
+			// A grid of a document open already (the caller closes the document).
+			public Grid(IDocument doc, AxMSFlexGrid flex)
+			{
+				Doc = doc;
+				Flex = flex;
 			}
 
 			// Selects data cells (col, row from 0 in the data area).
@@ -61,8 +68,9 @@ namespace MEXE02.Tests
 			public List<string> Type(int row, string text)
 			{
 				Select(0, row, 0, row);
-				// Each step on its own, so the program's message loop runs between them as between a user's keys.
-				Control editor = TheProgram.OnUi(() => {
+				// Each step on its own, so the program's message loop runs between them as between a user's keys
+				// (a box that refuses the edit answered with OK).
+				Control editor = TheProgram.Answering(form => TheProgram.Click(form, "OK"), () => {
 					Key(Flex, Keys.F2);
 					return Flex.Controls.Cast<Control>().LastOrDefault(c => c.Visible);
 				});

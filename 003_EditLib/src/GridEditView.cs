@@ -24,7 +24,7 @@ namespace EditLib
         /// <summary>
         /// 停止済みかどうか。
         /// </summary>
-        protected bool stopflg;
+        protected bool stopflg = true;    // a grid no communication view has started counts as stopped
         /// <summary>
         /// 停止中かどうか。
         /// </summary>
@@ -722,8 +722,9 @@ namespace EditLib
             this.lastError = 0;
 
             // clientWinMan is used without a null check, so SetClientWindowManager must be called
-            // before any edit can start.
-            if (this.clientWinMan.IsCommuCheck)
+            // before any edit can start. While a communication view is online only the grid it
+            // started (the live grid, whose edits go to the driver) takes edits.
+            if (this.clientWinMan.IsCommuCheck && this.stopflg)
             {
                 this.SetLastError(4272); //クライアント側で通信をチェックしている
                 this.errorMessageManager.SetError(this.lastError, MessageBoxButtons.OK);
