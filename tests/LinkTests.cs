@@ -176,8 +176,8 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J31: Communication > Verify lists the parameter whose value differs from the driver's, and the
-		// result dialog's Jump goes to its cell.
+		// J31: Communication > Verify lists the parameter whose value differs from the driver's, the list's
+		// Copy (context menu) puts the rows on the clipboard, and the result dialog's Jump goes to its cell.
 		[Theory]
 		[InlineData("AR", "AR-D")]
 		[InlineData("AZ", "AZ-D")]
@@ -188,6 +188,7 @@ namespace MEXE02.Tests
 				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(771, 4321)));
 				var messages = new List<string>();
 				var rows = new List<string>();
+				string copied = null;
 				Action<Form> transfer = Transfer(messages);
 				Assert.True(TheProgram.Answering(form => {
 					ListView list = form.GetType().Name == "VerifyResultDialog" ? TheProgram.AllControls(form).OfType<ListView>().First() : null;
@@ -197,10 +198,13 @@ namespace MEXE02.Tests
 					}
 					foreach (ListViewItem row in list.Items)
 						rows.Add(string.Join("|", row.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(x => x.Text)));
+					list.ContextMenu.MenuItems.Cast<MenuItem>().First(m => m.Text == "&Copy").PerformClick();
+					copied = Clipboard.GetText();
 					TheProgram.Click(form, "Jump");
 				}, () => doc.GetFunction("VerifyFunction").DoFunction()));
 				Assert.Empty(messages);
 				Assert.Contains("Value : Operating speed [Hz]|4321|12345", rows);
+				Assert.Equal(string.Concat(rows.Select(r => r.Replace("|", "\t") + "\r\n")), copied);
 				Assert.Equal("ParamView", TheProgram.OnUi(() => ((ClientWindowManager)doc.GetProperty("ClientWindowManager")).ActiveViewManagerName));
 			}
 			finally {

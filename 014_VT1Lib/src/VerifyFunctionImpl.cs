@@ -12,7 +12,7 @@ namespace VT1Lib
     /// A drive of another system is verified only when its pid/sid is in the download permit
     /// table (downloadpermitgroup) and the user agrees.
     /// </summary>
-    public class VerifyFunctionImpl : DataCommunicationFunctionImpl
+    public class VerifyFunctionImpl : DataCommunicationFunctionImpl, IVerifyResultHolder
     {
         protected VerifySuperLogic vrfSpLgc;
         protected bool chkDlPermit;
@@ -46,7 +46,6 @@ namespace VT1Lib
             lastError = 0;
             bool viewResultOnly = false;
             vrfSpLgc.ClearResult();
-            verifyResultList = new ArrayList();
             if (portLgc.IsOpen)
             {
                 SetLastError(5800);
@@ -184,6 +183,15 @@ namespace VT1Lib
             loginoutLgc.Logout(lastError);
             portLgc.Close();
             statusBarMan.SetOffline();
+        }
+
+        /// <summary>
+        /// The last verify's differences (VerifyResultCopyFunction copies them), kept for "Show the last
+        /// result only" too.
+        /// </summary>
+        public virtual ArrayList GetVerifyResult()
+        {
+            return verifyResultList;
         }
 
         public virtual void OnErrorResponse(int result)

@@ -1,11 +1,14 @@
 using System.Collections;
+using System.Text;
+using System.Windows.Forms;
 using MEXE02CommonLib;
 
 namespace VT1Lib
 {
     /// <summary>
-    /// Shows the verify result kept by another function (the IVerifyResultHolder behind
-    /// linkfuncname) in the document's "VerifyResultFunction".
+    /// Copies the verify result kept by another function (the IVerifyResultHolder behind
+    /// linkfuncname) to the clipboard: the differences the result dialog lists, a line each
+    /// (parameter, PC value, drive value, tab-separated).
     /// </summary>
     public class VerifyResultCopyFunction : IFunction, IAddLogic, ILastError, IMemoryRelease
     {
@@ -34,16 +37,17 @@ namespace VT1Lib
                 }
                 return false;
             }
-            VerifyResultFunctionImpl resultFunc = doc.GetFunction("VerifyResultFunction") as VerifyResultFunctionImpl;
-            if (resultFunc == null)
+            StringBuilder text = new StringBuilder();
+            foreach (VerifyResultItem item in holder.GetVerifyResult() ?? new ArrayList())
             {
-                SetLastError(2563);
-                return false;
+                // the result function lists only the items it found a view for
+                if (item.ViewManager != null)
+                {
+                    text.Append(item.ParamName + "\t" + item.PcValueStr + "\t" + item.DriverValueStr + "\r\n");
+                }
             }
-            ArrayList resultList = holder.GetVerifyResult() ?? new ArrayList();
-            resultFunc.DoFunction(resultList);
-            lastError = resultFunc.LastError;
-            return lastError == 0;
+            Clipboard.SetDataObject(text.ToString());
+            return true;
         }
 
         /// <summary>
