@@ -49,9 +49,11 @@ namespace MEXE02.Tests
 		}
 
 		// Answers the dialogs of a transfer: OK in the range dialog and in message boxes, No where there is
-		// no OK (keeping the texts of the boxes); the progress dialog closes by itself.
+		// no OK (keeping the texts of the boxes); the progress dialog closes by itself (one that stays 30 s
+		// has hung: it is closed, so that the test fails instead of waiting for ever).
 		static Action<Form> Transfer(List<string> messages)
 		{
+			int waits = 0;
 			return form => {
 				string type = form.GetType().Name;
 				if (type == "DataRangeSelectDialog")
@@ -60,6 +62,8 @@ namespace MEXE02.Tests
 					messages.Add(TheProgram.MessageText(form));
 					TheProgram.Click(form, "OK", "No");
 				}
+				else if (++waits == 100)
+					form.Close();
 			};
 		}
 
@@ -162,6 +166,10 @@ namespace MEXE02.Tests
 				int at = log.IndexOf(write);
 				Assert.True(at > 0, log);
 				Assert.True(log.IndexOf(nvSave, at) > at, log);
+				// A second download in the same document (the progress dialog's second run) finishes too.
+				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(771, 1234)));
+				Assert.True(TheProgram.Answering(Transfer(messages), () => doc.GetFunction("DownloadFunction").DoFunction()));
+				Assert.Contains(write.Replace("E1-10", "D2-04"), File.ReadAllText(Path.Combine(dir, ".driver.log")));
 			}
 			finally {
 				Close(doc);
@@ -195,8 +203,8 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J31: Communication > Verify lists the parameter whose value differs from the driver's, and the
-		// result dialog's Jump goes to its cell.
+		// J31: Communication > Verify lists the parameter whose value differs from the driver's, the list's
+		// Copy (context menu) puts the rows on the clipboard, and the result dialog's Jump goes to its cell.
 		[Theory]
 		[InlineData("AR", "AR-D")]
 		[InlineData("AZ", "AZ-D")]
@@ -207,6 +215,7 @@ namespace MEXE02.Tests
 				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(771, 4321)));
 				var messages = new List<string>();
 				var rows = new List<string>();
+				string copied = null;
 				Action<Form> transfer = Transfer(messages);
 				Assert.True(TheProgram.Answering(form => {
 					ListView list = form.GetType().Name == "VerifyResultDialog" ? TheProgram.AllControls(form).OfType<ListView>().First() : null;
@@ -216,10 +225,13 @@ namespace MEXE02.Tests
 					}
 					foreach (ListViewItem row in list.Items)
 						rows.Add(string.Join("|", row.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(x => x.Text)));
+					list.ContextMenu.MenuItems.Cast<MenuItem>().First(m => m.Text == "&Copy").PerformClick();
+					copied = Clipboard.GetText();
 					TheProgram.Click(form, "Jump");
 				}, () => doc.GetFunction("VerifyFunction").DoFunction()));
 				Assert.Empty(messages);
 				Assert.Contains("Value : Operating speed [Hz]|4321|12345", rows);
+				Assert.Equal(string.Concat(rows.Select(r => r.Replace("|", "\t") + "\r\n")), copied);
 				Assert.Equal("ParamView", TheProgram.OnUi(() => ((ClientWindowManager)doc.GetProperty("ClientWindowManager")).ActiveViewManagerName));
 			}
 			finally {
@@ -348,6 +360,26 @@ namespace MEXE02.Tests
 			Assert.Equal(row.Split(','), rows);
 		}
 
+		// J4 with the driver gone silent after a search that found it: the search fails (its login gets no
+		// answer) and keeps nothing of the earlier one, so System information shows the error, not the
+		// earlier row as connected.
+		[Fact]
+		public void ASearchOfASilentDriverKeepsNothingOfTheLastOne()
+		{
+			Run("--stop");
+			Start("--v2-only");
+			ISystemSearchLogic search = TheProgram.App.GetSystemSearchLogic("SystemSearchLogicV2");
+			search.UseLoginCommandKey = false;
+			Assert.True(TheProgram.Answering(form => { }, () => search.SearchSystem()));
+			Assert.Contains(search.GetSearchResult().Values.Cast<object>(), item => item != null);
+			Process.Start("kill", "-STOP " + driverPid).WaitForExit();
+			bool found = TheProgram.Answering(form => { }, () => search.SearchSystem());
+			Process.Start("kill", "-CONT " + driverPid).WaitForExit();
+			Assert.False(found);
+			Assert.NotEqual(DialogResult.OK, search.Result);
+			Assert.All(search.GetSearchResult().Values.Cast<object>(), Assert.Null);
+		}
+
 		// J35: opening the link of View > Parameters online (its check box) finds the driver's data out of step
 		// with the new document and offers upload or download; Upload reads the driver's value into the grid.
 		// Unchecking closes the link.
@@ -382,9 +414,10 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// Live editing: with View > Parameters live online (its check box), an edit of a cell goes to the
-		// driver at once (the write of gid 771 in the driver's log; AZ: an address write of register 0x303);
-		// the live grid shows the document's value on going online and the edit at once; unchecking goes offline.
+		// Live editing: with View > Parameters live online (its check box), a value typed into the live grid
+		// goes to the driver at once (the write of gid 771 in the driver's log; AZ: an address write of register
+		// 0x303); the live grid shows what the driver holds on going online (not the document's value) and the
+		// edit at once; unchecking goes offline.
 		[Theory]
 		[InlineData("AR", "AR-D", "V1 20-83-03-E1-10-00-00")]
 		[InlineData("AZ", "AZ-D", "-03-03-E1-10-00-00-")]
@@ -399,8 +432,10 @@ namespace MEXE02.Tests
 				MethodInfo onClick = typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance);
 				TheProgram.OnUi(() => onClick.Invoke(check, new object[] { EventArgs.Empty }));
 				Assert.True(Online(doc).IsOnline);
-				Assert.Contains("2222", GridTexts(doc, "LiveGrid"));
-				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("OnlineParamData")).SetValue(771, 4321)));
+				Assert.Contains("12345", GridTexts(doc, "LiveGrid"));
+				Assert.DoesNotContain("2222", GridTexts(doc, "LiveGrid"));
+				Control live = TheProgram.OnUi(() => (Control)doc.GetProperty("LiveGrid").GetType().GetField("view", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.GetProperty("LiveGrid")));
+				Assert.Empty(new EditTests.Grid(doc, TheProgram.OnUi(() => TheProgram.AllControls(live).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First())).Type(2, "4321"));
 				Assert.Contains("4321", GridTexts(doc, "LiveGrid"));
 				Assert.Contains(write, File.ReadAllText(Path.Combine(dir, ".driver.log")));
 				// (going offline asks to store the values in NV: No)
