@@ -384,6 +384,8 @@ namespace MEXE02.Tests
 				Assert.True(TheProgram.OnUi(() => doc.GetFunction("PositioningViewFunction").DoFunction()));
 				Control view = TheProgram.OnUi(() => (Control)((IViewManager)doc.GetProperty("PositioningView")).CreateView());
 				Func<string, Control> find = name => TheProgram.OnUi(() => TheProgram.AllControls(view).First(c => c.Name == name));
+				// The button is as wide as its part in the view's layout (160), so its text fits.
+				Assert.Equal(160, TheProgram.OnUi(() => find("SetDownloadButton").Width));
 				TheProgram.OnUi(() => {
 					((NumericUpDown)find("NoValueNumericUpDown")).Value = 2;
 					find("PositionInputTextBox").Text = "4321";

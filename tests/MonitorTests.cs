@@ -159,6 +159,9 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				TheProgram.OnUi(() => TheProgram.ClickOn(read));
 				string rows = TheProgram.OnUi(() => string.Join("|", Enumerable.Range(1, 3).Select(r => grid.get_TextMatrix(r, 1) + " " + grid.get_TextMatrix(r, 2))));
 				Assert.Equal("30 Overload|20 Overcurrent|41 EEPROM error", rows);
+				// The message column is as wide as the grid leaves it, so each message fits.
+				int widest = TheProgram.OnUi(() => Enumerable.Range(1, 3).Max(r => ConvertUtil.ConvertToTwip(grid, TextRenderer.MeasureText(grid.get_TextMatrix(r, 2), grid.Font).Width)));
+				Assert.True(TheProgram.OnUi(() => grid.get_ColWidth(2)) >= widest);
 
 				// The details dialog: the history, and the cause and countermeasures of the second row chosen.
 				Button details = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Button>().First(c => c.Name == "DetailsButton"));

@@ -18,6 +18,7 @@ namespace GUIParts1Lib
 			Button.Name = "Button";
 			Button.Location = new Point( 0, 0 );
 			Button.Size = new Size( 100, 25 );
+			Button.Dock = DockStyle.Fill;	// a part given a width in its view's layout widens its button with it
 			Button.Click += new EventHandler( OnClick );
 			Name = "";
 			Size = new Size( 100, 25 );

@@ -763,7 +763,7 @@ namespace MEXE02CommonLib
 			this.tabPage2Label2.Margin = new System.Windows.Forms.Padding(3);
 			this.tabPage2Label2.Name = "tabPage2Label2";
 			this.tabPage2Label2.Padding = new System.Windows.Forms.Padding(3);
-			this.tabPage2Label2.Size = new System.Drawing.Size(448, 19);
+			this.tabPage2Label2.Size = new System.Drawing.Size(448, 23);
 			this.tabPage2Label2.TabIndex = 1;
 			this.tabPage2Label2.Text = "tabPage2Label2";
 			// 

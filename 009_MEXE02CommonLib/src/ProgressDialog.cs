@@ -99,7 +99,7 @@ namespace MEXE02CommonLib {
 			this.CancelButton.Name = "CancelButton";
 			this.CancelButton.Size = new System.Drawing.Size(96, 25);
 			this.CancelButton.TabIndex = 4;
-			this.CancelButton.Text = "button2";
+			this.CancelButton.Text = "Cancel";
 			this.CancelButton.Click += new System.EventHandler(this.OnCancelClick);
 			// 
 			// progressBar1

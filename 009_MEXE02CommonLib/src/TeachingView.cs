@@ -201,9 +201,10 @@ namespace MEXE02CommonLib
 			tmpLabel.AutoSize = true;
 			tmpLabel.Font = CommuViewCheckBox.Font;
 			tmpLabel.Text = CommuViewCheckBox.Text;
-			// The designer width of 20 covers only the box; the measured text width is added to
-			// it.
-			CommuViewCheckBox.Width = CommuViewCheckBox.Width + tmpLabel.PreferredWidth;
+			// The designer width of 20 covers only the box; the text's width as TextRenderer draws it
+			// is added to it (Mono's Label.PreferredWidth is a few pixels short, and the check box then
+			// wraps its last word out of sight).
+			CommuViewCheckBox.Width = CommuViewCheckBox.Width + TextRenderer.MeasureText(tmpLabel.Text, tmpLabel.Font).Width;
 			CommuViewCheckBox.Height = tmpLabel.PreferredHeight + SystemInformation.BorderSize.Height;
 			tmpLabel.Dispose();
 

@@ -8,7 +8,8 @@ namespace VT1Lib
 {
 	/// <summary>
 	/// Alarm-history view: its grids get one heading row (the HistoryResourceManager's fixed
-	/// columns) and one heading column (its fixed rows); each column is as wide as its widest text.
+	/// columns) and one heading column (its fixed rows); each column is as wide as its widest text,
+	/// the last one at least as wide as the rest of the grid.
 	/// </summary>
 	public class HistoryView : HistoryBaseView
 	{
@@ -56,6 +57,14 @@ namespace VT1Lib
 				}
 				ctl.set_ColWidth(c, width);
 			}
+			// The last column (the codes' messages, written later) takes what the grid has left, as in
+			// InformationBaseView.
+			int rest = MSFlexGridUtil.ConvertToTwip(this, ctl.Width - SystemInformation.VerticalScrollBarWidth - SystemInformation.Border3DSize.Width * 2);
+			for (int c = 0; c < ctl.Cols - 1; c++)
+			{
+				rest -= ctl.get_ColWidth(c);
+			}
+			ctl.set_ColWidth(ctl.Cols - 1, Math.Max(ctl.get_ColWidth(ctl.Cols - 1), rest));
 			ctl.Row = ctl.FixedRows;
 			ctl.Col = ctl.FixedCols;
 		}
