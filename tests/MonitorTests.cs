@@ -301,7 +301,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 		}
 
 		// J44: View > Information (AR): checking the box polls the present information word, whose warning bits
-		// light their lamps, and reads the information history into the grid.
+		// light their lamps, and reads the information history into the grid, each word with its message.
 		[Fact]
 		public void InformationViewShowsTheWarningsAndTheirHistory()
 		{
@@ -312,6 +312,8 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 				var grid = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First(c => c.Name == "InfoGrid"));
 				GoOnline(check);
 				Assert.Equal("00000011|00000002|00000000", TheProgram.OnUi(() => string.Join("|", Enumerable.Range(1, 3).Select(r => grid.get_TextMatrix(r, 1)))));
+				// Each word's message beside it: 0x2 is the overload warning alone; 0x11 and 0 are no one warning.
+				Assert.Equal("|Overload warning|", TheProgram.OnUi(() => string.Join("|", Enumerable.Range(1, 3).Select(r => grid.get_TextMatrix(r, 2)))));
 				Color on = ColorManager.GetInstance().GetProperty("SignalOn");
 				string lit = "";
 				for (int i = 0; i < 20 && lit == ""; i++) {

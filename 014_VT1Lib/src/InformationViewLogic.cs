@@ -3,15 +3,20 @@ using MEXE02CommonLib;
 namespace VT1Lib
 {
     /// <summary>
-    /// Information history in a grid: the history values as CommuErrorViewLogic shows them, and
-    /// each row's value kept as that row's information code (shown for the selected row by
-    /// CodeInformationViewLogicImpl).
+    /// Information history in a grid: the history values as CommuErrorViewLogic shows them, each
+    /// with its code manager's message in the column after it, and each row's value kept as that
+    /// row's information code (shown for the selected row by CodeInformationViewLogicImpl).
     /// </summary>
     public class InformationViewLogic : CommuErrorViewLogic
     {
         public InformationViewLogic(CmdDataManagerImpl dataMan, CodeManager codeMan, InformationViewDataManager vdataMan)
             : base(dataMan, codeMan, vdataMan)
         {
+        }
+
+        public override bool AddHistoryTable(string cmdKey, int row, int col, int decimalplaces, string format)
+        {
+            return base.AddHistoryTable(cmdKey, row, col, decimalplaces, format) && AddCodeMessageTable(cmdKey, row, col + 1);
         }
 
         public override bool Update(object ctrl)
