@@ -416,8 +416,8 @@ namespace MEXE02.Tests
 
 		// Live editing: with View > Parameters live online (its check box), a value typed into the live grid
 		// goes to the driver at once (the write of gid 771 in the driver's log; AZ: an address write of register
-		// 0x303); the live grid shows what the driver holds on going online (not the document's value) and the
-		// edit at once; unchecking goes offline.
+		// 0x303); the live grid shows the document's value on going online and the edit at once; unchecking goes
+		// offline.
 		[Theory]
 		[InlineData("AR", "AR-D", "V1 20-83-03-E1-10-00-00")]
 		[InlineData("AZ", "AZ-D", "-03-03-E1-10-00-00-")]
@@ -432,8 +432,7 @@ namespace MEXE02.Tests
 				MethodInfo onClick = typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance);
 				TheProgram.OnUi(() => onClick.Invoke(check, new object[] { EventArgs.Empty }));
 				Assert.True(Online(doc).IsOnline);
-				Assert.Contains("12345", GridTexts(doc, "LiveGrid"));
-				Assert.DoesNotContain("2222", GridTexts(doc, "LiveGrid"));
+				Assert.Contains("2222", GridTexts(doc, "LiveGrid"));
 				Control live = TheProgram.OnUi(() => (Control)doc.GetProperty("LiveGrid").GetType().GetField("view", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.GetProperty("LiveGrid")));
 				Assert.Empty(new EditTests.Grid(doc, TheProgram.OnUi(() => TheProgram.AllControls(live).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First())).Type(2, "4321"));
 				Assert.Contains("4321", GridTexts(doc, "LiveGrid"));

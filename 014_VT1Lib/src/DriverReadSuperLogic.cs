@@ -17,7 +17,6 @@ namespace VT1Lib
 		private NvLogic				nvLgc;			//ＮＶロジック
 		private NvLogic				shNvLgc;		//ＮＶロジック(シャットダウン用)
 		private OnlineDataManageLogic onlineDataManLgc;
-		private UploadLogic			uplLgc;			// optional: the driver's values into the online data
 		private int					lastError;		//エラーコード
 
 		/// <summary>
@@ -38,7 +37,6 @@ namespace VT1Lib
 			LgcTbl.Add("NvLogic",new SetLogic(SetNvLgc));
 			LgcTbl.Add("OnlineDataManageLogic",new SetLogic(SetOnDataManLgc));
 			LgcTbl.Add("ShutDownNvLogic",new SetLogic(SetShNvLgc));
-			LgcTbl.Add("UploadLogic",new SetLogic(SetUplLgc));
 
 			commuCommonLgc= new CommuCommonLogic(protMan);
 		}
@@ -111,12 +109,6 @@ namespace VT1Lib
 				lastError=onlineDataManLgc.LastError;			//エラーコード
 				return false;
 			}
-			// With an upload logic the online data then shows what the driver holds after the reload.
-			if(uplLgc!=null && !onlineDataManLgc.ReflectionDriverData(uplLgc))
-			{
-				lastError=onlineDataManLgc.LastError;
-				return false;
-			}
 
 			return true;
 		}
@@ -144,10 +136,6 @@ namespace VT1Lib
 		private void SetShNvLgc(object o) 
 		{
 			shNvLgc=(NvLogic)o;
-		}
-		private void SetUplLgc(object o)
-		{
-			uplLgc=(UploadLogic)o;
 		}
 
 		private int GetLastError(int errorCode)

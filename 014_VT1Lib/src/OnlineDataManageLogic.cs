@@ -106,41 +106,6 @@ namespace VT1Lib
             return valid;
         }
         //***************************
-        // Driver → Online: the values the driver holds, read by the upload logic behind its progress
-        // dialog, into the online data without a write (as ReflectionOfflineData puts the offline ones)
-        public virtual bool ReflectionDriverData(UploadLogic uplLgc)
-        {
-            lastError = 0;
-            OnlineDataManager onlineDataMan_DataManager = (OnlineDataManager)this.onlineDataMan.GetDataManager();
-            ArrayList datas = new ArrayList();
-            foreach (int gid in this.onlineDataMan.GetGidList())
-            {
-                datas.Add(onlineDataMan_DataManager.GetData(gid));
-            }
-            if (!uplLgc.Upload((Data[])datas.ToArray(typeof(Data))))
-            {
-                this.lastError = uplLgc.LastError;
-                return false;
-            }
-            DialogResult result = uplLgc.GetDialog().ShowDialog(ErrorMessageManager.GetErrorMessageManager().OwnerWindow);
-            uplLgc.ClearWriteMultiCommand();
-            if (result != DialogResult.OK)
-            {
-                this.lastError = uplLgc.LastError;
-                return false;
-            }
-            ArrayList viewManList = new ArrayList();
-            viewManList.Add(this.onlineDataMan.ViewManager);
-            onlineDataMan_DataManager.IsWriteDisable = true;
-            bool valid = updateLgc.Update(onlineDataMan_DataManager, uplLgc.GetUploadData(), viewManList);
-            onlineDataMan_DataManager.IsWriteDisable = false;
-            if (!valid)
-            {
-                this.lastError = updateLgc.LastError;
-            }
-            return valid;
-        }
-        //***************************
         public virtual bool ReflectionOnlineData() // Online→Offline
         {
             ArrayList dataItemList;
