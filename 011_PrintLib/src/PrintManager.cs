@@ -140,9 +140,7 @@ namespace PrintLib
 
                 int hm_x = marginManager.HardMargin_X;
                 int hm_y = marginManager.HardMargin_Y;
-                // The page as .NET's Bounds gives it, from the paper size and orientation (Mono's Bounds leaves the margins out).
-                PageSettings pageSettings = printDocument.PrintDocument.DefaultPageSettings;
-                Rectangle RPD = pageSettings.Landscape ? new Rectangle(0, 0, pageSettings.PaperSize.Height, pageSettings.PaperSize.Width) : new Rectangle(0, 0, pageSettings.PaperSize.Width, pageSettings.PaperSize.Height);
+                Rectangle RPD = PageBounds(printDocument.PrintDocument.DefaultPageSettings);
 
                 // The margins and hard margins on both sides are taken from the page bounds, for
                 // example width 850 with hard margin 15 and margins 100 each gives 850 - (30 +
@@ -180,9 +178,7 @@ namespace PrintLib
             // document.
             int hm_x = marginManager.HardMargin_X;
             int hm_y = marginManager.HardMargin_Y;
-            // The page as .NET's Bounds gives it, from the paper size and orientation (Mono's Bounds leaves the margins out).
-            PageSettings pageSettings = printDocument.PrintDocument.DefaultPageSettings;
-            Rectangle RPD = pageSettings.Landscape ? new Rectangle(0, 0, pageSettings.PaperSize.Height, pageSettings.PaperSize.Width) : new Rectangle(0, 0, pageSettings.PaperSize.Width, pageSettings.PaperSize.Height);
+            Rectangle RPD = PageBounds(printDocument.PrintDocument.DefaultPageSettings);
 
             PrintableArea = new Rectangle(marginManager.PrintMargin.Left, marginManager.PrintMargin.Top,
                     RPD.Width - ((hm_x * 2) + marginManager.PrintMargin.Left + marginManager.PrintMargin.Right),
@@ -390,6 +386,15 @@ namespace PrintLib
         /// <summary>
         /// 印刷するページ要素を作成する
         /// </summary>
+        /// <summary>
+        /// The page as .NET's PageSettings.Bounds gives it, from the paper size and orientation
+        /// (Mono's Bounds leaves the margins out).
+        /// </summary>
+        private static Rectangle PageBounds(PageSettings pageSettings)
+        {
+            return pageSettings.Landscape ? new Rectangle(0, 0, pageSettings.PaperSize.Height, pageSettings.PaperSize.Width) : new Rectangle(0, 0, pageSettings.PaperSize.Width, pageSettings.PaperSize.Height);
+        }
+
         private bool CreatePrintDataAll()
         {
             LastError = 0;
