@@ -384,9 +384,6 @@ namespace PrintLib
         }
 
         /// <summary>
-        /// 印刷するページ要素を作成する
-        /// </summary>
-        /// <summary>
         /// The page as .NET's PageSettings.Bounds gives it, from the paper size and orientation
         /// (Mono's Bounds leaves the margins out).
         /// </summary>
@@ -395,6 +392,9 @@ namespace PrintLib
             return pageSettings.Landscape ? new Rectangle(0, 0, pageSettings.PaperSize.Height, pageSettings.PaperSize.Width) : new Rectangle(0, 0, pageSettings.PaperSize.Width, pageSettings.PaperSize.Height);
         }
 
+        /// <summary>
+        /// 印刷するページ要素を作成する
+        /// </summary>
         private bool CreatePrintDataAll()
         {
             LastError = 0;

@@ -19,7 +19,7 @@ namespace VT1Lib
         /// <summary>
         /// ドキュメントインタフェース
         /// </summary>
-        private IDocument doc;
+        protected IDocument doc;
 
         /// <summary>
         /// コンストラクタ

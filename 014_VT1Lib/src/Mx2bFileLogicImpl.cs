@@ -10,8 +10,6 @@ namespace VT1Lib
     /// </summary>
     public class Mx2bFileLogicImpl : Mx2aFileLogicImpl
     {
-        protected IDocument doc;
-
         public Mx2bFileLogicImpl()
         {
         }
@@ -19,7 +17,6 @@ namespace VT1Lib
         public Mx2bFileLogicImpl(IDocument doc)
             : base(doc)
         {
-            this.doc = doc;
         }
 
         protected override void SetHeaderItem(HeaderItem hi, Stream fs)
