@@ -96,7 +96,7 @@ namespace BitmapResourceLib
 			// key string.
 			splashLocalizeImageStrList.Add("Japanese",SplashJ.Image);
 			splashLocalizeImageStrList.Add("English",SplashE.Image);
-			splashLocalizeImageStrList.Add("Chinese-Simplifired",SplashB.Image);
+			splashLocalizeImageStrList.Add("Chinese-Simplified",SplashB.Image);
 			splashLocalizeImageStrList.Add("Chinese-Traditional",SplashC.Image);
 			splashLocalizeImageStrList.Add("Korean",SplashK.Image);
 			imageStrListTable.Add("Splash",splashLocalizeImageStrList);
