@@ -894,7 +894,7 @@ namespace EditLib
                     cinfo.Min = int_min;
                     cinfo.Max = int_max;
 
-                    if (cinfo is ICellDisplayDigits)
+                    if (!numdigits.Equals("") && cinfo is ICellDisplayDigits)
                     {
                         ((ICellDisplayDigits)cinfo).NumDigits = Convert.ToInt32(numdigits);
                     }
