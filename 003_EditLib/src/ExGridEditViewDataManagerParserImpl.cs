@@ -271,9 +271,8 @@ namespace EditLib
                 return false;
             }
 
-            // Assumes the root element directly follows the XML declaration; no other node may
-            // come first.
-            XmlElement dataElement = (XmlElement)doc.FirstChild.NextSibling;
+            // The root element is taken as the mode data, whatever nodes come before it.
+            XmlElement dataElement = doc.DocumentElement;
             if (dataElement.LocalName != "data")
             {
                 SetLastError(289);
