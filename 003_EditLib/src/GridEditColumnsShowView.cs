@@ -724,9 +724,12 @@ namespace EditLib
             for (int i = 0; i < axMSFlexGrid1.Cols; i++)
             {
                 // Only keys saved in this call or an earlier one are read. If the grid grows past
-                // every column ever saved, the key is missing and the indexer throws.
-                int width = colWidthTable[i];
-                axMSFlexGrid1.set_ColWidth(i, width);
+                // every column ever saved, the new column keeps its default width.
+                int width;
+                if (colWidthTable.TryGetValue(i, out width))
+                {
+                    axMSFlexGrid1.set_ColWidth(i, width);
+                }
             }
 
             //文字揃えの采配
@@ -741,8 +744,11 @@ namespace EditLib
                 else
                 {
                     //通常列の文字揃えを采配
-                    short colAlign = gridAlignment[i];
-                    axMSFlexGrid1.set_ColAlignment(i, colAlign);
+                    short colAlign;
+                    if (gridAlignment.TryGetValue(i, out colAlign))
+                    {
+                        axMSFlexGrid1.set_ColAlignment(i, colAlign);
+                    }
                 }
             }
 
