@@ -1100,7 +1100,7 @@ namespace EditLib
                     {
                         // A cell without a cell object exports a white background, whatever the
                         // grid shows.
-                        if ((CellInfo)this.viewDataMan.GetCellObject(i, ii) == null)
+                        if (i < this.axMSFlexGrid1.FixedCols || ii < this.axMSFlexGrid1.FixedRows || (CellInfo)this.viewDataMan.GetCellObject(i - this.axMSFlexGrid1.FixedCols, ii - this.axMSFlexGrid1.FixedRows) == null)
                         {
                             col = Color.White;
                         }
