@@ -128,9 +128,8 @@ namespace EditLib {
         /// 失敗した時にfalseを返します。</returns>
         public virtual bool Paste(string[] setStr, int row, uint[] col, uint[] gidTbl,
             IGridEditViewMan editViewMan) {
-            // flg marks whether any enabled cell in the row received data. item.Val starts at the
-            // DataItem default before assignment, so this is not a comparison with the stored
-            // value.
+            // flg marks whether any enabled cell in the row received a value that differs from
+            // the stored value.
             bool flg = false;
             ArrayList dataItemList = new ArrayList();
             ArrayList setRowList = new ArrayList();
@@ -149,7 +148,7 @@ namespace EditLib {
                         lastError = ((CellInfo)obj).LastError;
                         return false;
                     }
-                    if (item.Val != iConverted) {
+                    if (editDataMan.GetValue(item.Gid) != iConverted) {
                         flg = true;
                     }
                     item.Val = iConverted;
