@@ -268,9 +268,7 @@ namespace EditLib
 
                 if (!strRelationIds.Equals(""))
                 {
-                    // The attribute looked up here is spelled "relationIds", with a capital I,
-                    // while the presence check above reads "relationids".
-                    toprel = util.MakeArray(element, "relationIds")[0];
+                    toprel = util.MakeArray(element, "relationids")[0];
                 }
                 else
                 {
@@ -561,7 +559,7 @@ namespace EditLib
 
                 if (!strRelationIds.Equals(""))
                 {
-                    toprel = util.MakeArray(element, "relationIds")[0];
+                    toprel = util.MakeArray(element, "relationids")[0];
                 }
                 else
                 {
@@ -808,7 +806,7 @@ namespace EditLib
 
                 if (!strRelationIds.Equals(""))
                 {
-                    toprel = util.MakeArray(element, "relationIds")[0];
+                    toprel = util.MakeArray(element, "relationids")[0];
                 }
                 else
                 {
@@ -853,8 +851,8 @@ namespace EditLib
                     ((IRelationCell)cell).RelationValue = rdata;
                     ((IRelationCell)cell).SetController(relCon);
 
-                    // numdigits is not in the required-attribute check above, but here it is
-                    // parsed and applied to every hex cell without a presence test.
+                    // numdigits is not in the required-attribute check above, but a hex cell needs
+                    // it (at least one digit), so a missing one fails the parse here with 864.
                     int digits = util.Int32ParseHex(strNumDigits);
                     ((ICellDisplayDigits)cell).NumDigits = digits;
 
