@@ -247,10 +247,15 @@ namespace EditLib
             string[] lineDatas = null;
             string[] cellDatas = null;
             ConvertUtil.SplitLineData(textData, ref lineDatas);
-            // An empty input leaves cellDatas null, and cellDatas.Length below would then throw.
+            // An empty input leaves cellDatas null, so it is rejected before cellDatas.Length is read.
             if (lineDatas.Length != 0)
             {
                 ConvertUtil.SplitSeparateData(lineDatas[0], ref cellDatas);
+            }
+            else
+            {
+                SetLastError((int)(ErrorType.FUNC_ERROR_NONCORRESPOND));
+                return false;
             }
             maxCols = cellDatas.Length;
             maxRows = lineDatas.Length;
