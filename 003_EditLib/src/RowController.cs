@@ -71,8 +71,7 @@ namespace EditLib
 
         /// <summary>
         /// The edited column uses the isDefault passed in by the caller, so its new state counts
-        /// before the cell itself is read. Unlike IsDefault, this check does not skip disabled
-        /// cells.
+        /// before the cell itself is read. Like IsDefault, this check skips disabled cells.
         /// </summary>
         public void UpdateIsDefault(int row, int col, bool isDefault, AxMSFlexGrid axMSFlexGrid)
         {
@@ -82,7 +81,7 @@ namespace EditLib
                 if(c != col)
                 {
                     object obj = vdataMan.GetCellObject(c, row);
-                    if (obj is CellInfo)
+                    if (obj is CellInfo && ((CellInfo)obj).Enable)
                     {
                         target_isDefault &= ((CellInfo)obj).IsDefault;
                     }
