@@ -48,7 +48,7 @@ namespace EditLib
             {
                 return null;
             }
-            if (Override || data != value)
+            if ((Override || data != value) && !unrelationValues.Contains(value))
             {
                 return GetRelationCellDataItemCore();
             }
