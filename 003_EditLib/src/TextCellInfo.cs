@@ -341,6 +341,7 @@ namespace EditLib
                 return true;
             }
 
+            lastError = 0;
             this.UpdateViewText();
 
             if (lastError != 0)
