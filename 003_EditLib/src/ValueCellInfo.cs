@@ -404,6 +404,11 @@ namespace EditLib
                     }
                     var sInvalidValue = (split.Length >= 1 ) ? split[0] : "";
                     var lInvalidValue = (split.Length >= 2) ? split[1] : "";
+                    if (sInvalidValue.Equals("") && !lInvalidValue.Equals(""))
+                    {
+                        sInvalidValue = invalidRange;
+                        lInvalidValue = invalidRange;
+                    }
                     // Bounds are compared to the scaled integer, so they use the same units as min
                     // and max.
                     int.TryParse(lInvalidValue, out sValue);
