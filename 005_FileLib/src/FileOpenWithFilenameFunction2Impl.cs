@@ -64,7 +64,17 @@ namespace FileLib
 
             // ディレクトリ権限確認
             DirectoryInfo dirInfo = new DirectoryInfo(filePathname);
-            System.Security.AccessControl.DirectorySecurity dirsec = dirInfo.GetAccessControl();
+            System.Security.AccessControl.DirectorySecurity dirsec = null;
+            try
+            {
+                dirsec = dirInfo.GetAccessControl();
+            }
+            catch (Exception)
+            {
+                SetLastError(ErrorMessageManager.MAJOR_OPEN_FAILED);
+                ErrorProcess(fs, doc);
+                return false;
+            }
 
             System.Security.AccessControl.AuthorizationRuleCollection dirarc =
                 dirsec.GetAccessRules(true, true, typeof(System.Security.Principal.SecurityIdentifier));
