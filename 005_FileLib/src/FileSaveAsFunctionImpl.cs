@@ -206,9 +206,8 @@ namespace FileLib
 			FileStream fs = null;
 			try
 			{
-				// FileMode.Create truncates the existing file at once, so a file that passes this
-				// check is left empty until it is saved.
-				fs = new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
+				// FileMode.Open checks write access without changing the existing file's contents.
+				fs = new FileStream(filePath, FileMode.Open, FileAccess.ReadWrite, FileShare.Read);
 			}
 			catch (IOException)
 			{
@@ -328,9 +327,8 @@ namespace FileLib
                 }
                 else
                 {
-                    // The old stream is closed before the new one is created, so the document
-                    // keeps no stream if creation fails.
-                    fileMan.CloseFileStream();
+                    // The old stream is kept until the save succeeds, so the document still
+                    // holds it if creation or the save fails.
                     fs = FileUtil.CreateFileStream(filePath, FileMode.Create, FileAccess.ReadWrite);
                     if (fs == null)
                     {
@@ -338,21 +336,24 @@ namespace FileLib
                         ErrorProcess(fs, filePath, isNewFile);
                         return false;
                     }
-                    fileMan.SetFileStream(fs);
                 }
 
                 ret = SaveFileStream(filePath, fs);
                 if (ret)
                 {
+                    if (doc.FilePath != filePath)
+                    {
+                        fileMan.CloseFileStream();
+                        fileMan.SetFileStream(fs);
+                    }
                     doc.FilePath = filePath;
                     doc.IsCanFileSave = true;
                     ((ClientWindowManager)doc.GetProperty("ClientWindowManager")).UpdateTitle();
                 }
                 else
                 {
-                    if (isNewFile)
+                    if (doc.FilePath != filePath)
                     {
-                        fileMan.CloseFileStream();
                         ErrorProcess(fs, filePath, isNewFile);
                     }
                     doc.IsCanFileSave = false;
