@@ -231,7 +231,7 @@ namespace FileLib
                 }
 
                 // The file is opened write-only, and is created if it does not exist.
-                fileStream = FileUtil.CreateFileStream(localFileName, FileMode.OpenOrCreate, FileAccess.Write);
+                fileStream = FileUtil.CreateFileStream(localFileName, FileMode.Create, FileAccess.Write);
 
                 if (fileStream == null)
                 {
