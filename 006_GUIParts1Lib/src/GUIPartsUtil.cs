@@ -225,73 +225,78 @@ namespace GUIParts1Lib
 			}
 
 			// The shared lock is taken only after the function is found; every path past this
-			// point reaches ReleaseMutex, except an exception thrown by the function, which leaves
-			// the lock held.
+			// point reaches ReleaseMutex, including an exception thrown by the function.
 			if ( !GetMutex() )
 			{
 				return false;
 			}
 
-			if ( func is IFunctionEx )
+			try
 			{
-				currentFunc = ( IFunctionEx )func;
-			}
-			if ( func is IFunctionEx2 )
-			{
-				if ( controlName != "" )
+				if ( func is IFunctionEx )
 				{
-					( ( IFunctionEx2 )func ).ControlName = controlName;
+					currentFunc = ( IFunctionEx )func;
 				}
-				if ( data != "" )
+				if ( func is IFunctionEx2 )
 				{
-					( ( IFunctionEx2 )func ).Value = data;
-				}
-			}
-			bool ret = false;
-			if ( func is IFunctionPrm )
-			{
-				ret = ( ( IFunctionPrm )func ).DoFunction( control );
-			}
-			else
-			{
-				ret = func.DoFunction();
-			}
-			if ( !ret )
-			{
-				// Only the first failure is recorded; later errors do not overwrite lastError
-				// until it is reset to zero.
-				if ( lastError == 0 )
-				{
-					// A failing function is assumed to implement ILastError; if it does not, the
-					// cast throws.
-					lastError = ( ( ILastError )func ).LastError;
-				}
-				if (errorNotifyCheck)
-				{
-
-					// The return value is replaced by the port check, so with errorNotifyCheck
-					// true a failed call can still return true when CheckPortError accepts the
-					// code.
-					ret = dataMan.CheckPortError( ( ( ILastError )func ).LastError );
-					if ( ret )
+					if ( controlName != "" )
 					{
-						viewMan.ErrorNotify( ( ( ILastError )func ).LastError );
-
+						( ( IFunctionEx2 )func ).ControlName = controlName;
 					}
-					else if ( func.BreakOperation )
+					if ( data != "" )
 					{
-						viewMan.ErrorNotify( ( ( ILastError )func ).LastError );
+						( ( IFunctionEx2 )func ).Value = data;
 					}
 				}
+				bool ret = false;
+				if ( func is IFunctionPrm )
+				{
+					ret = ( ( IFunctionPrm )func ).DoFunction( control );
+				}
+				else
+				{
+					ret = func.DoFunction();
+				}
+				if ( !ret )
+				{
+					// Only the first failure is recorded; later errors do not overwrite lastError
+					// until it is reset to zero.
+					if ( lastError == 0 )
+					{
+						// A failing function is assumed to implement ILastError; if it does not, the
+						// cast throws.
+						lastError = ( ( ILastError )func ).LastError;
+					}
+					if (errorNotifyCheck)
+					{
+
+						// The return value is replaced by the port check, so with errorNotifyCheck
+						// true a failed call can still return true when CheckPortError accepts the
+						// code.
+						ret = dataMan.CheckPortError( ( ( ILastError )func ).LastError );
+						if ( ret )
+						{
+							viewMan.ErrorNotify( ( ( ILastError )func ).LastError );
+
+						}
+						else if ( func.BreakOperation )
+						{
+							viewMan.ErrorNotify( ( ( ILastError )func ).LastError );
+						}
+					}
+				}
+				if ( currentFunc != null )
+				{
+					// currentFunc is exposed through CurrentFunc only while the function runs, and is
+					// cleared before the lock is released.
+					currentFunc = null;
+				}
+				return ret;
 			}
-			if ( currentFunc != null )
+			finally
 			{
-				// currentFunc is exposed through CurrentFunc only while the function runs, and is
-				// cleared before the lock is released.
-				currentFunc = null;
+				ReleaseMutex();
 			}
-			ReleaseMutex();
-			return ret;
 		}
 
 		private bool GetMutex()
