@@ -45,9 +45,9 @@ namespace Logger
                 CancellationToken ct = cancellation.Token;
 
 
-                // File.OpenWrite keeps existing content and starts at offset zero, so a shorter
-                // log leaves older bytes after it.
-                FileStream fileOutputStream = File.OpenWrite(Path.Combine(dirPath, logFileName));
+                // File.Create truncates any existing file, so no older bytes remain after the
+                // new log.
+                FileStream fileOutputStream = File.Create(Path.Combine(dirPath, logFileName));
                 using (PipeStream pipeClient = new AnonymousPipeClientStream(PipeDirection.In, pipeHandleAsString)) {
 
                     byte[] command = new byte[1];
