@@ -404,8 +404,8 @@ namespace MEXE02
         /// </comment>
         protected virtual bool ChildUpload(ISeries series, SystemItem system, int axis, bool useID)
         {
-            // Each call creates a new document. Every failure after this point closes its window
-            // through ErrorProcess so no half-set-up document stays open.
+            // Each call creates a new document. Every failure once its window manager is found
+            // closes its window through ErrorProcess so no half-set-up document stays open.
             IDocument doc = createDocLgc.CreateDocument(series, system, null);
             if (doc == null)
             {
@@ -418,7 +418,7 @@ namespace MEXE02
             ClientWindowManager clientWinMan = (ClientWindowManager)doc.GetProperty("ClientWindowManager");
             if (clientWinMan == null)
             {
-                ErrorProcess(0x189, clientWinMan);
+                SetLastError(0x189);
                 return false;
             }
 
