@@ -88,7 +88,12 @@ namespace MEXE02
 				return false;
 			}
 
-			((SetLogic)LgcTbl[key])(o);
+			SetLogic setLogic = (SetLogic)LgcTbl[key];
+			if(setLogic == null){
+				SetLastError(800);
+				return false;
+			}
+			setLogic(o);
 			return true;
 		}
 
@@ -375,7 +380,7 @@ namespace MEXE02
 			ClientWindowManager clientWinMan = (ClientWindowManager)doc.GetProperty("ClientWindowManager");
 			if(clientWinMan == null){
 				// 393 is 0x189, the same code the other function uses here.
-				ErrorProcess(393, clientWinMan);
+				SetLastError(393);
 
 				return false;
 			}
