@@ -6,7 +6,7 @@ using System.Windows.Forms;
 namespace MEXE02
 {
 	/// <summary>
-	/// Manages a single dialog form made from resources; the form is made once and then reused.
+	/// Manages a single dialog form made from resources; the form is made once and reused until the view is destroyed.
 	/// </summary>
 	public class SystemInformationDialogManagerImpl : IViewManager, IViewManagerEx2, IResourceData
 	{
@@ -79,11 +79,12 @@ namespace MEXE02
 		}
 
 		/// <summary>
-		/// Only closes the form; the reference is kept, so Create will not build a new form.
+		/// Closes the form and drops the reference, so Create will build a new form.
 		/// </summary>
 		public bool DestroyView()
 		{
 			createdForm.Close();
+			createdForm = null;
 			return true;
 		}
 
@@ -161,7 +162,7 @@ namespace MEXE02
 		/// </summary>
 		private bool Create()
 		{
-			// The form is built only on the first call; the resource manager must provide a
+			// The form is built only when none exists; the resource manager must provide a
 			// component named after this manager.
 			if (createdForm == null)
 			{
