@@ -483,35 +483,40 @@ namespace MEXE02CommonLib
 			//編集完了操作
 			FinishEditing();
 			// The flag drops click events that queue up while a slow function is still running. It
-			// is cleared only after LoadDoFunction returns, and an exception leaves it set, which
-			// blocks every later menu click.
+			// is cleared once LoadDoFunction returns or throws.
 			if(!activeButtonTask)
 			{
 				//ボタンが押されている間は、クリックイベントを無視するようにフラグを立てる。
 				//（比較的重たい処理が連続して走って、メニューアイテムのクリックイベントが積るのを防ぐ）
 				activeButtonTask = true;
-				string name = menuMan.GetFunctionName((MenuItem)sender);
+				try
+				{
+					string name = menuMan.GetFunctionName((MenuItem)sender);
 
-				// An empty name means the menu item maps to no function, and that is reported as
-				// error 613.
-				if(name.Equals(""))
-				{
-					//メニューアイテム非該当
-					errMesManager.SetError(GetLastError(613),
-						menuMan.LastError, MessageBoxButtons.OK);
+					// An empty name means the menu item maps to no function, and that is reported as
+					// error 613.
+					if(name.Equals(""))
+					{
+						//メニューアイテム非該当
+						errMesManager.SetError(GetLastError(613),
+							menuMan.LastError, MessageBoxButtons.OK);
+					}
+					else
+					{
+                        //ランチャーを明示的に隠す。
+                        launcherManager.HideLauncher();
+						// A function run from the tree's context menu acts on the right-clicked node's view.
+						IFunctionEx2 funcEx2 = doc.GetFunction(name) as IFunctionEx2;
+						if(funcEx2 != null && ((MenuItem)sender).Parent == contextMenu1
+							&& contextMenu1.SourceControl == treeView1 && treeViewMan.SelectViewManagerName != null)
+							funcEx2.Value = treeViewMan.SelectViewManagerName;
+						LoadDoFunction(name);
+					}
 				}
-				else
+				finally
 				{
-                    //ランチャーを明示的に隠す。
-                    launcherManager.HideLauncher();
-					// A function run from the tree's context menu acts on the right-clicked node's view.
-					IFunctionEx2 funcEx2 = doc.GetFunction(name) as IFunctionEx2;
-					if(funcEx2 != null && ((MenuItem)sender).Parent == contextMenu1
-						&& contextMenu1.SourceControl == treeView1 && treeViewMan.SelectViewManagerName != null)
-						funcEx2.Value = treeViewMan.SelectViewManagerName;
-					LoadDoFunction(name);
+					activeButtonTask = false;
 				}
-				activeButtonTask = false;
 			}
 		}
 
@@ -645,17 +650,18 @@ namespace MEXE02CommonLib
 				string regTreeViewVisible = regMan.GetRegistryValue(
 					"ClientWindow", "TreeViewVisible");
 				bool isVisibleTreeView = true;
-				if(regTreeViewVisible != null)
-					isVisibleTreeView = bool.Parse(regTreeViewVisible);
+				bool parsedVisible;
+				if(regTreeViewVisible != null && bool.TryParse(regTreeViewVisible, out parsedVisible))
+					isVisibleTreeView = parsedVisible;
 				menuMan.SetMenuItemChecked("TreeViewVisibleFunction", isVisibleTreeView);
 				//GetSplitContainerControlVisibleとpanelの種類を逆に与える。
 				SetSplitContainerControlVisible("splitContainer1", "panel1", !isVisibleTreeView);
 
 				// TreeViewの幅を設定
 				string widthString = regMan.GetRegistryValue("ClientWindow", "TreeViewWidth");
-				if(widthString != null)
+				int width;
+				if(widthString != null && int.TryParse(widthString, out width))
 				{
-					int width = int.Parse(widthString);
 					splitContainer1.SplitterDistance = width;
 				}
 
@@ -666,9 +672,9 @@ namespace MEXE02CommonLib
 				// and window state are shared by all windows.
 				string heightString = regMan.GetRegistryValue(classifier +
 					"ClientWindow", "TreeViewHeight");
-				if(heightString != null)
+				int height;
+				if(heightString != null && int.TryParse(heightString, out height))
 				{
-					int height = int.Parse(heightString);
 					splitContainer2.SplitterDistance = height;
 				}
 
