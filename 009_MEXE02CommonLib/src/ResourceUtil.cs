@@ -119,7 +119,7 @@ namespace MEXE02CommonLib
                                     combo.Items.Add(str3);
                                 }
                             }
-                            if (selectedIndex != -1)
+                            if (selectedIndex != -1 && selectedIndex < combo.Items.Count)
                             {
                                 combo.SelectedIndex = selectedIndex;
                             }
@@ -141,26 +141,26 @@ namespace MEXE02CommonLib
                         {
                             NumericUpDown numeric = (NumericUpDown)current;
                             string str6 = ConvrtText((string)table["Maximum"]);
-                            // Break leaves the whole while loop, not only this control, so a bad
-                            // Maximum or Minimum stops processing of every later sibling.
-                            // TextNumberCheck also throws on a null string, so both keys must be
-                            // present.
-                            if (!TextNumberCheck(str6))
+                            // A bad or missing Maximum or Minimum skips the remaining range
+                            // settings of this control only; the common properties below and
+                            // later siblings are still processed. TextNumberCheck throws on a
+                            // null string, so a missing key is tested first.
+                            if (str6 == null || !TextNumberCheck(str6))
                             {
-                                break;
+                                goto CommonProperties;
                             }
                             string str7 = ConvrtText((string)table["Minimum"]);
-                            if (!TextNumberCheck(str7))
+                            if (str7 == null || !TextNumberCheck(str7))
                             {
-                                break;
+                                goto CommonProperties;
                             }
                             decimal num2 = decimal.Parse(str6);
                             decimal num3 = decimal.Parse(str7);
-                            // Maximum must be strictly greater than Minimum, otherwise processing
-                            // of the remaining siblings stops as well.
+                            // Maximum must be strictly greater than Minimum, otherwise the range
+                            // settings of this control are skipped as well.
                             if (num2 <= num3)
                             {
-                                break;
+                                goto CommonProperties;
                             }
                             // Maximum is set before Minimum. NumericUpDown raises Minimum when a
                             // smaller Maximum is assigned, so this order avoids clamping when the
@@ -255,6 +255,7 @@ namespace MEXE02CommonLib
                                 }
                             }
                         }
+                        CommonProperties:
                         if (table["Visible"] != null)
                         {
                             try
