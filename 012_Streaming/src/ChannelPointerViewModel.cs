@@ -204,11 +204,11 @@ namespace Streaming
         }
 
         /// <summary>
-        /// Writes the field directly, so TriggerEnabledChanged is not raised from here.
+        /// Goes through the property, so TriggerEnabledChanged is raised when the value changes.
         /// </summary>
         public void UpdateTriggerEnabled(bool enabled)
         {
-            triggerEnabled = enabled;
+            TriggerEnabled = enabled;
         }
 
         public void UpdateBaseLine(WaveLocation location)
