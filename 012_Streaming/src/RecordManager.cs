@@ -206,6 +206,10 @@ namespace Streaming
 
         internal void Delete()
         {
+            if (record == null)
+            {
+                return;
+            }
             record.Delete();
             // After delete there is no record until CreateNewRecord runs again.
             record = null;
