@@ -43,6 +43,10 @@ namespace Streaming
                 {
                     time.Dequeue();
                 }
+                if (heep.Count > heepCount)
+                {
+                    heep.Dequeue();
+                }
             }
         }
 
@@ -84,7 +88,7 @@ namespace Streaming
 
         internal void SnapShot()
         {
-            lock (this)
+            lock (time)
             {
                 // Data is right-aligned: with 256 slots and 100 samples, StartIndex is 156 and
                 // indices 156 to 255 are filled. Slots before StartIndex keep what an earlier
