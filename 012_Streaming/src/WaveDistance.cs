@@ -62,7 +62,7 @@ namespace Streaming
             innerValue += StepsPerDivision;
             // Moves past the next boundary and then drops the remainder, e.g. 23 goes to 33 then
             // 30; an exact 20 goes to 30.
-            innerValue -= Math.Abs(innerValue % StepsPerDivision);
+            innerValue = StepsPerDivision * Division;
         }
 
         public void GoStep()
