@@ -57,8 +57,8 @@ namespace Streaming
         }
 
         /// <summary>
-        /// Reapplies the clamp for the remembered side and always raises Moved; the flags are never
-        /// reset.
+        /// Reapplies the clamp for the remembered side and always raises Moved; Round itself does not
+        /// reset the flags.
         /// </summary>
         internal void Round()
         {
@@ -248,6 +248,8 @@ namespace Streaming
             // The offset is added in steps, then clamped to the grid with the side flagged.
             int max = MaxDivision * StepsPerDivision;
             int min = 0;
+            IsOver = false;
+            IsLower = false;
 
             if (curV > max)
             {
