@@ -129,6 +129,7 @@ namespace ToolsLib
                 // Hashtable.
                 if (!statusBarMan.SetOnline(statusBarTxt, GetLastError(0)))
                 {
+                    retval = false;
                     lastError = statusBarMan.LastError;
                     statusBarMan.SetOffline();
                 }
