@@ -98,6 +98,7 @@ namespace VT1Lib
                             // No view manager means the data was read but cannot be shown, so this
                             // still counts as failure.
                             SetLastError(5394);
+                            ret = false;
                         }
                         else
                         {
