@@ -85,6 +85,7 @@ namespace VT1Lib
             {
                 messageSubject = confirmingMessageCodeTable[SUBFUNC_FAIL];
                 lastError = GetSwapLastError(axisBnakMan.LastError);
+                onlineModeManager.RequestOffline(false);
                 return false;
             }
 
@@ -106,6 +107,7 @@ namespace VT1Lib
             else if (!backupLogic.Backup(accessKey, writeKey, selectedInfo))
             {
                 lastError = GetSwapLastError(backupLogic.LastError);
+                driveManagerLogic.PermissionDrive(selectedInfo);
                 failedFlg = true;
             }
             else if (!driveManagerLogic.PermissionDrive(selectedInfo))
