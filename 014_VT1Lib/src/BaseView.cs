@@ -347,7 +347,7 @@ namespace VT1Lib
 					// paints that page below the view.
 					if (ctrl.TabIndex != 0)
 					{
-						y = y + ctrl.Parent.Bottom + ctrl.Parent.Location.Y;
+						y = y + this.Height - getGridLocationY(ctrl.Parent, 0, ctlName);
 						y = y + ctrl.Parent.Height * (ctrl.TabIndex - 1);
 					}
 				}
