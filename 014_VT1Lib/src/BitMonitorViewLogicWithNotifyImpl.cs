@@ -113,8 +113,8 @@ namespace VT1Lib
 		#region INotifyReceiver メンバ
 
 		/// <summary>
-		/// A true notification arms the delay. A false one cancels forwarding but does not stop a
-		/// running timer, so a pending elapse can still set isTimeUp.
+		/// A true notification arms the delay. A false one cancels forwarding and stops a
+		/// running timer.
 		/// </summary>
 		public void Notify(bool notifyStatus, object optionalInfo)
 		{
@@ -124,6 +124,7 @@ namespace VT1Lib
 			}
 			else
 			{//通知が成立していないのでフラグをＯＦＦにしている
+				delayTimer.Stop();
 				isTimeUp = false;
 			}
 		}
