@@ -16,42 +16,47 @@ namespace VT1Lib
 		}
 
 		/// <summary>
-		/// The V1 protocol falls back to the base behaviour. Other versions take the mode index
-		/// from the single receive address of cmdKey, optionally remapped through swapdataTable.
+		/// With the V1 protocol the mode index is the response data of cmdKey, as in the base class,
+		/// whose own view-data manager is null here. Other versions take it from the single receive
+		/// address of cmdKey. Either index is optionally remapped through swapdataTable.
 		/// </summary>
 		public override bool ChangeResource()
 		{
 			ProtocolManager2Impl pMan = (ProtocolManager2Impl)(MEXE02CommonLib.IProtocolManager)this.doc.GetProperty("ProtocolManager");
-			if(pMan.ProtocolVersion == "V1")
-			{
-				return base.ChangeResource();
-			}
-			//V2でないと動かない
 			this.lastError = 0;
 
-			CommandData2 commandData = pMan.GetCommandData2(this.cmdKey);
-			if(commandData == null)
+			int index;
+			if(pMan.ProtocolVersion == "V1")
 			{
-				SetLastError(5154);
-				return false;
+				index = pMan.GetCommandData(this.cmdKey).ResData;
 			}
-
-			System.Collections.ArrayList addressKeyList = commandData.GetMapAddressKeyArray();  //受信アドレス取得
-			// Exactly one mapped address is required; zero or several is reported as error 5745.
-			if(addressKeyList == null || addressKeyList.Count != 1)
+			else
 			{
-				SetLastError(5745);
-				return false;
-			}
+				//V2でないと動かない
+				CommandData2 commandData = pMan.GetCommandData2(this.cmdKey);
+				if(commandData == null)
+				{
+					SetLastError(5154);
+					return false;
+				}
 
-			AddressItem addresitem = pMan.GetAddressItem((string)addressKeyList[0]);
-			if(addresitem == null)
-			{
-				SetLastError(5745);
-				return false;
-			}
+				System.Collections.ArrayList addressKeyList = commandData.GetMapAddressKeyArray();  //受信アドレス取得
+				// Exactly one mapped address is required; zero or several is reported as error 5745.
+				if(addressKeyList == null || addressKeyList.Count != 1)
+				{
+					SetLastError(5745);
+					return false;
+				}
 
-			int index = addresitem.Data;
+				AddressItem addresitem = pMan.GetAddressItem((string)addressKeyList[0]);
+				if(addresitem == null)
+				{
+					SetLastError(5745);
+					return false;
+				}
+
+				index = addresitem.Data;
+			}
 			// Values without a swapdata entry are used unchanged as the mode index.
 			if(swapdataTable.ContainsKey(index))
 			{
