@@ -68,6 +68,10 @@ namespace VT1Lib
                 // 2, and both 1 gives mode 3. This assumes each Data value is 0 or 1.
                 int changedMode = addrItem1.Data << 1;
                 changedMode += addrItem2.Data;
+                if (swapdataTable.ContainsKey(changedMode))
+                {
+                    changedMode = (int)swapdataTable[changedMode];
+                }
 
                 ret = resMan.ChangeMode(changedMode);
                 if (ret == false)
