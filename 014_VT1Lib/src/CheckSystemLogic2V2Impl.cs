@@ -201,12 +201,12 @@ namespace VT1Lib
                 {
                     chkSysPid = system.Pid;
                     chkSysSid = system.Sid;
-
-                    return true;
                 }
-
-                isSystemCheck = false;
-                isSeriesCheck = false;
+                else
+                {
+                    isSystemCheck = false;
+                    isSeriesCheck = false;
+                }
 
                 // A matching pid/sid in the document's mode list still counts as the same series,
                 // though the system check stays false.
