@@ -69,9 +69,8 @@ namespace VT1Lib
 
                     if (!(isSeriesCheck && isSystemCheck))
                     {
-                        // The lookup uses the connected IDs, unlike the base class, which uses the
-                        // header IDs.
-                        SystemItem system = doc.Series.GetSystem(chkSysPid, chkSysSid);
+                        // The lookup uses the header IDs, as in the base class.
+                        SystemItem system = doc.Series.GetSystem(connectLatestHeader.Pid, connectLatestHeader.Sid);
                         if (system != null)
                         {
                             if (!(system is SystemItem2))
