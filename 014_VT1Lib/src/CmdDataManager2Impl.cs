@@ -107,7 +107,7 @@ namespace VT1Lib
             if (cmdData2 != null)
             {
                 ArrayList list = cmdData2.GetMapAddressKeyArray();
-                if (list.Count > index && index >= 0)
+                if (list != null && list.Count > index && index >= 0)
                 {
                     string key = (string)list[index];
                     AddressItem addressItem = ((ProtocolManager2Impl)protMan).GetAddressItem(key);
