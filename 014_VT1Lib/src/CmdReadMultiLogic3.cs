@@ -238,10 +238,13 @@ namespace VT1Lib
             //エラー時
             if (result != 0)
             {
-                // The first error releases the waiting reader at once; responses that arrive later
-                // can still overwrite lastError before it is checked.
-                this.lastError = result;
-                this.manualEvent.Set();
+                // The first error releases the waiting reader at once; errors that arrive after
+                // the reader is released are ignored.
+                if (!this.manualEvent.WaitOne(0, false))
+                {
+                    this.lastError = result;
+                    this.manualEvent.Set();
+                }
                 return;
             }
 
