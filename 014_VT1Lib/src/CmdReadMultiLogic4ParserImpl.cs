@@ -235,7 +235,7 @@ namespace VT1Lib
                 }
 
                 CommandData2 cmdData = new CommandData2(
-                    new FullAddressWritePacketFormatterImpl(
+                    new FullAddressReadPacketFormatterImpl(
                     util.ByteParseHex(cmd)));
 
                 // Each mapped key is rewritten through the current bank before use, so it depends
