@@ -97,6 +97,7 @@ namespace VT1Lib
         /// </summary>
         public virtual bool ReadData() {
             resCount = 0;
+            lastError = (int)MEXE02ErrorCode.Success;
             cmdKey = (string [])commandKeyNameTable.ToArray(typeof(string));
             // Reset before sending, so a signal left from an earlier batch cannot release the wait
             // early.
