@@ -60,8 +60,11 @@ namespace VT1Lib
                     this.lastError = ((ILastError)(IFunction)synthesisObject).LastError;
                 }
             }
-            // This runs even when base.Parse failed, so a parse error can be overwritten by this
-            // check's outcome.
+            else
+            {
+                return false;
+            }
+            // This runs only when base.Parse succeeded.
             bool sts = ((CmdWriteFunctionWithNotifyBooleanImpl)this.synthesisObject).CheckSetParameter();
             if (sts == false)
             {
