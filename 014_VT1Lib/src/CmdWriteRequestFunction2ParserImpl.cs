@@ -43,8 +43,7 @@ namespace VT1Lib
             this.synthesisObject = new CmdWriteRequestFunction2Impl(onlineModeMan);
             this.util = new VT1ParserUtil(this.gm);
 
-            // A base parse failure does not stop registration; the function is still added under
-            // keyname below.
+            // A base parse failure stops registration; the function is not added under keyname.
             if (base.Parse(element) == true)
             {
                 if (((IAddLogic)(IFunction)this.synthesisObject).CheckSetLogic() == false)
@@ -52,6 +51,10 @@ namespace VT1Lib
                     this.lastError = ((ILastError)(IFunction)this.synthesisObject).LastError;
                     return false;
                 }
+            }
+            else
+            {
+                return false;
             }
 
             // The function is registered in the manager under keyname, and a duplicate or other
