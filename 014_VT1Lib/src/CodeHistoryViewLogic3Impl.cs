@@ -74,6 +74,7 @@ namespace VT1Lib
             ArrayList tmp = (ArrayList)cmdKeyTable["0"];
             CodeItem cd;
             ArrayList handles = new ArrayList();
+            ArrayList rows = new ArrayList();
             foreach(string key in tmp)
             {
                 // Only the lowest byte of the value is used as the code. BitConverter gives bytes
@@ -85,6 +86,11 @@ namespace VT1Lib
                 if(cd != null) 
                 {
                     handles.Add(cd);
+                    rows.Add(handles.Count);
+                }
+                else
+                {
+                    rows.Add(0);
                 }
             }
             // The list is handed over even when it is empty, so the history manager always
@@ -103,22 +109,27 @@ namespace VT1Lib
                 }
             }
 
-            // Columns 3 and 4 are written by key position, not by which codes were found. If codes
-            // were skipped above, these values can sit beside a different code.
+            // Columns 3 and 4 follow the rows that the codes above were written to. Values whose
+            // code was skipped are not shown.
+            int skipped = rows.Count - handles.Count;
             tmp = (ArrayList)cmdKeyTable["1"];
             for(int row = 1; row <= tmp.Count; row++)
             {
                 // Rows here run 1..Count, so group "1" must not have more keys than the grid has
                 // data rows.
+                int target = row <= rows.Count ? (int)rows[row - 1] : row - skipped;
+                if(target == 0) continue;
                 int obj = dataMan.GetValue((string)tmp[row - 1]);
-                ((AxMSFlexGrid)ctrl).set_TextMatrix(row, 3, obj.ToString());
+                ((AxMSFlexGrid)ctrl).set_TextMatrix(target, 3, obj.ToString());
             }
             // Same rule as group "1", but the values go into column 4.
             tmp = (ArrayList)cmdKeyTable["2"];
             for(int row = 1; row <= tmp.Count; row++)
             {
+                int target = row <= rows.Count ? (int)rows[row - 1] : row - skipped;
+                if(target == 0) continue;
                 int obj = dataMan.GetValue((string)tmp[row - 1]);
-                ((AxMSFlexGrid)ctrl).set_TextMatrix(row, 4, obj.ToString());
+                ((AxMSFlexGrid)ctrl).set_TextMatrix(target, 4, obj.ToString());
             }
 
             ((AxMSFlexGrid)ctrl).Row = ((AxMSFlexGrid)ctrl).FixedRows;
