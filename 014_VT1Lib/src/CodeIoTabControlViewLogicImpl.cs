@@ -40,8 +40,8 @@ namespace VT1Lib
 				{
 					// Key is ROW, row, COL, column, e.g. row 2, column "A" gives "ROW2COLA".
 					string key = CELLKEY_ROW + selectRow + CELLKEY_COL + col ;
-					// The stored value is parsed as hex; a missing key or non-hex text throws.
-					int data = Int32.Parse( (string)historyTbl[key], System.Globalization.NumberStyles.HexNumber );
+					// The stored value is parsed as hex; a missing key counts as all open, non-hex text throws.
+					int data = historyTbl[key] == null ? 0 : Int32.Parse( (string)historyTbl[key], System.Globalization.NumberStyles.HexNumber );
 					
 					string pos  = (string)ioTbl[ctl.Name] ;
                     // The button's position value is a bit index; e.g. position 3 tests 0x08 of
