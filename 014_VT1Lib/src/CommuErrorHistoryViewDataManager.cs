@@ -24,10 +24,9 @@ namespace VT1Lib
             // Reads the row currently selected in the grid.
             int row = msFlexGrid.Row;
             int subCode = 0;
-            if (historySubCodeTbl.Count > 0)
+            if (historySubCodeTbl.Count > 0 && historySubCodeTbl.Contains(row))
             {
-                // Returns 0 only when the table is empty. If it holds codes but none for this row,
-                // the null unbox throws.
+                // Returns 0 when the table is empty or holds no code for this row.
                 subCode = (int)historySubCodeTbl[row];
             }
             return subCode;
