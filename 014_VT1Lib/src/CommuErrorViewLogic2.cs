@@ -51,8 +51,15 @@ namespace VT1Lib
 
                 CodeItem item = this.codeMan.GetCodeItem(b[0]);
 
-                // item is dereferenced without a null check here, unlike in Update.
-                viewData = this.ConvertToViewData(item.Code, decimalplaces, format);
+                // When no item matches, the raw low byte is shown, as in Update.
+                if (item != null)
+                {
+                    viewData = this.ConvertToViewData(item.Code, decimalplaces, format);
+                }
+                else
+                {
+                    viewData = this.ConvertToViewData(b[0], decimalplaces, format);
+                }
                 if (lastError != 0)
                 {
                     return false;
@@ -79,7 +86,7 @@ namespace VT1Lib
 
                 this.vdataMan.AddHistoryCodeItem(row, item);
 
-                ((AxMSFlexGrid)ctrl).set_TextMatrix(row, col, item.Message);
+                ((AxMSFlexGrid)ctrl).set_TextMatrix(row, col, item != null ? item.Message : "");
             }
 
             return true;
