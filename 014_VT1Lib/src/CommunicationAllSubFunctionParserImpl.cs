@@ -129,12 +129,18 @@ namespace VT1Lib
             if (subFunc != null)
             {
                 // breakoperation defaults to false when absent; any other value than true or false
-                // makes Boolean.Parse throw.
+                // is reported as TagErrorBase + 2.
                 if (breakOperation.Equals(""))
                 {
                     breakOperation = "false";
                 }
-                subFunc.BreakOperation = Boolean.Parse(breakOperation);
+                bool bBreakOperation;
+                if (!Boolean.TryParse(breakOperation, out bBreakOperation))
+                {
+                    SetLastError(TagErrorBase + 2);
+                    return false;
+                }
+                subFunc.BreakOperation = bBreakOperation;
             }
             else
             {
