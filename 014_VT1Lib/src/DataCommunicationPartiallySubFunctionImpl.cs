@@ -129,7 +129,7 @@ namespace VT1Lib
                 return false;
             }
  
-            // On this path the drives are not disconnected before the method returns.
+            // On this path the drives are disconnected before the method returns.
             if ((versionCheckLogic != null) && !versionCheckLogic.ConfirmTheVersion())
             {
                 lastError = versionCheckLogic.LastError;
@@ -138,6 +138,9 @@ namespace VT1Lib
 
                 // 確認メッセージ設定
                 messageSubject = confirmingMessageCodeTable[SUBFUNC_FAIL];
+
+                // モーターから切断
+                FinishCommunication(lastError);
 
                 lastError = SwapMessageCode(lastError);
 
@@ -172,6 +175,13 @@ namespace VT1Lib
                 lastError = axisbankMan.LastError;
                 isAllowedToDoNextStep = false;
                 messageSubject = confirmingMessageCodeTable[SUBFUNC_FAIL];
+                if (driveManageLogic != null)
+                {
+                    driveManageLogic.PermissionDrive();
+                }
+                FinishCommunication(lastError);
+                lastError = SwapMessageCode(lastError);
+                return false;
             }
 
             // ja axisの通信対象軸以外のフラグをオフにした行列をつくる。
@@ -190,6 +200,11 @@ namespace VT1Lib
                 messageSubject = confirmingMessageCodeTable[SUBFUNC_FAIL];
                 lastError = axisbankMan.LastError;
                 isAllowedToDoNextStep = false;
+                if (driveManageLogic != null)
+                {
+                    driveManageLogic.PermissionDrive();
+                }
+                FinishCommunication(lastError);
                 lastError = SwapMessageCode(lastError);
                 return false;
             }
@@ -201,6 +216,11 @@ namespace VT1Lib
             {
                 messageSubject = confirmingMessageCodeTable[SUBFUNC_FAIL];
                 isAllowedToDoNextStep = false;
+                if (driveManageLogic != null)
+                {
+                    driveManageLogic.PermissionDrive();
+                }
+                FinishCommunication(lastError);
                 lastError = SwapMessageCode(lastError);
                 return false;
             }
