@@ -181,7 +181,7 @@ namespace VT1Lib
 				foreach( DataItem item in orgData ) {
 					int gid = item.Gid;
 					Data2 dat = (Data2)dataTable[gid];
-					dat.Gid = (short)item.Gid;
+					dat.FullAddress = item.Gid;
 					dat.SetValue( item.Val );
 					( dat ).SaveModifyFlag = item.IsSaveModify;
 					( dat ).DownloadModifyFlag = item.IsDownloadModify;
@@ -285,9 +285,8 @@ namespace VT1Lib
 				// 書き戻し用の データ を生成する
 				// elementName はない
 				DataItem orgItem = new DataItem();
-				// The item's Gid is recorded here, whereas the single-view overload records
-				// FullAddress.
-				orgItem.Gid = data.Gid;
+				// FullAddress is recorded here, as in the single-view overload.
+				orgItem.Gid = data.FullAddress;
 				orgItem.Val = data.GetValue();
 				orgItem.IsDownloadModify = data.DownloadModifyFlag;
 				orgItem.IsSaveModify = data.SaveModifyFlag;
