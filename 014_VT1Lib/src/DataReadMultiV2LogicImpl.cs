@@ -126,9 +126,10 @@ namespace VT1Lib
 		/// </summary>
 		public virtual bool ReadData ()
 		{
-			// Counters and the event are reset for each read. getData is not cleared, so values
-			// from earlier reads remain in the list.
+			// Counters, the error, the read values and the event are reset for each read.
 			resCount = 0;
+			lastError = 0;
+			getData = new ArrayList ();
 
 			// The key array is built before sending; its length is the number of successful
 			// responses OnReadDataResponse waits for.
@@ -157,8 +158,7 @@ namespace VT1Lib
 			manualEvent.WaitOne();
 
 			bool result = true;
-			// lastError is never reset here, so an error from an earlier read also makes this read
-			// return false.
+			// An error recorded during this read makes it return false.
 			if (lastError != 0)
 			{
 				// 送信中にエラーが発生した場合は処理結果フラグを FALSE に設定
