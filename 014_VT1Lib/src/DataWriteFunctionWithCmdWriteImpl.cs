@@ -66,6 +66,11 @@ namespace VT1Lib
             }
 
             bool bRet = true;
+            if (cmdWriteLogic == null)
+            {
+                SetLastError(800);
+                return false;
+            }
             bRet = cmdWriteLogic.WriteCmd();
             if (!bRet)
             {
