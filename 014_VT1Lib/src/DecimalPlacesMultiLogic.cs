@@ -15,6 +15,8 @@ namespace VT1Lib
 		protected string[] cmdKey;
 		/// <summary>登録したコマンドキーリスト</summary>
 		protected ArrayList cmdList = new ArrayList();
+		/// <summary>エラーレスポンス受信フラグ</summary>
+		private bool responseError;
 
 		/// <summary>
 		/// プロトコルマネージャをセットする
@@ -43,6 +45,7 @@ namespace VT1Lib
 			bool retb = true;
 			int i = 0;
 			resCount = 0;
+			responseError = false;
 			cmdKey = new string[cmdList.Count];
 
 			System.Collections.IEnumerator enu =  cmdList.GetEnumerator();
@@ -66,8 +69,8 @@ namespace VT1Lib
 			manualEvent.WaitOne();
 			protMan.DeleteSendData(id);
 
-			// Always true once the send was accepted; an error reported by the handler is only
-			// visible through lastError.
+			// False when the handler reported an error; the code is available through lastError.
+			retb = !responseError;
 			return retb;
 		}
 
@@ -80,6 +83,7 @@ namespace VT1Lib
 			if (result != 0)
 			{
 				lastError = result;
+				responseError = true;
 				manualEvent.Set();
 			}
 			else 
