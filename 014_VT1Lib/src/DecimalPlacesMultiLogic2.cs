@@ -45,9 +45,9 @@ namespace VT1Lib
 			bool retb = true;
 			int i = 0;
 			resCount = 0;
-			// The array is sized by Length, not by the key count; if fewer keys are registered,
-			// the trailing slots stay null and are still sent.
-			cmdKey = new string[length];
+			// The array is sized by Length, or by the key count when fewer keys are registered
+			// or Length is not set.
+			cmdKey = new string[(length > 0 && length < cmdList.Count) ? length : cmdList.Count];
 
 			IEnumerator enu = cmdList.GetEnumerator();
 			while (enu.MoveNext())
@@ -91,8 +91,8 @@ namespace VT1Lib
 			else
 			{
 				resCount++;
-				// The expected response count equals the array length, including any null slots
-				// left by a short key list.
+				// The expected response count equals the array length, which is the number of
+				// keys sent.
 				if (resCount >= cmdKey.Length)
 				{
 					manualEvent.Set();
