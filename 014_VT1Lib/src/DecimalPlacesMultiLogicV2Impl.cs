@@ -24,6 +24,7 @@ namespace VT1Lib
             // Response count and command keys are rebuilt on every call, so repeated reads start
             // from a clean state.
             resCount = 0;
+            lastError = 0;
 
             cmdKey = new string[cmdList.Count];
             System.Collections.IEnumerator cmdIEnum = cmdList.GetEnumerator();
@@ -47,8 +48,8 @@ namespace VT1Lib
             // The send item is deleted only after the wait has finished.
             protMan.DeleteSendData(item);
 
-            // lastError is not cleared here, so the handler is expected to set it when a response
-            // fails.
+            // lastError is cleared at the start of the read, so the handler is expected to set it
+            // when a response fails.
             if (lastError != 0)
             {
                 bRet = false;
