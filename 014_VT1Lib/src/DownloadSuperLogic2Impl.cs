@@ -107,6 +107,7 @@ namespace VT1Lib
 					}
 					else
 					{
+						retval = true;
 						if (isReboot)
 						{
 							// Reboot requested: reconfiguration runs, and its own reboot flag wins
@@ -114,14 +115,13 @@ namespace VT1Lib
 							if ( !configLgc.ConfigraionParameter() )
 							{
 								lastError = configLgc.LastError ;
-								return false ;
+								retval = false ;
 							}
-							if ( configLgc.Result == DialogResult.OK)
+							else if ( configLgc.Result == DialogResult.OK)
 							{
 								isReboot = configLgc.IsReboot ;
 							}
 						}
-						retval = true;
 					}
 				}
 				else if (retDialogResult == DialogResult.Cancel)
