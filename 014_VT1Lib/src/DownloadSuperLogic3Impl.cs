@@ -180,9 +180,9 @@ namespace VT1Lib
                             {
                                 // If the device reports no connected encoder (0), the SIDs stored
                                 // in the system item are written. If it reports one (1), the
-                                // encoder's SIDex[0] is read and compared with Sid0. On a mismatch
-                                // both written values become 0, so the stored IDs are never paired
-                                // with a different encoder.
+                                // encoder's SIDex[0] and SIDex[1] are read and SIDex[0] is compared
+                                // with Sid0. On a mismatch both written values become 0, so the
+                                // stored IDs are never paired with a different encoder.
                                 int conectedEncoder = 0;
                                 uint sidex0 = 0;
                                 uint sidex1 = 0;
@@ -211,6 +211,16 @@ namespace VT1Lib
                                     if (lastError == 0)
                                     {
                                         sidex0 = (uint)((ProtocolManager2Impl)protocolMan).GetAddressItem(SIDEX0).Data;
+                                    }
+                                    else
+                                    {
+                                        return false;
+                                    }
+
+                                    lastError = protocolMan.Write(GETSIDEX1);
+                                    if (lastError == 0)
+                                    {
+                                        sidex1 = (uint)((ProtocolManager2Impl)protocolMan).GetAddressItem(SIDEX1).Data;
                                     }
                                     else
                                     {
