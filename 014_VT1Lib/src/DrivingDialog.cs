@@ -248,7 +248,7 @@ namespace VT1Lib
 				MEXE02CommonLib.ErrorMessageManager.GetErrorMessageManager().SetError
                     (GetLastError(this.drivingErrorCode), MessageBoxButtons.OK);
 				// 異常終了
-				ErrorClose();
+				BeginInvoke(new MethodInvoker(ErrorClose));
 			}
 
 			// 経過時間保存
