@@ -83,9 +83,8 @@ namespace VT1Lib
 				int val = dMan.GetValue(fullAddressGid);
 
 				DataItem item = new DataItem();
-				// The returned items carry full addresses, unlike GetValues() without arguments,
-				// which returns bank-relative gids.
-				item.Gid = fullAddressGid;
+				// The returned items carry bank-relative gids, like GetValues() without arguments.
+				item.Gid = g;
 				item.Val = val;
 				
 				valueList.Add(item);
