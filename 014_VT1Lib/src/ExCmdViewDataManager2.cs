@@ -115,9 +115,9 @@ namespace VT1Lib
 			if(updateIoResLgc == null) { return true; }
 
 			// 全項目のViewの更新
-			bool status  = false;
+			bool status  = true;
 			// Logics run in Hashtable order, which is not registration order, and the loop stops
-			// at the first failure. An empty table returns false, because status starts as false.
+			// at the first failure. An empty table returns true, because status starts as true.
 			foreach(object o in updateIoResLgc.Values){
 	
 				status = ((IUpdateResourceLogic)o).UpdateResource();
