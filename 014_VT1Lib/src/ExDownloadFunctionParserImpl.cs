@@ -193,7 +193,9 @@ namespace VT1Lib
 							{
 								permitTbl.Add(ht);
 							}
+							if(k == sidEnd) break;
 						}
+						if(i == pidEnd) break;
 					}
 
 					((ExDownloadFunctionImpl)(object)synthesisObject).SetDownloadPermitTbl(permitTbl);
