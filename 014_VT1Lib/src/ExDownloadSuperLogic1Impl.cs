@@ -235,6 +235,8 @@ namespace VT1Lib
                     retDialogResult = System.Windows.Forms.DialogResult.Abort;
                     isCompleted = false;
                 }
+                driveManLgc.PermissionDrive();
+                remoteModeLgc.OnRemoteMode();          // リモートモード許可
             }
             else
             {
