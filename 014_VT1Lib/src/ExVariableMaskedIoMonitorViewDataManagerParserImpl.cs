@@ -63,9 +63,9 @@ namespace VT1Lib {
 				return false;
 			}
 			
-			// Expects the first node to be the XML declaration and the second to be the root; a
-			// file without a declaration, or with a comment first, fails here.
-			XmlElement data = (XmlElement)(modeDataFile.FirstChild.NextSibling);
+			// Uses the document's root element, whatever declaration, comment or whitespace
+			// nodes precede it.
+			XmlElement data = modeDataFile.DocumentElement;
 			if(data.LocalName != "data"){
 				SetLastError(289);
 				return false;
