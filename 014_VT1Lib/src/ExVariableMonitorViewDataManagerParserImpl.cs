@@ -113,8 +113,8 @@ namespace VT1Lib
 				SetLastError(288);
 				return false;
 			}
-			// This assumes an XML declaration comes first, so the root element is the second node.
-			XmlElement datafileElement  = (XmlElement)doc1.FirstChild.NextSibling;
+			// The root element is taken from the document, whatever nodes come before it.
+			XmlElement datafileElement  = doc1.DocumentElement;
 			if(datafileElement.LocalName != "data") {
 				SetLastError(289);
 				return false;
