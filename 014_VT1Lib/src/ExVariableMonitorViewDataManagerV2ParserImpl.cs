@@ -84,9 +84,9 @@ namespace VT1Lib
                 return false;
             }
 
-            // Takes the node after the first one, which assumes the file starts with a
-            // declaration; other layouts throw or fail the "data" check.
-            XmlElement xmlElement = (XmlElement)p.FirstChild.NextSibling;
+            // Takes the document's root element; a root other than "data" fails the
+            // "data" check.
+            XmlElement xmlElement = p.DocumentElement;
             if (xmlElement.LocalName != "data") {
                 SetLastError(ErrorLevel.ERROR_LV_1);
                 return false;
