@@ -62,9 +62,9 @@ namespace VT1Lib
             // element（親）を引数に インターフェイス経由でクラスに子供の処理はさせる
             flag = base.Parse(element);
 
-            // CheckSetLogic runs only when the child parse failed, and it always returns true, so
-            // a failed child parse is reported as success.
-            if (flag == false)
+            // CheckSetLogic runs only when the child parse succeeded; a failed child parse
+            // is reported as failure.
+            if (flag == true)
             {
                 flag = ((IAddLogic)synthesisObject).CheckSetLogic();
                 if (flag == false)
