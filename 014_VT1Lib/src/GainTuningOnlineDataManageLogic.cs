@@ -73,11 +73,11 @@ namespace VT1Lib{
 				onlineDataMan.IsWriteDisable=true;
 				ArrayList viewManList=new ArrayList();
 				viewManList.Add(viewMan);
-				result=updateLgc.Update(onlineDataMan,list,viewManList);
+				bool updated=updateLgc.Update(onlineDataMan,list,viewManList);
 				onlineDataMan.IsWriteDisable=false;
-				// Each manager overwrites result, so only the last manager's outcome is returned,
-				// though lastError keeps the last failure.
-				if(result==false){
+				// Any failing manager makes the result false, and lastError keeps the last failure.
+				if(updated==false){
+					result=false;
 					lastError=updateLgc.LastError;
 				}
 			}
