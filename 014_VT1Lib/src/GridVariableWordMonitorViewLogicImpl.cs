@@ -79,13 +79,13 @@ namespace VT1Lib
 
 				if (format.Equals(""))
 				{
-					// The cast to short drops the fraction again, so 1.7 prints as "1.0" with one
+					// The value keeps its fraction, so 1.7 prints as "1.7" with one
 					// place. Range is not checked, and a range of zero gives an infinite scale.
-					strData = ((short)get).ToString("F" + decimalPlaces.ToString()) + unit;
+					strData = get.ToString("F" + decimalPlaces.ToString()) + unit;
 				}
 				else
 				{
-					strData = ((short)get).ToString(format) + unit;
+					strData = get.ToString(format) + unit;
 				}
 			}
 			catch
