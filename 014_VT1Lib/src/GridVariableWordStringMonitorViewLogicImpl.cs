@@ -79,13 +79,12 @@ namespace VT1Lib
 
 				if (format.Equals(""))
 				{
-					// The cast to short drops the fraction left by the division, and unlike the
-					// word monitor no unit suffix is added.
-					strData = ((short)get).ToString("F" + decimalPlaces.ToString());
+					// Unlike the word monitor no unit suffix is added.
+					strData = get.ToString("F" + decimalPlaces.ToString());
 				}
 				else
 				{
-					strData = ((short)get).ToString(format);
+					strData = get.ToString(format);
 				}
 			}
 			catch
