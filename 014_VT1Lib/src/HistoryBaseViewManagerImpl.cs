@@ -61,6 +61,11 @@ namespace VT1Lib
                 view.SetClientWindowManager(cliWMan);
                 view.InitializeView();
                 isCreateView = false;
+                if (view.LastError != 0)
+                {
+                    lastError = view.LastError;
+                    return false;
+                }
             }
             else if (isUpdate && (!view.UpdateView()))
             {
