@@ -83,9 +83,9 @@ namespace VT1Lib
                     object p = SetParts(wkobj);
                     if (p == null)
                     {
-                        // One part that cannot be created stops all further parts, and the list
-                        // still returns what was built so far.
-                        break;
+                        // A part that cannot be created is skipped, and the remaining parts
+                        // are still built.
+                        continue;
                     }
                     AllocationItem obj = new AllocationItem(((Control)p), ((IPartsView)p).ObjSize,
                         new Point(((IPartsView)p).PosX,((IPartsView)p).PosY),((IPartsView)p).OffsetSize);  
@@ -415,7 +415,7 @@ namespace VT1Lib
         )
         {
             // 配置上のサイズを算出
-            UserControl uc = (UserControl)getObj;
+            Control uc = (Control)getObj;
 
             // 縦
             int ycal = 0;
