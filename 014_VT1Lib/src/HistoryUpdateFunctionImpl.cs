@@ -72,6 +72,7 @@ namespace VT1Lib
 					IViewManager viewManager = dataMan.ViewManager;
 					if(viewManager == null) {
 						SetLastError(5394);
+						result = false;
 					}
 					else {
 						// A view manager with IViewManager2 refreshes only the history view; any
