@@ -436,10 +436,9 @@ namespace VT1Lib
 		{
 			int rowNum = msFlexGrid.Row;
 			int retDirectI = 0;
-			if (historyDirectIoTbl.Count > 0)
+			if (historyDirectIoTbl.Contains(rowNum))
 			{
-				// When the table holds entries but none for the current row, unboxing null throws
-				// NullReferenceException; only an empty table gives 0.
+				// A row with no entry, or an empty table, gives 0.
 				retDirectI = (int)historyDirectIoTbl[rowNum];
 			}
 
@@ -476,10 +475,9 @@ namespace VT1Lib
 		{
 			int rowNum = msFlexGrid.Row;
 			int retNetI = 0;
-			if (historyNetIoTbl.Count > 0)
+			if (historyNetIoTbl.Contains(rowNum))
 			{
-				// The same rule applies here: a row missing from a table that is not empty throws,
-				// and only an empty table gives 0.
+				// The same rule applies here: a row with no entry, or an empty table, gives 0.
 				retNetI = (int)historyNetIoTbl[rowNum];
 			}
 
