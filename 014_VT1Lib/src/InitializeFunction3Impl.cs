@@ -268,7 +268,7 @@ namespace VT1Lib
 				if (dataBaseBool)
 				{
 					// 初期状態で起動し直してください
-					errMesManager.SetError(GetLastError(5449), 5445, MessageBoxButtons.OK);
+					errMesManager.SetError(GetLastError(5449), GetLastError(5445), MessageBoxButtons.OK);
 				}
 				else if (dataChecked)
 				{
