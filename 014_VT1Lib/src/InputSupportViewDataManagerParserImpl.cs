@@ -220,9 +220,8 @@ namespace VT1Lib
 				return false;
 			}
 
-			// The second top-level node is taken as the data element, which assumes the file
-			// starts with one leading node such as an XML declaration.
-			eleData = (XmlElement)xmlDoc.FirstChild.NextSibling;
+			// The root element of the file is taken as the data element.
+			eleData = xmlDoc.DocumentElement;
 
 			if( eleData.LocalName != "data" )
 			{
