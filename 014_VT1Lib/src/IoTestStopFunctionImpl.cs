@@ -76,7 +76,7 @@ namespace VT1Lib
             bool result = ioTestModeLgc.OffIoTestMode();
 
             //サクセッサーに通知
-            base.DoFunction();
+            bool baseResult = base.DoFunction();
 
             //必ず結果をチェック
             if (!result)
@@ -98,7 +98,7 @@ namespace VT1Lib
             }
 
             //すべてOKの場合
-            return true;
+            return baseResult;
         }
 
         /// <summary>
