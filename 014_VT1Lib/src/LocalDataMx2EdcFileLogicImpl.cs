@@ -67,6 +67,7 @@ namespace VT1Lib
             IEditDataManager dataMan = (IEditDataManager)doc.GetProperty(dataManName);
 
             IFormatter bf = new BinaryFormatter();
+            bf.Binder = new SerializeDataBinder();
             try
             {
                 // ファイルからデシリアライズします。
@@ -205,6 +206,47 @@ namespace VT1Lib
                     memStrm.Close();
                     memStrm = null;
                 }
+            }
+        }
+
+        private sealed class SerializeDataBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName, false);
+                if (type == null || !IsAllowed(type))
+                {
+                    throw new SerializationException(typeName);
+                }
+                return type;
+            }
+
+            private static bool IsAllowed(Type type)
+            {
+                if (type.IsArray)
+                {
+                    return IsAllowed(type.GetElementType());
+                }
+                if (type.IsGenericType)
+                {
+                    foreach (Type arg in type.GetGenericArguments())
+                    {
+                        if (!IsAllowed(arg))
+                        {
+                            return false;
+                        }
+                    }
+                }
+                if (type.Assembly == typeof(SerializeData).Assembly || type.Assembly == typeof(SerializeGidItem).Assembly)
+                {
+                    return true;
+                }
+                if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal)
+                    || type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(Guid))
+                {
+                    return true;
+                }
+                return type.Namespace == "System.Collections" || type.Namespace == "System.Collections.Generic";
             }
         }
 
