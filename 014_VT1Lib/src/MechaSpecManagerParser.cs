@@ -307,9 +307,9 @@ namespace VT1Lib
                 // An unparsable modify value leaves b false; TryParse accepts only "true" or
                 // "false" in any letter case.
                 if (xmlStr["modify"].HasValue) { bool.TryParse(xmlStr["modify"].Value, out b); }
-                // Add throws InvalidOperationException on a duplicate keyname or gid, and this
-                // lambda has no catch, so the exception leaves the parse; the message below is
-                // reached only on a plain false.
+                // Add throws InvalidOperationException on a duplicate keyname or gid; the catch
+                // below turns it into a parse error, and the message below covers a plain false.
+                try {
                 if(!paramItmMan.Add(
                     xmlStr["keyname"].Value,
                     xmlVal["gid"].Value, 
@@ -320,6 +320,11 @@ namespace VT1Lib
                 {
                     sb.AppendLine("[" + Tag + "]で記述されている属性が解析に失敗しました。");
                     sb.AppendLine("gid = " + xmlVal["gid"].Value + @", keyname = " + xmlStr["keyname"].Value + " は既に登録されている可能性があります。");
+                    return false;
+                }
+                } catch(Exception ex) {
+                    sb.AppendLine("[" + Tag + "]で記述されている属性が解析に失敗しました。");
+                    sb.AppendLine(ex.Message);
                     return false;
                 }
                 return true;
