@@ -93,7 +93,7 @@ namespace VT1Lib
 		public bool AddTopViewManName(string topViewManName, string viewMan)
 		{
 			// topviewmanname属性値の重複登録NG
-			if (this.exportMonitorListTable.Contains(viewMan))
+			if (this.topViewManNameList.Contains(((CommuViewManagerImpl)this.doc.GetProperty(topViewManName)).ViewName))
 			{
 				this.SetLastError(833);
 				return false;

@@ -86,8 +86,8 @@ namespace VT1Lib
 				return false;
 			}
 
-			// The result is ignored, so a rejected duplicate viewman still returns true. An empty
-			// viewman is allowed here.
+			// The result is ignored, so a rejected duplicate topviewmanname still returns true. An
+			// empty viewman is allowed here.
 			this.monInfoDataMan.AddTopViewManName(topViewManName, viewMan);
 
 			return true;
