@@ -427,9 +427,8 @@ namespace VT1Lib
                     code = GetLastError((int)(swapMessageCodeTbl[(lastError & 0xffff)]));
                 }
 
-                // errorTitleCode already carries the base, so the base is added to it a second
-                // time here.
-                errMesManager.SetError(GetLastError(errorTitleCode), code, MessageBoxButtons.OK);
+                // errorTitleCode already carries the base, so it is passed as it is.
+                errMesManager.SetError(errorTitleCode, code, MessageBoxButtons.OK);
             }
 
             return true;
@@ -488,6 +487,11 @@ namespace VT1Lib
                 {
                     bmpFileLgc = (LocalDataBmpFileLogicImpl)bmpSaveLgcTbl[Key];
                 }
+            }
+            if (bmpFileLgc == null)
+            {
+                SetLastError(800);
+                return false;
             }
             bmpFileLgc.SelectedViewNameList = selectedViewMan;
 
