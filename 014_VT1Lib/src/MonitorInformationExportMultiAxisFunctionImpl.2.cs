@@ -314,7 +314,9 @@ namespace VT1Lib
                 if (!axisBankMan.GetTargetAxis()[axis])
                 {
                     SetLastError(5730);
-                    return false;
+                    CommErrorProcess();
+                    retVal = false;
+                    goto END;
                 }
 
                 foreach (string LgcKey in sendCmdLgcTable.Keys)
@@ -380,7 +382,12 @@ namespace VT1Lib
                 CommErrorProcess();
             }
 
-            // A selected view shown after a failed read can reset retVal to true.
+            // A failed read is reported before any view is shown.
+            if (!retVal)
+            {
+                errMesManager.SetError(2816/*SPECIAL_SET_DRIVE_FILE_PROCESS*/, lastError, MessageBoxButtons.OK);
+                return false;
+            }
             foreach (string key in showDialogLgcTbl.Keys)
             {
                 if (showDialogLgcTbl[key] is ShowDialogLogic2Impl)
@@ -439,10 +446,10 @@ namespace VT1Lib
                     code = GetLastError((int)(swapMessageCodeTbl[(lastError & 0xffff)]));
                 }
 
-                errMesManager.SetError(GetLastError(errorTitleCode), code, MessageBoxButtons.OK);
+                errMesManager.SetError(errorTitleCode, code, MessageBoxButtons.OK);
             }
 
-            return true;
+            return false;
 
         }
 
