@@ -217,8 +217,12 @@ namespace VT1Lib
 							{
 								if(split[i]!="")
 								{
-									object obj = viewMan.GetControlData(split[i])[0];
-									controlData0 += obj;
+									ArrayList partData = viewMan.GetControlData(split[i]);
+									if(partData != null && partData.Count > 0)
+									{
+										object obj = partData[0];
+										controlData0 += obj;
+									}
 								}
 								if(i != split.Length - 1)
 								{
