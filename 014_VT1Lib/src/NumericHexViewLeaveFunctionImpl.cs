@@ -81,7 +81,7 @@ namespace VT1Lib {
 			// Only the first character of the culture's decimal separator and negative sign is
 			// compared, so a multi-character sign is matched only by its first character.
 			foreach(char c in s.ToCharArray()) {
-				if(!char.IsDigit(c) && c != dotArray[0] && c != minusArray[0]) {
+				if(!char.IsDigit(c) && !(c >= 'A' && c <= 'F') && !(c >= 'a' && c <= 'f') && c != dotArray[0] && c != minusArray[0]) {
 					//制限外の文字が入力されたので元に戻す
 					ctl.Text = ((int)nud.Value).ToString("X");
 					return true;
@@ -96,13 +96,15 @@ namespace VT1Lib {
 			
 			//値を抽出する
 			decimal d = nud.Value;
-			// decimal.TryParse reads the text as decimal digits, so typed "10" becomes the value
-			// 10, not 16.
-			if(!decimal.TryParse(s, out d)) {
+			long hex;
+			// The text is read as hexadecimal digits, so typed "10" becomes the value 16.
+			if(!long.TryParse(s, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out hex)) {
 				//制限外の文字が入力されたので元に戻す
 				ctl.Text = ((int)nud.Value).ToString("X");
 				return true;
 			}
+			
+			d = hex;
 			
 			// 最大値チェック
 			if(d > nud.Maximum) {
@@ -116,6 +118,9 @@ namespace VT1Lib {
 				
 			//Incrementの整数倍に合わせる
 			d = (int)(d / nud.Increment) * nud.Increment;
+			if(d < nud.Minimum) {
+				d = nud.Minimum;
+			}
 			nud.Value = d;	
 			
 			// Text プロパティに表示設定
