@@ -120,6 +120,13 @@ namespace VT1Lib {
 				}
 				// The cast truncates toward zero, e.g. 7.3 with a step of 0.5 gives 7.0.
 				d = ((int)(d / c) * c).Value;
+				// The snapped value is kept within Minimum/Maximum.
+				if(d > ((NumericUpDown)ctl).Maximum) {
+					d = ((NumericUpDown)ctl).Maximum;
+				}
+				if(d < ((NumericUpDown)ctl).Minimum) {
+					d = ((NumericUpDown)ctl).Minimum;
+				}
 			}
 			
 			((NumericUpDown)ctl).Value = d;
