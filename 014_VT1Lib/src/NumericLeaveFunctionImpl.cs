@@ -145,8 +145,8 @@ namespace VT1Lib
             }
 
             // incrementで割り切れない数字が入力された場合は
-            // incrementで割り切れる直前の値に設定する
-            dTgt = (decimal)(int)(dTgt/((NumericUpDown)ctl).Increment)*((NumericUpDown)ctl).Increment;
+            // incrementで割り切れる直前の値に設定する（範囲外となる場合は範囲の端とする）
+            dTgt = System.Math.Min(System.Math.Max((decimal)(int)(dTgt/((NumericUpDown)ctl).Increment)*((NumericUpDown)ctl).Increment, ((NumericUpDown)ctl).Minimum), ((NumericUpDown)ctl).Maximum);
 
             ((NumericUpDown)ctl).Value = dTgt;
             ctl.Text = ((NumericUpDown)ctl).Value.ToString();
