@@ -91,15 +91,16 @@ namespace VT1Lib
                 onlineDataMan_DataManager.IsWriteDisable = true;   //オフライン→オンライン反映中は書き込みを行わない
                 ArrayList viewManList = new ArrayList();
                 viewManList.Add(viewMan);
-                valid = updateLgc.Update(onlineDataMan_DataManager, dataItemList, viewManList);
+                bool updated = updateLgc.Update(onlineDataMan_DataManager, dataItemList, viewManList);
                 // Reset after each manager; if Update throws, writing stays disabled.
                 onlineDataMan_DataManager.IsWriteDisable = false;   //反映処理が終わったら、以後は通常通りの処理へ戻す
                 //***************************
 
-                if (!valid)
+                if (!updated)
                 {
-                    // Only the last failing manager's error is kept, and valid reflects only the
-                    // last manager processed.
+                    // Only the last failing manager's error is kept, and valid becomes false if
+                    // any manager fails.
+                    valid = false;
                     this.lastError = updateLgc.LastError;
                 }
             }
