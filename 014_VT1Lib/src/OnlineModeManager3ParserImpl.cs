@@ -59,6 +59,11 @@ namespace VT1Lib
 			// 登録済みクライアントウインドウマネージャを取り出す．
 			ClientWindowManager clientWinMann =
 				(ClientWindowManager)this.gm.GetProperty(clientWinMan);
+			if (clientWinMann == null)
+			{
+				this.SetLastError((int)Parser2Impl.ErrorKind.INVALID_PARAMETER);
+				return false;
+			}
 			// The manager must exist before base.Parse runs, because the child element handlers
 			// cast synthesisObject and add items to it.
 			this.synthesisObject = new OnlineModeManager3Impl(this.gm, clientWinMann);
