@@ -41,6 +41,10 @@ namespace VT1Lib {
             // make OnlineModeManager object
             ClientWindowManager clientWinMan 
                 = (ClientWindowManager)gm.GetProperty(customWinKeyName);
+            if (clientWinMan == null) {
+                SetLastError(ERR_PARSE_SETPARAM);
+                return false;
+            }
             // The manager has to exist and be registered before base.Parse, because the child
             // handlers add their items to synthesisObject.
             synthesisObject 
