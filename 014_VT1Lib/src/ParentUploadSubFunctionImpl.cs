@@ -105,11 +105,12 @@ namespace VT1Lib
             IParentUploadFunction uploadFunction =
                 (IParentUploadFunction)this.doc.Series.Application.GetFunction("ParentUploadFunction");
             
-            // When the function is not found, ret stays true, so the run is reported as successful
-            // but lastError still holds FUNCTION_NOT_FOUND.
+            // When the function is not found, the run is reported as failed and lastError holds
+            // FUNCTION_NOT_FOUND.
             if (uploadFunction == null)
             {
                 this.SetLastError((int)Parser2Impl.ErrorKind.FUNCTION_NOT_FOUND);
+                ret = false;
             }
             else
             {
