@@ -402,6 +402,7 @@ namespace VT1Lib
                 string   strOffsetY = element.GetAttribute("offsety");
 
                 // Child includetabpage elements fill tabPageList during this call.
+                tabPageList = new ArrayList();
                 bool   bRet = base.Parse(element);
                 // The basename and addctlname keys are removed from each page table so that only
                 // control entries remain.
@@ -436,8 +437,8 @@ namespace VT1Lib
                     TabControlStructItem    tcs = new TabControlStructItem(pos, int.Parse(strTabIndex),
                                                     strBaseName, strAddCtlName,
                                                     width, height);
-                    // The list is shared, not copied, and is never cleared here, so later tab
-                    // controls also receive pages from earlier ones.
+                    // The list is handed over as is; each tab control starts with a new list,
+                    // so it receives only its own pages.
                     tcs.TabPageList = this.tabPageList;
                     if (strOffsetX != "" && strOffsetY != "")
                     {
