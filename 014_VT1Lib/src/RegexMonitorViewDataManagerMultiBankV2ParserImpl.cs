@@ -143,6 +143,7 @@ namespace VT1Lib
 				if (codeMan == null) {
 					// コードマネージャが見つからない
 					SetLastError(393);
+					return false;
 				}
 				// Each "gridcode" element replaces synthesisObject, so only the last grid object
 				// stays there after parsing.
