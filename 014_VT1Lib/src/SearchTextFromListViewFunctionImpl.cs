@@ -66,7 +66,7 @@ namespace VT1Lib
             // calls.
             if (listView == null)
             {
-                object obj = (ListView)util.SearchControl(ctl.Parent.Controls, ctl, listViewName);
+                object obj = util.SearchControl(ctl.Parent.Controls, ctl, listViewName);
                 if (obj == null || !(obj is ListView))
                 {
                     // A name that was not found or is not a list view leaves listView null. The
