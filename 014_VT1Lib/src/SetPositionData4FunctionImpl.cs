@@ -99,7 +99,15 @@ namespace VT1Lib
 			}
 			else
 			{
-				selIdx = int.Parse(con.Text);
+				if (!int.TryParse(con.Text, out selIdx))
+				{
+					return false;
+				}
+			}
+
+			if (selIdx < 0)
+			{
+				return false;
 			}
 
 			int tblCnt = 0;
