@@ -45,7 +45,7 @@ namespace VT1Lib
 			lastError = 0;
 
 			bool	ret = remoteModeLgc.OffRemoteMode();
-			base.DoFunction();
+			bool	baseRet = base.DoFunction();
 			if(!ret)
 			{
 				lastError = remoteModeLgc.LastError;
@@ -57,7 +57,7 @@ namespace VT1Lib
 
 				return false;
 			}
-			return true;
+			return baseRet;
 		}
 
 		//////////////////////////////////////////////////////////
