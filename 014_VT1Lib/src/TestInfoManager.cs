@@ -27,7 +27,7 @@ namespace VT1Lib
         /// Keyed by control instance. Only controls in this table react to the middle-click
         /// handlers or accept tag text.
         /// </summary>
-        private Dictionary<Control, ControlTagItem> tagTable;
+        private Dictionary<Control, ControlTagItem> tagTable = new Dictionary<Control, ControlTagItem>();
 
         /// <summary> シングルトン対象のコンストラクタ </summary>
         private TestInfoManager()
