@@ -58,11 +58,15 @@ namespace VT1Lib
             util = new ParserUtil(doc);
 
             // Initialize reads the resource entries parsed from the child elements, so it runs
-            // only after they succeed. Its result is ignored.
+            // only after they succeed. Its result becomes the parse result.
             bool parseResult = base.Parse(element);
             if (parseResult == true)
             {
-                ((UpdateIoResourceLogicExV2Impl)synthesisObject).Initialize();
+                parseResult = ((UpdateIoResourceLogicExV2Impl)synthesisObject).Initialize();
+                if (parseResult == false)
+                {
+                    lastError = ((ILastError)synthesisObject).LastError;
+                }
             }
             return parseResult;
         }
