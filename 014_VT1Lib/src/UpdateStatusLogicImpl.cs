@@ -289,11 +289,12 @@ namespace VT1Lib
 
         public bool AddResource(string keyName, object text)
         {
-            // On a duplicate key, the error code is set before Add. Hashtable.Add then throws
-            // ArgumentException, so true is never returned for a duplicate.
+            // On a duplicate key, the error code is set and false is returned without calling
+            // Add, so true is never returned for a duplicate.
             if (resourceTable.ContainsKey(keyName))
             {
                 lastError = GetLastError(302);	// ERR_RESOURCE_VALUE_DUPLCATE
+                return false;
             }
             resourceTable.Add(keyName, text);
             return true;
