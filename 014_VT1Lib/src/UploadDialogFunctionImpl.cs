@@ -279,11 +279,12 @@ namespace VT1Lib
         {
             lastError = 0;
 
-                    // A missing offline upload sub-function records error 808, but the result
-                    // still comes from the base check, which may overwrite that error.
+                    // A missing offline upload sub-function records error 808 and the check
+                    // fails; otherwise the result comes from the base check.
                     if (!this.keyToSubFunctionTable.ContainsKey(NOCLIENTUPLOADSUBFUNC))
             {
                 SetLastError(808);
+                return false;
             }
            
             return base.CheckSetSubFunc();
