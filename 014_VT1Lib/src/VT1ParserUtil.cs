@@ -409,6 +409,7 @@ namespace VT1Lib
             if (cmObj == null) //取得出来なかったらエラー
             {
                 SetLastError(393);//とりあえず393
+                return false;
             }
             CodeManager cm = (CodeManager)cmObj;
             //インスタンス生成
@@ -450,11 +451,9 @@ namespace VT1Lib
                 SetLastError(288);
                 return null;
             }
-            // Expects the file to begin with an XML declaration followed directly by the root
-            // element. FirstChild is the declaration and NextSibling is the root. This line is
-            // outside the try block, so a file without that layout can throw to the caller instead
-            // of setting an error code.
-            dataElement = (XmlElement)dataDocument.FirstChild.NextSibling;//プロトコルタグを取得、0はxml宣言、1はDocument
+            // Takes the root element of the file, whether or not an XML declaration or comments
+            // come before it.
+            dataElement = dataDocument.DocumentElement;//プロトコルタグを取得
             // The root element must be named "data". Anything else is reported as 289 and returns
             // null rather than an element.
             if (dataElement.LocalName != "data")
