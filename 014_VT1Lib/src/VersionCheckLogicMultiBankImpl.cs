@@ -99,7 +99,7 @@ namespace VT1Lib
             }
             // ここでは、集計するだけで、ヒットしていた場合の（変更しなくてよいアドレスの）対象外のIDリストを作成する。
             var filtered = targetAxis.Select((bool isTarget, int index) => new { IsTarget = isTarget, AxisIndex = index })
-                .Where(item => item.IsTarget && list2.ContainsKey(item.AxisIndex))
+                .Where(item => item.IsTarget && list2.ContainsKey(item.AxisIndex) && this.versionAddressMapKeys.ContainsKey(item.AxisIndex))
                 .Select(item => { return new { VerKey = this.versionAddressMapKeys[item.AxisIndex], RangeTable = this.list2[item.AxisIndex]}; })
                 .ToList();
             var excludeIdList = new ArrayList();
