@@ -176,11 +176,16 @@ namespace VT1Lib
       }
     }
     /// <summary>
-    /// This override is not gated on V1, so it always writes the sample-time address and never the
-    /// V1 command.
+    /// With V1 it uses the base command; otherwise it writes the sample-time address.
     /// </summary>
     public override void SetN(int n)
     {
+      if (protocolVersion == "V1")
+      {
+        base.SetN(n);
+        return;
+      }
+
       AddressItem adrItem = ((ProtocolManager2Impl)protMan).GetAddressItem(WAVESOURCEN);
       if (adrItem != null)
       {
@@ -190,8 +195,13 @@ namespace VT1Lib
 
     public override void SetTriggerData(int modeNo, string trgChName, int edgeNo, short pos, int level)
     {
-      // This override is not gated on V1 either. The trigger is always written to the address
-      // items.
+      // With V1 the base command is used; otherwise the trigger is written to the address items.
+      if (protocolVersion == "V1")
+      {
+        base.SetTriggerData(modeNo, trgChName, edgeNo, pos, level);
+        return;
+      }
+
       int trgCh = (int)chName2KeyTbl[trgChName];
 
 
