@@ -128,6 +128,7 @@ namespace VT1Lib
 				protMan.DeleteSendData( sendDataIdItem );
 			}
 			
+			int pollError = lastError;
 			trigCmd = (string)commandTable[axisName + WAVETRIGGERTIME];
 			lastError = protMan.Write( trigCmd );
 			if(	lastError != CommClassLibErrCode.NO_ERROR )
@@ -136,6 +137,7 @@ namespace VT1Lib
 				return false;
 			}
 			
+			lastError = pollError;
 			if (lastError != 0)
 			{
 				return false;
