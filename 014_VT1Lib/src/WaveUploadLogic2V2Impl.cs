@@ -171,10 +171,10 @@ namespace VT1Lib
             {
                 CommandData2 commandData = ((ProtocolManager2Impl)protMan).GetCommandData2(commandKey);
                 PacketFormatterBaseImpl pi = commandData.PacketFormatter;
-                ArrayList aiList = null;
+                ArrayList aiList = new ArrayList();
 
-                // With no map keys aiList stays null, and the sample loop below would fail on
-                // aiList.Count.
+                // With no map keys aiList stays empty, and the sample loop below reads no
+                // samples.
                 ArrayList addressKeyArray = commandData.GetMapAddressKeyArray();
                 if (addressKeyArray != null)
                 {
