@@ -38,13 +38,20 @@ namespace VT1Lib
                         valStr = ((short)val).ToString(format);
                         if (decimalPlaces != 0)
                         {
+                            string sign = "";
+                            string negSign = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NegativeSign;
+                            if (negSign.Length > 0 && valStr.StartsWith(negSign))
+                            {
+                                sign = negSign;
+                                valStr = valStr.Substring(negSign.Length);
+                            }
                             // Pads so at least one digit stays left of the separator: 5 with two
                             // decimal places gives "005", then "0.05".
                             if (valStr.Length - decimalPlaces <= 0)
                             {
                                 valStr = valStr.PadLeft(decimalPlaces + 1, '0');
                             }
-                            valStr = valStr.Insert(valStr.Length - decimalPlaces, System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+                            valStr = sign + valStr.Insert(valStr.Length - decimalPlaces, System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
                         }
                     }
                     else
