@@ -213,11 +213,12 @@ namespace VTCommonLib
 
         protected virtual void CancelResponseHandler(CancelHandlerResult result)
         {
-            // Only Timeout is passed on here. A Succeed result from NextRequestCore leaves
-            // isCancel set and the handler is not called.
-            if (isCancel && result == CancelHandlerResult.Timeout)
+            // Either result ends the cancel: isCancel is cleared, the cancel timer is stopped and
+            // the handler is called once.
+            if (isCancel)
             {
                 isCancel = false;
+                cancelTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 cancelHandler(result);
                 return;
             }
