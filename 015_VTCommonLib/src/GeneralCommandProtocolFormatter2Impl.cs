@@ -51,7 +51,7 @@ namespace VTCommonLib
                     }
                     // The status is the upper four bits of byte 1; 0x25 gives index 2.
                     index = response[1] >> 4;
-                    if (index > base.resCodeTable.Count)
+                    if (!base.resCodeTable.ContainsKey(index))
                     {
                         this.SetLastError(0x1415);
                         return base.lastError;
