@@ -70,7 +70,7 @@ namespace VTCommonLib
                     }
                     // The status is the high nibble of byte 1.
                     index = response[1] >> 4;
-                    if (index > base.resCodeTable.Count)
+                    if (!base.resCodeTable.ContainsKey(index))
                     {
                         this.SetLastError(0x1415);
                         return base.lastError;
