@@ -321,21 +321,29 @@ namespace VTCommonLib
                 return null;
             }
 
-            // 現在のキューが存在しない場合、先頭のコマンドキューをセットする
-            if (nowQueueItem == null)
+            queueMutex.WaitOne();
+            try
             {
-                nowQueueItem = PeekQueue();
+                // 現在のキューが存在しない場合、先頭のコマンドキューをセットする
                 if (nowQueueItem == null)
                 {
-                    return null;
+                    nowQueueItem = PeekQueue();
+                    if (nowQueueItem == null)
+                    {
+                        return null;
+                    }
+
+                    // 応答ハンドラを更新
+                    commandAnalysisHandler = nowQueueItem.CommandAnalysisHandler;
                 }
 
-                // 応答ハンドラを更新
-                commandAnalysisHandler = nowQueueItem.CommandAnalysisHandler;
+                // 現在のコマンドを返す
+                return (CommandItem)nowQueueItem.CmdItemList[nowCommandItemNumber];
             }
-
-            // 現在のコマンドを返す
-            return (CommandItem)nowQueueItem.CmdItemList[nowCommandItemNumber];
+            finally
+            {
+                queueMutex.ReleaseMutex();
+            }
         }
 
         /// <summary>
@@ -662,10 +670,11 @@ namespace VTCommonLib
 
                 // リングバッファへ格納
                 sendIdQueue.Enqueue(currentCmdSetId);
+
+                // The id is read before the lock is released, so a concurrent EnQueue cannot
+                // change the value returned.
+                return currentCmdSetId;
             }
-            // The id is read after the lock is released, so a concurrent EnQueue can change the
-            // value returned.
-            return currentCmdSetId;
         }
 
         /// <summary>
@@ -813,27 +822,30 @@ namespace VTCommonLib
         /// <returns>コマンドリスト。取得できない場合はnullを返す。</returns>
         protected virtual CommandSet PeekQueue()
         {
-            // 送信コマンドが存在しない場合は、nullを返す
-            if (commandSetTable.Count == 0)
+            lock (lockObject)
             {
-                nowQueueItem = null;
+                // 送信コマンドが存在しない場合は、nullを返す
+                if (commandSetTable.Count == 0)
+                {
+                    nowQueueItem = null;
+                    nowCommandItemNumber = commandItemNumberMinValue;
+                    commandAnalysisHandler = null;
+                    return null;
+                }
+
+                // 現在のキューIDを更新（テーブルのキー取り出し）
+                int queueId = sendIdQueue.Dequeue();
+                // PeekQueue rotates the queue inside the lock, as EnQueue and DeQueue change the
+                // same queue inside it.
+                sendIdQueue.Enqueue(queueId);
+                currentQueueId = queueId;
+
+                CommandSet data = commandSetTable[queueId];
+
+                // 先頭のコマンドアイテムをセットして、先頭のコマンドリストを返す
                 nowCommandItemNumber = commandItemNumberMinValue;
-                commandAnalysisHandler = null;
-                return null;
+                return data;
             }
-
-            // 現在のキューIDを更新（テーブルのキー取り出し）
-            int queueId = sendIdQueue.Dequeue();
-            // PeekQueue is called without the lock, while EnQueue and DeQueue change the same
-            // queue inside it.
-            sendIdQueue.Enqueue(queueId);
-            currentQueueId = queueId;
-
-            CommandSet data = commandSetTable[queueId];
-
-            // 先頭のコマンドアイテムをセットして、先頭のコマンドリストを返す
-            nowCommandItemNumber = commandItemNumberMinValue;
-            return data;
         }
 
         /// <summary>
