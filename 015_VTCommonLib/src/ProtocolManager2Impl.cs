@@ -120,6 +120,7 @@ namespace VTCommonLib
 		protected string dataRWCommandKey = "";
 		protected Hashtable dataRWCommandKeyTable = new Hashtable();
 		protected Hashtable dataRWCommandBuffer = new Hashtable();
+		protected Hashtable dataRWCommandBufferByQueue = new Hashtable();
 		
 		// コマンドキューのレベル
 		protected enum QueueLevel
@@ -487,6 +488,7 @@ namespace VTCommonLib
 			if(sid == null)
 				return null;
 
+			dataRWCommandBufferByQueue[sid.Level + "-" + sid.Id] = dataRWCommandBuffer;
 			SetEscapeResposeHandler(queueLevel, sid.Id, crrh);
 			
 			return sid;
@@ -524,6 +526,7 @@ namespace VTCommonLib
 			if(sid == null)
 				return null;
 
+			dataRWCommandBufferByQueue[sid.Level + "-" + sid.Id] = dataRWCommandBuffer;
 			SetEscapeResposeHandler(queueLevel, sid.Id, crrh);
 			
 			return sid;
@@ -906,16 +909,15 @@ namespace VTCommonLib
 		/// Builds one packet per range and then one per scattered list, all sharing one packet
 		/// number counter that starts at 0. Each packet's key is its first ID, and its CommandData2
 		/// is stored under that key in dataRWCommandBuffer so the V2 data response handlers can
-		/// find it. The buffer is cleared first, so only the latest batch can be looked up. An
-		/// AddressItem missing for any ID aborts the whole list with null.
+		/// find it. A new buffer is started for each batch, and the data WriteMulti overloads keep it
+		/// per queue entry. An AddressItem missing for any ID aborts the whole list with null.
 		/// </summary>
 		protected virtual ArrayList MakeV2CommandItemList(Hashtable idDatas, Hashtable dataArray, 
 			RequestState status)
 		{
 			ArrayList commandItemList = new ArrayList();
-			// Clearing here drops the entries that any still-queued earlier data batch relies on
-			// for its responses.
-			dataRWCommandBuffer.Clear();
+			// Each batch gets its own buffer, so earlier queued batches keep their entries.
+			dataRWCommandBuffer = new Hashtable();
 			
 			ArrayList nonAddIDs = (ArrayList)idDatas["NonAddress"];
 			ArrayList fullAddIDs = (ArrayList)idDatas["FullAddress"];
@@ -1367,6 +1369,7 @@ namespace VTCommonLib
 		{
 			ClearLastError();
 			cmdQueueManager.ClearCommandList();
+			dataRWCommandBufferByQueue.Clear();
 			// Levels from WriteWait up are left alone because synchronous Write calls remove their
 			// own entries through DeleteSendData. Escape handlers are kept, so finishing lists can
 			// still report.
@@ -1390,6 +1393,7 @@ namespace VTCommonLib
 				SetLastError(5156);
 			
 			RemoveResponseHandler(queueLevel, queueId);
+			dataRWCommandBufferByQueue.Remove(queueLevel + "-" + queueId);
 
 			((Hashtable)(escapeHanlerHash[queueLevel])).Remove(queueId);
 		}
@@ -1528,13 +1532,14 @@ namespace VTCommonLib
 		}
 
 		/// <summary>
-		/// The V2 data handlers take their formatter from dataRWCommandBuffer, the latest batch
-		/// built by MakeV2CommandItemList, not from cmdDataTable.
+		/// The V2 data handlers take their formatter from the batch buffer kept for their queue
+		/// entry, or else from dataRWCommandBuffer, the latest batch built by
+		/// MakeV2CommandItemList, not from cmdDataTable.
 		/// </summary>
 		public virtual HandlerResult OnReadDataResponse2(ref int result, string commandKey, byte[] response, 
 			int retryCount, int queueLevel, int queueId)
 		{
-			CommandData2 commandData = (CommandData2)dataRWCommandBuffer[commandKey];
+			CommandData2 commandData = GetQueuedRWCommandData(queueLevel, queueId, commandKey);
 			HandlerResult hResult = ResponseAnalysis2(ref result, commandData, response, retryCount);
 			
 			if(hResult == HandlerResult.Success)
@@ -1577,7 +1582,7 @@ namespace VTCommonLib
 		public virtual HandlerResult OnWriteDataResponse2(ref int result, string commandKey, byte[] response, 
 			int retryCount, int queueLevel, int queueId)
 		{
-			CommandData2 commandData = (CommandData2)dataRWCommandBuffer[commandKey];
+			CommandData2 commandData = GetQueuedRWCommandData(queueLevel, queueId, commandKey);
 			HandlerResult hResult = ResponseAnalysis2(ref result, commandData, response, retryCount);
 			
 			return hResult;
@@ -1829,6 +1834,14 @@ namespace VTCommonLib
 		public virtual CommandData2 GetRWCommandData(string key)
 		{
 			return (CommandData2)dataRWCommandBuffer[key];
+		}
+
+		private CommandData2 GetQueuedRWCommandData(int queueLevel, int queueId, string key)
+		{
+			Hashtable buffer = (Hashtable)dataRWCommandBufferByQueue[queueLevel + "-" + queueId];
+			if(buffer == null)
+				buffer = dataRWCommandBuffer;
+			return (CommandData2)buffer[key];
 		}
 
 		public virtual void SetTheExcludeIdLists(ArrayList idLists)
