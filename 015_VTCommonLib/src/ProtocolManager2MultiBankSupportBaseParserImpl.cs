@@ -42,9 +42,8 @@ namespace VTCommonLib
             }
             int addr = util.Int32ParseHex(adStr);
             string[] nameSplit = name.Split(addDelim);
-            // A name with no '-' makes nameSplit[1] throw IndexOutOfRangeException instead of
-            // returning error 290.
-            if (addr.ToString() != nameSplit[1])
+            // A name with no '-' returns error 290.
+            if (nameSplit.Length < 2 || addr.ToString() != nameSplit[1])
             {
                 SetLastError(290);
                 return false;
@@ -127,15 +126,20 @@ namespace VTCommonLib
                 SetLastError(290);
                 return false;
             }
-            // "addrs" is an inclusive hex range "start-end"; with no '-' the second index throws.
+            // "addrs" is an inclusive hex range "start-end"; with no '-' error 290 is returned.
             string[] addrsSplit = addrs.Split('-');
+            if (addrsSplit.Length < 2)
+            {
+                SetLastError(290);
+                return false;
+            }
             int start = util.Int32ParseHex(addrsSplit[0]);
             int end = util.Int32ParseHex(addrsSplit[1]);
             for (int i = start; i <= end; i++)
             {
                 int addr = (bank.Value << 16) + i;
-                // The name uses the banked address, but the item receives the bare in-bank address
-                // i, unlike ParseMapDatas.
+                // The name uses the banked address; the item takes the in-bank address i, as in the
+                // base class, and its FullAddress adds the bank.
                 AddressItem item = new AddressItem(nameHeader + basename + addr.ToString(), bank.Value, i);
                 if (!protocolManager.AddAddressItem(item))
                 {
