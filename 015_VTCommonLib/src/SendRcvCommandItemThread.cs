@@ -184,26 +184,34 @@ namespace VTCommonLib
                         break;
                     }
 
-                    HandlerResult hret;
-                    if (commandAnalysisHandler != null)
+                    try
                     {
-                        // The handler may change communicationResult through ref before it is
-                        // reported.
-                        hret = commandAnalysisHandler(ref communicationResult, sendCommandItem.Key, responceBuff, tryCount, queueLevel, queueId);
-                    }
-                    else
-                    {
-                        hret = HandlerResult.NORETRY;
-                    }
-                    queMan.ReceiveResponseHandlerResult(queueLevel,hret);
+                        HandlerResult hret;
+                        if (commandAnalysisHandler != null)
+                        {
+                            // The handler may change communicationResult through ref before it is
+                            // reported.
+                            hret = commandAnalysisHandler(ref communicationResult, sendCommandItem.Key, responceBuff, tryCount, queueLevel, queueId);
+                        }
+                        else
+                        {
+                            hret = HandlerResult.NORETRY;
+                        }
+                        queMan.ReceiveResponseHandlerResult(queueLevel,hret);
 
-                    // A retry is not reported to the synchronized handler, so callers see only the
-                    // final outcome.
-                    if (hret != HandlerResult.RETRY)
+                        // A retry is not reported to the synchronized handler, so callers see only
+                        // the final outcome.
+                        if (hret != HandlerResult.RETRY)
+                        {
+                            // synchronizedResponseHandler must be set, or the exception is dropped
+                            // and this result is not reported.
+                            synchronizedResponseHandler(communicationResult,queueLevel,queueId);
+                        }
+                    }
+                    catch (Exception)
                     {
-                        // synchronizedResponseHandler must be set, or the exception stops this
-                        // thread silently, and the send thread then waits forever.
-                        synchronizedResponseHandler(communicationResult,queueLevel,queueId);
+                        // A handler exception must not end this thread, or the send thread waits
+                        // for it forever.
                     }
                     queMan.NextRequest();
                     sendReceiveResultCompleteThreadManualEvent.Set();
