@@ -38,9 +38,12 @@ namespace WaveLib {
 				Size wavePBSize;
 				wavePBSize = vdataMan.WavePictureBoxSize;
 				baseBitmap = new Bitmap(wavePBSize.Width, wavePBSize.Height);
-				// If rendering fails, the failed bitmap stays cached and later calls blit it
-				// without redrawing.
+				// If rendering fails, the bitmap is discarded so that a later call redraws it.
 				isDraw = Draw(baseBitmap);
+				if (!isDraw) {
+					baseBitmap.Dispose();
+					baseBitmap = null;
+				}
 			}
 
 			if (isDraw) {
