@@ -106,9 +106,8 @@ namespace WaveLib {
                         bool isInvert = exvdMan.GetChInvert(chName);
                         if(isInvert == true) {
                             // An inverted digital trace is raised by DivHeight divided by the
-                            // integer part of the scale; a scale below 1 makes this a division by
-                            // zero.
-                            posOffset = vdataMan.DivHeight / (int)vdataMan.GetChScale(chName);
+                            // scale.
+                            posOffset = (int)(vdataMan.DivHeight / vdataMan.GetChScale(chName));
                         }
                         for (int i = 0; i < pointArray.Length; i++) {
                             pointArray[i].Y = pointArray[i].Y - posOffset;
