@@ -50,11 +50,11 @@ namespace WaveLib
                 return false;
             }
 
-            // A duplicate key sets 302 but goes on, and Dictionary.Add then throws
-            // ArgumentException.
+            // A duplicate key sets 302 and fails without adding.
             if (itemTableByMode[mode].ContainsKey(keyname))
             {
                 SetLastError(302);
+                return false;
             }
 
             itemTableByMode[mode].Add(keyname, o);
