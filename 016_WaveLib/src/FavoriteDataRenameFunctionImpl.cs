@@ -85,9 +85,12 @@ namespace WaveLib
 			if(ctl is ListView)
 			{
 				// Needs at least one selected item; SelectedItems[0] throws on an empty selection.
-				dataMan.RenameOldTargetName = ((ListView)ctl).SelectedItems[0].Text;
-				((ListView)ctl).LabelEdit = true;
-				((ListView)ctl).SelectedItems[0].BeginEdit();
+				if(((ListView)ctl).SelectedItems.Count > 0)
+				{
+					dataMan.RenameOldTargetName = ((ListView)ctl).SelectedItems[0].Text;
+					((ListView)ctl).LabelEdit = true;
+					((ListView)ctl).SelectedItems[0].BeginEdit();
+				}
 			}
 			if(ctl is TreeView)
 			{
