@@ -148,7 +148,7 @@ namespace WaveLib
 		
 		public virtual bool UpdateResource()
 		{
-			return view.UpdateResource();
+			return (view == null) || view.UpdateResource();
 		}
 		
 		/// <summary>
@@ -294,7 +294,7 @@ namespace WaveLib
 			{
 				lastError = 0;
 				
-				ret = view.Start();
+				ret = (view == null) || view.Start();
 				if(!ret)
 				{
 					lastError = view.LastError;
@@ -322,7 +322,7 @@ namespace WaveLib
 				dataMan.ClearSendDataList();
 			}
 			
-			bool ret = view.PreStop(shutdown);
+			bool ret = (view == null) || view.PreStop(shutdown);
 			if(!ret)
 			{
 				lastError = view.LastError;
@@ -336,6 +336,10 @@ namespace WaveLib
 		/// </summary>
 		public virtual void Stop()
 		{
+			if(view == null)
+			{
+				return;
+			}
 			view.Stop();
 			if(lastError == 0)
 			{
@@ -345,6 +349,10 @@ namespace WaveLib
 
 		public virtual void ErrorStop()
 		{
+			if(view == null)
+			{
+				return;
+			}
 			view.ErrorStop();
 		}
 		
