@@ -138,24 +138,24 @@ namespace WaveLib
 				}
 			}
 			
-			if(rowCountupList.ContainsKey(iCol) == false)
+			if(colCountupList.ContainsKey(iCol) == false)
 			{
-				rowCountupList.Add(iCol, 0);
+				colCountupList.Add(iCol, 0);
 			}
 			
 			if(visible == "")
 			{
-				resManager.AddFixedRow(fixedColTxt);
+				resManager.AddFixedCol(fixedColTxt);
 			}
 			else
 			{
 				// Convert.ToBoolean accepts only "True" or "False", in any case; other text throws
 				// FormatException.
 				bool boolval = Convert.ToBoolean(visible);
-				resManager.AddFixedRow(fixedColTxt, boolval);
+				resManager.AddFixedCol(fixedColTxt, boolval);
 			}
 			
-			rowCountupList[iCol]++;
+			colCountupList[iCol]++;
 			
 			return true;
 		}
