@@ -56,7 +56,7 @@ namespace WaveLib
         }
 
         /// <summary>
-        /// Accepts three logic types. Only the dialog manager is required (checked in
+        /// Accepts three logic types. All three are required (checked in
         /// CheckSetLogic). The file logics fill the filter table and the last one added handles the
         /// load; a repeated key keeps the first entry in the table.
         /// </summary>
@@ -105,7 +105,7 @@ namespace WaveLib
 
         public virtual bool CheckSetLogic()
         {
-            if (this.dlgMan == null)
+            if (this.dlgMan == null || this.importFileLogic == null || this.importMargeLogic == null)
             {
                 this.SetLastError(800);
                 return false;
