@@ -111,6 +111,7 @@ namespace WaveLib
 
 				// A null resolver stops the document from fetching external resources while
 				// loading.
+				importXmlDocument = new XmlDocument();
 				importXmlDocument.XmlResolver = null;
 				importXmlDocument.Load(fileName);
 				XmlElement rootElement = importXmlDocument.DocumentElement;
@@ -165,10 +166,12 @@ namespace WaveLib
 		{
 			Hashtable pathTable;
 
-			// The cast assumes every child node is an element; a text or comment child would throw
-			// here.
-			foreach (XmlElement el in parentElement.ChildNodes)
+			// Only element children are handled; other node kinds such as comments are skipped.
+			foreach (XmlNode node in parentElement.ChildNodes)
 			{
+				XmlElement el = node as XmlElement;
+				if (el == null)
+					continue;
 				pathTable = new Hashtable();
 				if ((el.Name == "path") | (el.Name == "group"))
 				{
