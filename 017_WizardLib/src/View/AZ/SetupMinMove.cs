@@ -253,8 +253,10 @@ namespace WizardLib.View.AZ
                 // Minimum and Maximum are set before Value because the NumericUpDown Value setter
                 // throws outside the range. This assignment also raises ValueChanged, which rounds
                 // the value and runs a partial update.
+                this.minMoveNumUpDwn.ValueChanged -= minMoveNumUpDwn_ValueChanged;
                 this.minMoveNumUpDwn.Minimum = this.azWizMan.GetMinimum();
                 this.minMoveNumUpDwn.Maximum = this.azWizMan.GetMaximum();
+                this.minMoveNumUpDwn.ValueChanged += minMoveNumUpDwn_ValueChanged;
                 this.minMoveNumUpDwn.Value = this.vmMinMoveValue;
 
                 // Equation Formula
