@@ -697,10 +697,15 @@ namespace VT1Lib
             int rowNum;
 
             ConvertUtil.SplitLineData(textData, ref textDataRow);
-            // Empty clipboard text leaves textDataCol null, so reading its Length below throws.
+            // Empty clipboard text gives no lines and is refused before textDataCol.Length is read.
             if (textDataRow.Length != 0)
             {
                 ConvertUtil.SplitSeparateData(textDataRow[0], ref textDataCol);
+            }
+            else
+            {
+                SetLastError(5824);
+                return false;
             }
             commonNum = textDataCol.Length;
             rowNum = textDataRow.Length;

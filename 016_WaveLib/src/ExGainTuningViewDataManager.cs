@@ -911,9 +911,13 @@ namespace WaveLib
             {
                 ConvertUtil.SplitSeparateData(line[0], ref newValueRow);
             }
+            else
+            {
+                // Clipboard text that splits into no lines is refused like a ragged block.
+                SetLastError(0x001302); // data manager:paste failed.
+                return false;
+            }
 
-            // If the clipboard text splits into no lines, newValueRow stays null and this line
-            // throws, so callers must supply non-empty text.
             int colCnt = newValueRow.Length;
             int rowCnt = line.Length;
 
