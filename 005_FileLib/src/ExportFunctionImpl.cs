@@ -123,7 +123,7 @@ namespace FileLib {
 				if(!File.Exists(filePathName)) {
 					isNewFile = true;
 				}
-				fs = FileUtil.CreateFileStream(filePathName,FileMode.OpenOrCreate,FileAccess.Write);
+				fs = FileUtil.CreateFileStream(filePathName,FileMode.Create,FileAccess.Write);
 				if(fs == null) {
 					lastError = FileUtil.LastError;
 					ErrorProcess(fs,filePathName,isNewFile);

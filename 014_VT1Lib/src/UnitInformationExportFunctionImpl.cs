@@ -941,9 +941,7 @@ namespace VT1Lib {
 
 
 
-        // OpenOrCreate does not truncate. Writing a shorter file over an existing one leaves the
-        // old trailing bytes in place.
-        fs = FileUtil.CreateFileStream(file_path_name, FileMode.OpenOrCreate,
+        fs = FileUtil.CreateFileStream(file_path_name, FileMode.Create,
 
          FileAccess.Write);
 
