@@ -244,9 +244,8 @@ namespace FileLib {
 			}
 			FileStream fs = null;
 			try{
-				// This trial open uses FileMode.Create, so an existing file is already cut to zero
-				// length when the user confirms, before any export is written.
-				fs = new FileStream(pathName,FileMode.Create,FileAccess.ReadWrite,FileShare.Read );
+				// FileMode.Open checks write access without changing the existing file's contents.
+				fs = new FileStream(pathName,FileMode.Open,FileAccess.ReadWrite,FileShare.Read );
 			}catch(IOException){
 				SetLastError(6773);
 				errMesManager.SetError(lastError,MessageBoxButtons.OK,pathName);
