@@ -580,6 +580,11 @@ namespace EditLib
                     string[] setInvalidRange = setInvalifRangeString.Split('-');
                     var iStr = (setInvalidRange.Length >= 1) ? setInvalidRange[0] : "";
                     var sStr = (setInvalidRange.Length >= 2) ? setInvalidRange[1] : "";
+                    if (setInvalidRange.Length == 2 && iStr.Equals("") && !sStr.Equals(""))
+                    {
+                        iStr = setInvalifRangeString;
+                        sStr = setInvalifRangeString;
+                    }
                     // A bound that fails to parse becomes 0, since TryParse sets its output to 0
                     // on failure.
                     int.TryParse(sStr, out setMax);
