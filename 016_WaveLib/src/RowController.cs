@@ -92,12 +92,12 @@ namespace WaveLib
 			// くり返し
 			// 同じ行の値が規定値でないかを調べる
 			bool prevRowIsDefault = isDefault;
-			// Unlike IsDefault, disabled cells also count here, and the edited cell contributes
-			// only the flag passed in.
+			// As in IsDefault, disabled cells are skipped, and the edited cell contributes only
+			// the flag passed in.
 			for (int i=0; i<=colMax; i++) {
 				if (i != col) {
 					object obj = vdataMan.GetCellObject(i, row);
-					if (obj is ValueCellInfo) {
+					if (obj is ValueCellInfo && ((ValueCellInfo)obj).Enable) {
 						prevRowIsDefault &= ((ValueCellInfo)obj).IsDefault;
 					}
 				}
