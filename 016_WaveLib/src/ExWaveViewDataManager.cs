@@ -673,7 +673,7 @@ namespace WaveLib
 			// Inverted digital traces are shifted by one scale step of pixels in both passes.
 			if(chItem.Digital == true && this.GetChInvert(chName) == true)
 			{
-				negTerm = this.DivHeight / (int)this.GetChScale(chName);
+				negTerm = (int)(this.DivHeight / this.GetChScale(chName));
 			}
 			// ErrNo. 20050413 add end;-------------
 			int charWidth = 8;
