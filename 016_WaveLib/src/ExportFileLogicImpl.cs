@@ -91,11 +91,14 @@ namespace WaveLib
 
             if (sourceElement.HasChildNodes)
             {
-                // Every child node is cast to XmlElement, so a text or comment child under a group
-                // would throw InvalidCastException.
-                foreach (XmlElement childEle in sourceElement.ChildNodes)
+                // Only element children are copied; other node kinds such as comments are skipped.
+                foreach (XmlNode childNode in sourceElement.ChildNodes)
                 {
-                    newElement.AppendChild(CopyElement(xmlDoc, childEle));
+                    XmlElement childEle = childNode as XmlElement;
+                    if (childEle != null)
+                    {
+                        newElement.AppendChild(CopyElement(xmlDoc, childEle));
+                    }
                 }
             }
 
