@@ -212,11 +212,11 @@ namespace Streaming
 		}
 
 		/// <summary>
-		/// Writes the field directly, so TriggerEnabledChanged is never raised from here.
+		/// Goes through the property, so TriggerEnabledChanged is raised when the value changes.
 		/// </summary>
 		public void UpdateTriggerEnabled(bool enabled)
 		{
-			triggerEnabled = enabled;
+			TriggerEnabled = enabled;
 		}
 
 		public void UpdateLocation(WaveDistance location)
