@@ -176,9 +176,13 @@ namespace VTCommonLib
 				return false;
 			}
 
-			// addrs takes the form "start-end" in hex. Without a '-', range[1] throws
-			// IndexOutOfRangeException.
+			// addrs takes the form "start-end" in hex. Without a '-', error 290 is returned.
 			string[] range = addrs.Split(new char[] { '-' });
+			if (range.Length < 2)
+			{
+				SetLastError(290);
+				return false;
+			}
 			int start = util.Int32ParseHex(range[0]);
 			int end = util.Int32ParseHex(range[1]);
 
