@@ -20,9 +20,9 @@ namespace VTCommonLib
         protected virtual ArrayList MakeCommandItemListForMultiBanks(Dictionary<int, Data[]> datas, int contLen, int discontLen, RequestState reqStat)
         {
             ArrayList rcil = new ArrayList();
-            // The shared command buffer is cleared once for all banks, so a command key that
-            // repeats across banks makes Dictionary.Add throw.
-            dataRWCommandBuffer.Clear();
+            // One new command buffer serves all banks, so a command key that repeats across banks
+            // makes Hashtable.Add throw; earlier queued batches keep their own buffers.
+            dataRWCommandBuffer = new Hashtable();
             foreach (var element in datas)
             {
                 if (!element.Value.All(val => (val is Data2)))
@@ -243,6 +243,7 @@ namespace VTCommonLib
             dataCmdKey = dataRWCommandKey;
             int queLevel = 4;
             SendDataIdItem item = SetCommandMulti(queLevel, cil, responseHandler, null, writeDataResponseHandler);
+            dataRWCommandBufferByQueue[item.Level + "-" + item.Id] = dataRWCommandBuffer;
             SetEscapeResposeHandler(queLevel, item.Id, responseHandler);
             return item;
         }
@@ -271,6 +272,7 @@ namespace VTCommonLib
             dataCmdKey = dataRWCommandKey;
             int queLevel = 4;
             SendDataIdItem item = SetCommandMulti(queLevel, cil, responseHandler, saveHandler, readDataResponseHandler);
+            dataRWCommandBufferByQueue[item.Level + "-" + item.Id] = dataRWCommandBuffer;
             SetEscapeResposeHandler(queLevel, item.Id, responseHandler);
             return item;
         }
