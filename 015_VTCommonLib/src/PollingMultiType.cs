@@ -359,31 +359,39 @@ namespace VTCommonLib
             // リトライ回数の初期化
             tryCount = 0;
 
-            // 現在のコマンドが存在しない場合、先頭のコマンドキューを取得する
-            if (nowQueueItem == null)
+            queueMutex.WaitOne();
+            try
             {
-                nowCommandItemNumber = commandItemNumberMinValue;
-                return NextQueue();
+                // 現在のコマンドが存在しない場合、先頭のコマンドキューを取得する
+                if (nowQueueItem == null)
+                {
+                    nowCommandItemNumber = commandItemNumberMinValue;
+                    return NextQueue();
+                }
+
+                // 現在送信中のコマンドアイテムキーをインクリメントし次のキーにセットする
+                nowCommandItemNumber++;
+
+                // 最後のコマンドの場合、一旦は「送信完了状態」にし、次の処理で落とすようにする
+                // ※「次の送信」が呼ばれるまで送信完了要求が進まないので、登録コマンドが
+                // 空の場合や、登録コマンド数が１つのときに送信完了応答が行かないのを
+                // 回避するため。
+                if (nowCommandItemNumber >= nowQueueItem.CmdItemList.Count)
+                {
+
+                    // 送信完了を外部に公開する
+                    nowCommandItemNumber = commandItemNumberMinValue;
+                    sendComplete = true;
+                    return NextQueue();
+                }
+
+                // 現在のコマンドを返す
+                return true;
             }
-
-            // 現在送信中のコマンドアイテムキーをインクリメントし次のキーにセットする
-            nowCommandItemNumber++;
-
-            // 最後のコマンドの場合、一旦は「送信完了状態」にし、次の処理で落とすようにする
-            // ※「次の送信」が呼ばれるまで送信完了要求が進まないので、登録コマンドが
-            // 空の場合や、登録コマンド数が１つのときに送信完了応答が行かないのを
-            // 回避するため。
-            if (nowCommandItemNumber >= nowQueueItem.CmdItemList.Count)
+            finally
             {
-
-                // 送信完了を外部に公開する
-                nowCommandItemNumber = commandItemNumberMinValue;
-                sendComplete = true;
-                return NextQueue();
+                queueMutex.ReleaseMutex();
             }
-
-            // 現在のコマンドを返す
-            return true;
         }
 
         /// <summary>
