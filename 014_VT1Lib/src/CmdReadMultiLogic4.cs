@@ -311,10 +311,13 @@ namespace VT1Lib
             //エラー時
             if (result != 0)
             {
-                // The first error wakes the reader, and later callbacks can still change
-                // lastError.
-                this.lastError = result;
-                this.manualEvent.Set();
+                // The first error releases the waiting reader at once; errors that arrive after
+                // the reader is released are ignored.
+                if (!this.manualEvent.WaitOne(0, false))
+                {
+                    this.lastError = result;
+                    this.manualEvent.Set();
+                }
                 return;
             }
 

@@ -140,8 +140,11 @@ namespace VT1Lib
         /// </summary>
         protected virtual void OnReadDataResponse(int result) {
             if (result != 0) {
-                lastError = result;
-                manualEvent.Set();
+                // Errors that arrive after the reader is released are ignored.
+                if (!manualEvent.WaitOne(0, false)) {
+                    lastError = result;
+                    manualEvent.Set();
+                }
                 return;
             }
             resCount++;
