@@ -137,7 +137,7 @@ namespace VT1Lib
 
                 // Each address map key goes through the bank rewrite before it is attached.
                 CommandData2 cmddata = new CommandData2(
-                    new FullAddressWritePacketFormatterImpl(util.ByteParseHex(cmd)));
+                    new FullAddressReadPacketFormatterImpl(util.ByteParseHex(cmd)));
                 // Split on '|'; an empty segment still becomes a key.
                 string [] keys = addrmap.Split('|');
                 for (int i = 0; i < keys.Length; i++) {
