@@ -81,6 +81,7 @@ namespace VT1Lib
             else if (!restoreLogic.Restore(accessKey, selectedInfo))
             {
                 lastError = GetSwapLastError(restoreLogic.LastError);
+                driveManagerLogic.PermissionDrive(selectedInfo);
                 failedFlg = true;
             }
             else if (!driveManagerLogic.PermissionDrive(selectedInfo))
