@@ -30,54 +30,62 @@ namespace VTCommonLib
                     // loop without handling a stale response.
                     if (threadReleaseFlg) break;
 
-                    HandlerResult handlerRes;
-                    // A zero expected response size is treated as a response error without reading
-                    // the buffer.
-                    if (sendCommandItem.ResSize == 0)
+                    try
                     {
-                        handlerRes = HandlerResult.ResponseError;
-                    }
-                    else
-                    {
-                        //MODUSの返答と自力エコーが返ってきた時の対策
-                        handlerRes = ((CommandQueueManager2Impl)queMan).FrameAnalysis(ref communicationResult, responceBuff, tryCount);
-
-                        //通信は成功したらコールバック関数を呼ぶ
-                        if (handlerRes == HandlerResult.OK)
+                        HandlerResult handlerRes;
+                        // A zero expected response size is treated as a response error without reading
+                        // the buffer.
+                        if (sendCommandItem.ResSize == 0)
                         {
-                            // A null packet means the frame passed analysis but no command packet
-                            // could be pulled out of it.
-                            byte[] commandPacket = ((CommandQueueManager2Impl)queMan).ExtractPacket(responceBuff);
-                            if (commandPacket == null)
+                            handlerRes = HandlerResult.ResponseError;
+                        }
+                        else
+                        {
+                            //MODUSの返答と自力エコーが返ってきた時の対策
+                            handlerRes = ((CommandQueueManager2Impl)queMan).FrameAnalysis(ref communicationResult, responceBuff, tryCount);
+
+                            //通信は成功したらコールバック関数を呼ぶ
+                            if (handlerRes == HandlerResult.OK)
                             {
-                                handlerRes = HandlerResult.ResponseError;
-                            }
-                            else
-                            {
-                                if (commandAnalysisHandler != null)
+                                // A null packet means the frame passed analysis but no command packet
+                                // could be pulled out of it.
+                                byte[] commandPacket = ((CommandQueueManager2Impl)queMan).ExtractPacket(responceBuff);
+                                if (commandPacket == null)
                                 {
-                                    // The handler's result replaces the OK result, so it may still
-                                    // turn a good frame into an error or a retry.
-                                    handlerRes = commandAnalysisHandler(ref communicationResult, sendCommandItem.Key,
-                                                        commandPacket, tryCount, queueLevel, queueId);
+                                    handlerRes = HandlerResult.ResponseError;
                                 }
                                 else
                                 {
-                                    handlerRes = HandlerResult.OK;
+                                    if (commandAnalysisHandler != null)
+                                    {
+                                        // The handler's result replaces the OK result, so it may still
+                                        // turn a good frame into an error or a retry.
+                                        handlerRes = commandAnalysisHandler(ref communicationResult, sendCommandItem.Key,
+                                                            commandPacket, tryCount, queueLevel, queueId);
+                                    }
+                                    else
+                                    {
+                                        handlerRes = HandlerResult.OK;
+                                    }
                                 }
                             }
                         }
+
+                        // The queue manager is told the result before the caller is, so retry
+                        // bookkeeping is settled first.
+                        queMan.ReceiveResponseHandlerResult(queueLevel, handlerRes);
+
+                        // On Retry the caller is not notified; the same item is expected to be sent
+                        // again.
+                        if (handlerRes != HandlerResult.Retry)
+                        {
+                            synchronizedResponseHandler(communicationResult, queueLevel, queueId);
+                        }
                     }
-
-                    // The queue manager is told the result before the caller is, so retry
-                    // bookkeeping is settled first.
-                    queMan.ReceiveResponseHandlerResult(queueLevel, handlerRes);
-
-                    // On Retry the caller is not notified; the same item is expected to be sent
-                    // again.
-                    if (handlerRes != HandlerResult.Retry)
+                    catch (Exception)
                     {
-                        synchronizedResponseHandler(communicationResult, queueLevel, queueId);
+                        // A handler exception must not end this thread, or the send thread waits
+                        // for it forever.
                     }
 
                     // Always advances and signals completion, even after errors, so the sender
