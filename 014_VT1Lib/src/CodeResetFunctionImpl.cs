@@ -146,9 +146,8 @@ namespace VT1Lib
 					IViewManager viewMan = dataMan.ViewManager;
 					if (viewMan == null)
 					{
-						// ret is still true here, so a missing view manager sets lastError but
-						// shows no message and returns true.
 						SetLastError(5394);
+						ret = false;
 					}
 					else
 					{

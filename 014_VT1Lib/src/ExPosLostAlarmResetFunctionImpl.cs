@@ -73,9 +73,8 @@ namespace VT1Lib
 					// Update Viewに直すために、ViewManagerにアップデートさせる。
 					IViewManager viewMan = dataMan.ViewManager;
 					if(viewMan == null) {
-						// A missing view manager sets lastError but leaves status62 true, so the
-						// function reports success and shows no message.
 						this.SetLastError(5394);
+						status62 = false;
 					} 
 					else 
 					{

@@ -82,6 +82,7 @@ namespace VT1Lib
                 if (topViewMan == null)
                 {
                     SetLastError(5394);
+                    res = false;
                 }
                 else
                 {

@@ -62,6 +62,7 @@ namespace VT1Lib {
 				IViewManager dspMan = dataMan.ViewManager;
 				if( dspMan == null ) {
 					SetLastError(5394);
+					ret = false;
 				}
 				else {
 					// A manager that implements IViewManager2 gets the history-specific refresh;

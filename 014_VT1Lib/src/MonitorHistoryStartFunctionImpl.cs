@@ -71,6 +71,7 @@ namespace VT1Lib
 					if (vm == null)
 					{
 						SetLastError(5394);
+						rtn = false;
 					}
 					else
 					{
