@@ -226,26 +226,34 @@ namespace VTCommonLib
         /// <returns>処理の成否</returns>
         private bool NextQueue()
         {
-            // The current item is finished, so its id is dropped and the head removed before the
-            // next is peeked.
-            if (this.DeQueue(this.currentQueueId) == false)
+            queueMutex.WaitOne();
+            try
             {
-                return false;
-            }
+                // The current item is finished, so its id is dropped and the head removed before the
+                // next is peeked.
+                if (this.DeQueue(this.currentQueueId) == false)
+                {
+                    return false;
+                }
 
-            CommandQueueItem queueItem = this.PeekQueue();
-            if (queueItem == null)
+                CommandQueueItem queueItem = this.PeekQueue();
+                if (queueItem == null)
+                {
+                    return false;
+                }
+
+                // The new head becomes current from its first command item.
+                currentQueueId = queueItem.QueueId;
+                nowQueueItem = queueItem.CmdSet;
+                commandAnalysisHandler = nowQueueItem.CommandAnalysisHandler;
+                nowCommandItemNumber = commandItemNumberMinValue;
+
+                return true;
+            }
+            finally
             {
-                return false;
+                queueMutex.ReleaseMutex();
             }
-
-            // The new head becomes current from its first command item.
-            currentQueueId = queueItem.QueueId;
-            nowQueueItem = queueItem.CmdSet;
-            commandAnalysisHandler = nowQueueItem.CommandAnalysisHandler;
-            nowCommandItemNumber = commandItemNumberMinValue;
-
-            return true;
         }
 
         /// <summary>
