@@ -202,10 +202,16 @@ namespace VT1Lib
                 if (breakOper.Equals(""))
                 {
                     // A missing breakoperation attribute counts as false. Any other value must
-                    // parse as a Boolean, and this call sits outside the try block.
+                    // parse as a Boolean, or 0x122 is reported.
                     breakOper = "false";
                 }
-                ((IFunction)(ISubFunction)synObj).BreakOperation = Boolean.Parse(breakOper);
+                bool breakOperation;
+                if (!Boolean.TryParse(breakOper, out breakOperation))
+                {
+                    SetLastError(0x122);
+                    return false;
+                }
+                ((IFunction)(ISubFunction)synObj).BreakOperation = breakOperation;
             }
             else    // ここに来たら実装の過程でミスっている
             {

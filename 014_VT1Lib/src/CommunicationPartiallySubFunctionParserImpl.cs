@@ -107,7 +107,12 @@ namespace VT1Lib {
 				if (breakOperation.Equals("")) {
 					breakOperation = "false";
 				}
-				((IFunction)(ISubFunction)subFunc).BreakOperation = bool.Parse(breakOperation);
+				bool bBreakOperation;
+				if (!bool.TryParse(breakOperation, out bBreakOperation)) {
+					SetLastError(290);
+					return false;
+				}
+				((IFunction)(ISubFunction)subFunc).BreakOperation = bBreakOperation;
 			} else {
 				lastError = util.LastError;
 				return false;

@@ -186,12 +186,18 @@ namespace VT1Lib
             if (subFunction != null)
             {
                 // breakoperation is optional and defaults to false; any other value that is not a
-                // boolean makes bool.Parse throw.
+                // boolean is reported as error 290.
                 if (breakOperationStr.Equals(""))
                 {
                     breakOperationStr = "false";
                 }
-                subFunction.BreakOperation = bool.Parse(breakOperationStr);
+                bool breakOperation;
+                if (!bool.TryParse(breakOperationStr, out breakOperation))
+                {
+                    SetLastError(290);
+                    return false;
+                }
+                subFunction.BreakOperation = breakOperation;
             }
             else
             {
@@ -280,7 +286,13 @@ namespace VT1Lib
                 {
                     breakOperationStr = "false";
                 }
-                subFunction.BreakOperation = bool.Parse(breakOperationStr);
+                bool breakOperation;
+                if (!bool.TryParse(breakOperationStr, out breakOperation))
+                {
+                    SetLastError(290);
+                    return false;
+                }
+                subFunction.BreakOperation = breakOperation;
             }
             else
             {

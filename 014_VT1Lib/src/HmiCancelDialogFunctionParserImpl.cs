@@ -135,10 +135,15 @@ namespace VT1Lib {
             if (parseSynsesisObject != null) {
                 if (bo.Equals("")) {
                     // A missing breakoperation attribute means false; any value other than true or
-                    // false makes bool.Parse throw outside the try block.
+                    // false is reported as 0x122.
                     bo = "false";
                 }
-                (((IFunction)(((ISubFunction)parseSynsesisObject)))).BreakOperation = bool.Parse(bo);
+                bool breakOperation;
+                if (!bool.TryParse(bo, out breakOperation)) {
+                    SetLastError(0x122);
+                    return false;
+                }
+                (((IFunction)(((ISubFunction)parseSynsesisObject)))).BreakOperation = breakOperation;
             }
             else {
                 lastError = util.LastError;

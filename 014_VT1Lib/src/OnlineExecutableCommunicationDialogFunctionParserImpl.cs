@@ -178,7 +178,7 @@ namespace VT1Lib
             }
 
             // A missing breakoperation attribute means false; any text other than true or false
-            // makes Boolean.Parse throw here, outside the catch.
+            // is reported as error 290.
             String breakOperation = element.GetAttribute("breakoperation");
             if (obj != null)
             {
@@ -186,8 +186,13 @@ namespace VT1Lib
                 {
                     breakOperation = "false";
                 }
-                ((IFunction)(ISubFunction)obj).BreakOperation =
-                  Boolean.Parse(breakOperation);
+                bool bBreakOperation;
+                if (!Boolean.TryParse(breakOperation, out bBreakOperation))
+                {
+                    SetLastError(290);
+                    return false;
+                }
+                ((IFunction)(ISubFunction)obj).BreakOperation = bBreakOperation;
             }
             else
             {

@@ -424,8 +424,8 @@ namespace VT1Lib
 				return false;
 			}
 			
-            // An empty value counts as false. Text that is neither "true" nor "false" makes
-            // Boolean.Parse throw outside the try block.
+            // An empty value counts as false. Text that is neither "true" nor "false" is reported
+            // as INVALID_PARAMETER.
             string breakOperationString = element.GetAttribute("breakoperation");
             if (sf != null)
             {
@@ -433,7 +433,13 @@ namespace VT1Lib
                 {
                     breakOperationString = "false";
                 }
-                ((ISubFunction)sf).BreakOperation = Boolean.Parse(breakOperationString);
+                bool breakOperation;
+                if (!Boolean.TryParse(breakOperationString, out breakOperation))
+                {
+                    this.SetLastError((int)Parser2Impl.ErrorKind.INVALID_PARAMETER);
+                    return false;
+                }
+                ((ISubFunction)sf).BreakOperation = breakOperation;
             }
             else
             {

@@ -170,15 +170,19 @@ namespace VT1Lib
 				SetLastError(291);
 				return false;
 			}
-			// A missing "breakoperation" means false. bool.Parse is outside the try, so any value
-			// other than true or false throws to the caller.
+			// A missing "breakoperation" means false. Any value other than true or false is
+			// reported as error 290.
 			string attribute = element.GetAttribute("breakoperation");
 			if (interpObject != null) {
 				if (attribute.Equals("")) {
 					attribute = "false";
 				}
-				((IFunction)(ISubFunction)interpObject).BreakOperation =
-						bool.Parse(attribute);
+				bool breakOperation;
+				if (!bool.TryParse(attribute, out breakOperation)) {
+					SetLastError(290);
+					return false;
+				}
+				((IFunction)(ISubFunction)interpObject).BreakOperation = breakOperation;
 			} else {
 				lastError = util.LastError;
 				return false;

@@ -134,9 +134,11 @@ namespace VT1Lib
             if( parseSubFunc != null )
             {
                 // A missing "breakoperation" means false. Any value other than "true" or "false"
-                // makes bool.Parse throw outside the try block.
+                // is reported as error 290.
                 if( breakOperationStr.Equals( "" ) ) { breakOperationStr = "false"; }
-                ( ( MEXE02CommonLib.ISubFunction )parseSubFunc ).BreakOperation = bool.Parse( breakOperationStr );
+                bool breakOperation;
+                if( !bool.TryParse( breakOperationStr, out breakOperation ) ) { this.SetLastError( 290 ); return false; }
+                ( ( MEXE02CommonLib.ISubFunction )parseSubFunc ).BreakOperation = breakOperation;
             }
             else 
             {

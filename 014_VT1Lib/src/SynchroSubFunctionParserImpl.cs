@@ -132,12 +132,18 @@ namespace VT1Lib
 			{
 				
 				// A missing breakoperation attribute counts as false. Any other value must be
-				// "true" or "false" in any case, or Boolean.Parse throws outside the catch above.
+				// "true" or "false" in any case, or error 290 is reported.
 				if(strBreakOperation.Equals(""))
 				{
 					strBreakOperation = "false";
 				}
-				((IFunction)(ISubFunction)syn).BreakOperation = Boolean.Parse(strBreakOperation);
+				bool breakOperation;
+				if(!Boolean.TryParse(strBreakOperation, out breakOperation))
+				{
+					SetLastError(290);
+					return false;
+				}
+				((IFunction)(ISubFunction)syn).BreakOperation = breakOperation;
 				
 			}
 			else

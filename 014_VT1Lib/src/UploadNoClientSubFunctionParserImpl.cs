@@ -128,12 +128,18 @@ namespace VT1Lib
             if (o != null)
             {
                 // A missing breakoperation attribute means false; any other text that
-                // Boolean.Parse rejects throws uncaught here.
+                // Boolean.TryParse rejects is reported as error 290.
                 if (breakOperation.Equals(""))
                 {
                     breakOperation = "false";
                 }
-                ((IFunction)((ISubFunction)o)).BreakOperation = Boolean.Parse(breakOperation);
+                bool bBreakOperation;
+                if (!Boolean.TryParse(breakOperation, out bBreakOperation))
+                {
+                    SetLastError(290);
+                    return false;
+                }
+                ((IFunction)((ISubFunction)o)).BreakOperation = bBreakOperation;
             }
             else
             {

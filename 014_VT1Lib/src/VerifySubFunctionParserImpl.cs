@@ -126,13 +126,18 @@ namespace VT1Lib
 			}
 
             // An absent "breakoperation" attribute means false. Any other value must be "true" or
-            // "false" in any case, or bool.Parse throws.
+            // "false" in any case, or error 290 is reported.
             string breakOp = element.GetAttribute("breakoperation")  ;
             if(synthesisObj != null){
                 if(breakOp.Equals("") == true)
                     breakOp = "false";
             
-                ((ISubFunction)synthesisObj).BreakOperation = bool.Parse(breakOp) ;    
+                bool breakOperation;
+                if(!bool.TryParse(breakOp, out breakOperation)){
+                    SetLastError(290);
+                    return false;
+                }
+                ((ISubFunction)synthesisObj).BreakOperation = breakOperation ;    
 
             }else{
                 // A null result takes its error from the ParserUtil of this parser, not from the
