@@ -201,6 +201,10 @@ namespace VT1Lib
             if (dataTable == null)
             {
                 isAllowedToDoNextStep = false;
+                if (driveManageLogic != null)
+                {
+                    driveManageLogic.PermissionDrive();
+                }
                 return Fail(SUBFUNC_FAIL, banks == null ? axisbankMan.LastError : lastError, true);
             }
             bool optional = option.First();
