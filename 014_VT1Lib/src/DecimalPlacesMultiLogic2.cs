@@ -45,6 +45,7 @@ namespace VT1Lib
 			bool retb = true;
 			int i = 0;
 			resCount = 0;
+			lastError = 0;
 			// The array is sized by Length, or by the key count when fewer keys are registered
 			// or Length is not set.
 			cmdKey = new string[(length > 0 && length < cmdList.Count) ? length : cmdList.Count];
@@ -74,6 +75,8 @@ namespace VT1Lib
 			manualEvent.WaitOne();
 			protMan.DeleteSendData(id);
 
+			// False when a response reported an error; the code is in lastError.
+			retb = (lastError == 0);
 			return retb;
 		}
 
