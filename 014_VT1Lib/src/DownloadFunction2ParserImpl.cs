@@ -162,7 +162,7 @@ namespace VT1Lib
 					uint sidEnd = util.UInt32ParseHex(sidtg[1]);
 
 					// The loop is inclusive on both ends, e.g. PID 1-2 and SID 10-11 make 4 pairs;
-					// an end of uint.MaxValue never stops because pid++ wraps to 0.
+					// each loop breaks at its end, so an end of uint.MaxValue does not wrap to 0.
 					for (uint pid = pidBeg; pid <= pidEnd; pid++)
 					{
 						for (uint sid = sidBeg; sid <= sidEnd; sid++)
@@ -176,7 +176,9 @@ namespace VT1Lib
 							{
 								dlPermitTbl.Add(table);								
 							}
+							if (sid == sidEnd) break;
 						}
+						if (pid == pidEnd) break;
 					}
 					((DownloadFunction2Impl)synthesisObject).SetDownloadPermitTbl(dlPermitTbl);
 				}

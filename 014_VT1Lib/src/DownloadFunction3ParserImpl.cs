@@ -167,8 +167,8 @@ namespace VT1Lib
 					uint sid_s = util.UInt32ParseHex(siddata[0]);
 					uint sid_e = util.UInt32ParseHex(siddata[1]);
 
-					// Start above end gives no entries; an end of uint.MaxValue never ends the
-					// loop, because opid++ wraps around to 0.
+					// Start above end gives no entries; each loop breaks at its end, so an end of
+					// uint.MaxValue does not wrap around to 0.
 					for (uint opid = pid_s; opid <= pid_e; opid++)
 					{
 						for (uint osid = sid_s; osid <= sid_e; osid++)
@@ -179,9 +179,10 @@ namespace VT1Lib
 							item.Add("sid", osid);
 							// The document's own PID/SID pair is left out, since a match needs no
 							// permission.
-							if (opid == ccPid && osid == ccSid) continue;
-							permitTbl.Add(item);
+							if (!(opid == ccPid && osid == ccSid)) permitTbl.Add(item);
+							if (osid == sid_e) break;
 						}
+						if (opid == pid_e) break;
 					}
 					((DownloadFunction3Impl)synthesisObject).SetDownloadPermitTbl(permitTbl);
 				}

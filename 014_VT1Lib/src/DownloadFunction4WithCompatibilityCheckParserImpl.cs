@@ -150,7 +150,9 @@ namespace VT1Lib
 							{
 								dp.Add(ht);
 							}
+							if (xSid == last_id) break;
 						}
+						if (xPid == last_pid) break;
 					}
 					((DownloadFunction4Impl)synthesisObject).SetDownloadPermitTbl(dp);
 				}

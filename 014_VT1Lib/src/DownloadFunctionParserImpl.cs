@@ -149,7 +149,9 @@ namespace VT1Lib
 							{
 								aL.Add(hs);
 							}
+							if(getSid == SID_E) break;
 						}
+						if(getPid == PID_E) break;
 					}
 
 					((DownloadFunctionImpl)synthesisObject).SetDownloadPermitTbl(aL);

@@ -146,7 +146,9 @@ namespace VT1Lib
 							{
 								dp.Add(ht);
 							}
+							if (xSid == last_id) break;
 						}
+						if (xPid == last_pid) break;
 					}
 					((DownloadFunctionImpl)synthesisObject).SetDownloadPermitTbl(dp);
 				}

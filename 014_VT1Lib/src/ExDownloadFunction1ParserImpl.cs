@@ -193,7 +193,9 @@ public class ExDownloadFunction1ParserImpl : Parser2Impl, IDocumentSetter
 						{
 							permitTbl.Add(ht);
 						}
+						if(k == sidEnd) break;
 					}
+					if(i == pidEnd) break;
 				}
 
 				((ExDownloadFunction1Impl)(object)synthesisObject).SetDownloadPermitTbl(permitTbl);

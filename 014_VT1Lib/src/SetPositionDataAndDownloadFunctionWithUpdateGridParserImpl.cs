@@ -223,7 +223,9 @@ namespace VT1Lib
 							{
 								list.Add(pidsid);
 							}
+							if (sid == max_sid) break;
 						}
+						if (pid == max_pid) break;
 					}
 
 					((DownloadFunctionImpl)(IFunction)this.synthesisObject).SetDownloadPermitTbl(list);

@@ -187,7 +187,9 @@ namespace VT1Lib
                             targetCpuInfoList.Add("sid", sid);
 
                             downloadCpuInfoList.Add(targetCpuInfoList);
+                            if (sid == endSid) break;
                         }
+                        if (pid == endPid) break;
                     }
 
                     // 登録した pid sid 情報を ベリファイ機能（確認型）2クラス側に引き継ぐ
