@@ -101,8 +101,8 @@ namespace VT1Lib
 				return true;
 			}
 
-			// An empty table returns false, because isResult keeps its initial value.
-			bool isResult = false;
+			// An empty table returns true, because isResult keeps its initial value.
+			bool isResult = true;
 			foreach( IUpdateResourceLogic obj in updateIoResLgc.Values )
 			{
 				isResult = obj.UpdateResource();
