@@ -88,7 +88,11 @@ namespace FileLib
                             {
                                 if (ctrlNames[i] != "")
                                 {
-                                    ctrlNameAdd = ctrlNameAdd + viewMan.GetControlData(ctrlNames[i])[0];
+                                    ArrayList partData = viewMan.GetControlData(ctrlNames[i]);
+                                    if (partData != null && partData.Count > 0)
+                                    {
+                                        ctrlNameAdd = ctrlNameAdd + partData[0];
+                                    }
                                 }
                                 if (i != ctrlNames.Length - 1)
                                 {
