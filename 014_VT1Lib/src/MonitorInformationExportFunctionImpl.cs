@@ -522,6 +522,11 @@ namespace VT1Lib
                     bmpFileLgc = (LocalDataBmpFileLogicImpl)bmpSaveLgcTbl[Key];
                 }
             }
+            if (bmpFileLgc == null)
+            {
+                SetLastError(800);
+                return false;
+            }
             bmpFileLgc.SelectedViewNameList = selectedViewMan;
 
             if (!bmpFileLgc.SaveImage(savePath))

@@ -501,6 +501,11 @@ namespace VT1Lib
                     bmpFileLgc = (LocalDataBmpFileLogicImpl)bmpSaveLgcTbl[Key];
                 }
             }
+            if (bmpFileLgc == null)
+            {
+                SetLastError(800);
+                return false;
+            }
             bmpFileLgc.SelectedViewNameList = selectedViewMan;
 
             return bmpFileLgc.SaveImage(savePath);
