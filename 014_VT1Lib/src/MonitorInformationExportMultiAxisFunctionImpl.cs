@@ -390,8 +390,12 @@ namespace VT1Lib
                 CommErrorProcess();
             }
 
-            // A failed read does not stop this loop. A selected view still shows and can reset
-            // retVal to true.
+            // A failed read is reported before any view is shown.
+            if (!retVal)
+            {
+                errMesManager.SetError(2816/*SPECIAL_SET_DRIVE_FILE_PROCESS*/, lastError, MessageBoxButtons.OK);
+                return false;
+            }
             foreach (string key in showDialogLgcTbl.Keys)
             {
                 if (showDialogLgcTbl[key] is ShowDialogLogic2Impl)
