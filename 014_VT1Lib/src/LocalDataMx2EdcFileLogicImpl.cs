@@ -209,7 +209,7 @@ namespace VT1Lib
             }
         }
 
-        private sealed class SerializeDataBinder : SerializationBinder
+        internal sealed class SerializeDataBinder : SerializationBinder
         {
             public override Type BindToType(string assemblyName, string typeName)
             {

@@ -69,6 +69,7 @@ namespace VT1Lib
 
             // バイナリシリアライズ用フォーマッタの生成
             IFormatter fmt = new BinaryFormatter();
+            fmt.Binder = new LocalDataMx2EdcFileLogicImpl.SerializeDataBinder();
 
             try
             {
