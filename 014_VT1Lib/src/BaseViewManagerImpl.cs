@@ -719,7 +719,7 @@ namespace VT1Lib
                         Object viewGroupParts = viewGroupPartsEnum.Current;
                         if (viewGroupParts is IPartsView)
                         {
-                            UserControl viewUC = (UserControl)viewGroupParts;
+                            Control viewUC = (Control)viewGroupParts;
                             int x = 0;
                             if (!tmpX.Contains(((IPartsView)viewUC).PosX))
                             {
