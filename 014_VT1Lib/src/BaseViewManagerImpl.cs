@@ -633,9 +633,9 @@ namespace VT1Lib
                     Object parts = AssemblyManager.GetInstance().CreateInstance(assemblyName, type);
                     if (null == parts)
                     {
-                        // Ends the whole loop, so later entries are skipped. Parts already built
-                        // are still returned.
-                        break;
+                        // A part that cannot be created is skipped, and the remaining parts
+                        // are still built.
+                        continue;
                     }
                     if (parts is UserControl)
                     {

@@ -57,9 +57,9 @@ namespace VT1Lib
                     object objInstance = AssemblyManager.GetInstance().CreateInstance(assemblyName, className);
                     if (objInstance == null)
                     {
-                        // A failed instance stops the whole loop, so every later part is silently
-                        // left out.
-                        break;    // クラス作成失敗
+                        // A part that cannot be created is skipped, and the remaining parts
+                        // are still built.
+                        continue;    // クラス作成失敗
                     }
 
                     if (objInstance is UserControl)

@@ -106,7 +106,7 @@ namespace VT1Lib
                     object partsView = AssemblyManager.GetInstance().CreateInstance(assembly,className);
                     if (partsView == null)
                     {
-                        break;
+                        continue;
                     }
                     if (partsView is UserControl)
                     {
