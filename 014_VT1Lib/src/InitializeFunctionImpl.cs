@@ -287,7 +287,7 @@ namespace VT1Lib
             {
                 if (isReboot)
                 {
-                    errMesManager.SetError(GetLastError(5449), 5445, MessageBoxButtons.OK);
+                    errMesManager.SetError(GetLastError(5449), GetLastError(5445), MessageBoxButtons.OK);
                 }
                 else
                 {
