@@ -41,6 +41,11 @@ namespace VT1Lib
             }
             // The window manager must already be stored under this name in the shared properties.
             ClientWindowManager clientWinMan = (ClientWindowManager)this.gm.GetProperty(clientWinManName);
+            if (clientWinMan == null)
+            {
+                SetLastError(290);
+                return false;
+            }
 
             // オンラインモードマネージャを生成する
             this.synthesisObject = new OnlineModeManager2(this.gm, clientWinMan);
