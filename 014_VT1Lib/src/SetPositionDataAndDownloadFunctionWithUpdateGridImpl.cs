@@ -212,8 +212,12 @@ namespace VT1Lib
 			}
 
 			// The source text must parse as an integer, used directly as an index into each
-			// target's ID list; non-numeric text throws.
-			int selectId = int.Parse(con.Text);
+			// target's ID list; non-numeric text fails the step.
+			int selectId;
+			if (!int.TryParse(con.Text, out selectId))
+			{
+				return false;
+			}
 			int tblCnt = 0;
 			foreach (string key in this.targetControlTable.Keys)
 			{
