@@ -49,11 +49,15 @@ namespace VT1Lib
 			util = new ParserUtil(doc);
 
 			// Initialize runs only after children have filled the resource table it reads; its
-			// result does not change the return value.
+			// result becomes the return value.
 			bool	ret = base.Parse(element);
 
 			if(ret)
-				((UpdateIoResourceLogicEx2Impl)synthesisObject).Initialize();
+			{
+				ret = ((UpdateIoResourceLogicEx2Impl)synthesisObject).Initialize();
+				if(!ret)
+					lastError = ((ILastError)synthesisObject).LastError;
+			}
 
 			return ret;	
 

@@ -58,10 +58,13 @@ namespace VT1Lib
             // collect it through GetParseSynsesisObject.
             synthesisObject = new UpdateIoResourceLogicEx2V2Impl(doc, resManName, diffResManName);util = new ParserUtil(doc);
             // Initialize reads the resource table that the child elements fill in, so it must run
-            // after base.Parse. Its return value is ignored, so an Initialize failure does not
-            // change parseResult.
+            // after base.Parse. Its result becomes parseResult.
             bool parseResult = base.Parse(element);if (parseResult == true)
-            {((UpdateIoResourceLogicEx2V2Impl)synthesisObject).Initialize();
+            {parseResult = ((UpdateIoResourceLogicEx2V2Impl)synthesisObject).Initialize();
+                if (parseResult == false)
+                {
+                    lastError = ((ILastError)synthesisObject).LastError;
+                }
             }
             return parseResult;
         }

@@ -49,11 +49,15 @@ namespace VT1Lib
 			util = new ParserUtil(doc);
 
 			// Initialize needs the table filled by the child elements, so it runs after
-			// base.Parse; its result is not checked.
+			// base.Parse; its result becomes the parse result.
 			bool	ret = base.Parse(element);
 
 			if(ret)
-				((UpdateIoResourceLogicExImpl)synthesisObject).Initialize();
+			{
+				ret = ((UpdateIoResourceLogicExImpl)synthesisObject).Initialize();
+				if(!ret)
+					lastError = ((ILastError)synthesisObject).LastError;
+			}
 
 			return ret;	
 

@@ -57,11 +57,15 @@ namespace VT1Lib
             util = new ParserUtil(doc);
 
             // Initialize depends on resource entries parsed from the child elements. It runs only
-            // on success, and its return value is ignored.
+            // on success, and its result becomes the parse result.
             bool parseResult = base.Parse(element);
             if (parseResult == true)
             {
-                ((UpdateIoResourceLogicV2Impl)synthesisObject).Initialize();
+                parseResult = ((UpdateIoResourceLogicV2Impl)synthesisObject).Initialize();
+                if (parseResult == false)
+                {
+                    lastError = ((ILastError)synthesisObject).LastError;
+                }
             }
             return parseResult;
         }
