@@ -134,11 +134,19 @@ namespace VT1Lib
             {
                 return digits;
             }
+            // The sign is set aside so only digits are padded and split.
+            string sign = "";
+            string negSign = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NegativeSign;
+            if (negSign.Length > 0 && digits.StartsWith(negSign))
+            {
+                sign = negSign;
+                digits = digits.Substring(negSign.Length);
+            }
             if (digits.Length - decimalPlaces <= 0)
             {
                 digits = digits.PadLeft(decimalPlaces + 1, '0');
             }
-            return digits.Insert(digits.Length - decimalPlaces, System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+            return sign + digits.Insert(digits.Length - decimalPlaces, System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
         }
 
         /// <summary>
