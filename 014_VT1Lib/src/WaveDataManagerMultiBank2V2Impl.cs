@@ -8,7 +8,8 @@ namespace VT1Lib {
     /// <summary>
     /// Multi-bank variant that writes channel sources, sample count and trigger settings to
     /// per-axis address items named axisName plus a suffix, rather than to command bytes. Protocol
-    /// "V1" falls back to the inherited behaviour for channel signals and trigger time.
+    /// "V1" falls back to the inherited behaviour for channel signals, sample count, trigger and
+    /// trigger time.
     /// </summary>
     public class WaveDataManagerMultiBank2V2Impl : WaveDataManager2V2Impl, ICommandKeyName2, ILastError {
 
@@ -110,6 +111,10 @@ namespace VT1Lib {
         }
 
         public override void SetN(int n) {
+            if (protocolVersion == "V1") {
+                base.SetN(n);
+                return;
+            }
             AddressItem addItem = ((ProtocolManager2Impl)protMan).GetAddressItem(axisName + WAVESOURCEN);
             if (addItem != null) {
                 addItem.Data = n;
@@ -118,10 +123,14 @@ namespace VT1Lib {
 
         /// <summary>
         /// Modes 2 and 4 set the high bit of the edge byte. Modes 3 and 4 count as single mode.
-        /// Modes 0 and 2 start from edge 0 or edgeNo + 1 as in the base class. Unlike the base
-        /// class, this override has no protocol-version check.
+        /// Modes 0 and 2 start from edge 0 or edgeNo + 1 as in the base class. With "V1" the base
+        /// class's command is used.
         /// </summary>
         public override void SetTriggerData(int modeNo, string trgChName, int edgeNo, short pos, int level) {
+            if (protocolVersion == "V1") {
+                base.SetTriggerData(modeNo, trgChName, edgeNo, pos, level);
+                return;
+            }
             int chNo = (int)chName2KeyTbl[trgChName];
 
             singleMode = false;
