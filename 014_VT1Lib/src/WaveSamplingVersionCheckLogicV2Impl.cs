@@ -201,12 +201,14 @@ namespace VT1Lib
 			}
 
 			//終了時処理
+			int pollingError = lastError;
 			lastError = protMan.Write( WAVETRIGGERTIME );
 			if(	lastError != 0 )
 			{
 				processState = PROCESS_INIT;		// 処理状態
 				return false;
 			}
+			lastError = pollingError;
 
 			if (lastError != 0)
 			{
