@@ -33,7 +33,7 @@ namespace VT1Lib
             {
                 CommandData2 commandData = ((ProtocolManager2Impl)protMan).GetCommandData2(commandKey);
                 PacketFormatterBaseImpl pi = commandData.PacketFormatter;
-                ArrayList aiList = null;
+                ArrayList aiList = new ArrayList();
 
                 ArrayList addressKeyArray = commandData.GetMapAddressKeyArray();
                 if (addressKeyArray != null)
