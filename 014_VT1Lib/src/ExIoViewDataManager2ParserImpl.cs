@@ -155,9 +155,7 @@ namespace VT1Lib
 				SetLastError(288);
 				return false;
 			}
-			// The root is taken as the node after the first one, which assumes the file starts
-			// with an XML declaration. With no declaration, this cast or access fails.
-			XmlElement logicfileElement  = (XmlElement)doc1.FirstChild.NextSibling;
+			XmlElement logicfileElement  = doc1.DocumentElement;
 
 			return base.Parse(logicfileElement);
 		}
@@ -187,7 +185,7 @@ namespace VT1Lib
 				SetLastError(288);
 				return false;
 			}
-			XmlElement datafileElement  = (XmlElement)doc1.FirstChild.NextSibling;
+			XmlElement datafileElement  = doc1.DocumentElement;
 			// Unlike modelogic, the mode data file must have a "data" root element.
 			if(datafileElement.LocalName != "data") {
 				SetLastError(289);

@@ -122,10 +122,7 @@ namespace VT1Lib
 				return false;
 			}
 			
-			// FirstChild is assumed to be the XML declaration, so NextSibling is the root element.
-			// A file without a declaration, or with a comment first, would give the wrong node or
-			// a failed cast.
-			XmlElement childElement =(XmlElement)doc.FirstChild.NextSibling;
+			XmlElement childElement =doc.DocumentElement;
 			
 			return base.Parse(childElement);
 		}
@@ -155,7 +152,7 @@ namespace VT1Lib
 				return false;
 			}
 			
-			XmlElement childElement =(XmlElement)doc.FirstChild.NextSibling;
+			XmlElement childElement =doc.DocumentElement;
 			
 			// Modedata files must have a "data" root, which modelogic files do not require.
 			if(childElement.LocalName != "data")

@@ -115,8 +115,7 @@ namespace VT1Lib
 				SetLastError(288);
 				return false;
 			}
-			// This assumes an XML declaration comes first, so the root element is the second node.
-			XmlElement ciElement  = (XmlElement)doc1.FirstChild.NextSibling;
+			XmlElement ciElement  = doc1.DocumentElement;
 			if(ciElement.LocalName != "data") {
 				SetLastError(289);
 				return false;

@@ -157,7 +157,7 @@ namespace VT1Lib
                 }
 
                 // 定義ファイル内のルート
-                XmlElement xmlDeclaration = (XmlElement)xml.FirstChild.NextSibling;
+                XmlElement xmlDeclaration = xml.DocumentElement;
 
                 // 定義ファイル内のルートを検索して、処理
                 if (xmlDeclaration.LocalName != "wavedataeditdatares")

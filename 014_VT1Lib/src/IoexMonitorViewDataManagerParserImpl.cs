@@ -199,10 +199,8 @@ namespace VT1Lib
                 SetLastError(288);
                 return false;
             }
-            // The root is taken as the node after the first one, which assumes the file starts
-            // with an XML declaration. Unlike ParseModeData, this method does not check the root
-            // name.
-            XmlElement elementSub = (XmlElement)doc.FirstChild.NextSibling;
+            // Unlike ParseModeData, this method does not check the root name.
+            XmlElement elementSub = doc.DocumentElement;
 
             // The contents of the referenced file are parsed through the same element table, so
             // the mode added above is the one being filled.
@@ -245,9 +243,7 @@ namespace VT1Lib
                 SetLastError(288);
                 return false;
             }
-            // This assumes the file starts with an XML declaration followed directly by the root
-            // element.
-            XmlElement elementSub = (XmlElement)doc.FirstChild.NextSibling;
+            XmlElement elementSub = doc.DocumentElement;
 
             //XMLのルートがチェック
             if (elementSub.LocalName != "data")

@@ -157,9 +157,7 @@ namespace VT1Lib
                 return false;
             }
 
-            // The root is taken as the second top-level node, which assumes an XML declaration
-            // comes first; a file without one gives the wrong node, or a null that throws.
-            XmlElement   root = (XmlElement)xmldoc.FirstChild.NextSibling;
+            XmlElement   root = xmldoc.DocumentElement;
             return base.Parse(root);
         }
 
@@ -190,7 +188,7 @@ namespace VT1Lib
                 return false;
             }
 
-            XmlElement   root = (XmlElement)xmldoc.FirstChild.NextSibling;
+            XmlElement   root = xmldoc.DocumentElement;
             // Mode data files must have "data" as their root; otherwise error 289 is returned.
             if (root.LocalName != "data")
             {

@@ -97,7 +97,7 @@ namespace VT1Lib
           return false;
         }
         // パーツエレメント取得
-        XmlElement elem = (XmlElement)xmlDoc.FirstChild.NextSibling;
+        XmlElement elem = xmlDoc.DocumentElement;
         if (elem.LocalName != "wavedataeditdatares")
         {
           SetLastError((int)CPARSER_ERROR.PARSETAG);

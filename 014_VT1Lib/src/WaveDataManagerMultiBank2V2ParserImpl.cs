@@ -83,9 +83,7 @@ namespace VT1Lib {
                     SetLastError(288);
                     return false;
                 }
-                // Takes the node after the first child as the root element; this assumes the file
-                // starts with an XML declaration or a single node before the root element.
-                XmlElement rootElement = (XmlElement)doc.FirstChild.NextSibling;
+                XmlElement rootElement = doc.DocumentElement;
                 if (rootElement.LocalName != "wavedataeditdatares") {
                     SetLastError(289);
                     return false;
