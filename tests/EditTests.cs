@@ -217,6 +217,14 @@ namespace MEXE02.Tests
 				g.Run("UndoFunction");
 				Assert.Equal(0, g.Data.GetValue(791));
 				Assert.Equal("Disable", g.Text(0, 1));
+				// "None" pasted as the method leaves home-seeking as it is.
+				Assert.Empty(g.Type(0, "3-sensor with home sensor"));
+				Assert.Empty(g.Type(1, "Disable"));
+				TheProgram.OnUi(() => Clipboard.SetText("None"));
+				g.Select(0, 0, 0, 0);
+				Assert.Empty(g.Run("EditPasteFunction"));
+				Assert.Equal(0, g.Data.GetValue(790));
+				Assert.Equal(0, g.Data.GetValue(791));
 
 				Assert.Equal("Command position", g.Text(0, 2));
 				TheProgram.OnUi(() => Clipboard.SetText("Feedback position"));

@@ -116,6 +116,23 @@ namespace MEXE02.Tests
 			}
 		}
 
+		// Save As to an existing file of a type not offered is refused with an error and leaves that file as it was.
+		[Fact]
+		public void SaveAsToAnotherTypeKeepsThatFile()
+		{
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			string path = NewPath("keep.txt");
+			File.WriteAllText(path, "keep");
+			try {
+				Assert.False(TheProgram.Answering(form => { if (Top().GetType().Name == "MessageBoxForm") Later(Top(), "Yes", "OK"); else FileDialog(path)(form); },
+					() => doc.GetFunction("FileSaveAsFunction").DoFunction()));
+				Assert.Equal("keep", File.ReadAllText(path));
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
 		[Fact]
 		public void OpenRecreatesTheSavedDocument()
 		{

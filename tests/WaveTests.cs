@@ -220,6 +220,29 @@ namespace MEXE02.Tests
 			}
 		}
 
+		// Rename in the favorites list's menu with no favorite selected does nothing (no error, nothing to edit).
+		[Fact]
+		public void FavoritesRenameWithNothingSelectedDoesNothing()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			try {
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("WaveViewFunction").DoFunction()));
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "favoriteButton")));
+				ListView list = null;
+				TheProgram.Answering(form => {
+					form = Application.OpenForms.Cast<Form>().Last(f => f.Modal && f.Visible);
+					list = TheProgram.AllControls(form).OfType<ListView>().First(c => c.Name == "listView1");
+					list.ContextMenu.MenuItems.Cast<MenuItem>().First(m => m.Name == "renameMenuItem").PerformClick();
+					form.BeginInvoke((Action)(() => TheProgram.Click(form, "Close")));
+				}, () => { TheProgram.ClickOn(TheProgram.AllControls(window).First(c => c.Name == "favoriteButton")); return true; });
+				Assert.Empty(TheProgram.OnUi(() => list.SelectedItems.Cast<ListViewItem>().ToList()));
+				Assert.False(TheProgram.OnUi(() => list.LabelEdit));
+			}
+			finally {
+				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
 		// J51: Tools > Export waveform favorites writes the ticked groups to a file; Tools > Import waveform favorites
 		// reads one back, shows its groups and merges them into the favorites.
 		[Fact]
@@ -249,6 +272,8 @@ namespace MEXE02.Tests
 				Assert.True(TheProgram.OnUi(() => favorites.AddFavoriteData("", name, group, new ArrayList { "WaveViewTriggerMode" }, "to export")));
 				Assert.True(TheProgram.Answering(answer, () => TheProgram.App.GetFunction("WaveFavoriteExportFunction").DoFunction()));
 				Assert.Contains("name=\"" + name + "\"", File.ReadAllText(file));
+				// A comment written into the exported group is no favorite and does not stop the import.
+				File.WriteAllText(file, File.ReadAllText(file).Replace("<data ", "<!-- note --><data "));
 
 				Assert.True(favorites.RemoveFavoriteData("", name, group));
 				Assert.True(TheProgram.Answering(answer, () => TheProgram.App.GetFunction("WaveFavoriteImportFunction").DoFunction()));

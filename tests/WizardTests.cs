@@ -90,6 +90,35 @@ namespace MEXE02.Tests
 			}
 		}
 
+		// With the document's reduction ratio 20 (largest minimum move 10 mm / 20 = 0.5 mm) the minimum move scene
+		// shows the wizard's minimum move, 0.01 mm, not its largest.
+		[Fact]
+		public void MinMoveSceneShowsTheStoredMinimumMoveUnderAHighRatio()
+		{
+			IDocument doc = NewAzDocument();
+			try {
+				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("ParamData")).SetValue(777, 20)));
+				decimal shown = 0;
+				Assert.True(TheProgram.Answering(form => {
+					Control scene = TheProgram.AllControls(form).First(c => c is UserControl && c.Visible);
+					if (scene.Name == "SetupMinMove") {
+						shown = Find<NumericUpDown>(form, "minMoveNumUpDwn").Value;
+						TheProgram.Click(form, "Cancel");
+						return;
+					}
+					if (scene.Name == "SelectMechaType")
+						Find<RadioButton>(form, "linearRadioBtn").Checked = true;
+					else
+						Find<RadioButton>(form, "radioButton2").Checked = true;
+					TheProgram.Click(form, "Next >");
+				}, () => doc.GetFunction("WizardFunction").DoFunction()));
+				Assert.Equal(0.01m, shown);
+			}
+			finally {
+				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
 		// Cancel leaves the parameters and the unit settings (the units the mechanism spec offers) as they were.
 		[Fact]
 		public void CancelLeavesTheParametersAndUnitsAsTheyWere()
