@@ -404,6 +404,11 @@ namespace EditLib
                     }
                     var sInvalidValue = (split.Length >= 1 ) ? split[0] : "";
                     var lInvalidValue = (split.Length >= 2) ? split[1] : "";
+                    if (sInvalidValue.Equals("") && !lInvalidValue.Equals(""))
+                    {
+                        sInvalidValue = invalidRange;
+                        lInvalidValue = invalidRange;
+                    }
                     // Bounds are compared to the scaled integer, so they use the same units as min
                     // and max.
                     int.TryParse(lInvalidValue, out sValue);
@@ -575,6 +580,11 @@ namespace EditLib
                     string[] setInvalidRange = setInvalifRangeString.Split('-');
                     var iStr = (setInvalidRange.Length >= 1) ? setInvalidRange[0] : "";
                     var sStr = (setInvalidRange.Length >= 2) ? setInvalidRange[1] : "";
+                    if (setInvalidRange.Length == 2 && iStr.Equals("") && !sStr.Equals(""))
+                    {
+                        iStr = setInvalifRangeString;
+                        sStr = setInvalifRangeString;
+                    }
                     // A bound that fails to parse becomes 0, since TryParse sets its output to 0
                     // on failure.
                     int.TryParse(sStr, out setMax);

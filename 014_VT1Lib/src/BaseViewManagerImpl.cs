@@ -633,9 +633,9 @@ namespace VT1Lib
                     Object parts = AssemblyManager.GetInstance().CreateInstance(assemblyName, type);
                     if (null == parts)
                     {
-                        // Ends the whole loop, so later entries are skipped. Parts already built
-                        // are still returned.
-                        break;
+                        // A part that cannot be created is skipped, and the remaining parts
+                        // are still built.
+                        continue;
                     }
                     if (parts is UserControl)
                     {
@@ -719,7 +719,7 @@ namespace VT1Lib
                         Object viewGroupParts = viewGroupPartsEnum.Current;
                         if (viewGroupParts is IPartsView)
                         {
-                            UserControl viewUC = (UserControl)viewGroupParts;
+                            Control viewUC = (Control)viewGroupParts;
                             int x = 0;
                             if (!tmpX.Contains(((IPartsView)viewUC).PosX))
                             {

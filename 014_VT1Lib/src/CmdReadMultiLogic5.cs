@@ -97,6 +97,7 @@ namespace VT1Lib
         /// </summary>
         public virtual bool ReadData() {
             resCount = 0;
+            lastError = (int)MEXE02ErrorCode.Success;
             cmdKey = (string [])commandKeyNameTable.ToArray(typeof(string));
             // Reset before sending, so a signal left from an earlier batch cannot release the wait
             // early.
@@ -139,8 +140,11 @@ namespace VT1Lib
         /// </summary>
         protected virtual void OnReadDataResponse(int result) {
             if (result != 0) {
-                lastError = result;
-                manualEvent.Set();
+                // Errors that arrive after the reader is released are ignored.
+                if (!manualEvent.WaitOne(0, false)) {
+                    lastError = result;
+                    manualEvent.Set();
+                }
                 return;
             }
             resCount++;

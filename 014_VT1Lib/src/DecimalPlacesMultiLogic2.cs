@@ -45,9 +45,10 @@ namespace VT1Lib
 			bool retb = true;
 			int i = 0;
 			resCount = 0;
-			// The array is sized by Length, not by the key count; if fewer keys are registered,
-			// the trailing slots stay null and are still sent.
-			cmdKey = new string[length];
+			lastError = 0;
+			// The array is sized by Length, or by the key count when fewer keys are registered
+			// or Length is not set.
+			cmdKey = new string[(length > 0 && length < cmdList.Count) ? length : cmdList.Count];
 
 			IEnumerator enu = cmdList.GetEnumerator();
 			while (enu.MoveNext())
@@ -74,6 +75,8 @@ namespace VT1Lib
 			manualEvent.WaitOne();
 			protMan.DeleteSendData(id);
 
+			// False when a response reported an error; the code is in lastError.
+			retb = (lastError == 0);
 			return retb;
 		}
 
@@ -91,8 +94,8 @@ namespace VT1Lib
 			else
 			{
 				resCount++;
-				// The expected response count equals the array length, including any null slots
-				// left by a short key list.
+				// The expected response count equals the array length, which is the number of
+				// keys sent.
 				if (resCount >= cmdKey.Length)
 				{
 					manualEvent.Set();

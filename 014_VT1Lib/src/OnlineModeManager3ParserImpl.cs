@@ -59,6 +59,11 @@ namespace VT1Lib
 			// 登録済みクライアントウインドウマネージャを取り出す．
 			ClientWindowManager clientWinMann =
 				(ClientWindowManager)this.gm.GetProperty(clientWinMan);
+			if (clientWinMann == null)
+			{
+				this.SetLastError((int)Parser2Impl.ErrorKind.INVALID_PARAMETER);
+				return false;
+			}
 			// The manager must exist before base.Parse runs, because the child element handlers
 			// cast synthesisObject and add items to it.
 			this.synthesisObject = new OnlineModeManager3Impl(this.gm, clientWinMann);
@@ -419,8 +424,8 @@ namespace VT1Lib
 				return false;
 			}
 			
-            // An empty value counts as false. Text that is neither "true" nor "false" makes
-            // Boolean.Parse throw outside the try block.
+            // An empty value counts as false. Text that is neither "true" nor "false" is reported
+            // as INVALID_PARAMETER.
             string breakOperationString = element.GetAttribute("breakoperation");
             if (sf != null)
             {
@@ -428,7 +433,13 @@ namespace VT1Lib
                 {
                     breakOperationString = "false";
                 }
-                ((ISubFunction)sf).BreakOperation = Boolean.Parse(breakOperationString);
+                bool breakOperation;
+                if (!Boolean.TryParse(breakOperationString, out breakOperation))
+                {
+                    this.SetLastError((int)Parser2Impl.ErrorKind.INVALID_PARAMETER);
+                    return false;
+                }
+                ((ISubFunction)sf).BreakOperation = breakOperation;
             }
             else
             {
