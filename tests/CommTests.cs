@@ -10,7 +10,7 @@ using Xunit;
 
 namespace MEXE02.Tests
 {
-	// Issue "Serial link, protocol stack and the emulated driver": PortLib, the command queues and the protocol
+	// PortLib, the command queues and the protocol
 	// managers, built from XML by their own parsers, against the emulated driver of stubs/ on COM1.
 	[Collection("Driver")]
 	public class CommTests : IDisposable

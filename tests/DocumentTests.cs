@@ -6,7 +6,7 @@ using Xunit;
 
 namespace MEXE02.Tests
 {
-	// J2 File > New and J5 Close on the shipped series: the system dialog creates a document from the system's
+	// File > New and Close on the shipped series: the system dialog creates a document from the system's
 	// XML whose window shows its tree and first view (the parameter grid); CloseFunction closes it again.
 	[Collection("Program")]
 	public class DocumentTests

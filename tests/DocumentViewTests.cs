@@ -8,8 +8,8 @@ using Xunit;
 
 namespace MEXE02.Tests
 {
-	// Issue "The program starts", the parts that need a document window: its View and Window menus (J7), the
-	// status bar and the composite panel view of AR_D1.xml (J11).
+	// The program's start, the parts that need a document window: its View and Window menus, the
+	// status bar and the composite panel view of AR_D1.xml.
 	[Collection("Program")]
 	public class DocumentViewTests
 	{
@@ -37,7 +37,7 @@ namespace MEXE02.Tests
 			return menu.MenuItems.Cast<MenuItem>().First(m => m.Text.Replace("&", "") == item);
 		}
 
-		// J7: View > Tree and View > Shortcut bar hide and show the document window's tree (stored in the
+		// View > Tree and View > Shortcut bar hide and show the document window's tree (stored in the
 		// settings) and shortcut bar, with check marks; View > Parameters in panels switches the view shown.
 		[Fact]
 		public void ViewMenuTogglesTreeAndShortcutBarAndSwitchesTheView()
@@ -75,7 +75,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J7: with a document open the Window menu's items are enabled (even after it opened with none); a layout
+		// With a document open the Window menu's items are enabled (even after it opened with none); a layout
 		// arranges the window.
 		[Fact]
 		public void WindowMenuWithADocumentEnablesItsItems()
@@ -96,7 +96,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J11: panel 0 of the status bar shows one online text at a time; the series panel names the active
+		// Panel 0 of the status bar shows one online text at a time; the series panel names the active
 		// document's series and is empty once the last document window is closed.
 		[Fact]
 		public void StatusBarShowsTheOnlineTextAndTheActiveSeries()
@@ -119,7 +119,7 @@ namespace MEXE02.Tests
 			Assert.Equal("", TheProgram.OnUi(() => bar.Panels["seriesNamePanel"].Text));
 		}
 
-		// J11: the composite view of AR_D1.xml shows its two child views (grids on the parameter table) side by
+		// The composite view of AR_D1.xml shows its two child views (grids on the parameter table) side by
 		// side; only the composite is a view of the document, and the edit menu reaches its grids.
 		[Fact]
 		public void PanelViewHostsItsTwoChildViews()

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace MEXE02.Tests
 {
-	// Issue "Test drive": drive views of the shipped series against the emulated driver on the program's COM1,
+	// Drive views of the shipped series against the emulated driver on the program's COM1,
 	// whose position moves while a drive is on.
 	[Collection("Program")]
 	public class DriveTests : IDisposable
@@ -56,7 +56,7 @@ namespace MEXE02.Tests
 			return TheProgram.OnUi(() => TheProgram.AllControls(window).First(c => c.Name == name));
 		}
 
-		// J47: the communication check box of the test drive turns remote mode on and polls the position, which
+		// The communication check box of the test drive turns remote mode on and polls the position, which
 		// JOG + moves and Stop holds; unchecking turns remote mode off and goes offline.
 		[Fact]
 		public void TestDriveJogMovesThePositionAndStopHoldsIt()
@@ -83,7 +83,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J48: Return to origin asks first (No: nothing moves); Yes drives back while the driving dialog is open,
+		// Return to origin asks first (No: nothing moves); Yes drives back while the driving dialog is open,
 		// and the dialog's Stop stops the motor.
 		[Fact]
 		public void ReturnDriveRunsUntilTheDrivingDialogsStop()
@@ -124,7 +124,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J47/J48: the driver stops answering while the driving dialog is open: the view's error stop reaches the
+		// The driver stops answering while the driving dialog is open: the view's error stop reaches the
 		// return drive, whose dialog closes with its error; then the communication error; the view stops, offline.
 		[Fact]
 		public void DriverLostDuringADriveIsReportedAndEndsTheLink()
@@ -182,7 +182,7 @@ namespace MEXE02.Tests
 			Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
 		}
 
-		// J16 the communication view (TeachingView): its split is kept in the settings and comes back in the next
+		// The communication view (TeachingView): its split is kept in the settings and comes back in the next
 		// document's view; the check box enables the drive controls while the communication is on.
 		[Fact]
 		public void TestDriveViewKeepsItsSplitAndItsCheckBoxEnablesTheDrive()
@@ -236,7 +236,7 @@ namespace MEXE02.Tests
 			return value;
 		}
 
-		// J47 on AZ (V2): View > Test drive; the check box goes online in mode TestDrive, turns remote mode on
+		// On AZ (V2): View > Test drive; the check box goes online in mode TestDrive, turns remote mode on
 		// (register 0x200) and polls the position, which JOG + moves while its button part animates. Unchecking
 		// while the motor moves asks first (Yes: stop, animation stopped, then asks to end), then turns remote
 		// mode off and goes offline.
@@ -268,7 +268,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J47 remote driving on AZ: Return to origin asks first, then drives (register 0x214) while the driving
+		// Remote driving on AZ: Return to origin asks first, then drives (register 0x214) while the driving
 		// dialog is open; its Stop stops the motor.
 		[Fact]
 		public void AzReturnDriveRunsUntilTheDrivingDialogsStop()
@@ -303,7 +303,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J47 jog parameter (JogParamRegSetFunction): the jog speed entered is stored in the test drive's settings
+		// Jog parameter (JogParamRegSetFunction): the jog speed entered is stored in the test drive's settings
 		// on leave and shown again by the next test drive view; JOG + and JOG - send it as the drive's speed.
 		[Fact]
 		public void JogSpeedIsStoredAndTheJogDrivesAtIt()
@@ -349,7 +349,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J41 positioning drive: with View > Positioning online, Drive starts the positioning operation (0x41:03).
+		// Positioning drive: with View > Positioning online, Drive starts the positioning operation (0x41:03).
 		[Fact]
 		public void PositioningDriveStartsThePositioningOperation()
 		{
@@ -369,7 +369,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J41 position data on V2 (AZ View > Positioning), online: Set and download is refused while the driver is
+		// Position data on V2 (AZ View > Positioning), online: Set and download is refused while the driver is
 		// not ready (state register 0x43 not 0); when ready it copies the targets into the No.'s row of the position
 		// table, downloads the table, shows the No.'s position and reads the driver's values of the No. into the grid.
 		[Fact]

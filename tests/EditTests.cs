@@ -10,7 +10,7 @@ using Xunit;
 
 namespace MEXE02.Tests
 {
-	// J6 Edit menu, J14 editing in the grid, J15 undo/redo on the AR document's parameter grid (AR_D1.xml):
+	// Edit menu, editing in the grid, undo/redo on the AR document's parameter grid (AR_D1.xml):
 	// rows 0-2 value cells (gids 769-771), row 3 a string cell (772), rows 4-5 hex cells (773, 774).
 	[Collection("Program")]
 	public class EditTests
@@ -252,7 +252,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J18 input-support view: View > Address input lists the series' monitor addresses (write and read
+		// Input-support view: View > Address input lists the series' monitor addresses (write and read
 		// address); choosing one writes its name and write address into the target box; its numeric field is checked when left and stepped by Up/Down.
 		[Fact]
 		public void AddressInputWritesTheChosenAddress()
@@ -289,7 +289,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J15 list-view search: typing in the box above the address list selects the first name that
+		// List-view search: typing in the box above the address list selects the first name that
 		// begins with the text (and so fills the target box); text no name begins with leaves the selection.
 		[Fact]
 		public void SearchTextSelectsTheMatchingRow()
@@ -312,7 +312,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J41 position data (View > Positioning): the positioning view's edit managers are its position table's
+		// Position data (View > Positioning): the positioning view's edit managers are its position table's
 		// (IBaseViewManager.GetEditDataManager/GetEditViewManager): leaving the position No. shows the No.'s position
 		// from the table; Set copies the target position and speed into the No.'s row.
 		[Fact]

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace MEXE02.Tests
 {
-	// J20-J22, J25-J27 on a new AZ-D document: Save As / Save and File > Open of the .mx2 file, CSV export of
+	// On a new AZ-D document: Save As / Save and File > Open of the .mx2 file, CSV export of
 	// the parameter grid, print to the PDF printer (cups-pdf writes ~/PDF), print preview, page setup with
 	// the header dialog. Buttons that open another modal form are clicked after the timer tick returns.
 	[Collection("Program")]
@@ -156,7 +156,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J20/J21 on the AR series (V1, header with the actuator ids): Save As an .mx2a file, File > Open of it.
+		// On the AR series (V1, header with the actuator ids): Save As an .mx2a file, File > Open of it.
 		[Fact]
 		public void ArFileSavesAndOpensWithItsValues()
 		{
@@ -186,7 +186,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J5 closing a changed document with the window's own close box (Mono: MdiWindowManager's title buttons) asks
+		// Closing a changed document with the window's own close box (Mono: MdiWindowManager's title buttons) asks
 		// whether to save the changes; Yes saves it (Save As for an untitled one) and closes it, in every system.
 		[Theory]
 		[InlineData("AR", "AR-D", 771, "closed.mx2a")]
@@ -239,7 +239,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J23 local data: the parameters alone saved to an .edc file and loaded back into the open document; the grid
+		// Local data: the parameters alone saved to an .edc file and loaded back into the open document; the grid
 		// saved as CSV.
 		[Fact]
 		public void LocalDataSavesAndLoadsTheParameters()
@@ -267,7 +267,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J24 the column layout shown is saved in the file's header (HeaderItem3.ColumnsAppearance 1 = one column) and
+		// The column layout shown is saved in the file's header (HeaderItem3.ColumnsAppearance 1 = one column) and
 		// the file opens with the operation data showing that many columns; a layout the open's converter does not know
 		// (7) is refused and leaves no window.
 		[Fact]
@@ -329,7 +329,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J23 paste of data read from the driver: the driver's position (AZ-D ids in registers 10/11, position
+		// Paste of data read from the driver: the driver's position (AZ-D ids in registers 10/11, position
 		// in 40) goes into the operation data's No.1 position.
 		[Fact]
 		public void PasteTakesThePositionFromTheDriver()

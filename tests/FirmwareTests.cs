@@ -9,7 +9,7 @@ using Xunit;
 
 namespace MEXE02.Tests
 {
-	// Issue 11 J13: the AZ document's Tools > Firmware update against the emulated driver.
+	// The AZ document's Tools > Firmware update against the emulated driver.
 	[Collection("Program")]
 	public class FirmwareTests : IDisposable
 	{

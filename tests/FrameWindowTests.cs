@@ -7,7 +7,7 @@ using Xunit;
 
 namespace MEXE02.Tests
 {
-	// Issue "The program starts": the main window and the application functions of the shipped MEXE02.xml,
+	// The main window and the application functions of the shipped MEXE02.xml,
 	// run by their keynames as the menus run them.
 	[Collection("Program")]
 	public class FrameWindowTests
@@ -21,7 +21,7 @@ namespace MEXE02.Tests
 			return TheProgram.OnUi(() => function.DoFunction());
 		}
 
-		// J1: StartUp.Main loads the configuration and opens the frame with its menus, tool bar and status bar.
+		// StartUp.Main loads the configuration and opens the frame with its menus, tool bar and status bar.
 		[Fact]
 		public void StartsWithTheMenusToolBarAndStatusBarOfTheConfiguration()
 		{
@@ -31,7 +31,7 @@ namespace MEXE02.Tests
 			Assert.True(TheProgram.OnUi(() => Frame.GetControlVisible("statusBar1")));
 		}
 
-		// J7: View > Tool bar / Status bar hide and show the frame's bar and set the menu's check mark.
+		// View > Tool bar / Status bar hide and show the frame's bar and set the menu's check mark.
 		[Fact]
 		public void ViewMenuTogglesTheBarsAndTheirCheckMarks()
 		{
@@ -47,7 +47,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J7: the Window menu's items are enabled only while document windows are open; a layout runs on the frame.
+		// The Window menu's items are enabled only while document windows are open; a layout runs on the frame.
 		[Fact]
 		public void WindowMenuEnablesItsItemsOnlyWithDocumentWindows()
 		{
@@ -57,7 +57,7 @@ namespace MEXE02.Tests
 			Assert.True(Run("TileVerticalFunction"));
 		}
 
-		// J8: Help > About shows the About dialog over the frame.
+		// Help > About shows the About dialog over the frame.
 		[Fact]
 		public void HelpAboutShowsTheAboutDialog()
 		{
@@ -66,7 +66,7 @@ namespace MEXE02.Tests
 			Assert.Equal(new[] { "About MEXE02" }, answered);
 		}
 
-		// J8: Help > Manual with the manual absent reports that the file does not exist.
+		// Help > Manual with the manual absent reports that the file does not exist.
 		[Fact]
 		public void HelpManualReportsAMissingFile()
 		{
@@ -77,7 +77,7 @@ namespace MEXE02.Tests
 			Assert.Equal((int)MEXE02_ERROR.EXTERNAL_FILE_EXIST, ((ILastError)manual).LastError & 0xFFFF);
 		}
 
-		// J9: Tools > Common options writes the dialog's choices to the ComOption settings on OK.
+		// Tools > Common options writes the dialog's choices to the ComOption settings on OK.
 		[Fact]
 		public void CommonOptionsStoresTheChoicesOnOk()
 		{
@@ -91,7 +91,7 @@ namespace MEXE02.Tests
 			Assert.Equal((!before).ToString(), settings.GetRegistryValue("ComOption", "PortWaitEnable"));
 		}
 
-		// J9: Common options > Temporary folder > Reset where the folder cannot be made (a file stands in its place)
+		// Common options > Temporary folder > Reset where the folder cannot be made (a file stands in its place)
 		// gives its one message and goes no further.
 		[Fact]
 		public void ResetToAFolderThatCannotBeMadeGivesOneMessage()

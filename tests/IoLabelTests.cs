@@ -6,7 +6,7 @@ using Xunit;
 
 namespace MEXE02.Tests
 {
-	// J46 per-slave I/O labels: AZ's Slave I/O view reads the slave's model ID as its check box goes online and relabels
+	// Per-slave I/O labels: AZ's Slave I/O view reads the slave's model ID as its check box goes online and relabels
 	// its lamps from that model's table (an ID not in the table: the "Undefined" one).
 	[Collection("Program")]
 	public class IoLabelTests : IDisposable

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace MEXE02.Tests
 {
-	// J13 the application launcher: ShowLauncherFunction shows the launcher at the corner of the active
+	// The application launcher: ShowLauncherFunction shows the launcher at the corner of the active
 	// document window with the buttons of its resources; a button hides it and runs its document function.
 	[Collection("Program")]
 	public class LauncherTests

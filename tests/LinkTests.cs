@@ -10,7 +10,7 @@ using Xunit;
 
 namespace MEXE02.Tests
 {
-	// Issue "Talking to the driver": the shipped series against the emulated driver on the program's COM1.
+	// The shipped series against the emulated driver on the program's COM1.
 	[Collection("Program")]
 	public class LinkTests : IDisposable
 	{
@@ -100,7 +100,7 @@ namespace MEXE02.Tests
 			return (IOnlineModeManager)doc.GetProperty("OnlineModeManager");
 		}
 
-		// J28: Communication > Online logs in and keeps the link; Offline logs out; with the driver not
+		// Communication > Online logs in and keeps the link; Offline logs out; with the driver not
 		// answering, going online fails with the read timeout under the online-request message.
 		[Theory]
 		[InlineData("AR", "AR-D")]
@@ -130,7 +130,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J30: Communication > Upload reads the driver's parameters into the open document's grid.
+		// Communication > Upload reads the driver's parameters into the open document's grid.
 		[Theory]
 		[InlineData("AR", "AR-D")]
 		[InlineData("AZ", "AZ-D")]
@@ -149,7 +149,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J29: a value edited in the document goes to the driver's memory by Communication > Download (the
+		// A value edited in the document goes to the driver's memory by Communication > Download (the
 		// write of gid 771 and the NV store after it; AZ: one multi-write, then register NvWrite).
 		[Theory]
 		[InlineData("AR", "AR-D", "V1 20-83-03-E1-10-00-00", "V1 20-01-21-")]
@@ -176,7 +176,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J41 on AR-D: the position and speed that View > Positioning's Set puts into No.1's row of the position table
+		// On AR-D: the position and speed that View > Positioning's Set puts into No.1's row of the position table
 		// go to the driver with Communication > Download (0x83:0x12, 0x83:0x13).
 		[Fact]
 		public void DownloadWritesThePositionsSetInPositioning()
@@ -203,7 +203,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J31: Communication > Verify lists the parameter whose value differs from the driver's, the list's
+		// Communication > Verify lists the parameter whose value differs from the driver's, the list's
 		// Copy (context menu) puts the rows on the clipboard, and the result dialog's Jump goes to its cell.
 		[Theory]
 		[InlineData("AR", "AR-D")]
@@ -239,7 +239,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J33: Communication > Initialize driver puts the driver's defaults back: a value downloaded before
+		// Communication > Initialize driver puts the driver's defaults back: a value downloaded before
 		// is gone from the driver's memory, and an upload reads the default again.
 		[Theory]
 		[InlineData("AR", "AR-D", "1:23")]
@@ -265,7 +265,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J32: when the driver asks for a configuration after a download (AZ: reboot status bit 1), Yes runs
+		// When the driver asks for a configuration after a download (AZ: reboot status bit 1), Yes runs
 		// Communication > Configuration, which makes the driver take its settings (register 0x106).
 		[Fact]
 		public void DownloadOffersTheConfigurationTheDriverAsksFor()
@@ -294,7 +294,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J3: File > Upload to new document finds the connected driver by the series' system search, opens a
+		// File > Upload to new document finds the connected driver by the series' system search, opens a
 		// document of its system and reads the driver's data into it (AZ: a driver that answers V2 only, found
 		// by the V2 search after its login).
 		[Theory]
@@ -322,7 +322,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J4: Tools > System information: Search finds the connected driver and lists its series and system
+		// Tools > System information: Search finds the connected driver and lists its series and system
 		// (AZ: and its actuator).
 		[Theory]
 		// (AR: a row per ID of the AR link, the driver is on ID 0)
@@ -360,7 +360,7 @@ namespace MEXE02.Tests
 			Assert.Equal(row.Split(','), rows);
 		}
 
-		// J4 with the driver gone silent after a search that found it: the search fails (its login gets no
+		// With the driver gone silent after a search that found it: the search fails (its login gets no
 		// answer) and keeps nothing of the earlier one, so System information shows the error, not the
 		// earlier row as connected.
 		[Fact]
@@ -380,7 +380,7 @@ namespace MEXE02.Tests
 			Assert.All(search.GetSearchResult().Values.Cast<object>(), Assert.Null);
 		}
 
-		// J35: opening the link of View > Parameters online (its check box) finds the driver's data out of step
+		// Opening the link of View > Parameters online (its check box) finds the driver's data out of step
 		// with the new document and offers upload or download; Upload reads the driver's value into the grid.
 		// Unchecking closes the link.
 		[Theory]
@@ -446,7 +446,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J32: View > Parameters live going online has the driver reload its RAM from NV (driver read); going
+		// View > Parameters live going online has the driver reload its RAM from NV (driver read); going
 		// offline stores the live edit in NV after a Yes (driver write) and makes it the document's value
 		// (AZ: registers NvRead 0x107 and NvWrite 0x100).
 		[Theory]
@@ -483,7 +483,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J29 with "Verify afterwards" ticked in the range dialog: the download reads the range back after the
+		// With "Verify afterwards" ticked in the range dialog: the download reads the range back after the
 		// NV store and, with no difference, ends with the one success message.
 		[Theory]
 		[InlineData("AR", "AR-D", "V1 20-01-21-", "V1 20-03-03-")]
@@ -510,7 +510,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J3 from a document: an AZ document's upload that finds an AR-D driver (its ids) offers a new
+		// From a document: an AZ document's upload that finds an AR-D driver (its ids) offers a new
 		// document; Yes opens an AR-D document through the app's ParentUploadFunction with the driver's data.
 		[Fact]
 		public void UploadOfAnotherSystemHandsOverToANewDocument()
@@ -543,7 +543,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J29 download-permit table: AZ-D data goes to a driver of another system only when the table lists
+		// Download-permit table: AZ-D data goes to a driver of another system only when the table lists
 		// it (system 0x201/0x2, after a Yes); a driver of system 0x201/0x3 is refused before anything is written.
 		[Theory]
 		[InlineData("0x2", true)]
@@ -578,7 +578,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J29 compatibility check: a driver that reports a firmware version (register 0x13) refuses an operating
+		// Compatibility check: a driver that reports a firmware version (register 0x13) refuses an operating
 		// speed of 0; the download stops with that message before anything is written.
 		[Fact]
 		public void DownloadStopsAtDataTheDriversFirmwareDoesNotTake()

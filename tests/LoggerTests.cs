@@ -7,7 +7,7 @@ using Xunit;
 
 namespace MEXE02.Tests
 {
-	// J55 (core J21): the Logger program, started with its seven arguments and the client end of an anonymous pipe.
+	// The Logger program, started with its seven arguments and the client end of an anonymous pipe.
 	public class LoggerTests
 	{
 		static readonly Assembly logger = Assembly.Load("Logger");

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace MEXE02.Tests
 {
-	// J17 mechanism spec (AZ_D1.xml): the unit buttons of the document's tool strip run MechaSpecFunction, which
+	// Mechanism spec (AZ_D1.xml): the unit buttons of the document's tool strip run MechaSpecFunction, which
 	// shows the operation data's positions and speeds in mm (lead 10 mm / 1000 steps: 0.01 mm per step) and back
 	// in steps; the grid headings take the unit words.
 	[Collection("Program")]

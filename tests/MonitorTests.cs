@@ -12,7 +12,7 @@ using Xunit;
 
 namespace MEXE02.Tests
 {
-	// Issue "Monitors": monitor views of the shipped series, polled from the emulated driver on the program's COM1.
+	// Monitor views of the shipped series, polled from the emulated driver on the program's COM1.
 	[Collection("Program")]
 	public class MonitorTests : IDisposable
 	{
@@ -54,7 +54,7 @@ namespace MEXE02.Tests
 				.Where(l => l.Name.StartsWith(prefix) && l.Name.Contains("putLabel") && l.BackColor == on).Select(l => l.Name)));
 		}
 
-		// J43: View > I/O monitor shows the communication view; its check box goes online and polls the I/O words,
+		// View > I/O monitor shows the communication view; its check box goes online and polls the I/O words,
 		// the lamps follow the driver's bits; unchecking stops the polling and goes offline.
 		[Theory]
 		[InlineData("AR", "AR-D")]
@@ -111,7 +111,7 @@ namespace MEXE02.Tests
 			return boxes;
 		}
 
-		// J42: View > Status monitor (AZ, V2) shows the monitor parts; checking the box polls the driver's
+		// View > Status monitor (AZ, V2) shows the monitor parts; checking the box polls the driver's
 		// monitor registers and the values follow them; unchecking stops and goes offline.
 		[Fact]
 		public void StatusMonitorFollowsTheDriverValues()
@@ -142,7 +142,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 			}
 		}
 
-		// J44: View > Alarm history (AR) after going online: Read fills the grid with the driver's present
+		// View > Alarm history (AR) after going online: Read fills the grid with the driver's present
 		// alarm and history and their messages; Details... shows the history with the chosen alarm's cause
 		// and countermeasures.
 		[Fact]
@@ -184,7 +184,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 			}
 		}
 
-		// J22: File > Export alarm history (AR): after Read in the alarm history view, the export writes the
+		// File > Export alarm history (AR): after Read in the alarm history view, the export writes the
 		// view's grid as CSV, one row per alarm with its code and message.
 		[Fact]
 		public void AlarmHistoryExportWritesTheRowsAsCsv()
@@ -210,7 +210,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 			}
 		}
 
-		// J45: File > Export monitor information (AZ): the dialog lists the status monitor (checked); with
+		// File > Export monitor information (AZ): the dialog lists the status monitor (checked); with
 		// "read the driver first" it logs in and checks the system, shows the monitor and saves its image
 		// as <folder>\<time stamp>\StatusMonitorChildView.bmp.
 		[Fact]
@@ -253,7 +253,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 			}
 		}
 
-		// J46: the AZ status monitor also shows the driver's state as text and its lamp in the colour of
+		// The AZ status monitor also shows the driver's state as text and its lamp in the colour of
 		// the lamp's red/green/blue bits, while polling.
 		[Fact]
 		public void StatusMonitorShowsTheStateTextAndTheLampColour()
@@ -279,7 +279,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 			}
 		}
 
-		// J46: View > RS-485 status (AZ): polling shows the connected driver's model, from its product id, and
+		// View > RS-485 status (AZ): polling shows the connected driver's model, from its product id, and
 		// its present alarm with the message of that model's alarm codes.
 		[Fact]
 		public void Rs485StatusShowsTheModelAndItsAlarm()
@@ -303,7 +303,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 			}
 		}
 
-		// J44: View > Information (AR): checking the box polls the present information word, whose warning bits
+		// View > Information (AR): checking the box polls the present information word, whose warning bits
 		// light their lamps, and reads the information history into the grid, each word with its message.
 		[Fact]
 		public void InformationViewShowsTheWarningsAndTheirHistory()
@@ -332,7 +332,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 			}
 		}
 
-		// J44: View > Communication errors (AR): checking the box reads the driver's communication-error
+		// View > Communication errors (AR): checking the box reads the driver's communication-error
 		// history once into the grid, each code with its message.
 		[Fact]
 		public void CommuErrorHistoryShowsTheDriverErrors()
@@ -353,7 +353,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 			}
 		}
 
-		// J43: View > I/O test (AR): checking the box puts the driver in I/O test mode and polls the I/O (no output lit
+		// View > I/O test (AR): checking the box puts the driver in I/O test mode and polls the I/O (no output lit
 		// yet); a click on output lamp 1 writes that bit, which the driver takes only in test mode, and the lamp shows
 		// its answer; unchecking ends the test (test mode off) and goes offline.
 		[Fact]
@@ -380,7 +380,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 			}
 		}
 
-		// J43 IoTestLogic (NX): the I/O test's start puts the driver in I/O test mode, reads the driver's test outputs
+		// IoTestLogic (NX): the I/O test's start puts the driver in I/O test mode, reads the driver's test outputs
 		// (32:01) and writes them back as the test outputs' data before polling, so the output lamp the driver holds on
 		// shows lit at once; a click on output lamp 3 switches it on in the driver too.
 		[Fact]
@@ -403,7 +403,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 			}
 		}
 
-		// J42 DecimalMonitorStartFunction (AR): View > Status monitor reads the speed's decimal places from the
+		// DecimalMonitorStartFunction (AR): View > Status monitor reads the speed's decimal places from the
 		// driver when it starts, then polls; the speed shows with one decimal place as the driver's value changes.
 		[Fact]
 		public void StatusMonitorShowsTheSpeedWithTheDriversDecimalPlaces()
@@ -428,7 +428,7 @@ TextBox speed = TheProgram.OnUi(() => TheProgram.AllControls(window).OfType<Text
 			}
 		}
 
-		// J42 RegexMonitorViewDataManager (AZ): View > Position monitor polls the position and speed into the cells
+		// RegexMonitorViewDataManager (AZ): View > Position monitor polls the position and speed into the cells
 		// of its grid part (gridmon3, in the mechanism-spec unit); the values follow the driver's.
 		[Fact]
 		public void PositionMonitorGridFollowsTheDriverValues()

@@ -44,7 +44,7 @@ namespace MEXE02.Tests
 			TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
 		}
 
-		// Issue 10: File > Upload to new document finds AR drivers on IDs 0 and 1; the axis chosen in the select-axis
+		// File > Upload to new document finds AR drivers on IDs 0 and 1; the axis chosen in the select-axis
 		// dialog is the one the new document reads from and downloads to.
 		[Fact]
 		public void TheAxisChosenOnUploadIsTheOneTalkedTo()
@@ -99,7 +99,7 @@ namespace MEXE02.Tests
 			return texts;
 		}
 
-		// J37: Driver > HMI cancel of axes on a two-axis AZ drive (axis type 2) reads the axis type, takes the
+		// Driver > HMI cancel of axes on a two-axis AZ drive (axis type 2) reads the axis type, takes the
 		// access key, asks, and releases the lock of both axes: the key into the access key register of bank 0
 		// and bank 1, each with its HMI cancel command.
 		[Fact]
@@ -148,7 +148,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J45: View > Export monitor information of axis 2 on a two-axis drive reads the axis type and axis 2's
+		// View > Export monitor information of axis 2 on a two-axis drive reads the axis type and axis 2's
 		// monitor registers (bank 1), goes offline and saves the status monitor as a bitmap.
 		[Fact]
 		public void MonitorExportOfAxis2ReadsThatAxisAndSavesTheView()
@@ -168,7 +168,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J45: when the drive has one axis (axis type 1) axis 2 is not a target: nothing is read or saved, and the
+		// When the drive has one axis (axis type 1) axis 2 is not a target: nothing is read or saved, and the
 		// export goes offline again.
 		[Fact]
 		public void MonitorExportOfAnAxisThatIsNotATargetGoesOffline()
@@ -203,7 +203,7 @@ namespace MEXE02.Tests
 			return texts;
 		}
 
-		// Issue 10, the multi-axis sub-function framework: Driver > Initialize axes on a two-axis drive reads the axis
+		// The multi-axis sub-function framework: Driver > Initialize axes on a two-axis drive reads the axis
 		// type, goes online and initializes both axes (the initialize register of bank 0 and of bank 1).
 		[Fact]
 		public void InitializeAxesInitializesEveryTargetAxis()
@@ -224,7 +224,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// Issue 10: when a step of the sequence fails (the driver does not take single writes), the run reports the
+		// When a step of the sequence fails (the driver does not take single writes), the run reports the
 		// failure with its error and the function fails, instead of reporting success.
 		[Fact]
 		public void InitializeAxesReportsAFailingStep()
@@ -243,7 +243,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// Issue 10: the second range of Initialize axes initializes only the axis checked in the dialog (axis 2: bank 1).
+		// The second range of Initialize axes initializes only the axis checked in the dialog (axis 2: bank 1).
 		[Fact]
 		public void InitializeAxesInitializesOnlyTheCheckedAxis()
 		{
@@ -261,7 +261,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J39 multi-axis: Driver > Export unit information of axes reads each axis in axis order (axis 2: bank 1) and saves
+		// Multi-axis: Driver > Export unit information of axes reads each axis in axis order (axis 2: bank 1) and saves
 		// them in one CSV file; once going online has read the axis type (1: one axis), axis 2 is neither read nor saved.
 		[Fact]
 		public void UnitInformationExportOfAxesSavesEachAxis()
@@ -292,7 +292,7 @@ namespace MEXE02.Tests
 				File.Delete(path);
 			}
 		}
-			// J46: going online reads the drive's axis type; the status monitor greys axis 2's part on a one-axis drive
+			// Going online reads the drive's axis type; the status monitor greys axis 2's part on a one-axis drive
 		// (axis type 1) and polls it on a two-axis drive, while axis 1's values are polled either way.
 		[Theory]
 		[InlineData(1, false)]

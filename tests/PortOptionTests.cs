@@ -6,7 +6,7 @@ using Xunit;
 
 namespace MEXE02.Tests
 {
-	// J12 Tools > Port option: the shipped PortOptionFunction shows the port dialog, OK stores the port in
+	// Tools > Port option: the shipped PortOptionFunction shows the port dialog, OK stores the port in
 	// ComOption/ComPort and the status bar shows its name (and the port from the start).
 	[Collection("Program")]
 	public class PortOptionTests

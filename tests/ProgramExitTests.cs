@@ -5,7 +5,7 @@ using Xunit;
 
 namespace MEXE02.Tests
 {
-	// J1/J5: File > Exit closes the main window; StartUp.Main then saves the settings and returns.
+	// File > Exit closes the main window; StartUp.Main then saves the settings and returns.
 	// Its collection's name sorts after "Program", so it runs once the other program tests are done.
 	[Collection("Program ~ exit")]
 	public class ProgramExitTests

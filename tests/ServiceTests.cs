@@ -10,7 +10,7 @@ using Xunit;
 
 namespace MEXE02.Tests
 {
-	// Issue "Driver services": the document's Driver menu against the emulated driver on the program's COM1.
+	// The document's Driver menu against the emulated driver on the program's COM1.
 	[Collection("Program")]
 	public class ServiceTests : IDisposable
 	{
@@ -76,7 +76,7 @@ namespace MEXE02.Tests
 			TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
 		}
 
-		// J38: Driver > Reset alarm (command) asks, logs in, checks the system, writes the reset command once
+		// Driver > Reset alarm (command) asks, logs in, checks the system, writes the reset command once
 		// and reports it; the driver's alarm is cleared.
 		[Fact]
 		public void OneTimeWriteCommandResetsTheDriversAlarm()
@@ -108,7 +108,7 @@ namespace MEXE02.Tests
 			};
 		}
 
-		// J34: Driver > Backup takes the keys, asks, and has the driver back up its stored data (the keys and
+		// Driver > Backup takes the keys, asks, and has the driver back up its stored data (the keys and
 		// the backup command as NV writes while driving is prohibited).
 		[Fact]
 		public void BackupHasTheDriverKeepItsData()
@@ -126,7 +126,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J34: Driver > Backup of axes reads the axis type, takes the data selection (the current type's axes)
+		// Driver > Backup of axes reads the axis type, takes the data selection (the current type's axes)
 		// and backs up each axis.
 		[Fact]
 		public void BackupOfAxesBacksUpTheSelectedAxis()
@@ -144,7 +144,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J34: Driver > Restore of axes puts the backup the driver holds back into its memory: an upload then
+		// Driver > Restore of axes puts the backup the driver holds back into its memory: an upload then
 		// reads the backed-up value.
 		[Fact]
 		public void RestorePutsBackTheBackedUpValues()
@@ -163,7 +163,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J37: Driver > HMI cancel takes the access key, asks, and writes it to the driver's HMI cancel register.
+		// Driver > HMI cancel takes the access key, asks, and writes it to the driver's HMI cancel register.
 		[Fact]
 		public void HmiCancelWritesTheAccessKey()
 		{
@@ -180,7 +180,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J36: the AR alarm history view's Reset button resets the driver's alarm (it moves into the history)
+		// The AR alarm history view's Reset button resets the driver's alarm (it moves into the history)
 		// and Clear history clears the history and shows it read again.
 		[Fact]
 		public void AlarmHistoryViewResetsTheAlarmAndClearsTheHistory()
@@ -211,7 +211,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J38: Driver > Reset alarm (AR) asks, goes online for the write of the reset command, goes offline and
+		// Driver > Reset alarm (AR) asks, goes online for the write of the reset command, goes offline and
 		// reports it; the driver's alarm is cleared.
 		[Fact]
 		public void CommandWriteRequestResetsTheAlarm()
@@ -230,7 +230,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J36: the AR alarm history view's Reset position lost button writes the position-lost alarm reset.
+		// The AR alarm history view's Reset position lost button writes the position-lost alarm reset.
 		[Fact]
 		public void AlarmHistoryViewResetsThePositionLostAlarm()
 		{
@@ -249,7 +249,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J34: a key that is not all digits stops the backup before anything is sent: the failure names the rule.
+		// A key that is not all digits stops the backup before anything is sent: the failure names the rule.
 		[Fact]
 		public void BackupRefusesAKeyThatIsNotDigits()
 		{
@@ -289,7 +289,7 @@ namespace MEXE02.Tests
 			control.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(control, new object[] { e });
 		}
 
-		// J39: Driver > Export unit information logs in, checks the system, reads the driver's ids, serial number
+		// Driver > Export unit information logs in, checks the system, reads the driver's ids, serial number
 		// and firmware version and saves them as "name,value" lines of a CSV file; an upload before it (which
 		// updates the serial of the driver's data) leaves the unit's serial number as it was.
 		[Fact]
@@ -315,7 +315,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J40: Driver > Electronic damper information: Read shows the driver's damper settings, Paste takes hex
+		// Driver > Electronic damper information: Read shows the driver's damper settings, Paste takes hex
 		// values into the selected Hex cells (a value out of range is refused and the cell keeps its value), a
 		// Hex cell is edited in place, Write asks and writes them to the driver.
 		[Fact]

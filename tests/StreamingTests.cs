@@ -12,7 +12,7 @@ using Xunit;
 
 namespace MEXE02.Tests
 {
-	// Issue "Streaming monitor and recording": AZ-D's streaming monitor against the emulated driver's stream.
+	// AZ-D's streaming monitor against the emulated driver's stream.
 	[Collection("Program")]
 	public class StreamingTests : IDisposable
 	{
@@ -84,7 +84,7 @@ namespace MEXE02.Tests
 			TheProgram.Answering(box => TheProgram.Click(box, "No", "OK"), () => doc.GetFunction("CloseFunction").DoFunction());
 		}
 
-		// J52: View > Streaming monitor; online, Start: the driver's samples stream in batches and each analog trace
+		// View > Streaming monitor; online, Start: the driver's samples stream in batches and each analog trace
 		// holds the driver's sine at its time stamps (CH1 phase 0 ... CH4 phase 3); Stop ends the stream.
 		[Fact]
 		public void TracesFollowTheDriverStream()
@@ -127,7 +127,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J53: the record's file name header set in the view (Change... box); a run writes the streamed samples to a
+		// The record's file name header set in the view (Change... box); a run writes the streamed samples to a
 		// temporary file, moved on Stop to the user's folder as <header>_<start>_<end>.csv: a line of column names,
 		// then per sample its time stamp, CH1-CH4 (the driver's sines, CH2 torque in 0.1 %) and CH5-CH12 (bits 0-7).
 		[Fact]

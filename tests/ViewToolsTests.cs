@@ -6,7 +6,7 @@ using Xunit;
 
 namespace MEXE02.Tests
 {
-	// View tools of a document on the shipped configuration (issue 8).
+	// View tools of a document on the shipped configuration.
 	[Collection("Program")]
 	public class ViewToolsTests
 	{
@@ -20,7 +20,7 @@ namespace MEXE02.Tests
 			});
 		}
 
-		// J19: the parameter grid floats in a window of its own and docks back into the document window; a view not
+		// The parameter grid floats in a window of its own and docks back into the document window; a view not
 		// shown (operation data) floats as well and its grid takes input.
 		[Fact]
 		public void ParameterViewFloatsAndDocksBack()
@@ -78,7 +78,7 @@ namespace MEXE02.Tests
 			Assert.True(TheProgram.OnUi(() => docked.IsDisposed && floated.IsDisposed));
 		}
 
-		// J16: the operation data grid shows 1 of its 3 columns and all 3 again, with the menu check on the
+		// The operation data grid shows 1 of its 3 columns and all 3 again, with the menu check on the
 		// chosen count; a column width the user sets is kept in the user's settings and when columns return.
 		[Fact]
 		public void OperationDataShowsTheChosenColumnsAndKeepsTheirWidths()

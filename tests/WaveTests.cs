@@ -13,7 +13,7 @@ using Xunit;
 
 namespace MEXE02.Tests
 {
-	// Issue "Waveform monitor, gain tuning and waveform favorites", against the emulated driver on the program's COM1.
+	// Waveform monitor, gain tuning and waveform favorites, against the emulated driver on the program's COM1.
 	[Collection("Program")]
 	public class WaveTests : IDisposable
 	{
@@ -54,7 +54,7 @@ namespace MEXE02.Tests
 			return (int)(1000 * Math.Sin(2 * Math.PI * n / 100 + channel));
 		}
 
-		// J49: View > Waveform monitor; START samples once (trigger mode single, time division 2: sampling interval 2), uploads
+		// View > Waveform monitor; START samples once (trigger mode single, time division 2: sampling interval 2), uploads
 		// CH1-CH4 and draws them: the traces are the emulator's sines and square waves, each point at ground - value *
 		// division height / scale, its time in the CSV the time the T cursor reads there; the waveform follows the channel
 		// panel (its texts from the view's resources and unit logics) and a drag of the T cursor, exports as CSV and BMP
@@ -162,7 +162,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J51: the view's Favorites button opens the favorites dialog; Save keeps the monitor's settings under a name
+		// The view's Favorites button opens the favorites dialog; Save keeps the monitor's settings under a name
 		// and comment, Load puts them (trigger mode, time division) back into the view, Delete removes the entry.
 		[Fact]
 		public void FavoritesSaveLoadAndDeleteTheMonitorSettings()
@@ -243,7 +243,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J51: Tools > Export waveform favorites writes the ticked groups to a file; Tools > Import waveform favorites
+		// Tools > Export waveform favorites writes the ticked groups to a file; Tools > Import waveform favorites
 		// reads one back, shows its groups and merges them into the favorites.
 		[Fact]
 		public void FavoritesExportToAFileAndImportBack()
@@ -287,7 +287,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J49: with the driver silent, START ends the sampling with the link's error in a message box and the view
+		// With the driver silent, START ends the sampling with the link's error in a message box and the view
 		// ready to start again.
 		[Fact]
 		public void SamplingWithTheDriverSilentReportsTheError()
@@ -338,7 +338,7 @@ namespace MEXE02.Tests
 			return true;
 		}
 
-		// J50 (mistake): a gain edited in View > Gain tuning before going online is refused with an error box and
+		// A mistake: a gain edited in View > Gain tuning before going online is refused with an error box and
 		// nothing goes to the driver; the program goes on.
 		[Fact]
 		public void GainTuningEditBeforeGoingOnlineIsRefused()
@@ -359,7 +359,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J50: View > Gain tuning on NX: ticking Online brings the document's gains to the driver's view (monitor and
+		// View > Gain tuning on NX: ticking Online brings the document's gains to the driver's view (monitor and
 		// grid); the grid pastes, selects all, copies, initializes and edits a cell, marking rows at their defaults;
 		// START samples the waveform; unticking asks, and Yes writes the tuned gains to the driver's NV and the document.
 		[Fact]
@@ -428,7 +428,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		// J50 NX shut-down (NXLib's online shut-down function): when the PC shuts down while the gains are tuned online,
+		// NX shut-down (NXLib's online shut-down function): when the PC shuts down while the gains are tuned online,
 		// it asks; No reads the driver's own gains back (NV) and shows the document's again, then logs out.
 		[Fact]
 		public void GainTuningShutDownOnNxAsksAndReadsBack()

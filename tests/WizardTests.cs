@@ -7,7 +7,7 @@ using Xunit;
 
 namespace MEXE02.Tests
 {
-	// J54 the AZ setup wizard (Tools > Setup wizard): its scenes are answered on the modal form; Finish writes the
+	// The AZ setup wizard (Tools > Setup wizard): its scenes are answered on the modal form; Finish writes the
 	// electronic gear and the reduction ratio into the document's parameters, which the grid shows.
 	[Collection("Program")]
 	public class WizardTests
