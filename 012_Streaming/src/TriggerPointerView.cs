@@ -113,9 +113,9 @@ namespace Streaming
 
 		/// <summary>
 		/// A five-point arrow 24 px wide and 12 px tall, pointing right, with its tip at the right
-		/// edge and the given y. It uses the field right, not the righe parameter.
+		/// edge at right and the given y.
 		/// </summary>
-		private Point[] PointerPoints(int righe, int baseLine)
+		private Point[] PointerPoints(int right, int baseLine)
 		{
 			return new Point[]
 			{

@@ -43,13 +43,13 @@ namespace VT1Lib
                 //-------------------------------------------------------------------
                 if (e.Value is ControlStructItem)
                 {
-                    ControlStructItem cxItem = (ControlStructItem)e.Value;
+                    ControlStructItem controlItem = (ControlStructItem)e.Value;
 
                     //-------------------------------------------------------------------
                     // アセンブリ名、名前空間名、クラス名、場所、サイズのセットを分ける
                     //-------------------------------------------------------------------
-                    String assemblyName = cxItem.Assembly;
-                    String className = cxItem.ClassName;
+                    String assemblyName = controlItem.Assembly;
+                    String className = controlItem.ClassName;
 
                     //-------------------------------------------------------------------
                     // インスタンスの生成
@@ -64,22 +64,22 @@ namespace VT1Lib
 
                     if (objInstance is UserControl)
                     {
-                        ((UserControl)objInstance).TabStop = cxItem.TabStop;
+                        ((UserControl)objInstance).TabStop = controlItem.TabStop;
                     }
 
                     // メソッドの中に表示位置、表示サイズ、生成パーツ名などを入れる
-                    ((IPartsView)objInstance).SetParameter(cxItem.SetPoint, cxItem.OffsetSize, cxItem.TabNo, cxItem.BaseName);
+                    ((IPartsView)objInstance).SetParameter(controlItem.SetPoint, controlItem.OffsetSize, controlItem.TabNo, controlItem.BaseName);
                     if ((objInstance is IPartsView2) && (resMan is IInitResourceData))
                     {
                         ((IPartsView2)objInstance).InitResource((IInitResourceData)resMan);
                     }
 
                     // 配置オフセット情報を取得する。GridControlはここでサイズを伸ばす
-                    if ((cxItem.Size.Width >= 0) || (cxItem.Size.Height >= 0))
+                    if ((controlItem.Size.Width >= 0) || (controlItem.Size.Height >= 0))
                     {
                         ((Control)objInstance).Size = new Size(
-                            ((cxItem.Size.Width < 0) ? ((Control)objInstance).Size.Width : cxItem.Size.Width),
-                            ((cxItem.Size.Height < 0) ? ((Control)objInstance).Size.Height : cxItem.Size.Height)
+                            ((controlItem.Size.Width < 0) ? ((Control)objInstance).Size.Width : controlItem.Size.Width),
+                            ((controlItem.Size.Height < 0) ? ((Control)objInstance).Size.Height : controlItem.Size.Height)
                         );
                     }
 
@@ -94,29 +94,29 @@ namespace VT1Lib
                     }
 
                     // パーツの情報をテーブルにセットしていく
-                    AllocationItem e1d = new AllocationItem(
+                    AllocationItem partsAllocation = new AllocationItem(
                         (Control)objInstance,
                         ((IPartsView)objInstance).ObjSize,
                         new Point(((IPartsView)objInstance).PosX, ((IPartsView)objInstance).PosY),
                         ((IPartsView)objInstance).OffsetSize);
-                    tmpTbl.Add(e.Key, (object)e1d);
+                    tmpTbl.Add(e.Key, (object)partsAllocation);
                 }
                 //-------------------------------------------------------------------
                 // パーツがひとかたまりの映像か調べる。
                 //-------------------------------------------------------------------
                 if (e.Value is PartsGroupStructItem)
                 {
-                    PartsGroupStructItem cxg = (PartsGroupStructItem)e.Value;
+                    PartsGroupStructItem groupItem = (PartsGroupStructItem)e.Value;
 
-                    Hashtable cxgctbl = cxg.CtrlTbl;
+                    Hashtable groupControls = groupItem.CtrlTbl;
                     // Nested groups reset the shared location manager before they are laid out
                     // recursively.
                     locMan.InitManager();
-                    ArrayList ae = CreatePartsView(cxgctbl);
+                    ArrayList ae = CreatePartsView(groupControls);
                     ae = locMan.AdjustLocation(ae, true);
 
                     Control gb;
-                    if (cxg.GroupBoxType)
+                    if (groupItem.GroupBoxType)
                     {
                         gb = new GroupBox();
                     }
@@ -190,7 +190,7 @@ namespace VT1Lib
                             //-------------------------------------------------------------------
                             // UserControlに追加したパーツの名前をセット
                             //-------------------------------------------------------------------
-                            ((IPartsView)pc).SetGroupName(cxg.AddCtlName);
+                            ((IPartsView)pc).SetGroupName(groupItem.AddCtlName);
                         }
 
                         //-------------------------------------------------------------------
@@ -202,32 +202,32 @@ namespace VT1Lib
                     //-------------------------------------------------------------------
                     // gropWidth、gropHeightが負だったら、GroupControl  から取得してくるように
                     //-------------------------------------------------------------------
-                    if (cxg.GropWidth >= 0)
+                    if (groupItem.GropWidth >= 0)
                     {
-                        maxWidth = cxg.GropWidth;
+                        maxWidth = groupItem.GropWidth;
                     }
-                    if (cxg.PaddingRight >= 0)
+                    if (groupItem.PaddingRight >= 0)
                     {
-                        maxWidth += cxg.PaddingRight;
+                        maxWidth += groupItem.PaddingRight;
                     }
-                    if (cxg.GropHeight >= 0)
+                    if (groupItem.GropHeight >= 0)
                     {
-                        maxHeight = cxg.GropHeight;
+                        maxHeight = groupItem.GropHeight;
                     }
-                    if (cxg.PaddingBottom >= 0)
+                    if (groupItem.PaddingBottom >= 0)
                     {
-                        maxHeight += cxg.PaddingBottom;
+                        maxHeight += groupItem.PaddingBottom;
                     }
 
                     gb.Size = new Size(maxWidth, maxHeight);
 
-                    gb.TabIndex = cxg.TabNo;
+                    gb.TabIndex = groupItem.TabNo;
 
                     // グルーブ化したパーツにキー名をセットする
-                    gb.Name = cxg.BaseName;
+                    gb.Name = groupItem.BaseName;
 
-                    AllocationItem e1t = new AllocationItem(gb, new Size(maxWidth, maxHeight), cxg.SetPoint, cxg.OffsetSize);
-                    tmpTbl.Add(e.Key, (object)e1t);
+                    AllocationItem groupAllocation = new AllocationItem(gb, new Size(maxWidth, maxHeight), groupItem.SetPoint, groupItem.OffsetSize);
+                    tmpTbl.Add(e.Key, (object)groupAllocation);
                 }
 
                 //-------------------------------------------------------------------
@@ -267,10 +267,10 @@ namespace VT1Lib
                         str = "X" + String.Format("{0:D}", j) + "Y" + String.Format("{0:D}", k);
                     }
 
-                    Object eik = tmpTbl[str];
-                    if (eik != null)
+                    Object allocation = tmpTbl[str];
+                    if (allocation != null)
                     {
-                        viewPartsArray.Add(eik);
+                        viewPartsArray.Add(allocation);
                     }
                 }
             }

@@ -159,10 +159,10 @@ namespace VT1Lib
         protected virtual object SetParts(object obj)
         {
             string asm = ((ControlStructItem)obj).Assembly;
-            string gasm = ((ControlStructItem)obj).ClassName;
+            string className = ((ControlStructItem)obj).ClassName;
 
             // アセンブリ、名前空間、クラス名からパーツのインスタンスを作成
-            object instance = AssemblyManager.GetInstance().CreateInstance(asm, gasm);
+            object instance = AssemblyManager.GetInstance().CreateInstance(asm, className);
             if (instance == null)
             {
                 return instance;

@@ -278,8 +278,8 @@ namespace VT1Lib
         {
             // Assumes every IGridView is a UserControl. Any other implementer makes this cast
             // throw.
-            var ugv = (UserControl)c;
-            ugv.MouseUp += new MouseEventHandler(GridViewOnMouseUp);
+            var gridControl = (UserControl)c;
+            gridControl.MouseUp += new MouseEventHandler(GridViewOnMouseUp);
         }
 
         /// <summary>

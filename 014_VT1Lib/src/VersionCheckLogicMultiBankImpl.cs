@@ -109,17 +109,17 @@ namespace VT1Lib
                 int version = addrItem.Data;
                 // Ranges are inclusive, and only the first match counts. With ranges (1,5) and
                 // (3,9), version 4 uses (1,5).
-                var hoge = item.RangeTable.FirstOrDefault(t => {
+                var matchedRange = item.RangeTable.FirstOrDefault(t => {
                     int min = t.Item1;
                     int max = t.Item2;
                     int rev = t.Item3;
                     return min <= version && version <= max;
                 });
 
-                if (hoge != null)
+                if (matchedRange != null)
                 { 
                     // ヒットするのならば、一致する範囲の対象外リストに登録のあるアドレスを書き込まないようにする。
-                    excludeIdList.AddRange(hoge.Item4);
+                    excludeIdList.AddRange(matchedRange.Item4);
                 }
             }
             // Called even when nothing matched, in which case it passes an empty list.

@@ -40,10 +40,10 @@ namespace WaveLib {
 
 					// The previous clip is saved and restored so the clip to the wave area does
 					// not affect later drawers.
-					Region sirv = g.Clip;
+					Region oldRegion = g.Clip;
 					g.SetClip(vdataMan.WaveReactangle);
 					g.DrawLines(pen, pa);
-					g.Clip = sirv;
+					g.Clip = oldRegion;
 				}
 
 				// グラウンドの表示

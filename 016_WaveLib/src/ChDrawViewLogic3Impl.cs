@@ -116,10 +116,10 @@ namespace WaveLib {
                     }
 
                     try {
-                        Region sirv = g.Clip;
+                        Region oldRegion = g.Clip;
                         g.SetClip(vdataMan.WaveReactangle);
                         g.DrawLines(pen, pa);
-                        g.Clip = sirv;
+                        g.Clip = oldRegion;
                     }
                     catch(OverflowException ofe) {
                         System.Console.WriteLine( ofe.Message );

@@ -74,10 +74,10 @@ namespace WaveLib
 
             // Each PictureBox in the view is handed to the picture box manager before the items
             // below are initialized with it.
-            IEnumerator ienm3 = exWaveView.Controls.GetEnumerator();
-            while (ienm3.MoveNext())
+            IEnumerator controlEnumerator = exWaveView.Controls.GetEnumerator();
+            while (controlEnumerator.MoveNext())
             {
-                Control ctrl = (Control)ienm3.Current;
+                Control ctrl = (Control)controlEnumerator.Current;
                 if (ctrl is PictureBox)
                 {
                     wavePictureBoxMan.SetPictureBox((PictureBox)ctrl);
