@@ -60,7 +60,7 @@ namespace VT1Lib
 			}
 
 			string statusBarTxt = (string)resourceTable["StatusBarTxt"];
-			if (!statusBarMan.SetOnline(statusBarTxt, GetLastError((int)Ino6457.CONNECTING)))
+			if (!statusBarMan.SetOnline(statusBarTxt, GetLastError((int)VT1_ERROR.COMMUNICATION_DOWNLOAD)))
 			{
 				lastError = statusBarMan.LastError;
 				goto END;
