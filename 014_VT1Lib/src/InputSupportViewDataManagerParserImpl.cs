@@ -64,7 +64,7 @@ namespace VT1Lib
 		/// 必須属性：keyname およびdataman</param>
 		/// <returns>true：成功、 false：失敗</returns>
 		/// <exception cref="System.Xml.XmlException">記述方法が間違っていて、エレメントが取れなかった</exception>
-		/// <exception cref="System.NullPointerException">データマネージャがなかった</exception>
+		/// <exception cref="System.NullReferenceException">データマネージャがなかった</exception>
 		/// <exception cref="System.Exception">内部で予期しない動作が発生した</exception>
 		public override bool Parse( XmlElement element )
 		{

@@ -40,7 +40,7 @@ namespace VT1Lib
 		/// <param name="key">キー名</param>
 		/// <param name="o">IUpdateLogic</param>
 		/// <returns>true：成功、false：失敗</returns>
-		/// <exception cref="System.NullPointerException">オブジェクトにnullを送出した</exception>
+		/// <exception cref="System.NullReferenceException">オブジェクトにnullを送出した</exception>
 		/// <exception cref="System.Exception">内部で予期しない動作が発生した</exception>
 		/// <seealso cref="ConfirmLostMessageFunctionImpl:AddLogic"/>
 		public bool AddLogic( string key, object o )
