@@ -1,65 +1,62 @@
+using System;
+using System.Collections.Generic;
+
 namespace Streaming
 {
-    /// <summary>
-    /// A user message; IsContinue stays true until Return records the user's answer.
-    /// </summary>
-    public class Message
+    public class StreamingViewModel
     {
-        readonly int code;
-        public int Code
+        private bool isSaveEnabled;
+
+        private Queue<Message> messages = new Queue<Message>();
+        public event Action SaveEnabledChanged;
+        public event Action MessageAdded;
+
+        public StreamingViewModel()
         {
-            get
-            {
-                return code;
-            }
+
         }
 
-        readonly bool twoButton;
-        public bool TwoButton
+        public bool IsSaveEnabled
         {
-            get
+            get { return isSaveEnabled; }
+            private set
             {
-                return twoButton;
+                // SaveEnabledChanged fires only on an actual change, so repeated calls with the
+                // same flag raise nothing.
+                if (isSaveEnabled != value)
+                {
+                    isSaveEnabled = value;
+                    if (SaveEnabledChanged != null) SaveEnabledChanged();
+                }
             }
-        }
-
-        public bool IsContinue
-        {
-            get;
-            private set;
         }
 
         /// <summary>
-        /// TwoButton selects a two-button dialog, whose answer is passed back through Return.
+        /// Reading this removes the message from the queue; check MessageCount first, since Dequeue
+        /// on an empty queue throws.
         /// </summary>
-        public Message(int code,bool twhoButton)
+        public Message CurrentMessage
         {
-            this.code = code;
-            this.twoButton = twhoButton;
-            this.IsContinue = true;
+            get { return messages.Dequeue(); }
         }
 
-        public void Return(bool isContinue)
+        public int MessageCount
         {
-            IsContinue = isContinue;
-        }
-    }
-
-    /// <summary>
-    /// Sends messages to the streaming view model.
-    /// </summary>
-    class Messanger
-    {
-        StreamingViewModel vm;
-
-        public Messanger(StreamingViewModel vm)
-        {
-            this.vm = vm;
+            get
+            {
+                return messages.Count;
+            }
         }
 
-        public void Notify(Message message)
+        public void UpdateMessage(Message messageCode)
         {
-            this.vm.UpdateMessage(message);
+            messages.Enqueue(messageCode);
+            if (MessageAdded != null) MessageAdded();
+        }
+
+        public void UpdateSaveEnabled(bool enable)
+        {
+            IsSaveEnabled = enable;
         }
     }
 }
