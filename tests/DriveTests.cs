@@ -382,7 +382,7 @@ namespace MEXE02.Tests
 			try {
 				Assert.True(TheProgram.OnUi(() => doc.GetFunction("OnlineModeFunction").DoFunction()));
 				Assert.True(TheProgram.OnUi(() => doc.GetFunction("PositioningViewFunction").DoFunction()));
-				Control view = TheProgram.OnUi(() => (Control)((IViewManager)doc.GetProperty("PositioningView")).CreateView());
+				Control view = TheProgram.OnUi(() => ((IViewManager)doc.GetProperty("PositioningView")).CreateView());
 				Func<string, Control> find = name => TheProgram.OnUi(() => TheProgram.AllControls(view).First(c => c.Name == name));
 				// The button is as wide as its part in the view's layout (160), so its text fits.
 				Assert.Equal(160, TheProgram.OnUi(() => find("SetDownloadButton").Width));

@@ -260,7 +260,7 @@ namespace MEXE02.Tests
 			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
 			try {
 				Assert.True(TheProgram.OnUi(() => doc.GetFunction("InputSupportViewFunction").DoFunction()));
-				Control view = TheProgram.OnUi(() => (Control)((IViewManager)doc.GetProperty("InputSupportView")).CreateView());
+				Control view = TheProgram.OnUi(() => ((IViewManager)doc.GetProperty("InputSupportView")).CreateView());
 				ListView list = TheProgram.OnUi(() => TheProgram.AllControls(view).OfType<ListView>().First(l => l.Name == "AddressListView"));
 				Assert.Equal("Command position 00C6,Feedback position 00CC,Operating speed 00C8", TheProgram.OnUi(() =>
 					string.Join(",", list.Items.Cast<ListViewItem>().Select(item => item.Text + " " + item.SubItems[1].Text))));
@@ -279,7 +279,7 @@ namespace MEXE02.Tests
 				NumericUpDown step = TheProgram.OnUi(() => TheProgram.AllControls(view).OfType<NumericUpDown>().First(n => n.Name == "StepValueNumericUpDown"));
 				TheProgram.OnUi(() => step.Value = 1000);
 				Func<string, decimal> press = name => TheProgram.OnUi(() => {
-					typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(TheProgram.AllControls(view).First(c => c.Name == name), new object[] { EventArgs.Empty });
+					TheProgram.ClickOn(TheProgram.AllControls(view).First(c => c.Name == name));
 					return speed.Value; });
 				Assert.Equal(230m, press("DownButton"));
 				Assert.Equal(0m, press("DownButton"));
@@ -297,7 +297,7 @@ namespace MEXE02.Tests
 			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
 			try {
 				Assert.True(TheProgram.OnUi(() => doc.GetFunction("InputSupportViewFunction").DoFunction()));
-				Control view = TheProgram.OnUi(() => (Control)((IViewManager)doc.GetProperty("InputSupportView")).CreateView());
+				Control view = TheProgram.OnUi(() => ((IViewManager)doc.GetProperty("InputSupportView")).CreateView());
 				ListView list = TheProgram.OnUi(() => TheProgram.AllControls(view).OfType<ListView>().First(l => l.Name == "AddressListView"));
 				Control search = TheProgram.OnUi(() => TheProgram.AllControls(view).First(c => c.Name == "AddressSearchTextBox"));
 				Func<string, string> type = text => TheProgram.OnUi(() => { search.Text = text;
@@ -324,7 +324,7 @@ namespace MEXE02.Tests
 				IBaseViewManager positioning = (IBaseViewManager)doc.GetProperty("PositioningChildView");
 				Assert.Same(doc.GetProperty("PosDataView"), positioning.GetEditViewManager());
 				IEditDataManager data = positioning.GetEditDataManager();
-				Control view = TheProgram.OnUi(() => (Control)((IViewManager)doc.GetProperty("PositioningView")).CreateView());
+				Control view = TheProgram.OnUi(() => ((IViewManager)doc.GetProperty("PositioningView")).CreateView());
 				Func<string, Control> find = name => TheProgram.OnUi(() => TheProgram.AllControls(view).First(c => c.Name == name));
 				NumericUpDown no = (NumericUpDown)find("NoValueNumericUpDown");
 				TheProgram.OnUi(() => {

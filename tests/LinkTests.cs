@@ -184,7 +184,7 @@ namespace MEXE02.Tests
 			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
 			try {
 				Assert.True(TheProgram.OnUi(() => doc.GetFunction("PositioningViewFunction").DoFunction()));
-				Control view = TheProgram.OnUi(() => (Control)((IViewManager)doc.GetProperty("PositioningView")).CreateView());
+				Control view = TheProgram.OnUi(() => ((IViewManager)doc.GetProperty("PositioningView")).CreateView());
 				Func<string, Control> find = name => TheProgram.AllControls(view).First(c => c.Name == name);
 				TheProgram.OnUi(() => {
 					((NumericUpDown)find("NoValueNumericUpDown")).Value = 1;
@@ -396,17 +396,16 @@ namespace MEXE02.Tests
 				var messages = new List<string>();
 				var forms = new List<string>();
 				Action<Form> transfer = Transfer(messages);
-				MethodInfo onClick = typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance);
 				TheProgram.Answering(form => {
 					if (form.GetType().Name == "SynchroSelectDialog")
 						TheProgram.Click(form, "OK");
 					else
 						transfer(form);
-				}, () => { onClick.Invoke(check, new object[] { EventArgs.Empty }); return true; }, forms);
+				}, () => { TheProgram.ClickOn(check); return true; }, forms);
 				Assert.True(TheProgram.OnUi(() => check.Checked), string.Join(" | ", forms.Concat(messages)));
 				Assert.Contains("Synchronize", forms);
 				Assert.Contains("12345", GridTexts(doc));
-				TheProgram.OnUi(() => onClick.Invoke(check, new object[] { EventArgs.Empty }));
+				TheProgram.OnUi(() => TheProgram.ClickOn(check));
 				Assert.False(TheProgram.OnUi(() => check.Checked));
 			}
 			finally {
@@ -429,8 +428,7 @@ namespace MEXE02.Tests
 				Assert.True(TheProgram.OnUi(() => doc.GetFunction("LiveParamViewFunction").DoFunction()));
 				CheckBox check = TheProgram.OnUi(() => TheProgram.AllControls(TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f)
 					.Any(c => c.Name == "CommuViewCheckBox"))).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
-				MethodInfo onClick = typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance);
-				TheProgram.OnUi(() => onClick.Invoke(check, new object[] { EventArgs.Empty }));
+				TheProgram.OnUi(() => TheProgram.ClickOn(check));
 				Assert.True(Online(doc).IsOnline);
 				Assert.Contains("2222", GridTexts(doc, "LiveGrid"));
 				Control live = TheProgram.OnUi(() => (Control)doc.GetProperty("LiveGrid").GetType().GetField("view", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc.GetProperty("LiveGrid")));
@@ -438,7 +436,7 @@ namespace MEXE02.Tests
 				Assert.Contains("4321", GridTexts(doc, "LiveGrid"));
 				Assert.Contains(write, File.ReadAllText(Path.Combine(dir, ".driver.log")));
 				// (going offline asks to store the values in NV: No)
-				TheProgram.Answering(box => TheProgram.Click(box, "No"), () => { onClick.Invoke(check, new object[] { EventArgs.Empty }); return true; });
+				TheProgram.Answering(box => TheProgram.Click(box, "No"), () => { TheProgram.ClickOn(check); return true; });
 				Assert.False(Online(doc).IsOnline);
 			}
 			finally {
@@ -459,9 +457,8 @@ namespace MEXE02.Tests
 				Assert.True(TheProgram.OnUi(() => doc.GetFunction("LiveParamViewFunction").DoFunction()));
 				CheckBox check = TheProgram.OnUi(() => TheProgram.AllControls(TheProgram.Frame.MdiChildren.Last(f => TheProgram.AllControls(f)
 					.Any(c => c.Name == "CommuViewCheckBox"))).OfType<CheckBox>().First(c => c.Name == "CommuViewCheckBox"));
-				MethodInfo onClick = typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance);
 				var messages = new List<string>();
-				TheProgram.Answering(Transfer(messages), () => { onClick.Invoke(check, new object[] { EventArgs.Empty }); return true; });
+				TheProgram.Answering(Transfer(messages), () => { TheProgram.ClickOn(check); return true; });
 				Assert.True(Online(doc).IsOnline, string.Join(" | ", messages));
 				Assert.True(TheProgram.OnUi(() => ((IEditDataManager)doc.GetProperty("OnlineParamData")).SetValue(771, 4321)));
 				TheProgram.Answering(box => {
@@ -470,7 +467,7 @@ namespace MEXE02.Tests
 						TheProgram.Click(box, "Yes", "OK");
 					}
 				},
-					() => { onClick.Invoke(check, new object[] { EventArgs.Empty }); return true; });
+					() => { TheProgram.ClickOn(check); return true; });
 				Assert.False(Online(doc).IsOnline);
 				Assert.True(messages.Count == 1 && messages[0].Contains("non-volatile memory?"), string.Join(" | ", messages));
 				string log = File.ReadAllText(Path.Combine(dir, ".driver.log"));

@@ -68,7 +68,7 @@ namespace MEXE02.Tests
 		// A click on a control, as the mouse gives it.
 		static void ClickOn(Control control)
 		{
-			TheProgram.OnUi(() => typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty }));
+			TheProgram.OnUi(() => TheProgram.ClickOn(control));
 		}
 
 		static void Close(IDocument doc)

@@ -36,7 +36,7 @@ namespace MEXE02.Tests
 			}
 		}
 
-		public static Form Frame { get { return (Form)App.FrameWindow; } }
+		public static Form Frame { get { return App.FrameWindow; } }
 
 		static IApplication Start()
 		{
@@ -64,7 +64,7 @@ namespace MEXE02.Tests
 			for (int i = 0; i < 600 && failure == null; i++) {
 				IApplication started = field.GetValue(null) as IApplication;
 				if (started != null) {
-					Form frame = (Form)started.FrameWindow;
+					Form frame = started.FrameWindow;
 					if (frame.IsHandleCreated && frame.Visible)
 						return started;
 				}
