@@ -488,7 +488,7 @@ namespace VTCommonLib
 			if(sid == null)
 				return null;
 
-			dataRWCommandBufferByQueue[sid.Level + "-" + sid.Id] = dataRWCommandBuffer;
+			KeepRWCommandBuffer(sid);
 			SetEscapeResposeHandler(queueLevel, sid.Id, crrh);
 			
 			return sid;
@@ -526,7 +526,7 @@ namespace VTCommonLib
 			if(sid == null)
 				return null;
 
-			dataRWCommandBufferByQueue[sid.Level + "-" + sid.Id] = dataRWCommandBuffer;
+			KeepRWCommandBuffer(sid);
 			SetEscapeResposeHandler(queueLevel, sid.Id, crrh);
 			
 			return sid;
@@ -1393,7 +1393,7 @@ namespace VTCommonLib
 				SetLastError(5156);
 			
 			RemoveResponseHandler(queueLevel, queueId);
-			dataRWCommandBufferByQueue.Remove(queueLevel + "-" + queueId);
+			dataRWCommandBufferByQueue.Remove(RWCommandBufferKey(queueLevel, queueId));
 
 			((Hashtable)(escapeHanlerHash[queueLevel])).Remove(queueId);
 		}
@@ -1836,9 +1836,20 @@ namespace VTCommonLib
 			return (CommandData2)dataRWCommandBuffer[key];
 		}
 
+		// Keeps the batch buffer the latest data request was built with for the responses of its queue entry.
+		protected void KeepRWCommandBuffer(SendDataIdItem sid)
+		{
+			dataRWCommandBufferByQueue[RWCommandBufferKey(sid.Level, sid.Id)] = dataRWCommandBuffer;
+		}
+
+		private static string RWCommandBufferKey(int queueLevel, int queueId)
+		{
+			return queueLevel + "-" + queueId;
+		}
+
 		private CommandData2 GetQueuedRWCommandData(int queueLevel, int queueId, string key)
 		{
-			Hashtable buffer = (Hashtable)dataRWCommandBufferByQueue[queueLevel + "-" + queueId];
+			Hashtable buffer = (Hashtable)dataRWCommandBufferByQueue[RWCommandBufferKey(queueLevel, queueId)];
 			if(buffer == null)
 				buffer = dataRWCommandBuffer;
 			return (CommandData2)buffer[key];

@@ -243,7 +243,7 @@ namespace VTCommonLib
             dataCmdKey = dataRWCommandKey;
             int queLevel = 4;
             SendDataIdItem item = SetCommandMulti(queLevel, cil, responseHandler, null, writeDataResponseHandler);
-            dataRWCommandBufferByQueue[item.Level + "-" + item.Id] = dataRWCommandBuffer;
+            KeepRWCommandBuffer(item);
             SetEscapeResposeHandler(queLevel, item.Id, responseHandler);
             return item;
         }
@@ -272,7 +272,7 @@ namespace VTCommonLib
             dataCmdKey = dataRWCommandKey;
             int queLevel = 4;
             SendDataIdItem item = SetCommandMulti(queLevel, cil, responseHandler, saveHandler, readDataResponseHandler);
-            dataRWCommandBufferByQueue[item.Level + "-" + item.Id] = dataRWCommandBuffer;
+            KeepRWCommandBuffer(item);
             SetEscapeResposeHandler(queLevel, item.Id, responseHandler);
             return item;
         }
