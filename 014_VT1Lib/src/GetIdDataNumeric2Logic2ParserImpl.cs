@@ -31,12 +31,12 @@ namespace VT1Lib
             int amount = util.Int32ParseHex(amountStr);
             int topno = util.Int32ParseHex(topnoStr);
 
-            // If topno is not less than amount, the table stays empty and is still set.
+            // If amount is 0 or less, the table stays empty and is still set.
             Hashtable cvTbl = new Hashtable(); ;
             int id = topid;
-            // Keys run from topno up to amount - 1, so amount is the end index and not a count;
-            // for example topno 2, amount 5, topid 0x40 and step 4 map 2→0x40, 3→0x44, 4→0x48.
-            for (int i = topno; i < amount; i++)
+            // Keys run from topno for amount entries, as in the base's datatbl list;
+            // for example topno 2, amount 3, topid 0x40 and step 4 map 2→0x40, 3→0x44, 4→0x48.
+            for (int i = topno; i < topno + amount; i++)
             {
                 cvTbl.Add(i, id);
                 id += step;

@@ -121,9 +121,9 @@ namespace VT1Lib
 
             Hashtable irlTable = new Hashtable();
             int initialValue = topidV;
-            // amount is an exclusive end index, not a count: with topno 2, amount 5, topid 0x100,
-            // step 4 this gives 2→0x100, 3→0x104, 4→0x108. When amount ≤ topno the table is empty.
-            for (int i = topnoV; i < amountV; i++)
+            // amount is a count of entries from topno: with topno 2, amount 3, topid 0x100,
+            // step 4 this gives 2→0x100, 3→0x104, 4→0x108. When amount is 0 or less the table is empty.
+            for (int i = topnoV; i < topnoV + amountV; i++)
             {
                 irlTable.Add(i, initialValue);
                 initialValue += stepV;
