@@ -51,20 +51,20 @@ namespace VT1Lib
             this.lastError = 0;
             this.synthesisObject = new CmdWriteFunctionWithNotifyBooleanImpl(this.doc, dataMan);
             this.util = new ParserUtil(this.doc);
-            // A failed CheckSetLogic only records the error; the result that is returned comes
-            // from CheckSetParameter below.
+            // A failed CheckSetLogic fails the parse with that object's NoLogic error.
             if (base.Parse(element) == true)
             {
                 if (((IAddLogic)synthesisObject).CheckSetLogic() == false)
                 {
                     this.lastError = ((ILastError)(IFunction)synthesisObject).LastError;
+                    return false;
                 }
             }
             else
             {
                 return false;
             }
-            // This runs only when base.Parse succeeded.
+            // This runs only when base.Parse and CheckSetLogic succeeded.
             bool sts = ((CmdWriteFunctionWithNotifyBooleanImpl)this.synthesisObject).CheckSetParameter();
             if (sts == false)
             {
