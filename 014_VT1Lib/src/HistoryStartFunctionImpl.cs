@@ -63,8 +63,8 @@ namespace VT1Lib
             // 一時停止指示
             CmdWriteLogic temp = (CmdWriteLogic)suspendResumedLgcTbl[SUSPEND];
             // If the suspend write fails, the function returns early, and neither the read nor the
-            // resume runs.
-            res = CmdWrite(temp);
+            // resume runs. A function set up without a suspend logic writes nothing here.
+            res = (temp == null) || CmdWrite(temp);
             if (!res)
             {
                 return res;
@@ -123,8 +123,11 @@ namespace VT1Lib
             // 再開指示
             temp = (CmdWriteLogic)suspendResumedLgcTbl[RESUMED];
             // Resume runs even after a read or draw failure. The return value is the result of the
-            // resume alone.
-            res = CmdWrite(temp);
+            // resume alone, or of the read and draw when no resume logic is set.
+            if (temp != null)
+            {
+                res = CmdWrite(temp);
+            }
 
             return res;
         }

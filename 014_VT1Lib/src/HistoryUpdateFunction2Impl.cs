@@ -47,8 +47,8 @@ namespace VT1Lib {
 			// ”sióÁíÉríPÇÃÉRÉ}ÉìÉhÉçÉWÉbÉN
 			CmdWriteLogic cmdLgc = (CmdWriteLogic)suspendResumedLgcTbl[SUSPEND];
 			// If the suspend write fails the method returns at once, so no read is tried and no
-			// resume is sent.
-			ret = CmdWrite( cmdLgc );
+			// resume is sent. A function set up without a suspend logic writes nothing here.
+			ret = ( cmdLgc == null ) || CmdWrite( cmdLgc );
 			if( !ret ) {
 				return ret;
 			}
@@ -97,8 +97,11 @@ namespace VT1Lib {
 			// ”sióÁíÉríPÇÃÉRÉ}ÉìÉhÉçÉWÉbÉN
 			cmdLgc = (CmdWriteLogic)suspendResumedLgcTbl[RESUMED];
 			// The resume write runs after both success and failure, so the method's result is the
-			// resume result and a failed read can still return true.
-			ret = CmdWrite( cmdLgc );
+			// resume result and a failed read can still return true; with no resume logic set it is
+			// the read and refresh result.
+			if( cmdLgc != null ) {
+				ret = CmdWrite( cmdLgc );
+			}
 
 			// mouse shape reset
 			Cursor.Current = Cursors.Default;
