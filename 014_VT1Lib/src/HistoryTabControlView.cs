@@ -59,10 +59,8 @@ namespace VT1Lib
                 ctl.FixedRows = info.FixedRows;
                 ctl.FixedCols = info.FixedCols;
                 
-                // Header text for the fixed rows is written only when fixed columns exist, and the
-                // fixed-column text only when fixed rows exist, so a grid with just one kind of
-                // header gets no header text from the resources.
-                if (ctl.FixedCols != 0)
+                // The fixed rows, then the fixed columns, get their header text from the resources.
+                if (ctl.FixedRows != 0)
                 {
                     for (int rc = 0; rc < ctl.FixedRows; rc++)
                     {
@@ -73,7 +71,7 @@ namespace VT1Lib
                         }
                     }
                 }
-                if (ctl.FixedRows != 0)
+                if (ctl.FixedCols != 0)
                 {
                     for (int rc = 0; rc < ctl.Rows; rc++)
                     {
