@@ -83,7 +83,7 @@ namespace VT1Lib
 			lastError = cmdLgc.LastError;
 			if (!dataMan.CheckPortError(lastError))
 			{
-				errMesManager.SetError(lastError, SwapCode(lastError), MessageBoxButtons.OK);
+				errMesManager.SetError(SwapCode(lastError), lastError, MessageBoxButtons.OK);
 			}
 			return false;
 		}

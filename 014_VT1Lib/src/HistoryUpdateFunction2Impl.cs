@@ -119,8 +119,8 @@ namespace VT1Lib {
 					if (swapMessageCodeTbl.ContainsKey(lastError & 0xFFFF)) {
 						newErrorCode = GetLastError((int)swapMessageCodeTbl[lastError & 0xFFFF]);
 					}
-					// The argument order is the reverse of DoFunction: the raw error comes first
-					// and the remapped code second.
+					// As in DoFunction: the remapped code (or the raw error) first and the raw
+					// error second.
 					errMesManager.SetError(newErrorCode, lastError, MessageBoxButtons.OK);
 				}
 			}
