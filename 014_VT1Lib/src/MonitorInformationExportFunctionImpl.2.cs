@@ -398,6 +398,21 @@ namespace VT1Lib
                             break;
                         }
                     }
+                    else if (sendCmdLgcTable[LgcKey] is CmdReadMultiLogic4)
+                    {
+                        CmdReadMultiLogic4 readLgc = (CmdReadMultiLogic4)sendCmdLgcTable[LgcKey];
+                        if (!selectedViewMan.Contains(readLgc.ViewManName))
+                        {
+                            continue;
+                        }
+
+                        retVal = readLgc.ReadData();
+                        if (!retVal)
+                        {
+                            lastError = readLgc.LastError;
+                            break;
+                        }
+                    }
                 }
 
                 // Logs out and closes the port on success too, passing lastError to Logout.
