@@ -316,8 +316,9 @@ namespace MEXE02.Tests
 		}
 
 		// Driver > Electronic damper information: Read shows the driver's damper settings, Paste takes hex
-		// values into the selected Hex cells (a value out of range is refused and the cell keeps its value), a
-		// Hex cell is edited in place, Write asks and writes them to the driver.
+		// values into the selected Hex cells from the top of the selection, whichever way it was dragged (a
+		// value out of range is refused and the cell keeps its value), a Hex cell is edited in place, Write
+		// asks and writes them to the driver.
 		[Fact]
 		public void DamperInformationReadsPastesAndWritesBack()
 		{
@@ -330,19 +331,22 @@ namespace MEXE02.Tests
 				List<string> texts = FromMenu(doc, "DamperInformationFunction", form => {
 					var grid = TheProgram.AllControls(form).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First();
 					Func<string, Button> button = name => TheProgram.AllControls(form).OfType<Button>().First(b => b.Name == name);
-					Action<string> paste = text => {
+					// the Hex cells from row to rowSel selected, as a drag from the first to the second gives it
+					Action<string, int, int> paste = (text, row, rowSel) => {
 						Clipboard.SetText(text);
-						grid.Row = grid.RowSel = 1;
 						grid.Col = grid.ColSel = 2;
+						grid.Row = row;
+						grid.RowSel = rowSel;
 						form.BeginInvoke((Action)(() => TheProgram.ClickOn(button("buttonPaste"))));
 					};
 					string cells = grid.get_TextMatrix(1, 1) + " " + grid.get_TextMatrix(1, 2) + " " + grid.get_TextMatrix(2, 2);
 					switch (step++) {
 					case 0: TheProgram.ClickOn(button("buttonRead")); return;
-					case 1: seen.Add(cells); paste("12345"); return;
-					case 2: seen.Add(cells); paste("0010\r\n0020"); return;
-					case 3:
-						seen.Add(cells);
+					case 1: seen.Add(cells); paste("12345", 1, 1); return;
+					case 2: seen.Add(cells); paste("0010\r\n0020", 1, 1); return;
+					case 3: seen.Add(cells); paste("0030\r\n0040", 3, 4); return;
+					case 4:
+						seen.Add(grid.get_TextMatrix(3, 2) + " " + grid.get_TextMatrix(4, 2));
 						// a double click on the last Hex cell, a value typed and Enter
 						grid.Row = grid.RowSel = 4;
 						grid.Col = grid.ColSel = 2;
@@ -351,19 +355,20 @@ namespace MEXE02.Tests
 						box.Text = "3";
 						Raise(box, "OnKeyDown", new KeyEventArgs(System.Windows.Forms.Keys.Enter));
 						return;
-					case 4:
+					case 5:
 						seen.Add(grid.get_TextMatrix(4, 1) + " " + grid.get_TextMatrix(4, 2));
 						form.BeginInvoke((Action)(() => TheProgram.ClickOn(button("buttonWrite"))));
 						return;
 					default: TheProgram.Click(form, "Close"); return;
 					}
 				});
-				Assert.Equal(new[] { "100 0064 01F4", "100 0064 01F4", "16 0010 0020", "3 0003" }, seen);
+				Assert.Equal(new[] { "100 0064 01F4", "100 0064 01F4", "16 0010 0020", "0030 0040", "3 0003" }, seen);
 				Assert.Equal(new[] { "A pasted value is not valid.", "Write the electronic damper information to the driver?",
 					"The electronic damper information was written to the driver." }, texts.Select(t => t.Split('\n')[0]));
-				// single writes (81) of 0x10 to 320, 0x20 to 321 and 3 to 323
+				// single writes (81) of 0x10 to 320, 0x20 to 321, 0x30 to 322 and 3 to 323
 				Assert.Contains("81-00-20-03-10-00-00-00", DriverLog());
 				Assert.Contains("81-00-21-03-20-00-00-00", DriverLog());
+				Assert.Contains("81-00-22-03-30-00-00-00", DriverLog());
 				Assert.Contains("81-00-23-03-03-00-00-00", DriverLog());
 			}
 			finally {

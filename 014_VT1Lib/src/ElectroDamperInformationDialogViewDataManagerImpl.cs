@@ -569,22 +569,22 @@ namespace VT1Lib
             }
             Hashtable logicHash = (Hashtable)setLgcTable[ControlName];
             Hashtable checkBackOld = new Hashtable();
+            int fromRow = Math.Min(axMsFlexGrid.Row, axMsFlexGrid.RowSel);
+            int fromCol = Math.Min(axMsFlexGrid.Col, axMsFlexGrid.ColSel);
 
             // pastData[0] is the first column only, so only one column is written, starting at the
-            // selection's end row and column.
+            // selection's upper row and left column, whichever way it was dragged.
             for (int rows = 0; rows < pastData[0].Length; rows++)
             {
-                // RowSel and ColSel anchor the key, so a selection dragged upward starts at the
-                // upper row.
-                string keyVal = ((axMsFlexGrid.RowSel - axMsFlexGrid.FixedRows) + rows) + "-" +
-                                (axMsFlexGrid.ColSel - axMsFlexGrid.FixedCols);
+                string keyVal = ((fromRow - axMsFlexGrid.FixedRows) + rows) + "-" +
+                                (fromCol - axMsFlexGrid.FixedCols);
 
                 // Cells without a set logic are skipped, and their old text is not saved.
                 if (logicHash[keyVal] != null && logicHash[keyVal] is ISetLogic)
                 {
                     // The old text is saved before each write so it can be restored if a later
                     // cell is refused.
-                    checkBackOld.Add(keyVal, axMsFlexGrid.get_TextMatrix(axMsFlexGrid.RowSel + rows, axMsFlexGrid.ColSel));
+                    checkBackOld.Add(keyVal, axMsFlexGrid.get_TextMatrix(fromRow + rows, fromCol));
 
                     string keyData = pastData[0][rows];
                     chkResult = ((ISetLogic)logicHash[keyVal]).SetValue(keyData);
