@@ -123,7 +123,20 @@ namespace VT1Lib
 			lastError = 0;
 
 			// Only an exact control-name match is looked up here; there is no recursion into child
-			// controls.
+			// controls. The IPartsView2 managers store a Hashtable of location logics per control,
+			// and each of them runs.
+			if(this.initializeLgcTable[ctrl.Name] is Hashtable)
+			{
+				foreach(IInitializeLogic locationLgc in ((Hashtable)this.initializeLgcTable[ctrl.Name]).Values)
+				{
+					if(!locationLgc.Initialize(ctrl))
+					{
+						lastError = locationLgc.LastError;
+						return false;
+					}
+				}
+				return true;
+			}
 			IInitializeLogic lgc = (IInitializeLogic)this.initializeLgcTable[ctrl.Name];
 			if(lgc == null)
 			{

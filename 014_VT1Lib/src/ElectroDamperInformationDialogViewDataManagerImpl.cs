@@ -384,8 +384,20 @@ namespace VT1Lib
         public override bool InitializeView(Control ctrl)
         {
             this.lastError = 0;
-            // Cast to a single logic, but AddInitializeLogic stores a Hashtable per control, so an
-            // entry added through it throws InvalidCastException here.
+            // AddInitializeLogic stores a Hashtable of location logics per control; all of them
+            // run, as in InitializeViewCore. Any other entry is a single logic.
+            if (this.initializeLgcTable[ctrl.Name] is Hashtable)
+            {
+                foreach (IInitializeLogic locationLogic in ((Hashtable)this.initializeLgcTable[ctrl.Name]).Values)
+                {
+                    if (!locationLogic.Initialize(ctrl))
+                    {
+                        this.lastError = locationLogic.LastError;
+                        return false;
+                    }
+                }
+                return true;
+            }
             IInitializeLogic initLogic = (IInitializeLogic)this.initializeLgcTable[ctrl.Name];
             if (initLogic == null)
             {
