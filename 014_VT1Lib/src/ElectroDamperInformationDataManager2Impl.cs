@@ -170,9 +170,9 @@ namespace VT1Lib
 		{	
 			cmdKey = MakeFullCmdKey(cmdKey);
 			int fullAddressGid = base.GetLocalDataGid(cmdKey);
-			// The base result is masked to its low 16 bits, so any bank bits it carries are
-			// dropped.
-			return MakeGid(fullAddressGid);
+			// A found gid is masked to its low 16 bits, so any bank bits it carries are dropped; the
+			// base's -1 for a key never added is returned as it is.
+			return fullAddressGid == -1 ? -1 : MakeGid(fullAddressGid);
 		}
 
 		public override bool SetBit(string cmdKey, int bitNo, int val)
