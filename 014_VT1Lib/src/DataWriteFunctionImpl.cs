@@ -65,12 +65,14 @@ namespace VT1Lib
 				// ロジックを実装しているクラスが
 				// IInitializeControl インターフェースを実装していたら
 				// コントロールの初期化処理を行う
+				result2 = true;
 				if (doLogic is IInitializeControl)
 				{
-					((IInitializeControl) doLogic).InitializeControl (ctl);
+					result2 = ((IInitializeControl) doLogic).InitializeControl (ctl);
 				}
 
-				result2 = doLogic.DoLogic ();
+				// A text box that is not found fails with the logic's error, and the logic is not run.
+				result2 = result2 && doLogic.DoLogic ();
 				if (!result2)
 				{
 					int mesCode = doLogic.LastError;

@@ -109,9 +109,10 @@ namespace VT1Lib
                     DoLogicBase logic = (DoLogicBase)doLogicArray[i];
                     if (logic is IInitializeControl)
                     {
-                        ((IInitializeControl)logic).InitializeControl(ctl);
+                        bRet = ((IInitializeControl)logic).InitializeControl(ctl);
                     }
-                    bRet = logic.DoLogic();
+                    // A text box that is not found fails with the logic's error, and the logic is not run.
+                    bRet = bRet && logic.DoLogic();
                     if (!bRet)
                     {
                         int tmpErrorCode = logic.LastError;
