@@ -140,14 +140,13 @@ namespace VT1Lib
         {
             if (this.itemList.Exists(delegate (AnimationControlItem item)
             {
-                // GetAnimator can return null for an unresolved name, which would throw an
-                // exception here.
-                return item.GetAnimator(ctl).Contains(ctl);
+                // A name that is not found near ctl (GetAnimator returns null) matches nothing.
+                return item.GetAnimator(ctl)?.Contains(ctl) == true;
             }))
             {
                 return this.itemList.Find(delegate (AnimationControlItem item)
                 {
-                    return item.GetAnimator(ctl).Contains(ctl);
+                    return item.GetAnimator(ctl)?.Contains(ctl) == true;
                 }).GetAnimator(ctl);
             }
             return null;
