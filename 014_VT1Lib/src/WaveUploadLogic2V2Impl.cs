@@ -200,8 +200,9 @@ namespace VT1Lib
                         Mask16bitAddressReadPacketFormatterImpl pi16 = (Mask16bitAddressReadPacketFormatterImpl)pi;
 
                         int added = 0;
-                        // If too few addresses exist past the start, this loop never ends.
-                        while (added < pi16.Count - 1)
+                        // The Count registers of the reply lie within Count * 16 addresses of the
+                        // start, so the walk ends there when too few addresses follow.
+                        while (added < pi16.Count - 1 && addr < startItem.FullAddress + pi16.Count * 16 - 1)
                         {
                             AddressItem item = ((ProtocolManager2Impl)protMan).GetAddressItem(++addr);
                             if (item == null || pi16.CheckEnableAddress(startItem, item) == false)

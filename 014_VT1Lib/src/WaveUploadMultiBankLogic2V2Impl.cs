@@ -58,8 +58,9 @@ namespace VT1Lib
 
                         int added = 0;
                         // Unlike the single-axis version, items are not filtered by
-                        // CheckEnableAddress; any existing address counts.
-                        while (added < pi16.Count - 1)
+                        // CheckEnableAddress; any existing address counts. The walk ends Count * 16
+                        // addresses past the start, beyond the Count registers of the reply.
+                        while (added < pi16.Count - 1 && addr < startItem.FullAddress + pi16.Count * 16 - 1)
                         {
                             AddressItem item = ((ProtocolManager2Impl)protMan).GetAddressItem(++addr);
                             if (item == null)
