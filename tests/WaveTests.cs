@@ -220,6 +220,52 @@ namespace MEXE02.Tests
 			}
 		}
 
+		// Cut in the favorites list's menu, then Paste into a folder that holds a favorite of the same name: the
+		// paste is refused and the cut favorite stays where it was.
+		[Fact]
+		public void FavoritesCutThenARefusedPasteKeepsTheFavorite()
+		{
+			IDocument doc = DocumentTests.NewDocument("AR", "AR-D");
+			string name = "cut" + Process.GetCurrentProcess().Id, group = doc.GetSystem().RegTypeName;
+			FavoriteManager favorites = FavoriteManager.GetFavoriteManager();
+			var boxes = new System.Collections.Generic.List<string>();
+			try {
+				Assert.True(TheProgram.OnUi(() => favorites.AddFavoriteData("", name, group, new ArrayList(), "to cut")
+					&& favorites.CreateNewDirectory("", name + "dir", group) && favorites.AddFavoriteData("\\" + name + "dir", name, group, new ArrayList(), "there")));
+				Assert.True(TheProgram.OnUi(() => doc.GetFunction("WaveViewFunction").DoFunction()));
+				Form window = TheProgram.OnUi(() => TheProgram.Frame.MdiChildren.First(f => TheProgram.AllControls(f).Any(c => c.Name == "favoriteButton")));
+				bool done = false;
+				TheProgram.Answering(form => {
+					form = Application.OpenForms.Cast<Form>().Last(f => f.Modal && f.Visible);
+					if (form.Name != "WaveFavoriteDialog") {
+						boxes.Add(TheProgram.MessageText(form));
+						form.BeginInvoke((Action)(() => TheProgram.Click(form, "OK")));
+					}
+					else if (!done) {
+						done = true;
+						form.BeginInvoke((Action)(() => {
+							var tree = TheProgram.AllControls(form).OfType<TreeView>().First(c => c.Name == "treeView1");
+							var list = TheProgram.AllControls(form).OfType<ListView>().First(c => c.Name == "listView1");
+							Func<string, MenuItem> menu = n => list.ContextMenu.MenuItems.Cast<MenuItem>().First(m => m.Name == n);
+							list.Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;
+							menu("cutMenuItem").PerformClick();
+							tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().First(t => t.Text == name + "dir");
+							menu("pasteMenuItem").PerformClick();
+							TheProgram.Click(form, "Close");
+						}));
+					}
+				}, () => { TheProgram.ClickOn(TheProgram.AllControls(window).First(c => c.Name == "favoriteButton")); return true; });
+				Assert.Equal("to cut", favorites.GetPathTable(group)[name]);
+				Assert.Equal("there", ((Hashtable)favorites.GetPathTable(group)[name + "dir"])[name]);
+				Assert.True(boxes.Count == 1, string.Join(" | ", boxes));
+			}
+			finally {
+				favorites.RemoveFavoriteData("", name, group);
+				favorites.RemoveFavoriteData("\\" + name + "dir", "", group);
+				TheProgram.Answering(form => TheProgram.Click(form, "No"), () => doc.GetFunction("CloseFunction").DoFunction());
+			}
+		}
+
 		// Rename in the favorites list's menu with no favorite selected does nothing (no error, nothing to edit).
 		[Fact]
 		public void FavoritesRenameWithNothingSelectedDoesNothing()

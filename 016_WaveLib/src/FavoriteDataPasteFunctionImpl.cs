@@ -82,11 +82,11 @@ namespace WaveLib
             {
                 this.SetLastError(4827);
             }
-            else if (this.dataMan.CutFlag && !this.favMan.RemoveFavoriteData(this.dataMan.CripTargetDataPath, this.dataMan.CripTargetDataName, this.dataMan.MyGroupName))
+            else if (!this.favMan.PasteFavoriteData(this.dataMan.SelectPath, this.dataMan.MyGroupName))
             {
                 this.lastError = this.favMan.LastError;
             }
-            else if (!this.favMan.PasteFavoriteData(this.dataMan.SelectPath, this.dataMan.MyGroupName))
+            else if (this.dataMan.CutFlag && !this.favMan.RemoveFavoriteData(this.dataMan.CripTargetDataPath, this.dataMan.CripTargetDataName, this.dataMan.MyGroupName))
             {
                 this.lastError = this.favMan.LastError;
             }
