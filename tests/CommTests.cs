@@ -171,6 +171,18 @@ namespace MEXE02.Tests
 				new NonAddressReadPacketFormatterImpl(0x84).ExtractData(response, items);
 				return ((AddressItem)items[0]).Data;
 			}));
+
+			// One read of the 100 registers from 0x300: its reply (13 frames, 520 bytes) comes back whole.
+			var block = new CommandData2(new NonAddressReadPacketFormatterImpl(0x84));
+			for (int i = 0; i < 100; i++)
+				block.AddAddressMapKey("Data-768");
+			pm.AddCommandData("Read100", block);
+			var done = new AutoResetEvent(false);
+			int result = -1, read = 0;
+			Assert.NotNull(pm.WriteMulti(new[] { "Read100" }, r => { result = r; done.Set(); }, (r, key, response) => read = BitConverter.ToInt32(response, 3 + 0x12 * 4)));
+			Assert.True(done.WaitOne(3000));
+			Assert.Equal(0, result);
+			Assert.Equal(100000, read);
 		}
 	}
 

@@ -105,7 +105,8 @@ namespace PortLib
         SerialPort   rsPort = new SerialPort();
         /// <summary>
         /// The DataReceived handler fills this buffer on the SerialPort event thread, and Read
-        /// copies from it. Its size stays INITBUFFERSIZE (512) whatever BufferSize is set to.
+        /// copies from it. It starts at INITBUFFERSIZE (512) bytes and ReceivedBytes enlarges it to
+        /// hold a whole reply.
         /// </summary>
         byte[] ReceiveData = new byte[INITBUFFERSIZE];
         /// <summary>
@@ -168,8 +169,8 @@ namespace PortLib
                     }
 
                     // All waiting bytes are read, which may be more than readByte; Read copies
-                    // only the first readByte. If more than 512 bytes are waiting, this read
-                    // throws and the catch records COMMUNI_READFILEFAIL.
+                    // only the first readByte. If more bytes are waiting than ReceiveData holds,
+                    // this read throws and the catch records COMMUNI_READFILEFAIL.
                     if (rsPort.Read(ReceiveData, 0, mreadByte) == mreadByte)
                         receiveReady.Set();
                 }
@@ -518,6 +519,10 @@ namespace PortLib
             set
             {
                 readByte = value;
+                if (readByte > ReceiveData.Length)
+                {
+                    ReceiveData = new byte[readByte];
+                }
             }
         }
 
