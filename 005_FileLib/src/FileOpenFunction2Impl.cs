@@ -148,8 +148,8 @@ namespace FileLib
 
 				WindowsIdentity id = WindowsIdentity.GetCurrent();
 				bool hasSid = false;
-				// Only the first rule that names the current user or one of its groups counts,
-				// because of the break; later rules for the same identity are ignored.
+				bool allowWithoutWrite = false, allowWithWrite = false;
+				// Every rule that names the current user or one of its groups counts.
 				for(int i = 0 ; i < dirAllRules.Count; i ++)
 				{
 					FileSystemAccessRule acc = (FileSystemAccessRule)dirAllRules[i];
@@ -171,9 +171,8 @@ namespace FileLib
 					}
 					if (hasSid)
 					{
-						// Any write-blocking result, from a Deny rule holding WriteData or an
-						// Allow rule lacking it, forces read-only access; the flag is only ever
-						// raised, never cleared.
+						// A Deny rule holding WriteData forces read-only access, and so do Allow
+						// rules of which none holds it; the flag is only ever raised, never cleared.
 						bool useWriteData = (acc.FileSystemRights & FileSystemRights.WriteData) == FileSystemRights.WriteData;
 						if (acc.AccessControlType == AccessControlType.Deny)
 						{
@@ -181,11 +180,11 @@ namespace FileLib
 						}
 						else
 						{
-							hadWriteAttrib = hadWriteAttrib || !useWriteData; // Allow
+							allowWithoutWrite = allowWithoutWrite || !useWriteData; // Allow
+							allowWithWrite = allowWithWrite || useWriteData;
 						}
-						// hasSid is reset so the file loop below starts clean.
+						// hasSid is reset so the next rule starts clean.
 						hasSid = false;
-						break;
 					}
 				}
 
@@ -220,12 +219,13 @@ namespace FileLib
 						}
 						else
 						{
-							hadWriteAttrib = hadWriteAttrib || !useWriteData; // Allow
+							allowWithoutWrite = allowWithoutWrite || !useWriteData; // Allow
+							allowWithWrite = allowWithWrite || useWriteData;
 						}
 						hasSid = false;
-						break;
 					}
 				}
+				hadWriteAttrib = hadWriteAttrib || (allowWithoutWrite && !allowWithWrite);
 				} catch (Exception e) when (e is PlatformNotSupportedException || e is NotImplementedException) { }
 				FileAttributes fa = File.GetAttributes(fileName);
 				// The ReadOnly attribute also forces read-only access, even when the access rules

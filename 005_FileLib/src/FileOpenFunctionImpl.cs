@@ -127,8 +127,9 @@ namespace FileLib
 				WindowsIdentity id = WindowsIdentity.GetCurrent();
 				bool hasSid = false;
 				bool hadWriteAttrib = false;
-				// The first rule naming the user or one of its groups decides; a Deny with
-				// WriteData or an Allow without it forces read-only access.
+				bool allowWithoutWrite = false, allowWithWrite = false;
+				// Every rule naming the user or one of its groups counts; a Deny with WriteData, or
+				// Allow rules of which none grants WriteData, force read-only access.
 				for(int i = 0 ; i < dirAllRules.Count; i ++)
 				{
 					FileSystemAccessRule acc = (FileSystemAccessRule)dirAllRules[i];
@@ -157,10 +158,10 @@ namespace FileLib
 						}
 						else
 						{
-							hadWriteAttrib = hadWriteAttrib || !useWriteData; // Allow
+							allowWithoutWrite = allowWithoutWrite || !useWriteData; // Allow
+							allowWithWrite = allowWithWrite || useWriteData;
 						}
 						hasSid = false;
-						break;
 					}
 				}
 
@@ -195,12 +196,13 @@ namespace FileLib
 						}
 						else
 						{
-							hadWriteAttrib = hadWriteAttrib || !useWriteData; // Allow
+							allowWithoutWrite = allowWithoutWrite || !useWriteData; // Allow
+							allowWithWrite = allowWithWrite || useWriteData;
 						}
 						hasSid = false;
-						break;
 					}
 				}
+				hadWriteAttrib = hadWriteAttrib || (allowWithoutWrite && !allowWithWrite);
 				FileAttributes fa = File.GetAttributes(fileName);
 				// The ReadOnly attribute also forces read-only access.
 				hadWriteAttrib = hadWriteAttrib || (fa & FileAttributes.ReadOnly) == FileAttributes.ReadOnly;

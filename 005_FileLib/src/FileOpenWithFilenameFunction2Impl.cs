@@ -89,6 +89,7 @@ namespace FileLib
             // should open read-only.
             bool dir_rule1 = false;
             bool dir_rule2 = false;
+            bool allowWithoutWrite = false, allowWithWrite = false;
             for (int count = 0; count < dirarc.Count; count++)
             {
                 System.Security.AccessControl.FileSystemAccessRule fsar =
@@ -111,8 +112,8 @@ namespace FileLib
                     }
                 }
 
-                // Only the first rule that matches the user or a group counts; a matching Deny
-                // rule with WriteData, or an Allow rule without it, forces read-only.
+                // Every rule that matches the user or a group counts; a matching Deny rule with
+                // WriteData, or Allow rules of which none has it, force read-only.
                 if (dir_rule1)
                 {
                     bool bf = (fsar.FileSystemRights & System.Security.AccessControl.FileSystemRights.WriteData) ==
@@ -120,12 +121,14 @@ namespace FileLib
                     if (fsar.AccessControlType == System.Security.AccessControl.AccessControlType.Deny)
                         dir_rule2 |= bf;
                     else
-                        dir_rule2 |= !bf;
+                    {
+                        allowWithoutWrite |= !bf;
+                        allowWithWrite |= bf;
+                    }
 
-                    // dir_rule1 is cleared so the file check below starts fresh; dir_rule2 carries
-                    // over, so read-only from either check holds.
+                    // dir_rule1 is cleared so the next rule starts fresh; dir_rule2 carries over, so
+                    // read-only from either check holds.
                     dir_rule1 = false;
-                    break;
                 }
             }
 
@@ -163,13 +166,16 @@ namespace FileLib
                     if (fsar.AccessControlType == System.Security.AccessControl.AccessControlType.Deny)
                         dir_rule2 |= bf;
                     else
-                        dir_rule2 |= !bf;
+                    {
+                        allowWithoutWrite |= !bf;
+                        allowWithWrite |= bf;
+                    }
 
                     dir_rule1 = false;
-                    break;
                 }
             }
 
+            dir_rule2 |= allowWithoutWrite && !allowWithWrite;
             // ファイル属性確認
             FileAttributes fa = FileAttributes.Normal;
             fa = File.GetAttributes(filePathname);

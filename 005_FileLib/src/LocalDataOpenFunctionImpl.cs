@@ -198,9 +198,10 @@ namespace FileLib
                 System.Security.Principal.WindowsIdentity identity = System.Security.Principal.WindowsIdentity.GetCurrent();
 
                 bool findIndentity = false;
-                // Only the first rule that matches the user or one of the user's groups is
-                // weighed. A Deny rule that includes WriteData, or an Allow rule without it, marks
-                // the user as read-only.
+                bool allowWithoutWrite = false, allowWithWrite = false;
+                // Every rule that matches the user or one of the user's groups is weighed. A Deny
+                // rule that includes WriteData, or Allow rules of which none includes it, mark the
+                // user as read-only.
                 for (int i = 0; i < (int)dAuthorizationSecurityIds.Count; i++)
                 {
                     System.Security.AccessControl.FileSystemAccessRule currentRule = (System.Security.AccessControl.FileSystemAccessRule)dAuthorizationSecurityIds[i];
@@ -222,7 +223,7 @@ namespace FileLib
                         }
                     }
 
-                    //閉じているユーザの場合、セキュリティチェックを抜ける。
+                    // A rule for the user is weighed, and the walk goes on to the next rule.
                     if (findIndentity == true)
                     {
                         bool tmpBool;
@@ -242,13 +243,12 @@ namespace FileLib
                         }
                         else
                         {
-                            isDenyUser |= !tmpBool;
+                            allowWithoutWrite |= !tmpBool;
+                            allowWithWrite |= tmpBool;
                         }
 
-                        // The flag is reset so that the file rule loop below starts without a
-                        // match.
+                        // The flag is reset so that the next rule starts without a match.
                         findIndentity = false;
-                        break;
 
                     }
                 }
@@ -262,8 +262,8 @@ namespace FileLib
                 System.Security.AccessControl.AuthorizationRuleCollection fAuthorizationSecurityIds =
                 fAcl.GetAccessRules(true, true, typeof(System.Security.Principal.SecurityIdentifier));
 
-                // Same first-match rule weighing as above, now on the file's own rules. The result
-                // is ORed into isDenyUser.
+                // Same rule weighing as above, now on the file's own rules. The result is ORed
+                // into isDenyUser.
                 for (int i = 0; i < (int)fAuthorizationSecurityIds.Count; i++)
                 {
                     System.Security.AccessControl.FileSystemAccessRule currentRule = (System.Security.AccessControl.FileSystemAccessRule)fAuthorizationSecurityIds[i];
@@ -285,7 +285,7 @@ namespace FileLib
                         }
                     }
 
-                    //閉じているユーザの場合、セキュリティチェックを抜ける。
+                    // A rule for the user is weighed, and the walk goes on to the next rule.
                     if (findIndentity == true)
                     {
                         bool tmpBool;
@@ -305,15 +305,16 @@ namespace FileLib
                         }
                         else
                         {
-                            isDenyUser |= !tmpBool;
+                            allowWithoutWrite |= !tmpBool;
+                            allowWithWrite |= tmpBool;
                         }
 
                         findIndentity = false;
-                        break;
 
                     }
                 }
 
+                isDenyUser |= allowWithoutWrite && !allowWithWrite;
                 } catch (Exception e) when (e is PlatformNotSupportedException || e is NotImplementedException) { }
                 // ファイルの属性が読み取り専用の場合アクセスできないのでチェック
                 System.IO.FileAttributes fAttributes = System.IO.File.GetAttributes(localFileName);
