@@ -331,10 +331,11 @@ namespace MEXE02.Tests
 				List<string> texts = FromMenu(doc, "DamperInformationFunction", form => {
 					var grid = TheProgram.AllControls(form).OfType<AxMSFlexGridLib.AxMSFlexGrid>().First();
 					Func<string, Button> button = name => TheProgram.AllControls(form).OfType<Button>().First(b => b.Name == name);
-					// the Hex cells from row to rowSel selected, as a drag from the first to the second gives it
+					// the cells of column col (the Hex column unless set) from row to rowSel selected, as a drag from the first to the second gives it
+					int col = 2;
 					Action<string, int, int> paste = (text, row, rowSel) => {
 						Clipboard.SetText(text);
-						grid.Col = grid.ColSel = 2;
+						grid.Col = grid.ColSel = col;
 						grid.Row = row;
 						grid.RowSel = rowSel;
 						form.BeginInvoke((Action)(() => TheProgram.ClickOn(button("buttonPaste"))));
@@ -347,6 +348,12 @@ namespace MEXE02.Tests
 					case 3: seen.Add(cells); paste("0030\r\n0040", 3, 4); return;
 					case 4:
 						seen.Add(grid.get_TextMatrix(3, 2) + " " + grid.get_TextMatrix(4, 2));
+						// a copied Value and Hex row pasted with the Value cell selected: the Hex cell takes the second column
+						col = 1;
+						paste("12\t0034\r\n", 3, 3);
+						return;
+					case 5:
+						seen.Add(grid.get_TextMatrix(3, 1) + " " + grid.get_TextMatrix(3, 2));
 						// a double click on the last Hex cell, a value typed and Enter
 						grid.Row = grid.RowSel = 4;
 						grid.Col = grid.ColSel = 2;
@@ -355,20 +362,20 @@ namespace MEXE02.Tests
 						box.Text = "3";
 						Raise(box, "OnKeyDown", new KeyEventArgs(System.Windows.Forms.Keys.Enter));
 						return;
-					case 5:
+					case 6:
 						seen.Add(grid.get_TextMatrix(4, 1) + " " + grid.get_TextMatrix(4, 2));
 						form.BeginInvoke((Action)(() => TheProgram.ClickOn(button("buttonWrite"))));
 						return;
 					default: TheProgram.Click(form, "Close"); return;
 					}
 				});
-				Assert.Equal(new[] { "100 0064 01F4", "100 0064 01F4", "16 0010 0020", "0030 0040", "3 0003" }, seen);
+				Assert.Equal(new[] { "100 0064 01F4", "100 0064 01F4", "16 0010 0020", "0030 0040", "52 0034", "3 0003" }, seen);
 				Assert.Equal(new[] { "A pasted value is not valid.", "Write the electronic damper information to the driver?",
 					"The electronic damper information was written to the driver." }, texts.Select(t => t.Split('\n')[0]));
-				// single writes (81) of 0x10 to 320, 0x20 to 321, 0x30 to 322 and 3 to 323
+				// single writes (81) of 0x10 to 320, 0x20 to 321, 0x34 to 322 and 3 to 323
 				Assert.Contains("81-00-20-03-10-00-00-00", DriverLog());
 				Assert.Contains("81-00-21-03-20-00-00-00", DriverLog());
-				Assert.Contains("81-00-22-03-30-00-00-00", DriverLog());
+				Assert.Contains("81-00-22-03-34-00-00-00", DriverLog());
 				Assert.Contains("81-00-23-03-03-00-00-00", DriverLog());
 			}
 			finally {

@@ -584,26 +584,29 @@ namespace VT1Lib
             int fromRow = Math.Min(axMsFlexGrid.Row, axMsFlexGrid.RowSel);
             int fromCol = Math.Min(axMsFlexGrid.Col, axMsFlexGrid.ColSel);
 
-            // pastData[0] is the first column only, so only one column is written, starting at the
-            // selection's upper row and left column, whichever way it was dragged.
-            for (int rows = 0; rows < pastData[0].Length; rows++)
+            // pastData is indexed [col][row], so every column is written, starting at the selection's
+            // upper row and left column, whichever way it was dragged. A refused cell ends both loops.
+            for (int cols = 0; chkResult && cols < pastData.Length; cols++)
             {
-                string keyVal = ((fromRow - axMsFlexGrid.FixedRows) + rows) + "-" +
-                                (fromCol - axMsFlexGrid.FixedCols);
-
-                // Cells without a set logic are skipped, and their old text is not saved.
-                if (logicHash[keyVal] != null && logicHash[keyVal] is ISetLogic)
+                for (int rows = 0; rows < pastData[0].Length; rows++)
                 {
-                    // The old text is saved before each write so it can be restored if a later
-                    // cell is refused.
-                    checkBackOld.Add(keyVal, axMsFlexGrid.get_TextMatrix(fromRow + rows, fromCol));
+                    string keyVal = ((fromRow - axMsFlexGrid.FixedRows) + rows) + "-" +
+                                    ((fromCol - axMsFlexGrid.FixedCols) + cols);
 
-                    string keyData = pastData[0][rows];
-                    chkResult = ((ISetLogic)logicHash[keyVal]).SetValue(keyData);
-                    if (!chkResult)
+                    // Cells without a set logic are skipped, and their old text is not saved.
+                    if (logicHash[keyVal] != null && logicHash[keyVal] is ISetLogic)
                     {
-                        SetLastError(5826);
-                        break;
+                        // The old text is saved before each write so it can be restored if a later
+                        // cell is refused.
+                        checkBackOld.Add(keyVal, axMsFlexGrid.get_TextMatrix(fromRow + rows, fromCol + cols));
+
+                        string keyData = pastData[cols][rows];
+                        chkResult = ((ISetLogic)logicHash[keyVal]).SetValue(keyData);
+                        if (!chkResult)
+                        {
+                            SetLastError(5826);
+                            break;
+                        }
                     }
                 }
             }
