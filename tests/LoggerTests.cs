@@ -55,5 +55,14 @@ namespace MEXE02.Tests
 		{
 			Assert.Equal(12715, RunLogger(new[] { "0", "dir", "f.log", "0", "o", "g" }));
 		}
+
+		[Fact]
+		public void EndsWithANonZeroCodeWhenItsFolderCannotBeMade()
+		{
+			string file = Path.GetTempFileName();
+			int code = RunLogger(new[] { "0", Path.Combine(file, "logs"), "f.log", "0", "o", "g", "utf-8" });
+			File.Delete(file);
+			Assert.NotEqual(0, code);
+		}
 	}
 }

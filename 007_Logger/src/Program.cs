@@ -123,6 +123,7 @@ namespace Logger
 
 
 			}catch(Exception){
+				Environment.ExitCode = 1;
 			}
 		}
 
