@@ -235,6 +235,7 @@ namespace VT1Lib
 			}
 			catch 
 			{
+				SetLastError (258);
 			}
 		} //public virtual void OnSaveDataResponse (int result, string commandKey, byte [] response)
 
