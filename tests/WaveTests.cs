@@ -155,6 +155,15 @@ namespace MEXE02.Tests
 						typeof(Control).GetMethod(step.Item1, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(wave, new object[] { new MouseEventArgs(MouseButtons.Left, 1, step.Item2, 200, 0) });
 				});
 				Assert.Equal(t1 + divWidth, TheProgram.OnUi(() => vdataMan.GetTMeasureX("T1")));
+
+				// CH1's trigger level stays put on screen while its zero line moves a division up and back: its value
+				// follows the new zero line.
+				TheProgram.OnUi(() => vdataMan.SetTriggerLevelY("CH1", gnd));
+				foreach (int y in new[] { gnd - div, gnd }) {
+					Assert.True(TheProgram.OnUi(() => vdataMan.SetChGndY("CH1", y)));
+					Assert.Equal(TheProgram.OnUi(() => vdataMan.ConvertToYValue("CH1", vdataMan.GetTriggerLevelY("CH1"))),
+						TheProgram.OnUi(() => vdataMan.GetTriggerChItemTbl().Values.Cast<TriggerChItem>().First(t => t.ChName == "CH1").Level));
+				}
 			}
 			finally {
 				TheProgram.OnUi(() => doc.GetFunction("OfflineModeFunction").DoFunction());

@@ -937,8 +937,6 @@ namespace WaveLib {
 
             // ゼロボルト位置設定前のトリガレベルを取得する。
             int triggerLpY = GetTriggerLevelY(chName);
-            // トリガレベルの設定画面表示位置を設定する。
-            SetTriggerLevelY(chName, triggerLpY);
 
             Point gnd = chItem.GndPoint;
 
@@ -961,6 +959,8 @@ namespace WaveLib {
             // shift reads the old ground Y.
             gnd.Y = y;
             chItem.GndPoint = gnd;
+            // トリガレベルの設定画面表示位置を設定する。
+            SetTriggerLevelY(chName, triggerLpY);
             return true;
         }
 
