@@ -126,7 +126,7 @@ namespace MEXE02.Tests
 
 		// Runs the export of axis 2 with "read the driver first" into a new folder; returns the bitmaps saved there
 		// and the texts of the forms answered.
-		static string[] ExportAxis2(IDocument doc, List<string> forms)
+		static string[] ExportAxis2(IDocument doc, List<string> forms, string linkPath = null)
 		{
 			string folder = Path.Combine(Path.GetTempPath(), "monitor-export-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(folder);
@@ -138,7 +138,7 @@ namespace MEXE02.Tests
 						return;
 					}
 					TheProgram.AllControls(form).OfType<CheckBox>().First().Checked = true;
-					TheProgram.AllControls(form).First(c => c.Name == "textBoxLinkPath").Text = folder;
+					TheProgram.AllControls(form).First(c => c.Name == "textBoxLinkPath").Text = linkPath ?? folder;
 					TheProgram.Click(form, "OK");
 				}, () => doc.GetFunction("MonitorInformationExportAxis2Function").DoFunction());
 				return Directory.GetFiles(folder, "*.bmp", SearchOption.AllDirectories).Select(Path.GetFileName).ToArray();
@@ -162,6 +162,23 @@ namespace MEXE02.Tests
 				// single read of register 0x40 of bank 1
 				Assert.Contains("V2 08-00-80-01-40-00-", DriverLog());
 				Assert.False(((IOnlineModeManager)doc.GetProperty("OnlineModeManager")).IsOnline);
+			}
+			finally {
+				Close(doc);
+			}
+		}
+
+		// A folder the view cannot be saved in (nothing can be made under /proc): the export says the file could not be
+		// written.
+		[Fact]
+		public void MonitorExportOfAxis2IntoAFolderThatCannotBeWrittenSaysSo()
+		{
+			Start("--set", "@1B0=2");
+			IDocument doc = DocumentTests.NewDocument("AZ", "AZ-D");
+			try {
+				var forms = new List<string>();
+				ExportAxis2(doc, forms, "/proc");
+				Assert.True(forms.Count == 1 && forms[0].Contains("The file could not be written"), string.Join(" | ", forms));
 			}
 			finally {
 				Close(doc);

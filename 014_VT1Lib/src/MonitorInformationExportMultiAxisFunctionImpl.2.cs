@@ -421,8 +421,6 @@ namespace VT1Lib
                 retVal = ViewFolderBrowserDialog();
                 if (!retVal)
                 {
-                    // The reported code comes from the last view logic, not from the save.
-                    lastError = showDialogLgc.LastError;
                     errMesManager.SetError(2816/*SPECIAL_SET_DRIVE_FILE_PROCESS*/, lastError, MessageBoxButtons.OK);
                     return false;
                 }
@@ -508,7 +506,12 @@ namespace VT1Lib
             }
             bmpFileLgc.SelectedViewNameList = selectedViewMan;
 
-            return bmpFileLgc.SaveImage(savePath);
+            if (!bmpFileLgc.SaveImage(savePath))
+            {
+                SetLastError(2753/*SAVE_WAVE_DATA_BMP*/);
+                return false;
+            }
+            return true;
 
         }
 
